@@ -1,0 +1,12 @@
+namespace Cad.CyCore
+{
+	/// <summary>
+	/// What a graphics button does when it is activated.
+	/// </summary>
+	public enum ButtonAction
+	{
+		ChangeSize,
+		Move,
+		StartTool
+	}
+}

@@ -1,0 +1,172 @@
+using System;
+using System.Drawing;
+using System.Windows.Forms;
+using Cad.CyCore.Cursors;
+using Cad.CyCore.Tools;
+using Cad.CyGUI.Base;
+using Cad.CyMath;
+using Cad.CyMath.Geo2D;
+using Cad.CyMath.Geo3D;
+using Cad.CyMath.Grid;
+using Cad.CyUtil;
+using Cad.CyUtil.Registry;
+
+namespace Cad.CyCore.Guides
+{
+    /// <summary>
+    /// Cursor for GuideLineMultiTool: draws the construction preview and all guides stretched
+    /// across the visible view, in XOR.
+    /// </summary>
+    public  class CursorGuideLineMulti : CursorStandard
+    {
+        public CursorGuideLineMulti(Tool tool, CursorType cursorType)
+            : base(tool, cursorType)
+        {
+            cursorCrossWireAlways = true;
+        }
+
+        internal double Angle { get; set; }
+
+        public override void Draw(Graphics graphics, IViewMapGeo viewMap, Vector3 point)
+        {
+            base.Draw(graphics, viewMap, point);
+            GuideLineMultiTool glmt = Tool as GuideLineMultiTool; // der Vollständigkeit halber
+            if (glmt != null)
+            {
+                // Draws only in the view the tool started in; other views show just the standard
+                // cursor.
+                if (viewMap.ViewMan != glmt.StartViewMap.ViewMan)
+                {
+                    return;
+                }
+                DrawGuide(graphics, viewMap, point, glmt);
+            }
+        }
+
+        #region drawings
+
+        private void DrawGuide(Graphics graphics, IViewMapGeo viewMap, Vector3 point, GuideLineMultiTool glmt)
+        {
+            if (viewMap != glmt.StartViewMap)
+                return;
+            ViewMap2D vm2D = viewMap as ViewMap2D;
+
+            if (vm2D == null)
+                return;
+
+            Form graphicsForm = viewMap.View as Form;
+
+            if (graphicsForm != null)
+            {
+                Rectangle dcRect = graphicsForm.ClientRectangle;
+
+                Vector3 p1 = vm2D.DCtoWC(new Point(dcRect.Left, dcRect.Top));
+                Vector3 p2 = vm2D.DCtoWC(new Point(dcRect.Right, dcRect.Bottom));
+
+                // The world-space diagonal of the client area is the extension length, so every
+                // drawn line reaches past the visible edges in both directions.
+                double diag = p1.GetDistanceTo(p2); // geht das überhaupt? nehme ich einfach die diagonale
+                #region cons line
+                // The construction preview shows only while the mouse is on the step side, and
+                // either no line exists yet or the last guide is selected.
+                if (glmt.XAxis)
+                {
+                    if ((glmt.Count > 0 && glmt.DrGuideMulti.Count == 0) ||
+                        (glmt.DrGuideMulti.Count > 0 &&
+                         glmt.CurrentDrGuide == glmt.DrGuideMulti.Count - 1))
+                    {
+                        // asked for the construction line
+                        Vector2 p1View;
+                        Vector2 p2View;
+                        // Before the construction line exists it is built from the start point and
+                        // the mouse rotated 90 degrees about it, matching the rotation used in
+                        // TransferPoint.
+                        if (glmt.DrGuideMulti.Count == 0) // wenn die Konstruktionslinie noch nicht existiert, wir zweite Koordinate wird berechnet, um die Konstruktionslinie herauszufinden
+                        {
+                            // compute the other startpoint out of the direction to the mouse
+                            // compute pair of points to define the line
+                            Vector2 cl0 = vm2D.WCtoViewManC(glmt.StartPoint);
+                            Vector2 cl1 = vm2D.WCtoViewManC(point);
+
+                            Vector2 cl1Comp = new Vector2(cl1);
+
+                            cl1Comp.Rotate(cl0, Math.PI/2.0);
+
+                            // convert to device
+                            Point dc0 = vm2D.WCtoDC(vm2D.ViewManCtoWC(cl0));
+                            Point dc1 = vm2D.WCtoDC(vm2D.ViewManCtoWC(cl1));
+
+                            using (GdiXorDrawing xor = new GdiXorDrawing(graphics, lineWidth, glmt.Data.LineProps.LineColor))
+                            {
+                                // as a line only
+                                xor.DrawLine(dc0, dc1);
+                            }
+                            p1View = cl0;
+                            p2View = cl1Comp;
+                        }
+                        else // wenn sie bereits existiert, wird die schon existierende gezeichnet
+                        {
+                            Line3 lineZero = glmt.DrGuideMulti[glmt.DrGuideMulti.Count - 1].ConstructionLine;
+                            // Moves a copy of the last guide through the mouse point, so the
+                            // preview shows where the next parallel would go.
+                            Vector3 parimeterPoint = lineZero.PerpendicularPoint(point) - point;
+                            var transformedLineZero = new Line3(lineZero);
+                            transformedLineZero.Translate(-parimeterPoint);
+
+                            p1View = new Vector2(transformedLineZero.p1);
+                            p2View = new Vector2(transformedLineZero.p2);
+                        }
+
+                        // determine the direction of the line
+                        Vector2 crossProduct = p2View.SubtractNormalized(p1View);
+
+                        // compute the begin and end point
+                        Vector2 v0 = p1View.AddedToPoint(diag, crossProduct.Inverted());
+                        Vector2 v1 = p2View.AddedToPoint(diag, crossProduct);
+
+                        Point devP0 = vm2D.WCtoDC(vm2D.ViewManCtoWC(v0));
+                        Point devP1 = vm2D.WCtoDC(vm2D.ViewManCtoWC(v1));
+                        var l2 = new Line2(v0, v1);
+                        // Stores the preview angle; the tool reads it for the status bar until the
+                        // first guide exists.
+                        Angle = l2.Angle;
+                        using (GdiXorDrawing xor = new GdiXorDrawing(graphics, lineWidth, glmt.Data.LineProps.LineColor))
+                        {
+                            // as a line only
+                            xor.DrawLine(devP0, devP1);
+                        }
+                    }
+                }
+                #endregion
+                // Draws every stored guide; the selected one uses the selection color.
+                if (glmt.Count > 1)
+                {
+                    for (int i = 0; i < glmt.DrGuideMulti.Count; i++)
+                    {
+                        DrGuideLineMulti guide = glmt.DrGuideMulti[i];
+                        Line3 l3 = guide.ConstructionLine;
+                        Vector2 p1View = vm2D.WCtoViewManC(l3.p1);
+                        Vector2 p2View = vm2D.WCtoViewManC(l3.p2);
+
+                        Vector2 crossProduct = p2View.SubtractNormalized(p1View);
+
+                        Vector2 v0 = p1View.AddedToPoint(diag, crossProduct.Inverted());
+                        Vector2 v1 = p2View.AddedToPoint(diag, crossProduct);
+
+                        Point devP0 = vm2D.WCtoDC(vm2D.ViewManCtoWC(v0));
+                        Point devP1 = vm2D.WCtoDC(vm2D.ViewManCtoWC(v1));
+
+                        using (GdiXorDrawing xor = new GdiXorDrawing(graphics, lineWidth, glmt.CurrentDrGuide == i ? Application.Settings.Selection.SelectionColor : glmt.Data.LineProps.LineColor))
+                        {
+                            // as a line only
+                            xor.DrawLine(devP0, devP1);
+                        }
+                    }
+                }
+            }
+        }
+
+        #endregion
+        internal bool DrawGuideAtMouse { get; set; }
+    }
+}

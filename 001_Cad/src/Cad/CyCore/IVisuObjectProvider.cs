@@ -1,0 +1,9 @@
+using Cad.CyVisu.Public;
+
+namespace Cad.CyCore
+{
+    public interface IVisuObjectProvider
+    {
+        ISceneNode GetVisualizationObject();
+    }
+}
