@@ -12,9 +12,9 @@ for proj in $(dotnet sln Cad.sln list | grep -E '^tests/.*\.csproj$'); do
   dll="$(dirname "$proj")/bin/Release/net48/$name.dll"
   out=$(MONO_IOMAP=all run mono "$runner" "$dll" -nologo -noshadow 2>&1); rc=$?
   echo "$out"
-  line=$(echo "$out" | grep -E "^ +$name +Total:" | tail -1)
-  total=$(echo "$line" | sed -E 's/.*Total: ([0-9]+).*/\1/'); fails=$(echo "$line" | sed -E 's/.*Failed: ([0-9]+).*/\1/')
-  errs=$(echo "$line" | sed -E 's/.*Errors: ([0-9]+).*/\1/')
+  line=$(echo "$out" | grep -E "^ +$name(\\.dll)? +Total:" | tail -1)
+  num() { echo "$line" | grep -oE "$1: [0-9]+" | grep -oE "[0-9]+" || echo 0; }
+  total=$(num Total); fails=$(num Failed); errs=$(num Errors)
   if [ -z "$line" ]; then failed=$((failed+1)); status=1; continue; fi
   passed=$((passed+total-fails)); failed=$((failed+fails+errs))
   [ "$rc" -ne 0 ] && status=1
