@@ -61,8 +61,10 @@ namespace Cad.CyMath.Tests
 		[Fact]
 		public void RotationTurnsAboutTheAxis()
 		{
-			Near(new Vector3(1, 2, 5), new Vector3(2, 1, 5).Rotate(new Vector3(1, 1, 0), Vector3.unitZ, Math.PI / 2));
+			// positive angles turn clockwise seen from the axis' tip
+			Near(new Vector3(1, 0, 5), new Vector3(2, 1, 5).Rotate(new Vector3(1, 1, 0), Vector3.unitZ, Math.PI / 2));
 			Near(new Vector3(0, -1, 0), Matrix4.RotationZ(Math.PI / 2).MultPoint(Vector3.unitX));
+			Near(new Vector3(0, 0, -1), Matrix4.RotationX(Math.PI / 2).MultPoint(Vector3.unitY));
 
 			Matrix4 m = Matrix4.Scaling(2, 3, 4) * new Matrix4().InitZRotated(0.3) * Matrix4.Translation(5, 6, 7);
 			Vector3 s = new Vector3(), t = new Vector3(), r = new Vector3(), h = new Vector3();
@@ -97,8 +99,8 @@ namespace Cad.CyMath.Tests
 			Vector3List pts = new Vector3List(new Vector3(0, 0, 0), new Vector3(2, 0, 0), new Vector3(2, 1, 1));
 			pts.Transform(new Matrix4().InitZRotated(Math.PI / 2) * Matrix4.Translation(10, 0, 0));
 			BBox3 b = pts.GetBBox();
-			Near(new Vector3(9, 0, 0), b.min);
-			Near(new Vector3(10, 2, 1), b.max);
+			Near(new Vector3(10, -2, 0), b.min);
+			Near(new Vector3(11, 0, 1), b.max);
 			Assert.Equal(1, b.Width, 9);
 			Assert.Equal(2, b.Depth, 9);
 		}

@@ -17,14 +17,6 @@ namespace Cad.CyVisu.Files
 		public void Dispose() { ToolTipImage?.Dispose(); }
 	}
 
-	/// <summary>What a material chunk holds besides the material.</summary>
-	public class MaterialCreationData
-	{
-		public IMaterial Material;
-		public Guid MaterialGuid, TextureGuid, NormalGuid, NameGuid;
-		public bool AlreadyLoaded;
-	}
-
 	/// <summary>Reads and writes the chunks of scene files.</summary>
 	public static class CygFile
 	{

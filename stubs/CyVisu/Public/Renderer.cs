@@ -16,6 +16,22 @@ namespace Cad.CyVisu.Public
 		public bool Abort;
 	}
 
+	/// <summary>What a material chunk holds besides the material.</summary>
+	public class MaterialCreationData
+	{
+		public IMaterial Material;
+		public Guid MaterialGuid, TextureGuid, NormalGuid, NameGuid;
+		public bool AlreadyLoaded;
+	}
+
+	/// <summary>The node picked and moved in a view, and where.</summary>
+	public interface IObjectPickedEventArgs
+	{
+		ISceneNode Node { get; }
+		ISceneNode SubNode { get; }
+		Vector3 Position { get; }
+	}
+
 	/// <summary>Called while a render proceeds.</summary>
 	public delegate void ProgressEventFunc(object sender, RenderProgressEventArgs args);
 

@@ -9,6 +9,7 @@ namespace Cad.CyCore
 	using Cad.CyCore.Collections;
 	using Cad.CyGUI.Base;
 	using Cad.CyGUI;
+	using ResourceHelper = Cad.CyCore.Resources.ResourceHelper;
 	using Cad.CyMath;
 
 	public partial class BFoil : BGroup

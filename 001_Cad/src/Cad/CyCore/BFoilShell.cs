@@ -5,6 +5,7 @@ namespace Cad.CyCore
 	using Cad.CyCore.Collections;
 	using Cad.CyCore.UndoRedo;
 	using Cad.CyMath;
+	using Cad.CyCore.Resources;
 
 	/// <summary>
 	/// Represents a shell foil.

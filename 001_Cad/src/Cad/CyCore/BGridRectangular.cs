@@ -4,6 +4,7 @@ namespace Cad.CyCore
 	using Cad.CyCore.Settings;
 	using Cad.CyCore.V2D;
 	using Cad.CyGUI;
+	using ResourceHelper = Cad.CyCore.Resources.ResourceHelper;
 	using Cad.CyGUI.Base;
 	using Cad.CyMath;
 	using System.Runtime.Serialization;

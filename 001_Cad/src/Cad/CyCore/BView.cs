@@ -8,6 +8,7 @@ using Cad.CyCore.Views;
 using Cad.CyGUI.Base;
 using Cad.CyMath;
 using Cad.CyUtil.Attributes;
+using Cad.MiveTro.Settings;
 
 namespace Cad.CyCore {
 	/// <summary>

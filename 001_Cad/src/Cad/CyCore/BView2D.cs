@@ -5,6 +5,7 @@ using System.Windows.Forms;
 using Cad.CyCore.Settings;
 using Cad.CyCore.Views;
 using Cad.CyGUI;
+using ResourceHelper = Cad.CyCore.Resources.ResourceHelper;
 using Cad.CyGUI.Base;
 using Cad.CyGUI.Drawing;
 using Cad.CyMath;

@@ -7,11 +7,13 @@ using Cad.CyCore.Serialization;
 using Cad.CyCore.Settings;
 using Cad.CyCore.Views;
 using Cad.CyGUI;
+using ResourceHelper = Cad.CyCore.Resources.ResourceHelper;
 using Cad.CyGUI.Base;
 using Cad.CyMath;
 using Cad.CyUtil;
 using Cad.CyVisu.Internals;
 using SystemImage=System.Drawing;
+using Cad.MiveTro;
 
 namespace Cad.CyCore
 {
@@ -233,7 +235,7 @@ namespace Cad.CyCore
 			Snap3dSettings snap=this.SnapProps;
 			if(bSnap3dProps && snap!=null)
 			{
-				ViewMap3D viewMap=this.view.ViewMap as Cad.CyCore.ViewMap3D;
+				ViewMap3D viewMap=this.view.ViewMap as Cad.MiveTro.ViewMap3D;
 				if(viewMap!=null)
 				{
 					snap.ApplyToViewMap(viewMap);
@@ -243,7 +245,7 @@ namespace Cad.CyCore
 			Cad.CyCore.Graphics3D.SunAndMoonData sunAndMoonData=this.SunAndMoonProps;
 			if(bSunAndMoon && sunAndMoonData!=null)
 			{
-				ViewMap3D viewMap=this.view.ViewMap as Cad.CyCore.ViewMap3D;
+				ViewMap3D viewMap=this.view.ViewMap as Cad.MiveTro.ViewMap3D;
 				if(viewMap!=null)
 				{
 					sunAndMoonData.ApplyToViewMap(viewMap);

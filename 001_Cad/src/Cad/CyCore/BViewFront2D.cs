@@ -5,6 +5,7 @@ using System.Runtime.Serialization;
 using Cad.CyCore.Collections;
 using Cad.CyCore.V2D;
 using Cad.CyGUI;
+using ResourceHelper = Cad.CyCore.Resources.ResourceHelper;
 using Cad.CyGUI.Base;
 using Cad.CyMath;
 using Cad.CyMath.Collections;

@@ -1,6 +1,8 @@
 namespace Cad.CyCore
 {
 	using System;
+	using Cad.CyCore.Resources;
+	using Cad.MiveTro;
 
 
 	[Serializable]

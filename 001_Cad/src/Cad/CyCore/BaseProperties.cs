@@ -7,7 +7,6 @@ using System.Runtime.Serialization;
 
 using Infragistics.Win.UltraWinTree;
 
-using Cad.CyCore.Dialogs;
 using Cad.CyCore.Collections;
 
 using Cad.CyGUI.Base;
@@ -20,6 +19,7 @@ using Cad.CyUtil.IO;
 using Cad.CyUtil.Serialization;
 
 using Cad.DalraVel.Core;
+using Cad.CyCore.Resources;
 
 namespace Cad.CyCore
 {     

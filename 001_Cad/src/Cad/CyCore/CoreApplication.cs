@@ -1,6 +1,5 @@
 using System;
 using Cad.CyUtil;
-using Cad.CyCore.Tools.Chooser.ObjectChooser;
 using Cad.CyUtil.Configuration;
 using Cad.CyCore;
 

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Runtime.Serialization;
 using Cad.CyCore.Graphics2D;
-using Cad.CyCore.Snapping;
 using Cad.CyCore.V2D;
 using Cad.CyGUI;
 using Cad.CyGUI.Base;
@@ -11,6 +10,7 @@ using Cad.CyMath.Geo2D;
 using Cad.CyMath.Geo3D;
 using Cad.CyUtil;
 using Cad.CyVisu;
+using Cad.MiveTro;
 
 namespace Cad.CyCore
 {

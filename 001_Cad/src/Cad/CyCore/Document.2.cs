@@ -13,12 +13,13 @@ using Cad.CyVisu.Objects;
 using Cad.CyVisu.Public;
 using Cad.CyVisu.SceneGraph;
 using Cad.CyCore.Collections;
-using Cad.CyCore.Properties;
 using Cad.CyGUI;
+using ResourceHelper = Cad.CyCore.Resources.ResourceHelper;
 using Cad.CyGUI.Base;
 using Cad.CyGUI.Controls;
 using Cad.CySolid.Physics.Shape;
 using Cad.CyUtil;
+using Cad.MiveTro;
 
 namespace Cad.CyCore
 {

@@ -23,6 +23,8 @@ using Cad.CyUtil.Collections;
 using Cad.CyVisu.Public;
 using Cad.CyVisu.SceneGraph;
 using s = Cad.CyCore;
+using Cad.CyCore.Resources;
+using Cad.MiveTro;
 
 namespace Cad.CyCore
 {

@@ -7,14 +7,15 @@ using System.Windows.Forms;
 
 using Cad.CyCore.Collections;
 using Cad.CyCore.Serialization;
-using Cad.CyCore.Undo;
 using Cad.CyCore.Views;
 using Cad.CyGUI;
+using ResourceHelper = Cad.CyCore.Resources.ResourceHelper;
 using Cad.CyGUI.Views;
 using Cad.CyMath;
 using Cad.CyUtil;
 using Cad.CyUtil.Configuration;
 using Cad.CyUtil.IO;
+using Cad.MiveTro;
 
 namespace Cad.CyCore
 {

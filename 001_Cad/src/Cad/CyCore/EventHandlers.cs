@@ -1,16 +1,6 @@
 namespace Cad.CyCore
 {
     /// <summary>
-    /// Raised around inserting objects.
-    /// </summary>
-    public delegate void InsertObjectsEventHandler(object sender, InsertObjectsEventArgs e);
-
-    /// <summary>
-    /// Raised around removing objects.
-    /// </summary>
-    public delegate void RemoveObjectsEventHandler(object sender, RemoveObjectsEventArgs e);
-
-    /// <summary>
     /// Lets the properties dialog be routed elsewhere.
     /// </summary>
     public delegate void ReroutePropertiesDialogEventHandler(object sender, ReroutePropertiesDialogEventArgs e);

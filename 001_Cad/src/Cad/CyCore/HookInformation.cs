@@ -9,6 +9,7 @@ using Cad.CyMath.Geo2D;
 using Cad.CyMath.Geo3D;
 using Cad.CyUtil;
 using Cad.CyUtil.Collections;
+using Cad.CyCore.Resources;
 
 
 namespace Cad.CyCore
@@ -430,7 +431,7 @@ namespace Cad.CyCore
 			}
 			catch //an exception may occur if angle is NAN
 			{
-				res = Cursors.WaitCursor;
+				res = System.Windows.Forms.Cursors.WaitCursor;
 			}
 
 			return res;

@@ -8,6 +8,9 @@ namespace Cad.CyCore
 	/// </summary>
 	public interface IAnchorPointsProvider
 	{
+		/// <summary>
+		/// World coordinates of the anchor points; an empty list means no anchors.
+		/// </summary>
 		Vector3List AnchorPoints { get; set; }
 	}
 }

@@ -4,6 +4,7 @@ using Cad.CyMath.Util;
 using Cad.CyMath.Geo3D;
 using Cad.CyMath.Collections;
 using Cad.CyVisu.Public;
+using Cad.MiveTro;
 
 namespace Cad.CyCore
 {

@@ -9,6 +9,7 @@ using Infragistics.Win.UltraWinToolbars;
 using Cad.CyUtil;
 using System.Windows.Forms;
 using System.Drawing;
+using Cad.MiveTro.PlugIn;
 
 namespace Cad.CyCore
 {

@@ -55,38 +55,6 @@ namespace Cad.CyCore
     };
 
     /// <summary>
-    /// Objects that are [IReshapeable] can return an enum of this
-    /// type that describes which views they can be reshaped in.
-    /// </summary>
-    public enum AllowedReshapeViews
-    {
-        /// <summary>
-        /// The object can be reshaped in top view only.
-        /// </summary>
-        TopView = 0,
-
-        /// <summary>
-        /// The object can be reshaped in the section view only.
-        /// </summary>
-        SectionView,
-
-        /// <summary>
-        /// The object can be reshaped in either the 3D or the perspective view only.
-        /// </summary>
-        View3D,
-
-        /// <summary>
-        /// The object can be reshaped in any view except for the perspective view.
-        /// </summary>
-        All,
-
-        /// <summary>
-        /// The object may not be reshaped at all.
-        /// </summary>
-        None
-    }
-
-    /// <summary>
     /// The Index an IReshapable[IReshapable] handler returns 
     /// to notify the event listeners.
     /// The handler may return any of these values 

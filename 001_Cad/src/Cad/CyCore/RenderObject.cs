@@ -5,8 +5,6 @@ using System.Drawing.Printing;
 
 using Cad.CyCore.Collections;
 using Cad.CyCore.Graphics2D;
-using Cad.CyCore.Scripting;
-using Cad.CyCore.Symbol;
 using Cad.CyCore.Text;
 using Cad.CyMath;
 using Cad.CyUtil;

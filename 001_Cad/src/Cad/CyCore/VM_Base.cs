@@ -26,10 +26,14 @@ using Cad.CyUtil.Windows.Forms;
 using Cad.CyVisu.Files;
 using Cad.CyVisu.Public;
 using Cad.CyGUI;
+using ResourceHelper = Cad.CyCore.Resources.ResourceHelper;
 using Cad.CyCore.Graphics3D;
 using Cad.CyCore.Text;
 using Cad.CyCore.Editing.AssignProperties;
 using Cad.CyCore.Resources;
+using Cad.MiveTro.PlugIn;
+using Cad.MiveTro;
+using Cad.MiveTro.Settings;
 
 namespace Cad.CyCore
 {

@@ -22,6 +22,10 @@ using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Runtime.Serialization;
 using System.Windows.Forms;
+using Cad.CyCore.BaseObjects;
+using Cad.MiveTro.Collections;
+using Cad.MiveTro.Graphics2D;
+using Cad.MiveTro.Measurement;
 
 namespace Cad.CyCore
 {

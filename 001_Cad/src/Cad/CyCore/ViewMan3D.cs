@@ -2,14 +2,13 @@ namespace Cad.CyCore
 {
   using System;
   using System.Runtime.Serialization;
-  using Cad.CyCore.Attributes;
   using Cad.CyCore.Collections;
-  using Cad.CyCore.Enums;
   using Cad.CyCore.Guides;
   using Cad.CyCore.Measurement;
   using Cad.CyUtil;
   using Cad.CyUtil.Attributes;
   using Cad.CyVisu.Public;
+  using Cad.MiveTro;
 
   /// <summary>
   /// Summary description for ViewMan3D.
@@ -111,7 +110,7 @@ namespace Cad.CyCore
     /// <summary>
     /// Gets or sets the view adjustment which is serialized with this view man
     /// </summary>
-    internal ViewAdjustment TemporaryViewAdjustment
+    internal ViewAdjustment ViewAdjustment
     {
       get { return this.viewAdjustment; }
       set { this.viewAdjustment = value; }
@@ -300,7 +299,7 @@ namespace Cad.CyCore
     public override void DeselectObject(BaseObject baseObject)
     {
       // pipestuff -----------------------------------------
-      Cad.CyCore.BConstructionalElement e = baseObject as Cad.CyCore.BConstructionalElement;
+      Cad.MiveTro.BConstructionalElement e = baseObject as Cad.MiveTro.BConstructionalElement;
       if (e != null)
       {
         Cad.CyVisu.Public.ISceneNode so = e.GetVisualizationObject();
@@ -335,7 +334,7 @@ namespace Cad.CyCore
       // currently showing.
       if (baseObject is IMeasure3DProvider)
       {
-        Cad.CyCore.Measurement.MeasureObject measure3DObject =
+        Cad.CyCore.Graphics3D.Measure3DObject measure3DObject =
           Cad.CyCore.Measurement.Measures.Measure3DObject;
 
         if (measure3DObject != null)

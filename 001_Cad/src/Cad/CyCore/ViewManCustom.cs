@@ -8,13 +8,13 @@ using Cad.CyUtil;
 using Cad.CyCore;
 using Cad.CyCore.Graphics2D;
 using Cad.CyGUI;
-using Cad.CyCore.ParametricGroup;
 using Cad.CyUtil.Controls;
 using Cad.CyGUI.Controls;
 using System.Windows.Forms;
 using Cad.CyUtil.Resources;
 using Cad.CyCore.Collections;
 using Cad.CyCore.V2D;
+using Cad.MiveTro.Graphics2D;
 
 namespace Cad.CyCore
 {

@@ -7,6 +7,7 @@ namespace Cad.CyCore
     using Cad.CyMath.Geo2D;
     using Cad.CyMath.Geo3D;
     using Cad.CyUtil;
+    using Cad.MiveTro;
 
     //****************************************************************
     /// <summary>
@@ -262,7 +263,7 @@ namespace Cad.CyCore
 
             // Suchen über die DefaultFrontViewObjects
             DefaultFrontViewObject davo = null;
-            foreach (Cad.CyCore.Collections.BaseObjectV2DObjectListPair pair in ObjectV2DDictionary)
+            foreach (Cad.MiveTro.Collections.BaseObjectV2DObjectListPair pair in ObjectV2DDictionary)
             {
                 davo = pair.Key as DefaultFrontViewObject;
                 if (davo != null)

@@ -4,7 +4,6 @@ namespace Cad.CyCore
   using System.Collections.Generic;
   using System.Runtime.Serialization;
   using Cad.CyCore.Collections;
-  using Cad.CyCore.Components;
   using Cad.CyCore.Groups;
   using Cad.CyCore.Guides;
   using Cad.CyUtil;

@@ -2,7 +2,6 @@ namespace Cad.CyCore
 {
   using System;
   using System.Runtime.Serialization;
-  using Cad.CyCore.Annotation.Measure;
   using Cad.CyCore.Collections;
   using Cad.CyCore.Graphics2D;
   using Cad.CyCore.Graphics3D;
@@ -14,6 +13,8 @@ namespace Cad.CyCore
   using Cad.CyMath.Geo2D;
   using Cad.CyMath.Geo3D;
   using Cad.CyUtil;
+  using Cad.MiveTro.Collections;
+  using Cad.MiveTro.Graphics2D;
 
   /// <summary>
   /// Summary description for ViewManGraphics.

@@ -13,6 +13,7 @@ using Cad.CyVisu.Public;
 using System;
 using System.Collections.Generic;
 using System.Runtime.Serialization;
+using Cad.CyCore.Shadowing;
 
 namespace Cad.CyCore
 {

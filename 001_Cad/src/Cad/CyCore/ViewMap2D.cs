@@ -27,6 +27,11 @@ using Cad.CyUtil.Win32;
 using Cad.CyCore.Graphics2D;
 using Cad.CyCore.Graphics3D;
 using AxisType = Cad.CyMath.Util.AxisType;
+using Cad.CyCore.BaseObjects;
+using Cad.CyCore.Resources;
+using Cad.MiveTro.Collections;
+using Cad.MiveTro.Settings;
+using Cad.MiveTro.V2D;
 
 namespace Cad.CyCore
 {

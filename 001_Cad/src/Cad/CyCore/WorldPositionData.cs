@@ -187,7 +187,7 @@ namespace Cad.CyCore
 
             Cad.CyCore.WorldPositionDialog dlgPage = new Cad.CyCore.WorldPositionDialog();
             dlgPage.SetDataReference(this);
-            dlgPage.ListImage = Cad.CyCore.ResourceHelper.LoadBitmap("imgWorldPositionPage");
+            dlgPage.ListImage = Cad.CyCore.Resources.ResourceHelper.LoadBitmap("imgWorldPositionPage");
 
             if (null != args.ParentPageNode)
             {

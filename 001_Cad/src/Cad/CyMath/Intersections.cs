@@ -40,6 +40,9 @@ namespace Cad.CyMath
 
 		public Ray() { origin = new Vector3(); direction = Vector3.unitZ; }
 		public Ray(Vector3 origin, Vector3 direction) { this.origin = new Vector3(origin); this.direction = new Vector3(direction); }
+		public Ray(Ray r) : this(r.origin, r.direction) { length = r.length; }
+		/// <summary>The ray from l.p1 through l.p2, as long as the line.</summary>
+		public Ray(Geo3D.Line3 l) : this(l.p1, l.p2 - l.p1) { length = l.Length; }
 
 		/// <summary>Distance along direction (in its units) to the plane; no hit when parallel or behind.</summary>
 		public IntersectResult IntersectsPlane(Plane plane)

@@ -3,8 +3,9 @@ using System;
 namespace Cad.CyMath
 {
 	/// <summary>
-	/// A 4x4 transformation for row vectors (p' = p * M, translation in row 3);
-	/// a * b applies a first, then b. Angles are in radians.
+	/// A 4x4 transformation for row vectors (p' = p * M, translation in row 3); a * b applies a first, then b.
+	/// Angles are in radians; a positive rotation turns clockwise seen from the tip of its axis (about z:
+	/// x towards -y), as the program's callers expect.
 	/// </summary>
 	[Serializable]
 	public class Matrix4
@@ -59,11 +60,11 @@ namespace Cad.CyMath
 			return this;
 		}
 
-		/// <summary>Rotation by angle about the axis through the origin, counter-clockwise seen against the axis.</summary>
+		/// <summary>Rotation by angle about the axis through the origin (clockwise seen from the axis' tip).</summary>
 		public Matrix4 InitAxisRotated(Vector3 axis, double angle)
 		{
 			Vector3 a = new Vector3(axis).Normalized();
-			double c = Math.Cos(angle), s = Math.Sin(angle), t = 1 - c;
+			double c = Math.Cos(angle), s = -Math.Sin(angle), t = 1 - c;
 			InitIdentity();
 			// column-vector form R, stored transposed for row vectors
 			double[,] r =
@@ -111,12 +112,10 @@ namespace Cad.CyMath
 		public static Matrix4 Translation(double x, double y, double z) { return new Matrix4().InitTranslated(x, y, z); }
 		public static Matrix4 Translation(Vector3 v) { return Translation(v.x, v.y, v.z); }
 		public static Matrix4 Scaling(double x, double y, double z) { return new Matrix4().InitScaled(x, y, z); }
-		/// <summary>Rotation about X, clockwise seen against the axis (y turns towards -z), as the view set-up expects.</summary>
-		public static Matrix4 RotationX(double angle) { return new Matrix4().InitAxisRotated(Vector3.unitX, -angle); }
+		public static Matrix4 RotationX(double angle) { return new Matrix4().InitAxisRotated(Vector3.unitX, angle); }
 		/// <summary>RotationX by the angle of the given cosine and sine.</summary>
 		public static Matrix4 RotationX(double cos, double sin) { return RotationX(Math.Atan2(sin, cos)); }
-		/// <summary>Rotation about Z, clockwise seen from above (x turns towards -y), unlike InitZRotated.</summary>
-		public static Matrix4 RotationZ(double angle) { return new Matrix4().InitAxisRotated(Vector3.unitZ, -angle); }
+		public static Matrix4 RotationZ(double angle) { return new Matrix4().InitAxisRotated(Vector3.unitZ, angle); }
 		public static Matrix4 Mirror(Plane plane) { return new Matrix4().InitMirrored(plane); }
 
 		public static Matrix4 operator *(Matrix4 a, Matrix4 b)
@@ -230,6 +229,8 @@ namespace Cad.CyMath
 				rotation.x = Math.Atan2(-r2.y, r1.y);
 				rotation.z = 0;
 			}
+			// the angles above turn counter-clockwise; this library turns clockwise
+			rotation.x = -rotation.x; rotation.y = -rotation.y; rotation.z = -rotation.z;
 		}
 	}
 }

@@ -61,6 +61,8 @@ namespace Cad.CyMath
 			return Math.Abs(normal.z) < 1e-12 ? double.NaN : (d - normal.x * x - normal.y * y) / normal.z;
 		}
 
+		public double GetZHeightAt(Vector2 p) { return GetZHeightAt(p.x, p.y); }
+
 		/// <summary>
 		/// The transformation from world into plane coordinates: the plane becomes z = 0 with its normal as z, its
 		/// horizontal direction as x.

@@ -38,6 +38,7 @@ namespace Cad.CyMath
 		/// <summary>Applies m after the current transformation.</summary>
 		public void Transform(Matrix4 m) { matrix.PostConcat(m); }
 		public void Move(Vector3 v) { matrix.PostTranslate(v); }
+		public void Move(double x, double y) { Move(new Vector3(x, y, 0)); }
 		/// <summary>Puts the origin at p, keeping rotation and scale.</summary>
 		public void MoveTo(Vector3 p) { matrix[3, 0] = p.x; matrix[3, 1] = p.y; matrix[3, 2] = p.z; }
 		public void MoveTo(double x, double y, double z) { MoveTo(new Vector3(x, y, z)); }
@@ -51,8 +52,15 @@ namespace Cad.CyMath
 		}
 		/// <summary>Turns by angle (radians) about the z axis through the origin of the object.</summary>
 		public void RotateZ(double angle) { Rotate(matrix.Origin, Vector3.unitZ, angle); }
+		public void Rotate(double angle) { RotateZ(angle); }
+		/// <summary>Turns about the x, y and z axes through the origin by the angles in r, in that order (as Matrix4.Decompose gives them).</summary>
+		public void Rotate(Vector3 r)
+		{
+			matrix.PostConcat(new Matrix4().InitAxisRotated(Vector3.unitX, r.x) * new Matrix4().InitAxisRotated(Vector3.unitY, r.y) * new Matrix4().InitZRotated(r.z));
+		}
 
 		/// <summary>Scales about the origin of the object.</summary>
+		public void Scale(Vector3 s) { Scale(s.x, s.y, s.z); }
 		public void Scale(double sx, double sy, double sz = 1)
 		{
 			Vector3 o = matrix.Origin;
@@ -61,8 +69,7 @@ namespace Cad.CyMath
 	}
 
 	/// <summary>
-	/// An affine 3D transformation for row vectors; a * b applies a first. Its rotations turn clockwise like
-	/// Matrix4.RotationX and RotationZ.
+	/// An affine 3D transformation for row vectors; a * b applies a first. Rotations turn as in Matrix4.
 	/// </summary>
 	[Serializable]
 	public class Matrix34
@@ -76,6 +83,7 @@ namespace Cad.CyMath
 
 		public static Matrix34 operator *(Matrix34 a, Matrix34 b) { return new Matrix34(a.m * b.m); }
 		public Vector3 MultPoint(Vector3 p) { return m.MultPoint(p); }
+		public Vector3 MultPoint(double x, double y, double z) { return m.MultPoint(x, y, z); }
 		public Vector3 MultNormalNotNormalize(Vector3 v) { return m.MultNormalNotNormalize(v); }
 
 		public static Matrix34 Invert(Matrix34 a) { return new Matrix34(a.m.Inverse()); }

@@ -4,6 +4,15 @@ using System.Text.RegularExpressions;
 
 namespace Cad.CyMath
 {
+	/// <summary>The Util tests as extension methods of double.</summary>
+	public static class DoubleExtensions
+	{
+		public static bool NearZero(this double v) { return Util.NearZero(v); }
+		public static bool NearEqual(this double a, double b) { return Util.NearEqual(a, b); }
+		public static double RadiansToDegrees(this double a) { return Util.RadiansToDegrees(a); }
+		public static AngleType GetAngleType(this double angle) { return Util.GetAngleType(angle); }
+	}
+
 	/// <summary>How an angle runs in the plane.</summary>
 	public enum AngleType { Horizontal, Vertical, Oblique }
 
@@ -33,8 +42,9 @@ namespace Cad.CyMath
 		/// <summary>What ParseNumericString answers for text without a number.</summary>
 		public const double NoNumber = 4.711471147114711E+07;
 
-		public static bool NearZero(this double v) { return Math.Abs(v) < Epsilon; }
-		public static bool NearEqual(this double a, double b) { return Math.Abs(a - b) < Epsilon; }
+		public static bool NearZero(double v) { return Math.Abs(v) < Epsilon; }
+		public static bool NearEqual(double a, double b) { return Math.Abs(a - b) < Epsilon; }
+		public static bool NearZero(double v, double tolerance) { return Math.Abs(v) < tolerance; }
 		public static double Abs(double v) { return Math.Abs(v); }
 		public static int Abs(int v) { return Math.Abs(v); }
 		public static double Round(double v, int digits) { return Math.Round(v, digits); }
@@ -54,11 +64,11 @@ namespace Cad.CyMath
 		public static double ASin(double v) { return Math.Asin(Clamp(v, -1, 1)); }
 		public static double ACos(double v) { return Math.Acos(Clamp(v, -1, 1)); }
 		public static double Atan2(double y, double x) { return Math.Atan2(y, x); }
-		public static double RadiansToDegrees(this double a) { return a * 180.0 / Math.PI; }
+		public static double RadiansToDegrees(double a) { return a * 180.0 / Math.PI; }
 		public static double DegreesToRadians(double a) { return a * Math.PI / 180.0; }
 
 		/// <summary>Whether an angle (radians) runs horizontally, vertically or neither.</summary>
-		public static AngleType GetAngleType(this double angle)
+		public static AngleType GetAngleType(double angle)
 		{
 			double a = NormalizeAngle(angle) % Math.PI;
 			return Math.Abs(a) < 1e-6 || Math.Abs(a - Math.PI) < 1e-6 ? AngleType.Horizontal : Math.Abs(a - PIhalf) < 1e-6 ? AngleType.Vertical : AngleType.Oblique;

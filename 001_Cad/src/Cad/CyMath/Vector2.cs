@@ -29,7 +29,12 @@ namespace Cad.CyMath
 		public static Vector2 unitX => new Vector2(1, 0);
 		public static Vector2 unitY => new Vector2(0, 1);
 
-		public double Length => Math.Sqrt(x * x + y * y);
+		/// <summary>Length; setting it rescales the vector (a zero vector stays zero).</summary>
+		public double Length
+		{
+			get { return Math.Sqrt(x * x + y * y); }
+			set { double l = Normalize(); if (l > 0) { x *= value; y *= value; } }
+		}
 		public double LengthSquared => x * x + y * y;
 		/// <summary>Direction angle in radians, 0..2PI.</summary>
 		public double Angle => Util.NormalizeAngle(Math.Atan2(y, x));
@@ -56,10 +61,13 @@ namespace Cad.CyMath
 			return Util.NearZero(c) ? Util.VectorSide.OnLine : c > 0 ? Util.VectorSide.Left : Util.VectorSide.Right;
 		}
 
-		/// <summary>Rotates this point by angle (radians) about center and returns it.</summary>
+		/// <summary>Rotates this point by angle (radians) about the origin and returns it.</summary>
+		public Vector2 Rotate(double angle) { return Rotate(zeroVector, angle); }
+
+		/// <summary>Rotates this point clockwise by angle (radians) about center, as Matrix4 turns, and returns it.</summary>
 		public Vector2 Rotate(Vector2 center, double angle)
 		{
-			double c = Math.Cos(angle), s = Math.Sin(angle), dx = x - center.x, dy = y - center.y;
+			double c = Math.Cos(angle), s = -Math.Sin(angle), dx = x - center.x, dy = y - center.y;
 			x = center.x + dx * c - dy * s;
 			y = center.y + dx * s + dy * c;
 			return this;

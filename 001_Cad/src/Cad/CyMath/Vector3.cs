@@ -29,7 +29,12 @@ namespace Cad.CyMath
 		public static Vector3 negativeUnitY => new Vector3(0, -1, 0);
 		public static Vector3 negativeUnitZ => new Vector3(0, 0, -1);
 
-		public double Length => Math.Sqrt(x * x + y * y + z * z);
+		/// <summary>Length; setting it rescales the vector (a zero vector stays zero).</summary>
+		public double Length
+		{
+			get { return Math.Sqrt(x * x + y * y + z * z); }
+			set { double l = Normalize(); if (l > 0) { x *= value; y *= value; z *= value; } }
+		}
 		public double LengthSquared => x * x + y * y + z * z;
 
 		/// <summary>Makes this vector unit length (a zero vector stays zero); returns its former length.</summary>
@@ -61,21 +66,29 @@ namespace Cad.CyMath
 		}
 
 		/// <summary>Foot of the perpendicular from p onto the infinite line through a and b.</summary>
-		public static Vector3 PlumbPoint(Vector3 a, Vector3 b, Vector3 p)
+		public static Vector3 PlumbPoint(Vector3 p, Vector3 a, Vector3 b)
+		{
+			double t = 0;
+			return PlumbPoint(p, a, b, ref t);
+		}
+
+		/// <summary>Foot of the perpendicular from p onto the line through a and b; t gets its place (0 at a, 1 at b).</summary>
+		public static Vector3 PlumbPoint(Vector3 p, Vector3 a, Vector3 b, ref double t)
 		{
 			Vector3 d = b - a;
 			double l = d.LengthSquared;
-			return l == 0 ? new Vector3(a) : a + d * (DotProduct(p - a, d) / l);
+			t = l == 0 ? 0 : DotProduct(p - a, d) / l;
+			return a + d * t;
 		}
 
-		/// <summary>Intersection of the infinite line through a and b with a plane; null when parallel.</summary>
-		public static Vector3 IntersectionLinePlane(Vector3 a, Vector3 b, Plane plane)
+		/// <summary>Intersection of the infinite line through a and b with the plane through p0 with normal n; null when parallel.</summary>
+		public static Vector3 IntersectionLinePlane(Vector3 a, Vector3 b, Vector3 p0, Vector3 n)
 		{
-			return plane.Intersection(a, b);
+			return new Plane(n, p0).Intersection(a, b);
 		}
 
 		/// <summary>Whether p lies on the segment a-b.</summary>
-		public static bool OnLineSegment(Vector3 a, Vector3 b, Vector3 p)
+		public static bool OnLineSegment(Vector3 p, Vector3 a, Vector3 b)
 		{
 			Vector3 d = b - a;
 			if (CrossProduct(d, p - a).Length > 1e-6 * Math.Max(1, d.Length)) return false;
@@ -124,7 +137,7 @@ namespace Cad.CyMath
 		public Vector3 Transform(Matrix4 m) { CopyValuesFrom(m.MultPoint(this)); return this; }
 		public Vector3 Transformed(Matrix4 m) { return m.MultPoint(this); }
 
-		/// <summary>Rotates this point by angle (radians) about the axis through center.</summary>
+		/// <summary>Rotates this point by angle (radians) about the axis through center, clockwise as in Matrix4.</summary>
 		public Vector3 Rotate(Vector3 center, Vector3 axis, double angle)
 		{
 			CopyValuesFrom(new Matrix4().InitAxisRotated(axis, angle).MultPoint(this - center) + center);

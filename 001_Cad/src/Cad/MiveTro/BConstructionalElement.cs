@@ -3,8 +3,8 @@ using System.Collections.Generic;
 using System.Runtime.Serialization;
 
 using Cad.MiveTro.Collections;
-using Cad.MiveTro.Groups;
-using Cad.MiveTro.Hatchures;
+using Cad.CyCore.Groups;
+using Cad.CyCore.Hatchures;
 using Cad.CySolid;
 using Cad.CySolid.Collections;
 using Cad.CyUtil;
@@ -20,6 +20,8 @@ using Cad.CyGUI.Drawing;
 using Cad.CyVisu.Public;
 
 using Cad.MiveTro.V2D;
+using Cad.CyCore;
+using Cad.CyCore.V2D;
 
 namespace Cad.MiveTro
 {

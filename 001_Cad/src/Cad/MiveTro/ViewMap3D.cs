@@ -3,10 +3,10 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Windows.Forms;
 using Cad.MiveTro.Collections;
-using Cad.MiveTro.Graphics3D;
+using Cad.CyCore.Graphics3D;
 using Cad.MiveTro.Measurement;
-using Cad.MiveTro.Printing;
-using Cad.MiveTro.Resources;
+using Cad.CyCore.Printing;
+using Cad.CyCore.Resources;
 using Cad.MiveTro.Settings;
 using Cad.MiveTro.Tools;
 using Cad.CyGUI;
@@ -24,6 +24,12 @@ using Cad.CyVisu.Collections;
 using Cad.CyVisu.Geometry;
 using Cad.CyVisu.Public;
 using Cad.CyVisu.Materials;
+using Cad.CyCore;
+using Application = Cad.CyCore.Application;
+using ResourceHelper = Cad.CyCore.Resources.ResourceHelper;
+using Cad.CyCore.Collections;
+using Cad.CyCore.Measurement;
+using Cad.CyCore.Tools;
 
 namespace Cad.MiveTro
 {
@@ -1124,7 +1130,7 @@ namespace Cad.MiveTro
 			{
 				return;
 			}
-			Cad.MiveTro.Settings.WalkthroughSettings walkProps = bView3D.WalkthroughProps;
+			Cad.CyCore.Settings.WalkthroughSettings walkProps = bView3D.WalkthroughProps;
 			double angle = (double)elapsedTime / 1000.0 * walkProps.RotationSpeed;
 			if ((Control.ModifierKeys & Keys.Shift) == Keys.Shift)
 			{
@@ -1149,7 +1155,7 @@ namespace Cad.MiveTro
 			{
 				return;
 			}
-			Cad.MiveTro.Settings.WalkthroughSettings walkProps = bView3D.WalkthroughProps;
+			Cad.CyCore.Settings.WalkthroughSettings walkProps = bView3D.WalkthroughProps;
 			double angle = (double)elapsedTime / 1000.0 * walkProps.RotationSpeed;
 			if ((Control.ModifierKeys & Keys.Shift) == Keys.Shift)
 			{
@@ -1174,7 +1180,7 @@ namespace Cad.MiveTro
 			{
 				return;
 			}
-			Cad.MiveTro.Settings.WalkthroughSettings walkProps = bView3D.WalkthroughProps;
+			Cad.CyCore.Settings.WalkthroughSettings walkProps = bView3D.WalkthroughProps;
 			double angle = (double)elapsedTime / 1000.0 * walkProps.RotationSpeed;
 			if ((Control.ModifierKeys & Keys.Shift) == Keys.Shift)
 			{
@@ -1209,7 +1215,7 @@ namespace Cad.MiveTro
 			{
 				return;
 			}
-			Cad.MiveTro.Settings.WalkthroughSettings walkProps = bView3D.WalkthroughProps;
+			Cad.CyCore.Settings.WalkthroughSettings walkProps = bView3D.WalkthroughProps;
 			double angle = (double)elapsedTime / 1000.0 * walkProps.RotationSpeed;
 			if ((Control.ModifierKeys & Keys.Shift) == Keys.Shift)
 			{
@@ -1243,7 +1249,7 @@ namespace Cad.MiveTro
 			{
 				return;
 			}
-			Cad.MiveTro.Settings.WalkthroughSettings walkProps = bView3D.WalkthroughProps;
+			Cad.CyCore.Settings.WalkthroughSettings walkProps = bView3D.WalkthroughProps;
 			Vector3 step = this.camera.Direction.CrossProduct(this.camera.Up);
 			step.z = 0;
 			step.Normalize();
@@ -1269,7 +1275,7 @@ namespace Cad.MiveTro
 			{
 				return;
 			}
-			Cad.MiveTro.Settings.WalkthroughSettings walkProps = bView3D.WalkthroughProps;
+			Cad.CyCore.Settings.WalkthroughSettings walkProps = bView3D.WalkthroughProps;
 			Vector3 step = this.camera.Direction.CrossProduct(this.camera.Up);
 			step.z = 0;
 			step.Normalize();
@@ -1295,7 +1301,7 @@ namespace Cad.MiveTro
 			{
 				return;
 			}
-			Cad.MiveTro.Settings.WalkthroughSettings walkProps = bView3D.WalkthroughProps;
+			Cad.CyCore.Settings.WalkthroughSettings walkProps = bView3D.WalkthroughProps;
 			Vector3 step = new Vector3(this.camera.Up);
 			step.x = step.y = 0;
 			step.Normalize();
@@ -1321,7 +1327,7 @@ namespace Cad.MiveTro
 			{
 				return;
 			}
-			Cad.MiveTro.Settings.WalkthroughSettings walkProps = bView3D.WalkthroughProps;
+			Cad.CyCore.Settings.WalkthroughSettings walkProps = bView3D.WalkthroughProps;
 			Vector3 step = new Vector3(this.camera.Up);
 			step.x = step.y = 0;
 			step.Normalize();
@@ -1347,7 +1353,7 @@ namespace Cad.MiveTro
 			{
 				return;
 			}
-			Cad.MiveTro.Settings.WalkthroughSettings walkProps = bView3D.WalkthroughProps;
+			Cad.CyCore.Settings.WalkthroughSettings walkProps = bView3D.WalkthroughProps;
 			Vector3 step = new Vector3(this.camera.Direction);
 			step.z = 0;
 			step.Normalize();
@@ -1373,7 +1379,7 @@ namespace Cad.MiveTro
 			{
 				return;
 			}
-			Cad.MiveTro.Settings.WalkthroughSettings walkProps = bView3D.WalkthroughProps;
+			Cad.CyCore.Settings.WalkthroughSettings walkProps = bView3D.WalkthroughProps;
 			Vector3 step = new Vector3(this.camera.Direction);
 			step.z = 0;
 			step.Normalize();
@@ -1600,14 +1606,14 @@ namespace Cad.MiveTro
         {
             get
             {
-                return (this.ViewMan as ViewMan3D)?.ViewAdjustmentMode ?? ViewAdjustment.None;
+                return (this.ViewMan as ViewMan3D)?.ViewAdjustment ?? ViewAdjustment.None;
             }
             set
             {
                 ViewMan3D viewMan3D = this.ViewMan as ViewMan3D;
                 if (viewMan3D != null)
                 {
-                    viewMan3D.ViewAdjustmentMode = value;
+                    viewMan3D.ViewAdjustment = value;
                 }
             }
         }
@@ -2538,7 +2544,7 @@ namespace Cad.MiveTro
 			{
 				return;
 			}
-			Cad.MiveTro.Settings.WalkthroughSettings walkProps = bView3D.WalkthroughProps;
+			Cad.CyCore.Settings.WalkthroughSettings walkProps = bView3D.WalkthroughProps;
 			// A walkthrough that is already running is not started again, because this method
 			// loops until it ends.
 			if (walkProps == null || this.walkthrough)
@@ -2937,7 +2943,7 @@ namespace Cad.MiveTro
             Cad.CyVisu.Color4 currentViewDirection;
             double calculatedDistance;
             hookSelectionColor = new Cad.CyVisu.Color4(System.Drawing.Color.Blue);
-			hookSelectionColor = new Cad.CyVisu.Color4(Cad.MiveTro.Application.Settings.Selection.HookColor);
+			hookSelectionColor = new Cad.CyVisu.Color4(Cad.CyCore.Application.Settings.Selection.HookColor);
             
             // The template box is shared by all views and is built once; every hook is a clone of
             // it.
@@ -2952,7 +2958,7 @@ namespace Cad.MiveTro
 			Point vectorPositionPoint = this.WCtoDC(vectorPosition);
 			// The hook edge is twice the hook size in pixels, measured at the hook position so it
 			// looks the same size at any depth.
-			Point pointPlusHookSize = new Point(vectorPositionPoint.X + Cad.MiveTro.Application.Settings.Selection.HookSize * 2, vectorPositionPoint.Y);
+			Point pointPlusHookSize = new Point(vectorPositionPoint.X + Cad.CyCore.Application.Settings.Selection.HookSize * 2, vectorPositionPoint.Y);
 			Ray vectorPositionPointViewRay = this.GetViewRay(vectorPositionPoint);
 			Ray pointPlusHookSizeViewRay = this.GetViewRay(pointPlusHookSize);
 

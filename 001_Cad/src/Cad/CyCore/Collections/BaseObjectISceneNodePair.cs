@@ -3,7 +3,6 @@ using System.Collections;
 using System.Diagnostics.CodeAnalysis;
 
 using Cad;
-using Cad.Collections;
 using Cad.CyVisu;
 using Cad.CyVisu.Public;
 

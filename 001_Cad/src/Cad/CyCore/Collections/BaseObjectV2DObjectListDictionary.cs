@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using NineRays.Obfuscator;
+using Cad.MiveTro.Collections;
 
 namespace Cad.CyCore.Collections
 {

@@ -1,4 +1,5 @@
 using Cad.CyCore.V2D;
+using Cad.MiveTro.Collections;
 
 namespace Cad.CyCore.Collections
 {

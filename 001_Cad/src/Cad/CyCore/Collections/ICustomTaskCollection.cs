@@ -1,5 +1,4 @@
 using Cad.CyCore;
-using Cad.CyCore.Tasks.Custom;
 
 namespace Cad.CyCore.Collections
 {

@@ -1,5 +1,3 @@
-using Cad.CyCore.Tasks.Custom;
-
 namespace Cad.CyCore.Collections
 {
 	/// <summary>

@@ -1,4 +1,5 @@
 using Cad.CyCore.Measurement;
+using Cad.MiveTro.Measurement;
 
 namespace Cad.CyCore.Collections
 {

@@ -1,5 +1,6 @@
 using Cad.CyCore;
 using Cad.CyCore.PlugIn;
+using Cad.DalraVel;
 
 namespace Cad.CyCore.Collections
 {

@@ -1,4 +1,5 @@
 using Cad.CyCore.PlugIn;
+using Cad.DalraVel;
 
 namespace Cad.CyCore.Collections
 {

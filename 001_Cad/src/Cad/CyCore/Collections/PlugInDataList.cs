@@ -4,6 +4,7 @@ using System;
 using System.Collections;
 using Cad.CyCore.PlugIn;
 using JetBrains.Annotations;
+using Cad.DalraVel;
 
 [Serializable]
 public class PlugInDataList : IPlugInDataList

@@ -6,6 +6,7 @@ namespace Cad.CyCore.Controls
   using System;
   using System.Diagnostics.CodeAnalysis;
   using System.Windows.Forms;
+  using Application = Cad.CyCore.Application;
   using System.ComponentModel;
   using Cad.CyCore.Collections;
   using Cad.CyGUI.Controls;

@@ -7,6 +7,7 @@ namespace Cad.CyCore.Controls
   using System.Diagnostics.CodeAnalysis;
   using Cad.CyGUI.Controls;
   using Cad.CyVisu.Public;
+  using Cad.CyCore.Resources;
 
   #endregion
 

@@ -9,6 +9,7 @@ namespace Cad.CyCore.Controls
   using System.ComponentModel;
   using Cad.CyCore.Collections;
   using Cad.CyGUI;
+  using ResourceHelper = Cad.CyCore.Resources.ResourceHelper;
   using Cad.CyGUI.Controls;
   using Cad.CyUtil;
 

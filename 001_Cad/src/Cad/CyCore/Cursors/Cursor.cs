@@ -17,6 +17,8 @@ using Cad.CyVisu;
 using Cad.CyVisu.Public;
 using NineRays.Obfuscator;
 using Win32 = Cad.CyUtil.Win32;
+using Cad.CyCore.Resources;
+using Cad.MiveTro;
 
 namespace Cad.CyCore.Cursors
 {

@@ -1,7 +1,6 @@
 using System;
 using System.Drawing;
 
-using Cad.CyCore.Commands;
 using Cad.CyCore.Tools;
 using Cad.CyMath;
 using Cad.CyMath.Geo2D;

@@ -5,11 +5,8 @@ using Cad.CyMath;
 using Cad.CyGUI.Drawing;
 using Cad.CyMath.Geo2D;
 using Cad.CyMath.Geo3D;
-using Cad.CyCore.Files;
 using Cad.CyCore.Tools;
 using Cad.CyCore.Graphics2D;
-using Cad.CyCore.ColliDet;
-using Cad.VisuToMesh;
 using Cad.CyMath.Collections;
 
 namespace Cad.CyCore.Cursors

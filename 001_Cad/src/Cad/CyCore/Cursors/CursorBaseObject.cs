@@ -13,12 +13,11 @@ using Cad.CyCore.Tools;
 using Cad.CyCore.V2D;
 using Cad.CyCore.Collections;
 using Cad.CyCore.Graphics2D;
-using Cad.CyCore.SimpleShapes;
-using Cad.CyCore.ColliDet;
 using Cad.CyCore.Graphics3D;
 using Cad.CyCore.Groups;
 using Cad.CyVisu.Collections;
 using Cad.CyVisu.Public;
+using Cad.MiveTro;
 
 namespace Cad.CyCore.Cursors
 {

@@ -9,6 +9,7 @@ using Cad.CySolid;
 using Cad.CyUtil;
 using Cad.CyVisu;
 using Cad.CyVisu.Public;
+using Cad.MiveTro;
 
 namespace Cad.CyCore.Cursors
 {

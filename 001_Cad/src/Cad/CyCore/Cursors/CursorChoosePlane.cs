@@ -7,6 +7,7 @@ using Cad.CyMath.Geo2D;
 using Cad.CyUtil;
 using Cad.CyVisu;
 using Cad.CyVisu.Public;
+using Cad.MiveTro;
 
 namespace Cad.CyCore.Cursors
 {

@@ -9,6 +9,7 @@ using Cad.CyMath.Collections;
 using Cad.CyMath.Geo2D;
 using Cad.CyMath.Geo3D;
 using Cad.CyVisu.Public;
+using Cad.MiveTro;
 
 
 namespace Cad.CyCore.Cursors

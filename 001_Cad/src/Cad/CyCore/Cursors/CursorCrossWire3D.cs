@@ -2,6 +2,7 @@ using Cad.CyCore.Tools;
 using Cad.CyMath;
 using Cad.CyMath.Geo2D;
 using Cad.CyUtil;
+using Cad.MiveTro;
 
 
 namespace Cad.CyCore.Cursors {

@@ -43,7 +43,7 @@ namespace Cad.CyCore.Cursors
 
 			//create circle for view manager
 			this.Lines3DClear();
-			Tools.ToolEllipse toolEllipse = this.Tool as Tools.ToolEllipse;
+			MiveTro.Tools.ToolEllipse toolEllipse = this.Tool as MiveTro.Tools.ToolEllipse;
 			if ( toolEllipse != null && toolEllipse.Count > 0 )
 			{
 				Matrix4 transform = new Matrix4();
@@ -55,7 +55,7 @@ namespace Cad.CyCore.Cursors
 				switch ( toolEllipse.Type )
 				{
 					//two points: mid point and start point or diameter
-					case Tools.ToolEllipse.EllipseType.TwoPointsRadius:
+					case MiveTro.Tools.ToolEllipse.EllipseType.TwoPointsRadius:
 						//compute points globally fixed (see PL001659)
 						Vector2 _startPosViewMan = vm.WCtoViewManC( toolEllipse.Points[0] );
 						Vector2 _endPosViewMan = vm.WCtoViewManC( point );
@@ -70,7 +70,7 @@ namespace Cad.CyCore.Cursors
 						m_ellipse = new Ellipse3( toolEllipse.Points[0], min, max, transform.ZAxis ).Discretize();
 						Lines3DAddPoly( m_ellipse );
 						break;
-					case Tools.ToolEllipse.EllipseType.ThreePoints:
+					case MiveTro.Tools.ToolEllipse.EllipseType.ThreePoints:
 						//MidPoint and Radius already fixed (see PL001166)
 						if ( toolEllipse.Count > 1 )
 						{
@@ -101,7 +101,7 @@ namespace Cad.CyCore.Cursors
 							Lines3DAddLine( new Line3( toolEllipse.Points[0], point ) ); 
 						}
 						break;
-					case Tools.ToolEllipse.EllipseType.TwoPointsDiameter:
+					case MiveTro.Tools.ToolEllipse.EllipseType.TwoPointsDiameter:
 						//compute points globally fixed (see PL001161)
 						Vector2 p1Viewman = vm.WCtoViewManC( toolEllipse.Points[0] );
 						Vector2 p2Viewman = vm.WCtoViewManC( point );

@@ -2,6 +2,7 @@ using System.Drawing.Drawing2D;
 using System.Windows.Forms;
 using Cad.CyMath;
 using Cad.CyVisu.Public;
+using Cad.MiveTro;
 
 namespace Cad.CyCore.Cursors
 {

@@ -8,6 +8,7 @@ using Cad.CyUtil;
 using Cad.CyVisu;
 using Cad.CyVisu.Public;
 using Cad.CyCore.Tools;
+using Cad.MiveTro;
 
 namespace Cad.CyCore.Cursors
 {

@@ -11,6 +11,7 @@ namespace Cad.CyCore.Cursors
 {
 	using Cad.CyVisu;
 	using Cad.CyVisu.Public;
+	using Cad.MiveTro;
 
 	/// <summary>
 	/// Cursor that previews a polygon under construction, with optional size limits from an

@@ -4,6 +4,7 @@ using Cad.CyMath;
 using Cad.CyMath.Geo3D;
 using Cad.CyVisu;
 using Cad.CyVisu.Collections;
+using Cad.MiveTro;
 
 namespace Cad.CyCore.Cursors
 {

@@ -5,6 +5,7 @@ using Cad.CyMath;
 using Cad.CyCore.Tools;
 using Cad.CyMath.Geo3D;
 using Cad.CyVisu.Public;
+using Cad.MiveTro;
 
 namespace Cad.CyCore.Cursors
 {

@@ -9,6 +9,7 @@ using System.Windows.Forms;
 using Cad.CyMath.Geo2D;
 using Cad.CyMath.Collections;
 using Cad.CyUtil;
+using Cad.MiveTro;
 
 namespace Cad.CyCore.Cursors
 {

@@ -8,6 +8,7 @@ using Cad.CyMath.Geo2D;
 using Cad.CyMath.Geo3D;
 using Cad.CyMath.Util;
 using Cad.CyUtil;
+using Cad.MiveTro;
 
 namespace Cad.CyCore.Cursors
 {

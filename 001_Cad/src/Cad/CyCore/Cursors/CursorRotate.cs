@@ -7,6 +7,7 @@ using Cad.CyMath.Geo2D;
 using Cad.CyMath.Geo3D;
 using Cad.CyVisu.Public;
 using Cad.CyCore.Collections;
+using Cad.MiveTro;
 
 namespace Cad.CyCore.Cursors
 {

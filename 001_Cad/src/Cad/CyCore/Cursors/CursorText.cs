@@ -1,5 +1,4 @@
 using System.Drawing;
-using Cad.CyCore.Commands;
 using Cad.CyCore.Text;
 using Cad.CyCore.Tools;
 using Cad.CyMath;

@@ -4,6 +4,7 @@ using Cad.CyMath.Geo3D;
 using Cad.CyVisu.Collections;
 using System;
 using System.Drawing;
+using Cad.MiveTro;
 
 namespace Cad.CyCore.Cursors
 {

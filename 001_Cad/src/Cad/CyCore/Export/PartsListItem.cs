@@ -7,6 +7,7 @@ using Cad.CyUtil;
 using Cad.CyUtil.Attributes;
 using Cad.CyUtil.Collections;
 using Cad.CyUtil.Serialization;
+using Cad.CyCore.Resources;
 
 namespace Cad.CyCore.Export
 {

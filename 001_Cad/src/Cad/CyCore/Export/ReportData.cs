@@ -8,6 +8,7 @@ using Cad.CyGUI.Base;
 using Cad.CyUtil;
 using Cad.CyUtil.Configuration;
 using Cad.CyUtil.IO;
+using Cad.CyCore.Resources;
 
 namespace Cad.CyCore.Export
 {
@@ -315,7 +316,7 @@ namespace Cad.CyCore.Export
 			// Set default template file
 			string subFolder = string.Empty;
 			
-			System.Globalization.CultureInfo cultureInfo = Application.CurrentCulture;
+			System.Globalization.CultureInfo cultureInfo = System.Windows.Forms.Application.CurrentCulture;
 			
 			// de-DE uses the root template folder. Other cultures use a subfolder named after the
 			// English name up to " (". For example, "English (United States)" gives "English". The

@@ -2,6 +2,7 @@ using System.ComponentModel;
 using System.IO;
 
 using Cad.CyGUI;
+using ResourceHelper = Cad.CyCore.Resources.ResourceHelper;
 using Cad.CyGUI.Base;
 
 using Cad.CyCore;

@@ -13,6 +13,7 @@ using Cad.CyUtil;
 using combit.ListLabel21;
 using Cad.CyCore.Collections;
 using Cad.CyGUI;
+using ResourceHelper = Cad.CyCore.Resources.ResourceHelper;
 
 namespace Cad.CyCore.Export
 {

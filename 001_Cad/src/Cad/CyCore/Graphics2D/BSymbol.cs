@@ -26,7 +26,6 @@ using Cad.CyVisu.Files;
 
 using Cad.CyCore;
 using Cad.CyCore.V2D;
-using Cad.CyCore.V2D.Serialization;
 using Cad.CyCore.Hatchures;
 using Cad.CyCore.Collections;
 using Cad.CyCore.Serialization;
@@ -35,6 +34,7 @@ using Cad.CyCore.Text;
 using Cad.CyCore.UndoRedo;
 
 using Infragistics.Win.UltraWinToolbars;
+using Cad.CyCore.Resources;
 
 
 namespace Cad.CyCore.Graphics2D

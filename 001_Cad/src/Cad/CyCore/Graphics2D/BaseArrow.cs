@@ -9,6 +9,7 @@ using Cad.CyMath.Geo3D;
 using Cad.CyMath.Util;
 using Cad.CyUtil;
 using Cad.CyUtil.Attributes;
+using Cad.CyCore.Resources;
 
 namespace Cad.CyCore.Graphics2D;
 

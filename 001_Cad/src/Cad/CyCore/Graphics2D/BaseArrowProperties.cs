@@ -9,9 +9,9 @@ using Cad.CyUtil.Configuration;
 using Cad.CyMath;
 using Cad.CyMath.Geo2D;
 using Cad.CyGUI;
+using ResourceHelper = Cad.CyCore.Resources.ResourceHelper;
 using Cad.CyGUI.Base;
 using Cad.CyGUI.Drawing;
-using Cad.CyCore.PlugIns;
 using Cad.CyCore.Hatchures;
 using Cad.CyCore.V2D;
 

@@ -14,6 +14,7 @@ using Cad.CyMath.Geo2D;
 using Cad.CyMath.Geo3D;
 using Cad.CyUtil;
 using Cad.CyUtil.Attributes;
+using Cad.CyCore.Resources;
 
 namespace Cad.CyCore.Graphics2D {
 	/// <summary>

@@ -24,8 +24,8 @@ using Cad.CyGUI.PropertyGrid;
 using Cad.CyCore.Collections;
 using Cad.CyCore.Hatchures;
 using Cad.CyCore.Tools;
-using Cad.CyCore.Props.ListViews;
 using Cad.CyCore.V2D;
+using Cad.CyCore.Resources;
 
 
 namespace Cad.CyCore.Graphics2D

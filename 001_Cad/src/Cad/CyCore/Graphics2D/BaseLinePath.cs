@@ -9,6 +9,7 @@ using Cad.CyCore;
 using Cad.CyCore.Collections;
 using Cad.CyCore.UndoRedo;
 using Cad.CyGUI;
+using ResourceHelper = Cad.CyCore.Resources.ResourceHelper;
 using Cad.CyGUI.Base;
 using Cad.CyGUI.Drawing;
 using Cad.CyGUI.ToolStrips;
@@ -21,6 +22,7 @@ using Cad.CyMath.Util;
 using Cad.CyMath.Geo2D;
 using Cad.CyMath.Geo3D;
 using Cad.CyMath.Collections;
+using Cad.MiveTro.Graphics2D;
 
 namespace Cad.CyCore.Graphics2D
 {

@@ -1,6 +1,7 @@
 using System;
 using System.Runtime.Serialization;
 using Cad.CyGUI;
+using ResourceHelper = Cad.CyCore.Resources.ResourceHelper;
 using Cad.CyGUI.Base;
 using Cad.CyGUI.Drawing;
 using Cad.CyMath;

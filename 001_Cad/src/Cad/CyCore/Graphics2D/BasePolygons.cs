@@ -20,6 +20,8 @@ using Cad.CyMath.Geo2D;
 using Cad.CyMath.Geo3D;
 using Cad.CyMath.Collections;
 using Cad.CyCore.Collections;
+using Cad.CyCore.Resources;
+using Cad.MiveTro.Graphics2D;
 
 namespace Cad.CyCore.Graphics2D
 {

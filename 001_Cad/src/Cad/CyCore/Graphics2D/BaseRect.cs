@@ -17,6 +17,7 @@ using Cad.CyCore.Hatchures;
 using Cad.CyGUI.Base;
 using Infragistics.Win.ListViewLayouts;
 using Cad.CyMath.Interfaces;
+using Cad.CyCore.Resources;
 
 
 namespace Cad.CyCore.Graphics2D

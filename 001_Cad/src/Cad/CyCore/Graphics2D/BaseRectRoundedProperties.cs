@@ -4,6 +4,7 @@ using Cad.CyGUI.Base;
 using Cad.CyUtil;
 using Cad.CyUtil.Attributes;
 using Cad.CyUtil.Configuration;
+using Cad.CyCore.Resources;
 
 namespace Cad.CyCore.Graphics2D;
 

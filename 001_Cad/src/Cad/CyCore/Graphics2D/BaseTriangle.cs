@@ -1,12 +1,11 @@
 using Cad.CyCore.Collections;
 using Cad.CyCore.Hatchures;
-using Cad.CyCore.IO;
-using Cad.CyCore.PlugIns;
 using Cad.CyCore.Resources;
 using Cad.CyCore.Tools;
 using Cad.CyCore.UndoRedo;
 using Cad.CyCore.V2D;
 using Cad.CyGUI;
+using ResourceHelper = Cad.CyCore.Resources.ResourceHelper;
 using Cad.CyGUI.Base;
 using Cad.CyGUI.Drawing;
 using Cad.CyGUI.ViewMan;
@@ -26,6 +25,7 @@ using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Windows.Forms;
 using System.Runtime.Serialization;
+using Cad.MiveTro.Graphics2D;
 
 namespace Cad.CyCore.Graphics2D
 {

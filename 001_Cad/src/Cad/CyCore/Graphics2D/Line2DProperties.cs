@@ -13,7 +13,6 @@ using Cad.CyMath.Geo2D;
 using Cad.CyMath.Geo3D;
 using Cad.CyCore.V2D;
 using Cad.CyCore.Collections;
-using Cad.CyCore.Base;
 using Cad.CyCore.Settings;
 using Cad.CyUtil;
 using Cad.CyUtil.Attributes;
@@ -21,6 +20,7 @@ using Cad.CyUtil.Configuration;
 using Cad.CyUtil.Errors;
 using Cad.CyUtil.IO;
 using Cad.CyGUI.Base.UI.PropertyGridItems;
+using Cad.CyCore.Resources;
 
 namespace Cad.CyCore.Graphics2D
 {

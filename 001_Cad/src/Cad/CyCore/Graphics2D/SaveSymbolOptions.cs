@@ -393,7 +393,7 @@ namespace Cad.CyCore.Graphics2D
             // 
             this.txtFileName.BackColor = Color.White;
             this.txtFileName.BorderStyle = BorderStyle.FixedSingle;
-            this.txtFileName.Cursor = Cursors.Hand;
+            this.txtFileName.Cursor = System.Windows.Forms.Cursors.Hand;
             resources.ApplyResources( this.txtFileName, "txtFileName");
             this.txtFileName.Name = "txtFileName";
             this.txtFileName.ReadOnly = true;

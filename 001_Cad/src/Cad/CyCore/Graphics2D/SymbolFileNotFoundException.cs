@@ -6,6 +6,7 @@ using Cad.CyCore.Serialization;
 using Cad.CyUtil;
 using Cad.CyUtil.IO;
 using Cad.CyGUI.Forms;
+using Cad.CyCore.Resources;
 
 namespace Cad.CyCore.Graphics2D
 {

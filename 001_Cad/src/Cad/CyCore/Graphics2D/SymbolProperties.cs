@@ -10,6 +10,7 @@ using Cad.CyGUI.Drawing;
 using Cad.CyMath;
 using Cad.CyUtil;
 using Cad.CyUtil.Attributes;
+using Cad.CyCore.Resources;
 
 namespace Cad.CyCore.Graphics2D
 {

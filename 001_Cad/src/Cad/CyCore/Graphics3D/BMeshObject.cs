@@ -25,6 +25,9 @@ using Cad.CyCore.Serialization;
 using Cad.CyCore.Collections;
 using Cad.CyCore.V2D;
 using Cad.CyCore.Text;
+using Cad.CyCore.Resources;
+using Cad.MiveTro;
+using Cad.CyCore.BaseObjects;
 
 namespace Cad.CyCore.Graphics3D
 {

@@ -12,6 +12,8 @@ using Cad.CyCore.Settings;
 using System.Drawing;
 using System.Windows.Forms;
 using System.Drawing.Imaging;
+using Cad.CyCore.Resources;
+using Cad.MiveTro;
 
 namespace Cad.CyCore.Graphics3D {
   [Serializable]

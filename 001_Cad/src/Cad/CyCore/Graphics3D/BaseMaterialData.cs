@@ -6,6 +6,7 @@ using System.Runtime.Serialization;
 
 using Cad.CyGUI.Base;
 using Cad.CyGUI;
+using ResourceHelper = Cad.CyCore.Resources.ResourceHelper;
 using Cad.CyVisu.Public;
 using Cad.CyUtil;
 using Cad.CyUtil.IO;

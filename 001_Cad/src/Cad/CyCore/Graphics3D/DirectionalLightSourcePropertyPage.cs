@@ -4,7 +4,6 @@ using System.Windows.Forms;
 using Cad.CyUtil;
 using Cad.CyMath;
 using Cad.CyGUI.Base;
-using Cad.CyCore.Commands;
 using Cad.CyCore.Graphics3D;
 
 using Infragistics.Win.UltraWinEditors;

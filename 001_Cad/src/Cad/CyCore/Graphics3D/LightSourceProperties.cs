@@ -9,6 +9,7 @@ using Cad.CyVisu;
 using Cad.CyVisu.Collections;
 using Cad.CyVisu.Public;
 using Cad.Preview;
+using Cad.CyCore.Resources;
 
 namespace Cad.CyCore.Graphics3D;
 

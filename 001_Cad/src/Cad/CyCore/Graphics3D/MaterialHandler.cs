@@ -5,6 +5,7 @@ using Cad.CyGUI.Base;
 using Cad.CyUtil;
 using Cad.CyVisu;
 using Cad.CyVisu.Public;
+using Cad.CyCore.Resources;
 
 namespace Cad.CyCore.Graphics3D;
 

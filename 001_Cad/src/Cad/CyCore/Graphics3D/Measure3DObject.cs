@@ -9,6 +9,7 @@ using Cad.CyVisu.Collections;
 using Cad.CyVisu.Public;
 using Cad.CyVisu;
 using Cad.CyMath.Collections;
+using Cad.MiveTro;
 
 
 namespace Cad.CyCore.Graphics3D

@@ -26,6 +26,7 @@ using Cad.CySolid.SolidModeling3D;
 
 using Cad.CyMath.InverseKinematics;
 using Cad.Preview;
+using Cad.CyCore.Resources;
 
 namespace Cad.CyCore.Graphics3D
 {

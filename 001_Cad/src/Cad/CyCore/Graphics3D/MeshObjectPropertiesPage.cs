@@ -11,6 +11,7 @@ using Cad.CyUtil.IO;
 using Cad.CyVisu.Files;
 using Cad.CyVisu.Public;
 using Cad.Preview;
+using Cad.CyCore.Resources;
 
 namespace Cad.CyCore.Graphics3D
 {

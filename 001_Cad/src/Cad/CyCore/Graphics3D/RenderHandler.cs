@@ -6,14 +6,15 @@ using System.Drawing.Imaging;
 using System.IO;
 using System.Windows.Forms;
 
-using Cad.CyCore.Elements;
 using Cad.CyCore.Settings;
 using Cad.CyCore.Graphics3D;
 using Cad.CyGUI;
+using ResourceHelper = Cad.CyCore.Resources.ResourceHelper;
 using Cad.CyGUI.Base;
 using Cad.CyGUI.Elements;
 using Cad.CyUtil.Threading;
 using Cad.CyVisu.Public;
+using Cad.MiveTro;
 
 namespace Cad.CyCore.Graphics3D;
 

@@ -8,9 +8,11 @@ using Cad.CyUtil;
 using Cad.CyUtil.IO;
 using Cad.CyUtil.Threading;
 using Cad.CyGUI;
+using ResourceHelper = Cad.CyCore.Resources.ResourceHelper;
 using Cad.CyMath;
 using Cad.CyVisu;
 using Cad.CyVisu.Public;
+using Cad.MiveTro;
 
 namespace Cad.CyCore.Graphics3D
 {

@@ -1,6 +1,7 @@
 namespace Cad.CyCore.Graphics3D
 {
 	using Cad.CyGUI;
+	using ResourceHelper = Cad.CyCore.Resources.ResourceHelper;
 	using Cad.CyGUI.Base;
 	using Cad.CyUtil.Configuration;
 	using System.Runtime.Serialization;

@@ -11,6 +11,8 @@ using Cad.CyUtil;
 using Cad.CyUtil.Configuration;
 using Cad.CyUtil.Drawing.AviFile;
 using Cad.CyVisu.Public;
+using Cad.MiveTro;
+using Cad.CyCore.Resources;
 
 namespace Cad.CyCore.Graphics3D
 {

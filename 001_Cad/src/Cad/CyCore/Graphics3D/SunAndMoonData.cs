@@ -5,6 +5,8 @@ using Cad.CyMath;
 using Cad.CyGUI.Base;
 using Cad.CyUtil.Configuration;
 using Cad.CyVisu.Public;
+using Cad.MiveTro;
+using Cad.CyCore.Resources;
 
 namespace Cad.CyCore.Graphics3D
 {

@@ -1,5 +1,4 @@
 using System;
-using Cad.CyCore.XML;
 using Cad.CyCore.Collections;
 
 using Cad.CyGUI;

@@ -8,6 +8,7 @@ namespace Cad.CyCore.Graphics3D
 	using Cad.CyMath;
 	using Cad.CyCore.Tools;
 	using Cad.CyCore.Resources;
+	using Cad.MiveTro;
 
 	/// <summary>
 	/// Summary description for ToolRotate3DViewOptionControl.

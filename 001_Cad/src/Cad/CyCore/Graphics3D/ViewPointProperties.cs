@@ -8,6 +8,7 @@ using System.Windows.Forms;
 using Cad.CyCore.Collections;
 
 using Cad.CyGUI;
+using ResourceHelper = Cad.CyCore.Resources.ResourceHelper;
 using Cad.CyGUI.Base;
 using Cad.CyGUI.Documents;
 

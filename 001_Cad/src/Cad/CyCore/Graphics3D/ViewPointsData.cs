@@ -2,6 +2,7 @@ using Cad.CyCore.Collections;
 using Cad.CyCore.Settings;
 using Cad.CyGUI.Base;
 using Cad.CyUtil;
+using Cad.CyCore.Resources;
 
 namespace Cad.CyCore.Graphics3D;
 

@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using Cad.CyCore.Collections;
 using Cad.CyGUI.Base;
+using Cad.CyCore.Resources;
 
 namespace Cad.CyCore.Graphics3D;
 

@@ -10,6 +10,7 @@ using Infragistics.Win.Misc;
 using Cad.CyCore;
 using Cad.CyCore.Graphics3D;
 using Cad.CyGUI;
+using ResourceHelper = Cad.CyCore.Resources.ResourceHelper;
 using Cad.CyGUI.Controls;
 using Cad.CyGUI.Base;
 using Cad.CyVisu.Public;

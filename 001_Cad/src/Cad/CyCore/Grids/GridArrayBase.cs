@@ -7,19 +7,10 @@ using Cad.CyUtil;
 using Cad.CyUtil.Attributes;
 using Cad.CyUtil.Collections;
 using System.Runtime.Serialization;
+using Cad.MiveTro;
 
 namespace Cad.CyCore.Grids
 {
-    /// <summary>
-    /// Passed in at construction and stored with each array; no code here reads it to change
-    /// behaviour.
-    /// </summary>
-    public enum GridOrientation
-    {
-        RowMajor,
-        ColumnMajor
-    }
-
     /// <summary>
     ///   The GridColumnBase class is the base class for all column classes of grids.
     ///   A grid column consists of fields. The width of a column is the same for all its fields.

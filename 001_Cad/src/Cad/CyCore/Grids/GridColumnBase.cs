@@ -8,6 +8,7 @@ using Cad.CyUtil;
 using Cad.CyUtil.Attributes;
 using Cad.CyUtil.Collections;
 using System.Runtime.Serialization;
+using Cad.MiveTro;
 
 namespace Cad.CyCore.Grids
 {

@@ -7,6 +7,7 @@ using Cad.CyMath.Geo3D;
 using Cad.CyUtil;
 using Cad.CyUtil.Attributes;
 using Cad.CyCore.Collections;
+using Cad.MiveTro;
 
 
 namespace Cad.CyCore.Grids {

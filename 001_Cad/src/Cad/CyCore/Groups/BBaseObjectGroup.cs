@@ -6,7 +6,6 @@ using System.Runtime.Serialization;
 using System.Windows.Forms;
 
 using Cad.CyCore.Collections;
-using Cad.CyCore.Export2D;
 using Cad.CyCore.Graphics3D;
 using Cad.CyCore.Resources;
 using Cad.CyCore.Serialization;
@@ -28,6 +27,9 @@ using Cad.CyUtil.IO;
 using Cad.CyUtil.Serialization;
 
 using R = Cad.CyCore.Resources;
+using Cad.MiveTro;
+using Cad.CyCore.BaseObjects;
+using Cad.CyCore.Hatchures;
 
 namespace Cad.CyCore.Groups
 {

@@ -4,6 +4,7 @@ using Cad.CyCore.Serialization;
 using Cad.CyUtil;
 using Cad.CyUtil.IO;
 using System.Reflection;
+using Cad.CyCore.Resources;
 
 
 namespace Cad.CyCore.Groups

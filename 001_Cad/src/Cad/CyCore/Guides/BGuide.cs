@@ -13,6 +13,7 @@ using Cad.CyMath.Geo3D;
 using Cad.CyUtil;
 using Cad.CyUtil.Attributes;
 using Intersection2 = Cad.CyMath.Geo2D.Intersection2;
+using Cad.CyCore.Resources;
 
 namespace Cad.CyCore.Guides;
 
@@ -720,7 +721,7 @@ public class BGuide : BaseObject, IToggleOffsetProvider {
 
    #region Properties
 
-   [ AssignablePropertyAttribute( typeof( ResourceHelper ), nameof( ResourceHelper.strCommonProps ), AssignablePropertyType.Change ) ]
+   [ AssignablePropertyAttribute( typeof( ResourceHelper ), "strCommonProps", AssignablePropertyType.Change ) ]
    public GuideProperties Props => this.objectProps.GetTypedObject( typeof( GuideProperties ) ) as GuideProperties;
 
    /// <summary>

@@ -9,6 +9,7 @@ namespace Cad.CyCore.Guides {
     using Cad.CyVisu;
     using Cad.CyVisu.Public;
     using Cad.CyVisu.Collections;
+    using Cad.MiveTro;
 
 
     /// <summary>

@@ -1,4 +1,5 @@
 namespace Cad.CyCore.Guides {
+    using System;
     using Cad.CyCore.Cursors;
     using Cad.CyCore.Tools;
     using Cad.CyMath;
@@ -6,6 +7,8 @@ namespace Cad.CyCore.Guides {
     using Cad.CyUtil;
     using Cad.CyVisu;
     using Cad.CyVisu.Public;
+    using Cad.MiveTro.Guides;
+    using Cad.MiveTro;
 
     /// <summary>
     /// Cursor preview for guide entry; rebuilds its line set on every draw according to the tool's

@@ -1,6 +1,7 @@
 using System;
 using System.Windows.Forms;
 using Cad.CyGUI.Base;
+using Cad.MiveTro.Guides;
 
 namespace Cad.CyCore.Guides
 {

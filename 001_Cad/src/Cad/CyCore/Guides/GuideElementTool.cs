@@ -9,6 +9,7 @@ namespace Cad.CyCore.Guides
 {
   using Graphics = System.Drawing.Graphics;
   using MouseEventArgs = System.Windows.Forms.MouseEventArgs;
+  using Cad.MiveTro.Tools;
 
   /// <summary>
   /// Represents the tool to create all guide <i>elements</i> (lines, rectangles, circles, ellipses and arcs) using

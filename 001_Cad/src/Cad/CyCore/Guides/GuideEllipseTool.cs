@@ -10,6 +10,7 @@ namespace Cad.CyCore.Guides
 {
   using Graphics = System.Drawing.Graphics;
   using MouseEventArgs = System.Windows.Forms.MouseEventArgs;
+  using Cad.MiveTro.Tools;
 
   /// <summary>
   /// Represents the tool to create ellipse guides using mouse input.

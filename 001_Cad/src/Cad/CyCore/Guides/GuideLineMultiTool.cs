@@ -11,6 +11,8 @@ using Cad.CyMath;
 using Cad.CyMath.Geo2D;
 using Cad.CyMath.Geo3D;
 using Cad.CyUtil;
+using Cad.CyCore.Resources;
+using Cad.MiveTro;
 
 namespace Cad.CyCore.Guides
 {

@@ -15,6 +15,9 @@ using Application = Cad.CyCore.Application;
 namespace Cad.CyCore.Guides
 {
   using MouseEventArgs = System.Windows.Forms.MouseEventArgs;
+  using Cad.MiveTro.Guides;
+  using Cad.CyCore.Resources;
+  using Cad.MiveTro;
 
   /// <summary>
   /// Represents the tool to create guide lines using mouse input.

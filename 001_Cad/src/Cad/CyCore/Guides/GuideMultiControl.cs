@@ -6,6 +6,7 @@ using Cad.CyUtil;
 using Cad.CyMath;
 using Cad.CyMath.Geo3D;
 using Cad.CyGUI;
+using ResourceHelper = Cad.CyCore.Resources.ResourceHelper;
 using Cad.CyGUI.Base;
 using Cad.CyGUI.Drawing;
 using Cad.CyGUI.Controls;

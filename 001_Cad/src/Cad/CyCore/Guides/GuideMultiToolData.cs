@@ -4,6 +4,7 @@ using Cad.CyUtil;
 using Cad.CyUtil.Attributes;
 using Cad.CyUtil.Configuration;
 using Cad.CyGUI;
+using ResourceHelper = Cad.CyCore.Resources.ResourceHelper;
 using Cad.CyGUI.Base;
 using Cad.CyGUI.Controls;
 using Cad.CyGUI.Drawing;

@@ -5,6 +5,7 @@ using Cad.CyGUI.Drawing;
 using Cad.CyUtil;
 using Cad.CyUtil.Attributes;
 using Cad.CyUtil.Configuration;
+using Cad.CyCore.Resources;
 
 namespace Cad.CyCore.Guides
 {

@@ -1,10 +1,13 @@
 using System;
 using System.Text;
 
-using CyUtil;
+using Cad.CyUtil;
 using Cad.CyMath;
 using Cad.CyVisu;
 using Cad.CyCore.Tools;
+using Cad.CyCore.Resources;
+using Cad.MiveTro.Guides;
+using Cad.MiveTro.Tools;
 
 namespace Cad.CyCore.Guides
 {
@@ -24,7 +27,7 @@ namespace Cad.CyCore.Guides
 		/// Each line handler checks that there is a graphic view with a document before pushing a
 		/// tool, so a menu click without one does nothing.
 		/// </summary>
-		public static void OnGuideHow1Click(Cad.CyGUI.IView activeView, string parentKey)
+		public static void OnGuideHow1Click(Cad.CyCore.IView activeView, string parentKey)
 		{
 			if (activeView != null && activeView.IsGraphicView && activeView.Document != null) {
 				GuideLineExtensionType extType = GuideLineExtensionType.Infinite;
@@ -39,7 +42,7 @@ namespace Cad.CyCore.Guides
 			}
 		}
 		
-		public static void OnGuideHow2Click(Cad.CyGUI.IView activeView, string parentKey)
+		public static void OnGuideHow2Click(Cad.CyCore.IView activeView, string parentKey)
 		{				
 			if (activeView != null && activeView.IsGraphicView && activeView.Document != null) {
 				GuideLineExtensionType extType = GuideLineExtensionType.Infinite;
@@ -52,7 +55,7 @@ namespace Cad.CyCore.Guides
 			}
 		}
 		
-		public static void OnGuideHow3Click(Cad.CyGUI.IView activeView, string parentKey)
+		public static void OnGuideHow3Click(Cad.CyCore.IView activeView, string parentKey)
 		{				
 			if (activeView != null && activeView.IsGraphicView && activeView.Document != null) {
 				GuideLineExtensionType extType = GuideLineExtensionType.Infinite;
@@ -65,7 +68,7 @@ namespace Cad.CyCore.Guides
 			}
 		}
 		
-		public static void OnGuideHow4Click(Cad.CyGUI.IView activeView, string parentKey)
+		public static void OnGuideHow4Click(Cad.CyCore.IView activeView, string parentKey)
 		{
 			if (activeView != null && activeView.IsGraphicView && activeView.Document != null) {
 				GuideLineExtensionType extType = GuideLineExtensionType.Infinite;
@@ -78,7 +81,7 @@ namespace Cad.CyCore.Guides
 			}
 		}
 		
-		public static void OnGuideHow5Click(Cad.CyGUI.IView activeView, string parentKey)
+		public static void OnGuideHow5Click(Cad.CyCore.IView activeView, string parentKey)
 		{			
 			if (activeView != null && activeView.IsGraphicView && activeView.Document != null) {
 				GuideLineExtensionType extType = GuideLineExtensionType.Infinite;
@@ -91,7 +94,7 @@ namespace Cad.CyCore.Guides
 			}
 		}
 		
-		public static void OnGuideHow6Click(Cad.CyGUI.IView activeView, string parentKey)
+		public static void OnGuideHow6Click(Cad.CyCore.IView activeView, string parentKey)
 		{
 		if (activeView != null && activeView.IsGraphicView && activeView.Document != null) {
 				GuideLineExtensionType extType = GuideLineExtensionType.Infinite;
@@ -104,7 +107,7 @@ namespace Cad.CyCore.Guides
 			}
 		}
 		
-		public static void OnGuideHow7Click(Cad.CyGUI.IView activeView, string parentKey)
+		public static void OnGuideHow7Click(Cad.CyCore.IView activeView, string parentKey)
 		{
 		if (activeView != null && activeView.IsGraphicView && activeView.Document != null) {
 				GuideLineExtensionType extType = GuideLineExtensionType.Infinite;
@@ -117,7 +120,7 @@ namespace Cad.CyCore.Guides
 			}
 		}
 		
-		public static void OnGuideHow8Click(Cad.CyGUI.IView activeView, string parentKey)
+		public static void OnGuideHow8Click(Cad.CyCore.IView activeView, string parentKey)
 		{
 		if (activeView != null && activeView.IsGraphicView && activeView.Document != null) {
 				GuideLineExtensionType extType = GuideLineExtensionType.Infinite;
@@ -130,7 +133,7 @@ namespace Cad.CyCore.Guides
 			}
 		}
 		
-		public static void OnGuideHow9Click(Cad.CyGUI.IView activeView, string parentKey)
+		public static void OnGuideHow9Click(Cad.CyCore.IView activeView, string parentKey)
 		{
 			if (activeView != null && activeView.IsGraphicView && activeView.Document != null) {
 				
@@ -143,7 +146,7 @@ namespace Cad.CyCore.Guides
 		/// <summary>
 		/// The rectangle guide uses GuideElementTool with its default guide type.
 		/// </summary>
-		public static void OnGuideRectHow1Click(Cad.CyGUI.IView activeView, string parentKey)
+		public static void OnGuideRectHow1Click(Cad.CyCore.IView activeView, string parentKey)
 		{
 			if (activeView != null && activeView.IsGraphicView && activeView.Document != null) {
 				/// Create and execute a tool
@@ -162,7 +165,7 @@ namespace Cad.CyCore.Guides
 		/// <summary>
 		/// Circle guide from two points spanning the diameter.
 		/// </summary>
-		public static void OnGuideCircleHow1Click(Cad.CyGUI.IView activeView, string parentKey)
+		public static void OnGuideCircleHow1Click(Cad.CyCore.IView activeView, string parentKey)
 		{
 			if (activeView != null && activeView.IsGraphicView && activeView.Document != null) {
 
@@ -180,7 +183,7 @@ namespace Cad.CyCore.Guides
 		/// <summary>
 		/// Circle guide from a centre and a radius point.
 		/// </summary>
-		public static void OnGuideCircleHow2Click(Cad.CyGUI.IView activeView, string parentKey)
+		public static void OnGuideCircleHow2Click(Cad.CyCore.IView activeView, string parentKey)
 		{
 			if (activeView != null && activeView.IsGraphicView && activeView.Document != null) {
 
@@ -198,7 +201,7 @@ namespace Cad.CyCore.Guides
 		/// <summary>
 		/// Circle guide fitted to a rectangle given by two points.
 		/// </summary>
-		public static void OnGuideCircleHow3Click(Cad.CyGUI.IView activeView, string parentKey)
+		public static void OnGuideCircleHow3Click(Cad.CyCore.IView activeView, string parentKey)
 		{
 			if (activeView != null && activeView.IsGraphicView && activeView.Document != null) {
 				var type = ToolCircle.CircleType.TwoPointsRectangle;
@@ -217,7 +220,7 @@ namespace Cad.CyCore.Guides
 		/// <summary>
 		/// Circle guide through three points.
 		/// </summary>
-		public static void OnGuideCircleHow4Click(Cad.CyGUI.IView activeView, string parentKey)
+		public static void OnGuideCircleHow4Click(Cad.CyCore.IView activeView, string parentKey)
 		{
 			if (activeView != null && activeView.IsGraphicView && activeView.Document != null) {
 				var type = ToolCircle.CircleType.ThreePoints;
@@ -236,7 +239,7 @@ namespace Cad.CyCore.Guides
 		/// <summary>
 		/// Arc guide through three points; the trailing true is passed on to the element tool.
 		/// </summary>
-		public static void OnGuideCircleHow5Click(Cad.CyGUI.IView activeView, string parentKey)
+		public static void OnGuideCircleHow5Click(Cad.CyCore.IView activeView, string parentKey)
 		{
 			if (activeView != null && activeView.IsGraphicView && activeView.Document != null) {
 				/// Create and execute a tool
@@ -253,7 +256,7 @@ namespace Cad.CyCore.Guides
 		/// <summary>
 		/// Arc guide from three points with a radius, with the trailing flag set to true.
 		/// </summary>
-		public static void OnGuideCircleHow6Click(Cad.CyGUI.IView activeView, string parentKey)
+		public static void OnGuideCircleHow6Click(Cad.CyCore.IView activeView, string parentKey)
 		{
 			if (activeView != null && activeView.IsGraphicView && activeView.Document != null) {
 
@@ -271,7 +274,7 @@ namespace Cad.CyCore.Guides
 		/// <summary>
 		/// Ellipse guide from two points and a radius.
 		/// </summary>
-		public static void OnGuideEllipseHow1Click(Cad.CyGUI.IView activeView, string parentKey)
+		public static void OnGuideEllipseHow1Click(Cad.CyCore.IView activeView, string parentKey)
 		{
 			if (activeView != null && activeView.IsGraphicView && activeView.Document != null) {
 				/// Create and execute a tool
@@ -288,7 +291,7 @@ namespace Cad.CyCore.Guides
 		/// <summary>
 		/// Ellipse guide from two points spanning the diameter.
 		/// </summary>
-		public static void OnGuideEllipseHow2Click(Cad.CyGUI.IView activeView, string parentKey)
+		public static void OnGuideEllipseHow2Click(Cad.CyCore.IView activeView, string parentKey)
 		{
 			if (activeView != null && activeView.IsGraphicView && activeView.Document != null) {
 				/// Create and execute a tool
@@ -306,7 +309,7 @@ namespace Cad.CyCore.Guides
 		/// Despite the ellipse name, this pushes an arc tool, differing from the circle arc handler
 		/// only by the false flag.
 		/// </summary>
-		public static void OnGuideEllipseHow3Click(Cad.CyGUI.IView activeView, string parentKey)
+		public static void OnGuideEllipseHow3Click(Cad.CyCore.IView activeView, string parentKey)
 		{
 			if (activeView != null && activeView.IsGraphicView && activeView.Document != null) {
 
@@ -325,7 +328,7 @@ namespace Cad.CyCore.Guides
 		/// The 3D guide handlers push one GuideTool3D with a fixed enter mode; this one is along
 		/// the X axis.
 		/// </summary>
-		public static void OnGuideGuide3DHow1Click(Cad.CyGUI.IView activeView, string parentKey)
+		public static void OnGuideGuide3DHow1Click(Cad.CyCore.IView activeView, string parentKey)
 		{
 			if (activeView != null && activeView.IsGraphicView && activeView.Document != null) {
 
@@ -339,7 +342,7 @@ namespace Cad.CyCore.Guides
 		/// <summary>
 		/// 3D guide along the Y axis.
 		/// </summary>
-		public static void OnGuideGuide3DHow2Click(Cad.CyGUI.IView activeView, string parentKey)
+		public static void OnGuideGuide3DHow2Click(Cad.CyCore.IView activeView, string parentKey)
 		{
 			if (activeView != null && activeView.IsGraphicView && activeView.Document != null) {
 
@@ -353,7 +356,7 @@ namespace Cad.CyCore.Guides
 		/// <summary>
 		/// 3D guide along the Z axis.
 		/// </summary>
-		public static void OnGuideGuide3DHow3Click(Cad.CyGUI.IView activeView, string parentKey)
+		public static void OnGuideGuide3DHow3Click(Cad.CyCore.IView activeView, string parentKey)
 		{
 			if (activeView != null && activeView.IsGraphicView && activeView.Document != null) {
 
@@ -367,7 +370,7 @@ namespace Cad.CyCore.Guides
 		/// <summary>
 		/// 3D guide between two points.
 		/// </summary>
-		public static void OnGuideGuide3DHow4Click(Cad.CyGUI.IView activeView, string parentKey)
+		public static void OnGuideGuide3DHow4Click(Cad.CyCore.IView activeView, string parentKey)
 		{
 			if (activeView != null && activeView.IsGraphicView && activeView.Document != null) {
 
@@ -381,7 +384,7 @@ namespace Cad.CyCore.Guides
 		/// <summary>
 		/// Endless 3D guide through two points.
 		/// </summary>
-		public static void OnGuideGuide3DHow5Click(Cad.CyGUI.IView activeView, string parentKey)
+		public static void OnGuideGuide3DHow5Click(Cad.CyCore.IView activeView, string parentKey)
 		{
 			if (activeView != null && activeView.IsGraphicView && activeView.Document != null) {
 
@@ -395,7 +398,7 @@ namespace Cad.CyCore.Guides
 		/// <summary>
 		/// 3D guide taken automatically from an edge.
 		/// </summary>
-		public static void OnGuideGuide3DHow6Click(Cad.CyGUI.IView activeView, string parentKey)
+		public static void OnGuideGuide3DHow6Click(Cad.CyCore.IView activeView, string parentKey)
 		{
 			if (activeView != null && activeView.IsGraphicView && activeView.Document != null) {
 
@@ -410,7 +413,7 @@ namespace Cad.CyCore.Guides
 		/// The plane-based modes push the guide tool first and the plane chooser last, so the
 		/// chooser is on top and runs before the guide tool.
 		/// </summary>
-		public static void OnGuideGuide3DHow7Click(Cad.CyGUI.IView activeView, string parentKey)
+		public static void OnGuideGuide3DHow7Click(Cad.CyCore.IView activeView, string parentKey)
 		{
 			if (activeView != null && activeView.IsGraphicView && activeView.Document != null) {
 
@@ -425,7 +428,7 @@ namespace Cad.CyCore.Guides
 			}
 		}
 		
-		public static void OnGuideGuide3DHow8Click(Cad.CyGUI.IView activeView, string parentKey)
+		public static void OnGuideGuide3DHow8Click(Cad.CyCore.IView activeView, string parentKey)
 		{
 			if (activeView != null && activeView.IsGraphicView && activeView.Document != null) {
 
@@ -440,7 +443,7 @@ namespace Cad.CyCore.Guides
 			}
 		}
 		
-		public static void OnGuideGuide3DHow9Click(Cad.CyGUI.IView activeView, string parentKey)
+		public static void OnGuideGuide3DHow9Click(Cad.CyCore.IView activeView, string parentKey)
 		{
 			if (activeView != null && activeView.IsGraphicView && activeView.Document != null) {
 				/// Create and execute a tool
@@ -454,7 +457,7 @@ namespace Cad.CyCore.Guides
 			}
 		}
 		
-		public static void OnGuideGuide3DHow10Click(Cad.CyGUI.IView activeView, string parentKey)
+		public static void OnGuideGuide3DHow10Click(Cad.CyCore.IView activeView, string parentKey)
 		{
 			if (activeView != null && activeView.IsGraphicView && activeView.Document != null) {
 				/// Create and execute a tool
@@ -469,7 +472,7 @@ namespace Cad.CyCore.Guides
 			}
 		}
 		
-		public static void OnGuideGuide3DHow11Click(Cad.CyGUI.IView activeView, string parentKey)
+		public static void OnGuideGuide3DHow11Click(Cad.CyCore.IView activeView, string parentKey)
 		{
 			if (activeView != null && activeView.IsGraphicView && activeView.Document != null) {
 				/// Create and execute a tool
@@ -484,7 +487,7 @@ namespace Cad.CyCore.Guides
 			}
 		}
 		
-		public static void OnGuideGuide3DHow12Click(Cad.CyGUI.IView activeView, string parentKey)
+		public static void OnGuideGuide3DHow12Click(Cad.CyCore.IView activeView, string parentKey)
 		{
 			if (activeView != null && activeView.IsGraphicView && activeView.Document != null) {
 				/// Create and execute a tool
@@ -502,7 +505,7 @@ namespace Cad.CyCore.Guides
 		/// <summary>
 		/// A right-click opens the shared guide properties dialog; the view and key are not used.
 		/// </summary>
-		public static void OnGuidesRightClick(Cad.CyGUI.IView activeView, string subToolKey)
+		public static void OnGuidesRightClick(Cad.CyCore.IView activeView, string subToolKey)
 		{	
 			GuideProperties arg = Application.BaseProps.FindBaseProperties(typeof(BGuide), 
 				0) as GuideProperties;
@@ -517,7 +520,7 @@ namespace Cad.CyCore.Guides
 		/// <summary>
 		/// Same dialog as the main right-click, whatever how-tool or parent key is given.
 		/// </summary>
-		public static void OnGuidesHowRightClick(Cad.CyGUI.IView activeView, string howToolKey, string parentKey)
+		public static void OnGuidesHowRightClick(Cad.CyCore.IView activeView, string howToolKey, string parentKey)
 		{	
 			GuideProperties arg = Application.BaseProps.FindBaseProperties(typeof(BGuide), 
 				0) as GuideProperties;

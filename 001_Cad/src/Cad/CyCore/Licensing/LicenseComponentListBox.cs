@@ -7,10 +7,10 @@ using System.Drawing.Imaging;
 using System.Drawing.Drawing2D;
 using System.ComponentModel;
 using System.Security.Permissions;
-using Cad.CyCore.Properties;
 using Cad.CyUtil;
 using Cad.CyUtil.Win32;
 using Cad.CyUtil.Win32.Unmanaged;
+using Cad.CyCore.Resources;
 
 namespace Cad.CyCore.Licensing
 {

@@ -3,8 +3,9 @@ using System.Text;
 using System.Security.Permissions;
 using System.Drawing;
 using Cad.CyCore.PlugIn;
-using Cad.CyCore.Properties;
 using Cad.CyUtil;
+using Cad.CyCore.Resources;
+using Cad.DalraVel;
 
 namespace Cad.CyCore.Licensing
 {

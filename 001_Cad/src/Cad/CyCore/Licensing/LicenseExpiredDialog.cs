@@ -7,11 +7,11 @@ using System.Resources;
 using System.Security.Permissions;
 using System.Reflection;
 using Cad.CyCore.PlugIn;
-using Cad.CyCore.Properties;
 using Cad.CyGUI.Base;
 using Cad.CyUtil;
 using Cad.CyUtil.Win32;
 using Cad.CyUtil.Win32.Unmanaged;
+using Cad.MiveTro.PlugIn;
 
 namespace Cad.CyCore.Licensing
 {

@@ -3,7 +3,6 @@ using System.Windows.Forms;
 namespace Cad.CyCore.Licensing
 {
 	using Cad.CyGUI.Base;
-	using Cad.CyCore.Gui;
 	using Cad.CyUtil;
 
 	/// <summary>

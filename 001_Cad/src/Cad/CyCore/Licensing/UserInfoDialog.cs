@@ -8,8 +8,8 @@ using Infragistics.Win.Misc;
 namespace Cad.CyCore.Licensing
 {
 	using Cad.CyGUI.Base;
-	using Cad.CyCore.Gui;
 	using Cad.CyUtil;
+	using Cad.CyCore.Resources;
 
 	public partial class UserInfoDialog:CyDialog
 	{

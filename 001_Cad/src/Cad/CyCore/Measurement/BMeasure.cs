@@ -23,6 +23,9 @@ using Cad.CyMath.Geo3D;
 using Cad.CyCore.Collections;
 using Cad.CyUtil;
 using Cad.CyUtil.Attributes;
+using Cad.CyCore.Resources;
+using Cad.MiveTro;
+using Cad.MiveTro.Measurement;
 
 namespace Cad.CyCore.Measurement
 {

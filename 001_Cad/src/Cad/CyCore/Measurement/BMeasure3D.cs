@@ -8,6 +8,8 @@ using Cad.CyVisu;
 using Cad.CyVisu.Collections;
 using Cad.CyVisu.Public;
 using System.Runtime.Serialization;
+using Cad.MiveTro;
+using Cad.CyCore.Resources;
 
 namespace Cad.CyCore.Measurement
 {

@@ -7,7 +7,6 @@ using Cad.CyMath;
 using Cad.CyMath.Collections;
 using Cad.CyUtil;
 using Cad.CyCore.Text;
-using Cad.CyCore.Geo2D;
 using Cad.CyCore.Resources;
 using Cad.CyGUI.Base;
 using Cad.CyUtil.Configuration;
@@ -15,7 +14,7 @@ using Cad.CyUtil.Attributes;
 using Cad.CyUtil.TypeConverters;
 using Cad.CyMath.Geo2D;
 using Cad.CyUtil.Serialization;
-using Cad.CyCore.Database;
+using Cad.MiveTro.Measurement;
 
 namespace Cad.CyCore.Measurement {
 	/// <summary>

@@ -9,6 +9,8 @@ using Cad.CyGUI.Base;
 using Cad.CyMath;
 using Cad.CyMath.Geo3D;
 using Cad.CySolid;
+using Cad.CyCore.Resources;
+using Cad.MiveTro.Measurement;
 
 namespace Cad.CyCore.Measurement
 {

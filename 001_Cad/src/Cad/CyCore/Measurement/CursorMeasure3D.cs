@@ -1,10 +1,10 @@
 using System;
 using Cad.CyCore.Cursors;
-using Cad.CyCore.V3D;
 using Cad.CyMath;
 using Cad.CyVisu.Public;
 using Cad.CyUtil;
 using Cad.CyCore.Tools;
+using Cad.MiveTro;
 
 namespace Cad.CyCore.Measurement
 {

@@ -10,6 +10,8 @@ using Cad.CyMath;
 using Cad.CyUtil;
 using Cad.CyUtil.Attributes;
 using Cad.CyUtil.Configuration;
+using Cad.CyCore.Resources;
+using Cad.MiveTro.Measurement;
 
 #pragma warning disable 419
 #pragma warning disable 1574

@@ -3,6 +3,8 @@ using System.Collections.Generic;
 using System.Windows.Forms;
 
 using Cad.CyGUI;
+using ResourceHelper = Cad.CyCore.Resources.ResourceHelper;
+using Cad.MiveTro.Measurement;
 
 namespace Cad.CyCore.Measurement
 {

@@ -11,6 +11,8 @@ namespace Cad.CyCore.Measurement
 	using Cad.CyCore.Tools;
 	using Cad.CyCore.Collections;
 	using Cad.CyCore.UndoRedo;
+	using Cad.CyCore.Resources;
+	using Cad.MiveTro.Measurement;
 
 	public class MeasureTool: ToolNPoints
 	{

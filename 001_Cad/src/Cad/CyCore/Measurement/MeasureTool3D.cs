@@ -4,10 +4,9 @@ using System.Windows.Forms;
 
 namespace Cad.CyCore.Measurement
 {
-	using Core.Properties;
 	using CyMath;
 	using Tools;
-	using Win32.Native;
+	using Cad.MiveTro;
 
 	/// <summary>
 	/// Distance measurement.

@@ -1,5 +1,6 @@
 using System;
 using System.Text;
+using Cad.CyCore.Resources;
 
 namespace Cad.CyCore.Measurement
 {

@@ -1,12 +1,11 @@
-using Cad.CyCore.Geo2D;
 using Cad.CyMath;
 using Cad.CyCore.Collections;
 using Cad.CyCore.Cursors;
-using Cad.CyCore.Database;
 using Cad.CyCore.Measurement;
 using Cad.CyCore.Tools;
 using Cad.CyUtil;
 using Cad.CyCore;
+using Cad.CyCore.Resources;
 
 namespace Cad.CyCore.Measurement {
 	/// <summary>

@@ -7,6 +7,7 @@ using Cad.CyCore.Cursors;
 using Cad.CyCore.Tools;
 using Cad.CyUtil.Configuration;
 using Cad.CyGUI.Base;
+using Cad.CyCore.Resources;
 
 namespace Cad.CyCore.Measuring
 {

@@ -3,6 +3,7 @@ using Cad.CyCore.Cursors;
 using Cad.CyCore.Tools;
 using Cad.CyMath;
 using Cad.CyMath.Geo3D;
+using Cad.CyCore.Resources;
 
 namespace Cad.CyCore.Measuring
 {

@@ -4,6 +4,7 @@ using Cad.CyCore.Text;
 using Cad.CyMath;
 using Cad.CyMath.Geo3D;
 using Cad.CyUtil;
+using Cad.CyCore.Resources;
 
 namespace Cad.CyCore.Measuring
 {

@@ -8,7 +8,6 @@ using Cad.CyCore.Collections;
 using Cad.CyCore.Cursors;
 using Cad.CyCore.Graphics2D;
 using Cad.CyCore.Hatchures;
-using Cad.CyCore.Operations;
 using Cad.CyCore.Tools;
 using Cad.CyUtil;
 using Cad.CyUtil.Attributes;
@@ -21,6 +20,7 @@ using Cad.CyGUI.Base;
 using Cad.CyGUI.CoolBar;
 using Cad.CyGUI.Drawing;
 using Cad.CyGUI.Printing;
+using Cad.CyCore.Resources;
 
 namespace Cad.CyCore.Measuring
 {

@@ -1,5 +1,5 @@
 using System;
-using Cad.CyCore.Base;
+using Cad.MiveTro.PlugIn;
 
 namespace Cad.CyCore.PlugIn
 {

@@ -1,3 +1,4 @@
+using Cad.MiveTro.PlugIn;
 namespace Cad.CyCore.PlugIn
 {
 	/// <summary>

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
-using Cad.CyCore.Base;
 using Windows = System.Windows.Forms;
+using Cad.MiveTro.PlugIn;
 
 
 namespace Cad.CyCore.PlugIn

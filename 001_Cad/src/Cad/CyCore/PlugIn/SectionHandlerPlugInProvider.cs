@@ -5,6 +5,7 @@ using System.Linq;
 
 using Cad.CyCore;
 using Cad.CyCore.Collections;
+using PlugInDataList = Cad.CyCore.Collections.PlugInDataList;
 using Cad.DalraVel;
 
 namespace Cad.CyCore.PlugIn

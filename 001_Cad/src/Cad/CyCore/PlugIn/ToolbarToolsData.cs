@@ -1,4 +1,3 @@
-using Cad.CyCore.Base;
 using Cad.DalraVel;
 using Windows = System.Windows.Forms;
 

@@ -3,6 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Xml.Serialization;
 using NineRays.Obfuscator;
+using Cad.MiveTro.PlugIn;
 
 namespace Cad.CyCore.PlugIn
 {

@@ -2,8 +2,6 @@ using System;
 using System.ComponentModel;
 using System.Diagnostics; // Debug
 using Cad.CyCore;
-using Cad.CyCore.Base;
-using Cad.CyCore.RTree;
 using Cad.CyGUI.Base;
 using Cad.CyUtil;
 
@@ -12,7 +10,7 @@ using Cad.CyMath.Geo2D;
 
 using Windows = System.Windows.Forms;
 
-using Cad.CyCore.Locale;
+using Cad.CyCore.Resources;
 
 namespace Cad.CyCore.Printing
 {

@@ -7,6 +7,7 @@ namespace Cad.CyCore.Printing
     using System;
     using System.Collections.Generic;
     using System.Drawing.Printing;
+    using Cad.CyCore.Resources;
 
     /// <summary>
     /// Page setup for printing: paper size, orientation and margins. Margins are stored in metres

@@ -9,7 +9,6 @@ using Cad.CyMath;
 using Cad.CyMath.Geo2D;
 using Cad.CyUtil;
 
-using Cad.CyCore.Locale;
 using Cad.CyCore.Settings;
 
 namespace Cad.CyCore.Printing

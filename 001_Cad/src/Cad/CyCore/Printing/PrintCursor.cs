@@ -3,6 +3,7 @@ using System.Drawing;
 using Cad.CyCore.Tools;
 using Cad.CyMath;
 using Cad.CyUtil;
+using Cad.MiveTro;
 
 namespace Cad.CyCore.Printing
 {

@@ -1,9 +1,6 @@
 using System;
 using System.Diagnostics; // Debug
 using Cad.CyCore;
-using Cad.CyCore.Base;
-using Cad.CyCore.Locale;
-using Cad.CyCore.PlugIns;
 using Cad.CyCore.Settings;
 using Cad.CyCore.Tools;
 using Cad.CyGUI.Base;

@@ -1,13 +1,12 @@
 using System;
 using Cad.CyCore;
-using Cad.CyCore.PlugIns;
 using Cad.CyCore.Tools;
-using Cad.CyCore.Snaps;
 
 using Windows = System.Windows.Forms;
 
 using Cad.CyMath;
 using Cad.CyMath.Geo2D;
+using Cad.CyCore.Resources;
 
 namespace Cad.CyCore.Printing
 {

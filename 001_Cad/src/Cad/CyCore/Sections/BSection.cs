@@ -6,7 +6,6 @@ using System.Security.Permissions;
 using System.Text;
 using System.Windows.Forms;
 
-using Cad.CyCore.Base;
 using Cad.CyCore.Collections;
 using Cad.CyCore.Text;
 using Cad.CyCore.V2D;

@@ -1,7 +1,6 @@
 using System;
 using System.Diagnostics.CodeAnalysis;
 using System.Runtime.Serialization;
-using Cad.CyCore.Base;
 using Cad.CyCore.Collections;
 using Cad.CyMath;
 using Cad.CyMath.Geo3D;

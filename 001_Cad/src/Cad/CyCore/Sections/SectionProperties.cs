@@ -13,7 +13,7 @@ using Cad.CyGUI.Common;
 using Cad.CyGUI.Drawing;
 using Cad.CyGUI.Base;
 using Cad.CyCore.Graphics3D;
-using Cad.CyCore.Utilities;
+using Cad.CyCore.Resources;
 
 namespace Cad.CyCore.Sections
 {

@@ -11,6 +11,7 @@ using Cad.CyCore.Graphics3D;
 using Cad.CyGUI.Drawing;
 using Cad.CyCore.Text;
 using LL = combit.ListLabel21;
+using Cad.CyCore.Resources;
 
 namespace Cad.CyCore.Sections
 {

@@ -9,7 +9,7 @@ using Cad.CyGUI.Common;
 using Cad.CyGUI.Drawing;
 using Cad.CyCore.Text;
 using Cad.CyCore.Tools;
-using CP = Cad.CyCore.Properties.Resources;
+using Cad.CyCore.Resources;
 
 namespace Cad.CyCore.Sections
 {

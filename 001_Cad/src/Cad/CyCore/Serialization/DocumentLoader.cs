@@ -8,6 +8,7 @@ using System.Text;
 using System.Windows.Forms;
 using Cad.CyCore.Collections;
 using Cad.CyGUI;
+using ResourceHelper = Cad.CyCore.Resources.ResourceHelper;
 using Cad.CyMath;
 using Cad.CyMath.Geo2D;
 using Cad.CyMath.Geo3D;
@@ -22,10 +23,10 @@ using Cad.CyUtil.Serialization;
 using Cad.CyVisu;
 using Cad.CyVisu.Files;
 using Cad.CyVisu.Public;
-using Cad.CyCore.Dialogs;
 using Cad.CyCore.Graphics2D;
-using Cad.CyCore.MissingFile;
 using Cad.CyCore.Text;
+using Cad.MiveTro;
+using Cad.MiveTro.Graphics2D;
 
 namespace Cad.CyCore.Serialization
 {

@@ -4,6 +4,7 @@ using System.IO;
 using Cad.CyCore.V2D;
 
 using Cad.CyGUI;
+using ResourceHelper = Cad.CyCore.Resources.ResourceHelper;
 
 using Cad.CyUtil;
 using Cad.CyUtil.Globalization;
@@ -11,12 +12,10 @@ using Cad.CyUtil.IO;
 
 using Cad.CyVisu.Collections;
 using Cad.CyVisu.Public;
+using Cad.MiveTro;
 
 namespace Cad.CyCore.Serialization
 {
-public interface IDocumentWriter : ICadWriter
-{
-}
 public class DocumentWriter : Writer, IDocumentWriter
 {
 private bool cancelRequested;
@@ -462,7 +461,7 @@ throw new BaseArgumentNullException("foil");
 FileChunk resx = null;
 try
 {
-var embedded = foil as CyCore.V2D.IEmbedded;
+var embedded = foil as BFoilUnknown;
 if(embedded != null && embedded.FoilChunk != null)
 return embedded.FoilChunk.Clone() as FileChunk;
 resx = new FileChunk(CadChunkIDs.CYG_CHUNK_ID_BFOIL);

@@ -1,6 +1,4 @@
 using Cad.CyMath;
-using Cad.CyCore.Baplie;
-using Cad.CyCore.Baplie.Edifact;
 
 namespace Cad.CyCore.Serialization
 {

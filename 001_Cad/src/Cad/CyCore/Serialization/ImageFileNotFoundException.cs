@@ -6,6 +6,7 @@ using System.Text;
 using Cad.CyCore;
 using Cad.CyUtil;
 using Cad.CyUtil.IO;
+using Cad.CyCore.Resources;
 
 namespace Cad.CyCore.Serialization
 {

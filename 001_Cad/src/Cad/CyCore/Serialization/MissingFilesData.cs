@@ -5,6 +5,7 @@ using Cad.CyCore;
 using Cad.CyUtil;
 using Cad.CyUtil.IO;
 using Cad.CyGUI;
+using ResourceHelper = Cad.CyCore.Resources.ResourceHelper;
 using Cad.CyGUI.Base;
 using Cad.CyCore.Serialization;
 

@@ -19,6 +19,7 @@ using Cad.CyVisu;
 using Cad.CyVisu.Collections;
 using Cad.CyVisu.Files;
 using Cad.CyVisu.Public;
+using Cad.MiveTro;
 
 namespace Cad.CyCore.Serialization
 {

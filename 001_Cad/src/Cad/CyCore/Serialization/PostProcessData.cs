@@ -8,6 +8,7 @@ using Cad.CyUtil.Globalization;
 using Cad.CyUtil.Serialization;
 
 using Cad.CyVisu.Public;
+using Cad.CyCore.Resources;
 
 namespace Cad.CyCore.Serialization
 {

@@ -79,7 +79,7 @@ namespace Cad.CyCore.Serialization
         private void InitializeListBox()
         {
             this.SuspendLayout();
-            this.Cursor = Cursors.Hand;
+            this.Cursor = System.Windows.Forms.Cursors.Hand;
             DrawMode = DrawMode.OwnerDrawFixed;
             this.ResumeLayout(false);
         }

@@ -8,6 +8,8 @@ using Cad.CyUtil;
 using Cad.CyUtil.Drawing;
 using Cad.CyUtil.IO;
 using Cad.CyUtil.Serialization;
+using Cad.CyCore.BaseObjects;
+using Cad.CyCore.Resources;
 
 namespace Cad.CyCore.Serialization
 {

@@ -5,6 +5,8 @@ using Cad.CyUtil;
 using Cad.CyUtil.IO;
 using Cad.CyUtil.Drawing;
 using Cad.CyUtil.Serialization;
+using Cad.CyCore.BaseObjects;
+using Cad.CyCore.Resources;
 
 namespace Cad.CyCore.Serialization
 {

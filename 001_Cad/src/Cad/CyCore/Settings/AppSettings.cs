@@ -3,6 +3,8 @@ using System.Collections;
 using Cad.CyGUI.Base;
 using Cad.CyUtil;
 using Cad.CyUtil.Update;
+using Cad.MiveTro.Settings;
+using Cad.CyCore.Resources;
 
 namespace Cad.CyCore.Settings {
     /// <summary>

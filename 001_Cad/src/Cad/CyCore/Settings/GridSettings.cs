@@ -1,6 +1,7 @@
 using Cad.CyMath;
 using Cad.CyGUI.Base;
 using Cad.CyUtil.Configuration;
+using Cad.CyCore.Resources;
 
 namespace Cad.CyCore.Settings {
     public class GridSettings : CyDialogData,

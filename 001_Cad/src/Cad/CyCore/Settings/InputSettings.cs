@@ -3,6 +3,7 @@ using Cad.CyGUI.Base;
 using Cad.CyUtil;
 using Cad.CyUtil.Configuration;
 using Cad.CyCore.Serialization;
+using Cad.CyCore.Resources;
 
 namespace Cad.CyCore.Settings
 {

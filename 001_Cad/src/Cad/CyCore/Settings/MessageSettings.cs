@@ -5,6 +5,7 @@ using Cad.CyUtil.Configuration;
 using Cad.CyUtil.Collections;
 using Cad.CyGUI.Base;
 using Cad.CyCore.Serialization;
+using Cad.CyCore.Resources;
 
 namespace Cad.CyCore.Settings
 {

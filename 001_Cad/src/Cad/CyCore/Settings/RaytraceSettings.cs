@@ -6,6 +6,7 @@ using Cad.CyGUI.Base;
 using Cad.CyUtil.Configuration;
 using Cad.CyUtil.Serialization;
 using Cad.CyVisu.Public;
+using Cad.CyCore.Resources;
 
 namespace Cad.CyCore.Settings {
     [Serializable]

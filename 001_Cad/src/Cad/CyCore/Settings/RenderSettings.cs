@@ -18,6 +18,7 @@ namespace Cad.CyCore.Settings {
 	using Cad.CyCore.Graphics3D;
 	using Infragistics.Win.Misc;
 	using Infragistics.Win.UltraWinEditors;
+	using Cad.CyCore.Resources;
 
 	[Serializable()]
 	public class RenderSettings : BaseProperties , ICyDialogPageProvider , ICyDialogDefaultsProvider , ICyDialogPageCustomizer

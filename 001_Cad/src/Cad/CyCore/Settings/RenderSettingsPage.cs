@@ -9,6 +9,7 @@ using Cad.CyUtil.IO;
 using Cad.CyUtil.Memory;
 using Cad.CyUtil.Serialization;
 using Cad.CyGUI;
+using ResourceHelper = Cad.CyCore.Resources.ResourceHelper;
 using Cad.CyGUI.Base;
 using Cad.CyCore.Collections;
 using Cad.CyUtil.Configuration;
@@ -16,7 +17,6 @@ using Cad.CyCore.Graphics3D;
 using Infragistics.Win.Misc;
 using Cad.CyGUI.Controls;
 using Cad.CyCore;
-using Cad.CyCore.Objects;
 
 namespace Cad.CyCore.Settings
 {

@@ -7,6 +7,7 @@ using Cad.CyUtil;
 using Cad.CyUtil.IO;
 using Cad.CyGUI.Base;
 using Cad.CyGUI.Forms;
+using Cad.CyCore.Resources;
 
 namespace Cad.CyCore.Settings
 {

@@ -1,7 +1,6 @@
 using System;
 using System.Drawing;
 using Cad.CyCore.Collections;
-using Cad.CyCore.Select;
 using Cad.CyUtil;
 using Cad.CyUtil.Configuration;
 using Cad.CyUtil.Serialization;
@@ -11,6 +10,7 @@ using Cad.CyGUI.Controls;
 using Cad.CyGUI.Enum;
 using Cad.CyGUI.Layouts;
 using Infragistics.Win.Misc;
+using Cad.CyCore.Resources;
 
 namespace Cad.CyCore.Settings
 {

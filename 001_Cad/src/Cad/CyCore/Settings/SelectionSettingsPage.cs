@@ -15,6 +15,7 @@ using Cad.CyGUI.Controls.ColorSelection;
 
 
 using Infragistics.Win.UltraWinEditors;
+using Cad.CyCore.Resources;
 
 
 namespace Cad.CyCore.Settings

@@ -8,8 +8,9 @@ using Cad.CyGUI.Controls;
 using Cad.CyUtil.Configuration;
 using Cad.CyGUI.Controls.ColorSelection;
 using Cad.DalraVel.Attributes;
-using Cad.Base;
 using Cad.Preview;
+using Cad.MiveTro;
+using Cad.CyCore.Resources;
 
 
 

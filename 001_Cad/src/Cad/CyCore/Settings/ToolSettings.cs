@@ -5,6 +5,7 @@ using Cad.CyUtil;
 using Cad.CyUtil.Configuration;
 using Cad.CyUtil.Collections;
 using Cad.CyUtil.Serialization;
+using Cad.CyCore.Resources;
 
 namespace Cad.CyCore.Settings
 {

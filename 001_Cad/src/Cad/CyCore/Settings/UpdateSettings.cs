@@ -4,6 +4,7 @@ using Cad.CyUtil;
 using Cad.CyUtil.Configuration;
 using Cad.CyUtil.Update;
 using Cad.CyCore.Serialization;
+using Cad.CyCore.Resources;
 
 namespace Cad.CyCore.Settings
 {

@@ -8,6 +8,7 @@ using Cad.Preview;
 using Cad.CyCore.Controls;
 
 using Cad.CyGUI;
+using ResourceHelper = Cad.CyCore.Resources.ResourceHelper;
 using Cad.CyGUI.Base;
 
 using Cad.CyUtil;
@@ -15,6 +16,7 @@ using Cad.CyUtil.Configuration;
 using Cad.CyUtil.IO;
 
 using Cad.CyVisu.Public;
+using Cad.MiveTro;
 
 namespace Cad.CyCore.Settings
 {

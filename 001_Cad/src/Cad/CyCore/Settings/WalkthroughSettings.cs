@@ -7,6 +7,7 @@ using Cad.CyUtil.Configuration;
 using Cad.CyUtil.Serialization;
 
 using Cad.CyGUI.Base;
+using Cad.CyCore.Resources;
 
 namespace Cad.CyCore.Settings
 {

@@ -1,13 +1,13 @@
 using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
-using Cad.CyCore.Base;
 using Cad.CyGUI.Base;
 using Cad.CyCore.Controls;
 using Cad.CyCore.Collections;
 using Cad.CyCore;
 using Cad.CyUtil;
 using Cad.CyGUI;
+using ResourceHelper = Cad.CyCore.Resources.ResourceHelper;
 using Cad.CyUtil.Serialization;
 using Cad.CyUtil.Configuration;
 

@@ -6,6 +6,7 @@ using Cad.CyGUI.Base;
 using Cad.CyMath;
 using Cad.CyUtil;
 using Cad.CyUtil.Attributes;
+using Cad.CyCore.Resources;
 
 namespace Cad.CyCore.Text
 {

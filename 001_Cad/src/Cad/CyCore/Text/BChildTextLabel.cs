@@ -1,7 +1,6 @@
 using System;
 using System.ComponentModel;
 using System.Runtime.Serialization;
-using Cad.CyCore.Serializing;
 using Cad.CyCore.Resources;
 using Cad.CyGUI.Dialog;
 using Cad.CyGUI.Drawing;
@@ -15,6 +14,7 @@ using Cad.CyUtil.Time;
 using Cad.CyVisu.Panes;
 using Cad.CyCore.V2D;
 using Cad.CyGUI;
+using ResourceHelper = Cad.CyCore.Resources.ResourceHelper;
 using Cad.CyGUI.Typeface;
 using Cad.CyGUI.Base;
 using Cad.CyCore.Hatchures;

@@ -9,6 +9,7 @@ using Cad.CyUtil;
 using Cad.CyUtil.Attributes;
 using Cad.CyUtil.Configuration;
 using Cad.CyGUI;
+using ResourceHelper = Cad.CyCore.Resources.ResourceHelper;
 using Cad.CyGUI.Base;
 using Cad.CyGUI.Controls;
 using Cad.CyGUI.Drawing;
@@ -17,7 +18,6 @@ using Cad.CyMath;
 using Cad.CyMath.Geo2D;
 using Cad.CyMath.Geo3D;
 using Cad.CyCore.V2D;
-using Cad.CyCore.Standards;
 using Cad.CyCore.Collections;
 using Cad.CyGUI.Controls.PropGrid;
 

@@ -8,16 +8,14 @@ using Cad.CyUtil;
 using Cad.CyUtil.Attributes;
 using Cad.CyGUI.Base;
 using Cad.CyGUI;
+using ResourceHelper = Cad.CyCore.Resources.ResourceHelper;
 using Cad.CyGUI.Drawing;
 using Cad.CyMath;
 using Cad.CyMath.Geo2D;
 using Cad.CyMath.Geo3D;
 using Cad.CyMath.Collections;
 using Cad.CyCore.Graphics2D;
-using Cad.CyCore.Util;
 using Cad.CyCore.V2D;
-using Cad.CyCore.ToggleOffsetProvider;
-using Cad.CyCore.Snapping;
 
 namespace Cad.CyCore.Text
 {

@@ -1,6 +1,7 @@
 using System;
 using System.Runtime.Serialization;
 using Cad.CyGUI;
+using ResourceHelper = Cad.CyCore.Resources.ResourceHelper;
 using Cad.CyGUI.Drawing;
 using Cad.CyUtil;
 using Cad.CyUtil.Configuration;

@@ -1,7 +1,6 @@
 using System.ComponentModel;
 using System.Windows.Forms;
 using Cad.CyCore;
-using Cad.CyCore.Drawing;
 using Cad.CyCore.Text;
 using Cad.CyGUI.Base;
 using Cad.CyGUI.Controls;

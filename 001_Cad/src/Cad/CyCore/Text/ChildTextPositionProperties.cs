@@ -10,6 +10,7 @@ using Cad.CyUtil;
 using Cad.CyUtil.Configuration;
 using Cad.CyUtil.Attributes;
 using Cad.CyGUI;
+using ResourceHelper = Cad.CyCore.Resources.ResourceHelper;
 using Cad.CyGUI.Controls;
 using Cad.CyGUI.Drawing;
 using Cad.CyGUI.Base;
@@ -18,7 +19,6 @@ using Cad.CyCore.Collections;
 using Cad.CyMath;
 using Cad.CyMath.Geo3D;
 using Cad.CyCore.Text;
-using Cad.CyCore.Standards;
 using Cad.CyCore.Hatchures;
 
 

@@ -1,6 +1,7 @@
 using System.Linq;
 using Cad.CyGUI.Base;
 using Cad.CyGUI.Controls;
+using Cad.CyCore.Resources;
 
 namespace Cad.CyCore.Text
 {

@@ -8,6 +8,7 @@ using Cad.CyGUI.Drawing;
 using Cad.CyMath;
 using Cad.CyMath.Geo3D;
 using Cad.CyUtil.Windows.Forms;
+using Cad.CyCore.Resources;
 
 namespace Cad.CyCore.Text
 {

@@ -14,6 +14,7 @@ namespace Cad.CyCore.Text
 	using Cad.CyUtil;
 	using Cad.CyUtil.Attributes;
 	using Cad.CyUtil.Configuration;
+	using Cad.CyCore.Resources;
 
 	/// <summary>
 	/// Defines a 'BaseProperties' for text.

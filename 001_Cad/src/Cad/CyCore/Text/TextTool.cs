@@ -7,6 +7,7 @@ namespace Cad.CyCore.Text
 	using Cad.CyCore.Tools;
 	using Cad.CyMath;
 	using Cad.CyUtil.Windows.Forms;
+	using Cad.CyCore.Resources;
 
 	/// <summary>
 	/// Implements a tool for drawing text objects.

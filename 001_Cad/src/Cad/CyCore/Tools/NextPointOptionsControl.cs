@@ -5,6 +5,7 @@ using System.Windows.Forms;
 using Cad.CyGUI.Controls;
 
 using Cad.CyMath;
+using Cad.MiveTro;
 
 namespace Cad.CyCore.Tools
 {

@@ -20,6 +20,9 @@ namespace Cad.CyCore.Tools
 {
     using Cursor = Cad.CyCore.Cursors.Cursor;
     using Resources = Cad.CyCore.Resources.Strings;
+    using Cad.MiveTro;
+    using Cad.MiveTro.Settings;
+    using Cad.MiveTro.Tools.MultiSelection;
 
     /// <summary>
     /// Die Tool-Klasse ist die Basisklasse zu allen Tools, die in CyCAD verwendet werden.

@@ -7,6 +7,7 @@ namespace Cad.CyCore.Tools
     using Cad.CyMath.Geo3D;
     using Cad.CyUtil;
     using System.Windows.Forms;
+    using Cad.CyCore.Resources;
 
     /// <summary>
     /// Angle measurement built from picked points; picks are not snapped onto the working plane.

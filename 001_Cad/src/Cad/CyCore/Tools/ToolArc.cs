@@ -6,6 +6,7 @@ using Cad.CyMath.Geo2D;
 using Cad.CyUtil;
 using Cad.CyCore.Cursors;
 using Cad.CyUtil.Win32;
+using Cad.CyCore.Resources;
 
 namespace Cad.CyCore.Tools
 {

@@ -13,6 +13,8 @@ using Cad.CyMath.Visitors;
 using Cad.CySolid;
 using Cad.CyUtil;
 using Cad.CyVisu.Mathematics;
+using Cad.CyCore.Resources;
+using Cad.MiveTro;
 
 namespace Cad.CyCore.Tools
 {

@@ -5,6 +5,8 @@ using Cad.CyCore.Cursors;
 
 using Cad.CyMath;
 using Cad.CyMath.Geo3D;
+using Cad.CyCore.Resources;
+using Cad.MiveTro;
 
 namespace Cad.CyCore.Tools
 {

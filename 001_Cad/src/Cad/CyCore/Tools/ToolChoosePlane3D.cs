@@ -7,6 +7,7 @@ using Cad.CyCore.Resources;
 using Cad.CyMath;
 
 using Cad.CyUtil;
+using Cad.MiveTro;
 
 namespace Cad.CyCore.Tools
 {

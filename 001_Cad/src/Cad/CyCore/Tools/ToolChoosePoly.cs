@@ -7,6 +7,7 @@ using Cad.CyMath;
 using Cad.CyMath.Geo2D;
 using Cad.CyMath.Geo3D;
 using Cad.CyMath.Collections;
+using Cad.CyCore.Resources;
 
 namespace Cad.CyCore.Tools
 {

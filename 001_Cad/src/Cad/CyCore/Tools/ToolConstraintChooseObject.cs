@@ -2,9 +2,7 @@ namespace Cad.CyCore.Tools
 {
 	using System.Windows;
 	using Cad.CyMath;
-	using Cad.CyCore.ToolPalette;
 	using Cad.CyCore.UndoRedo;
-	using Cad.CyCore.Undo;
 	using Cad.CyCore.Collections;
 
 	/// <summary>

@@ -7,6 +7,8 @@ using Cad.CyCore.Graphics3D;
 using Cad.CyVisu.Public;
 using Cad.CyUtil;
 using Cad.CyUtil.Win32;
+using Cad.CyCore.Resources;
+using Cad.MiveTro;
 
 namespace Cad.CyCore.Tools
 {

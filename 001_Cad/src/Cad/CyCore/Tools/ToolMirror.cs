@@ -10,6 +10,7 @@ using Cad.CyMath.Geo2D;
 using Cad.CyMath.Geo3D;
 
 using Cad.CyUtil;
+using Cad.CyCore.Resources;
 
 namespace Cad.CyCore.Tools
 {

@@ -3,7 +3,6 @@ namespace Cad.CyCore.Tools {
 	using Cad.CyCore.Cursors;
 	using Cad.CyCore.Graphics2D;
 	using Cad.CyCore.Graphics3D;
-	using Cad.CyCore.Snapping;
 	using Cad.CyCore.Tools.MultiSelection;
 	using Cad.CyMath;
 	using Cad.CyMath.Collections;
@@ -14,6 +13,11 @@ namespace Cad.CyCore.Tools {
 	using Cad.CyVisu.SceneGraph;
 	using System;
 	using System.Windows.Forms;
+	using Application = Cad.CyCore.Application;
+	using Cad.MiveTro.Tools.MultiSelection;
+	using Cad.CyCore.Resources;
+	using Cad.MiveTro;
+	using Cad.MiveTro.Tools;
 
 	/// <summary>
 	/// Moves the selected objects by the offset between a start point and the current point.

@@ -1,6 +1,5 @@
 namespace Cad.CyCore.Tools {
 	using Cad.CyCore.Cursors;
-	using Cad.CyCore.History;
 	using Cad.CyMath;
 	using Cad.CyMath.Internals;
 	using Cad.CyMath.Collections;
@@ -8,6 +7,9 @@ namespace Cad.CyCore.Tools {
 	using Cad.CyMath.Geo3D;
 	using Cad.CyUtil;
 	using System.Windows.Forms;
+	using Application = Cad.CyCore.Application;
+	using Cad.CyCore.Resources;
+	using Cad.MiveTro;
 
 	/// <summary>
 	/// Collects up to numberOfPoints points. The distance and angle it reports are measured from

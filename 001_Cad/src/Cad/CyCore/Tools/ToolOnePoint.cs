@@ -1,11 +1,11 @@
 namespace Cad.CyCore.Tools {
 	using Cad.CyCore.Cursors;
-	using Cad.CyCore.History;
-	using Cad.CyCore.Snapping;
 	using Cad.CyMath;
 	using Cad.CyMath.Internals;
 	using Cad.CyUtil;
 	using System.Windows.Forms;
+	using Application = Cad.CyCore.Application;
+	using Cad.CyCore.Resources;
 
 	public class ToolOnePoint : Tool {
 		public ToolOnePoint(Document doc, BFoil foil, string undoText, Cad.CyCore.Cursors.Cursor cursor, ExclusiveMode exclusiveMode) : base(doc, foil, undoText, cursor, exclusiveMode) {

@@ -2,7 +2,6 @@ using System;
 using System.ComponentModel;
 using System.Linq;
 using System.Windows.Forms;
-using Cad.CyCore.Base;
 using Cad.CyGUI.Base;
 
 namespace Cad.CyCore.Tools

@@ -2,11 +2,9 @@ using System;
 using System.Text;
 using System.Windows.Forms;
 
-using Cad.CyCore.BView;
 using Cad.CyCore.Cursors;
 using Cad.CyCore.Graphics3D;
 using Cad.CyCore.Tools;
-using Cad.CyCore.Attributes;
 
 using Cad.CyGUI.Base;
 using Cad.CyGUI.Forms;
@@ -16,6 +14,8 @@ using Cad.CyMath;
 
 using Cad.CyUtil;
 using Cad.CyUtil.Configuration;
+using Cad.CyCore.Resources;
+using Cad.MiveTro;
 
 namespace Cad.CyCore.Tools
 {

@@ -6,10 +6,9 @@ using Cad.CyGUI.STHControls;
 using Cad.CyUtil;
 using Cad.CyUtil.Configuration;
 using Cad.CyCore.Collections;
-using Cad.CyCore.ToolPalette;
 using Cad.CyCore.UndoRedo;
-using Cad.CyCore.Undo;
 using Cad.CyMath;
+using Cad.CyCore.Resources;
 
 namespace Cad.CyCore.Tools
 {

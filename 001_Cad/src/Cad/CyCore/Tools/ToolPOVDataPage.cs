@@ -5,7 +5,6 @@ using Infragistics.Win.Misc;
 using Infragistics.Win.UltraWinEditors;
 using Infragistics.Win.UltraWinToolbars;
 
-using Cad.CyCore.Attributes;
 using Cad.CyGUI.Base;
 using Cad.CyUtil;
 using Cad.CyGUI;

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
-using Cad.CyCore.Base;
 using Cad.CyCore.Cursors;
-using Cad.CyCore.Document;
+using static Cad.CyCore.Document;
 using Cad.CyCore.Graphics2D;
 using Cad.CyCore.Graphics3D;
 using Cad.CyCore.UndoRedo;
@@ -11,6 +10,8 @@ using Cad.CyUtil;
 using Cad.CyUtil.Configuration;
 using Cad.CyUtil.IO;
 using Cad.CyVisu.Public;
+using Cad.CyCore.Resources;
+using Cad.MiveTro;
 
 namespace Cad.CyCore.Tools
 {

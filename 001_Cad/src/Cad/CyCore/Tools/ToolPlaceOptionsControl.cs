@@ -2,7 +2,6 @@ using System;
 using System.ComponentModel;
 using System.Windows.Forms;
 using Cad.CyCore.Tools;
-using Cad.CyCore.Attributes;
 
 using Cad.CyGUI.Controls;
 using Cad.CyGUI.Forms;

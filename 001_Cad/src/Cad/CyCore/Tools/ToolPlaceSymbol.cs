@@ -2,9 +2,7 @@ namespace Cad.CyCore.Tools
 {
 	using Cad.CyCore.Collections;
 	using Cad.CyMath;
-	using Cad.CyCore.ToolPalette;
 	using Cad.CyCore.UndoRedo;
-	using Cad.CyCore.Undo;
 
 	public class ToolPlaceSymbol : ToolPlaceObject
 	{

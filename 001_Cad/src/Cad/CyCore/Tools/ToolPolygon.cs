@@ -1,12 +1,13 @@
 using System;
 using System.Windows.Forms;
-using Cad.CyCore.Base;
 using Cad.CyCore.Cursors;
 using Cad.CyCore.Graphics2D;
 using Cad.CyMath;
 using Cad.CyMath.Geo2D;
 using Cad.CyMath.Geo3D;
 using Cad.CyUtil;
+using Cad.CyCore.Resources;
+using Cad.MiveTro;
 
 namespace Cad.CyCore.Tools
 {

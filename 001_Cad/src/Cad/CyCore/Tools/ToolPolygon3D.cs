@@ -1,6 +1,7 @@
 using Cad.CyCore.Cursors;
 
 using Cad.CyMath;
+using Cad.MiveTro;
 
 namespace Cad.CyCore.Tools
 {

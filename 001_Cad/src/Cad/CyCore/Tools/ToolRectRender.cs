@@ -6,6 +6,7 @@ namespace Cad.CyCore.Tools
     using Cad.CyMath.Geo3D;
     using Cad.CyUtil;
     using System.Windows.Forms;
+    using Cad.MiveTro;
 
     public class ToolRectRender : ToolRectangleFromView
     {

@@ -1,8 +1,7 @@
-using Cad.CyCore.Base;
 using Cad.CyMath;
 using Cad.CyUtil;
 using Cad.CyMath.Geo2D;
-using Cad.CyCore.Document;
+using Cad.MiveTro;
 
 namespace Cad.CyCore.Tools
 {

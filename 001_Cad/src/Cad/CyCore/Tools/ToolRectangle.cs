@@ -1,8 +1,7 @@
-using Cad.CyCore.Base;
 using Cad.CyCore.Cursors;
-using Cad.CyCore.Document;
 using Cad.CyMath;
 using Cad.CyUtil;
+using Cad.CyCore.Resources;
 
 namespace Cad.CyCore.Tools
 {

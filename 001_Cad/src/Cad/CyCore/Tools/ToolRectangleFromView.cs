@@ -5,6 +5,7 @@ namespace Cad.CyCore.Tools
     using Cad.CyCore.Tools;
     using Cad.CyMath.Geo3D;
     using System.Windows.Forms;
+    using Cad.CyCore.Resources;
 
     /// <summary>
     /// Two-point rectangle dragged with the left button in a view. Nothing is drawn while the drag

@@ -1,11 +1,11 @@
-using Cad.CyCore.Base;
 using Cad.CyCore.Cursors;
-using Cad.CyCore.Document;
 using Cad.CyCore.Graphics3D;
 using Cad.CyMath;
 using Cad.CyUtil;
 using Cad.CyUtil.Win32;
 using Cad.CyVisu.Public;
+using Cad.CyCore.Resources;
+using Cad.MiveTro;
 
 
 namespace Cad.CyCore.Tools

@@ -9,6 +9,7 @@ namespace Cad.CyCore.Tools
     using Cad.CyMath.Geo2D;
     using Cad.CyMath.Geo3D;
     using Cad.CyUtil;
+    using Cad.CyCore.Resources;
 
     /// <summary>
     /// Moves one edge of a polygon, or every edge when moveAllEdges is set, parallel to itself by a

@@ -11,6 +11,7 @@ using Cad.CyCore.Graphics2D;
 
 using Cad.CyUtil;
 using Cad.CyUtil.Win32;
+using Cad.CyCore.Resources;
 
 namespace Cad.CyCore.Tools
 {

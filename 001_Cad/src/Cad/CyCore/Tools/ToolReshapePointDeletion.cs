@@ -4,6 +4,8 @@ using Cad.CyMath;
 using Cad.CyMath.Geo3D;
 
 using Cad.CyUtil.Win32;
+using Cad.CyCore.Resources;
+using Cad.MiveTro;
 
 namespace Cad.CyCore.Tools
 {

@@ -1,7 +1,5 @@
-using Cad.CyCore.BView;
 using Cad.CyCore.Cursors;
 using Cad.CyCore.Graphics3D;
-using Cad.CyCore.Interactors;
 using Cad.CyCore.Tools;
 using Cad.CyGUI.Base;
 using Cad.CyGUI.Forms;
@@ -15,7 +13,8 @@ using Cad.CyUtil;
 using Cad.CyVisu.Render;
 using Cad.CyVisu.Util;
 
-using Cad.CyCore.Attributes;
+using Cad.CyCore.Resources;
+using Cad.MiveTro;
 
 namespace Cad.CyCore.Tools
 {

@@ -1,4 +1,5 @@
 using Cad.CyGUI;
+using ResourceHelper = Cad.CyCore.Resources.ResourceHelper;
 
 using Cad.CyMath;
 
@@ -10,6 +11,7 @@ using Cad.CyCore;
 using Cad.CyCore.Collections;
 using Cad.CyCore.Cursors;
 using Cad.CyMath.Geo2D;
+using Cad.MiveTro;
 
 namespace Cad.CyCore.Tools
 {

@@ -2,6 +2,7 @@ using Cad.CyCore.Collections;
 using Cad.CyCore.Cursors;
 using Cad.CyCore.Graphics2D;
 using Cad.CyGUI;
+using ResourceHelper = Cad.CyCore.Resources.ResourceHelper;
 using Cad.CyMath;
 using Cad.CyMath.Geo2D;
 

@@ -4,13 +4,13 @@ namespace Cad.CyCore.Tools
 	using Cad.CyCore;
 	using Cad.CyMath;
 	using Cad.CyMath.Geo3D;
-	using Cad.CyCore.ViewStatus;
 	using System.Windows.Forms;
 	using Tools;
 	using Cad.CyGUI.Types;
 	using Cad.CyCore.Graphics3D;
 	using Cad.CyMath.Geo2D;
 	using Cad.CyCore.Cursors;
+	using Cad.MiveTro;
 
 	/// <summary>
 	/// Summary description for ToolRotateView.

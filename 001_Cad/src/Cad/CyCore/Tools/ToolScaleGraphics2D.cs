@@ -5,6 +5,7 @@ namespace Cad.CyCore.Tools
     using Cad.CyCore.Graphics2D;
     using Cad.CyCore.Tools;
     using Cad.CyGUI;
+    using ResourceHelper = Cad.CyCore.Resources.ResourceHelper;
     using Cad.CyMath;
     using Cad.CyUtil;
     using System.Windows.Forms;

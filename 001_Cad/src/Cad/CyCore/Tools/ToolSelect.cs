@@ -6,7 +6,6 @@ using System.Collections.Generic;
 using Cad.CyMath;
 using Cad.CyMath.Geo2D;
 using Cad.CyGUI.Controls;
-using CyCore.Res;
 
 namespace Cad.CyCore.Tools
 {

@@ -2,13 +2,13 @@ using System;
 using System.Windows.Forms;
 
 using Cad.CyCore.Cursors;
-using Cad.CyCore.Options;
 using Cad.CyCore.Resources;
 
 using Cad.CyMath;
 using Cad.CyMath.Geo3D;
 
 using Cad.CyUtil;
+using Cad.MiveTro;
 
 namespace Cad.CyCore.Tools
 {

@@ -3,7 +3,8 @@ using System.Windows.Forms;
 using Cad.CyMath;
 using Cad.CyMath.Geo2D;
 using Cad.CyUtil;
-using CyCore.Res;
+using Cad.CyCore.Resources;
+using Cad.MiveTro;
 
 namespace Cad.CyCore.Tools
 {

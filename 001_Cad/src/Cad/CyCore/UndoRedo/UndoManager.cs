@@ -8,6 +8,7 @@ using Infragistics.Win.UltraWinToolbars;
 using Cad.CyMath;
 
 using Cad.CyGUI;
+using ResourceHelper = Cad.CyCore.Resources.ResourceHelper;
 using Cad.CyGUI.Base;
 
 using Cad.CyUtil;

@@ -12,6 +12,7 @@ using Cad.CyUtil.Update;
 using Cad.CyUtil.Bits;
 using Cad.CyGUI.Base;
 using Cad.CyMath;
+using Cad.CyCore.Resources;
 
 namespace Cad.CyCore.Update
 {

@@ -3,6 +3,7 @@ using System.Drawing;
 using System.IO;
 using Cad.CyUtil;
 using Cad.CyUtil.Update;
+using Cad.CyCore.Resources;
 
 namespace Cad.CyCore.Update
 {

@@ -6,6 +6,7 @@ using System.Windows.Forms;
 using System.IO;
 using Cad.CyUtil.Update;
 using Cad.CyUtil;
+using Cad.CyCore.Resources;
 
 namespace Cad.CyCore.Update
 {

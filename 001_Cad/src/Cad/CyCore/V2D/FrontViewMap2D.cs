@@ -12,6 +12,8 @@ using Cad.CyMath;
 using Cad.CyMath.Geo2D;
 using Cad.CyUtil;
 using Cad.CyUtil.Collections;
+using Cad.MiveTro.Collections;
+using Cad.MiveTro.Settings;
 
 namespace Cad.CyCore.V2D
 {
@@ -279,7 +281,7 @@ namespace Cad.CyCore.V2D
                 performBaseOnMouseDown = true;
                 // Shift adds to the selection; without it, earlier selected items get their props
                 // back first.
-                if (Control.ModifierKeys != System.Windows.Forms.Keys.Shift)
+                if (System.Windows.Forms.Control.ModifierKeys != System.Windows.Forms.Keys.Shift)
                 {
                     foreach (DisplayItem item in selectedSubItems)
                     {

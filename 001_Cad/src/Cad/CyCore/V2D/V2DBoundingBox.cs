@@ -5,6 +5,7 @@ using Cad.CyMath;
 using Cad.CyMath.Geo2D;
 using Cad.CyUtil;
 using System.Runtime.Serialization;
+using Cad.CyCore.Resources;
 
 namespace Cad.CyCore.V2D
 {

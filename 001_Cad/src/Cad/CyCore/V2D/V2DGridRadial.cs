@@ -7,9 +7,7 @@ using Cad.CyMath.Collections;
 using Cad.CyMath.Geo2D;
 using Cad.CyUtil;
 using Cad.CyUtil.Drawing;
-using Cad.CyCore.CyDXF;
 using Cad.CyCore;
-using Cad.CyCore.Base;
 
 namespace Cad.CyCore.V2D
 {
@@ -900,7 +898,7 @@ namespace Cad.CyCore.V2D
         /// </summary>
         /// <param name="viewMan2D">The V2DViewManager-object.</param>
         /// <returns></returns>
-        public override Cad.CyCore.Base.BaseObject CreateBaseObject(ViewMan2D viewMan2D)
+        public override Cad.CyCore.BaseObject CreateBaseObject(ViewMan2D viewMan2D)
         {
             if (viewMan2D == null) throw new BaseArgumentNullException("viewMan2D");
             if (viewMan2D.ViewManDoc == null) throw new BaseNullReferenceException("viewMan2D.ViewManDoc");

@@ -10,8 +10,7 @@ using Cad.CyGUI.Drawing;
 using Cad.CyUtil;
 using Cad.CyCore.Graphics2D;
 
-using s = Cad.CyCore.Graphics2D.CyCoreGraphicsObjects2D;
-using Cad.CyCore.Plugins.Settings;
+using Cad.MiveTro.Graphics2D;
 
 namespace Cad.CyCore.V2D
 {
@@ -305,12 +304,12 @@ namespace Cad.CyCore.V2D
             try
             {
                 Pen p;
-                s.CyLine2D L = (Owner as s.CyLine2D);
+                BaseLine L = (Owner as BaseLine);
 
                 if (L != null)
                 {
                     // Symbol lines and fixed-length user pen styles need the owner's symbol
-                    // builder; only a CyLine2D owner has one, so every other owner falls back to a
+                    // builder; only a BaseLine owner has one, so every other owner falls back to a
                     // plain scaled pen.
                     if (lineProperties.UseSymbol || ((lineProperties.UserPenstyle != null) && lineProperties.UserPenstyle.FixedLength))
                     {
@@ -569,7 +568,7 @@ namespace Cad.CyCore.V2D
 
         private void drawFiniteLine(ViewMap2D viewMap, Graphics graphics, Pen pen)
         {
-            s.CyLine2D l2d = Owner as s.CyLine2D;
+            BaseLine l2d = Owner as BaseLine;
             // For symbol lines drawn with a texture brush the owner's precomputed polygon is
             // filled instead of a stroked line.
             if ((l2d != null) && (pen.Brush is TextureBrush) && l2d.LineProps.LineProps.UseSymbol)

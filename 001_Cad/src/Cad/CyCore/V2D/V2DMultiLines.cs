@@ -11,6 +11,7 @@ using Cad.CyMath.Collections;
 using Cad.CyMath.HiddenLine;
 using Cad.CyCore.Graphics2D;
 using Cad.CyVisu.Public;
+using Cad.MiveTro.Graphics2D;
 
 namespace Cad.CyCore.V2D {
     /// <summary>

@@ -12,6 +12,7 @@ using Cad.CyCore.Hatchures;
 using Cad.CyCore.Graphics2D;
 using Cad.CyMath;
 using Cad.CyMath.Geo3D;
+using Cad.MiveTro.Graphics2D;
 
 namespace Cad.CyCore.V2D
 {

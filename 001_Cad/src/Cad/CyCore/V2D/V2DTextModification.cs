@@ -3,7 +3,6 @@ using System.Runtime.Serialization;
 using Cad.CyUtil;
 using Cad.CyUtil.Collections;
 
-using Cad.CyCore.Dimensioning;
 
 namespace Cad.CyCore.V2D
 {

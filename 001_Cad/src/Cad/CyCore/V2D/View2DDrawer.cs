@@ -9,7 +9,6 @@ using Cad.CyMath;
 using Cad.CyMath.Geo3D;
 using Cad.CyUtil.Collections;
 using Cad.CyCore.Collections;
-using Cad.CyCore.Geometry;
 
 namespace Cad.CyCore.V2D
 {

@@ -1,5 +1,6 @@
 using Cad.CyCore.Settings;
 using System;
+using Cad.MiveTro.Settings;
 
 namespace Cad.CyCore.ViewVisibilityTemplates
 {

@@ -12,6 +12,8 @@ using Cad.CyGUI.Viewing;
 using Cad.CyCore.Collections;
 using Cad.CyCore.Controls;
 using System.Collections.Generic;
+using Cad.CyCore.Resources;
+using Cad.MiveTro.Settings;
 
 
 namespace Cad.CyCore.ViewVisibilityTemplates

@@ -14,6 +14,10 @@ using System.Linq;
 using Infragistics.Win.UltraWinToolbars;
 using System.Windows.Forms;
 using Cad.CyCore.PlugIn;
+using Cad.MiveTro.PlugIn;
+using Cad.MiveTro.Settings;
+using Cad.CyCore.Resources;
+using Cad.MiveTro;
 
 
 namespace Cad.CyCore.ViewVisibilityTemplates

@@ -110,12 +110,12 @@ namespace Cad.CyCore.Views
     /// Null when nothing is checked or the checked item holds no view; only the first checked item
     /// counts.
     /// </summary>
-    public CyCore.Views.ViewMan SourceViewMan
+    public CyCore.ViewMan SourceViewMan
     {
       get
       {
         if (listViewSourceView.CheckedItems.Count > 0)
-          return (listViewSourceView.CheckedItems[0].Tag as CyCore.Views.IView)?.ViewMap.ViewMan;
+          return (listViewSourceView.CheckedItems[0].Tag as CyCore.IView)?.ViewMap.ViewMan;
         else
           return null;
       }

@@ -6,6 +6,7 @@ using Cad.CyCore.Hatchures;
 using Cad.CyGUI.Base;
 using Cad.CyGUI.Drawing;
 using Cad.CyUtil;
+using Cad.CyCore.Resources;
 
 namespace Cad.CyCore.Views
 {
@@ -18,7 +19,7 @@ namespace Cad.CyCore.Views
     #region Contructors
 
     public View2DProperties(bool isSectionView)
-      : base(typeof(Cad.CyCore.Views.BView2D), 0)
+      : base(typeof(Cad.CyCore.BView2D), 0)
     {
       sectionView =  isSectionView;
     }
@@ -79,16 +80,16 @@ namespace Cad.CyCore.Views
       Cad.CyCore.Collections.BasePropertiesCollList propsColl = new Cad.CyCore.Collections.BasePropertiesCollList(null, 1);
 
       // Create single properties for view range.
-      View2DProperties viewProps = new View2DProperties(viewMan2D is Cad.CyCore.Views.ViewManSection);
+      View2DProperties viewProps = new View2DProperties(viewMan2D is Cad.CyCore.ViewManSection);
       
       // Copies the view name, scale and flags from the view manager; each flag is true only when
       // its bit is set.
       viewProps.ObjectName = viewName;
       viewProps.Scale = viewMan2D.Scale;
-      viewProps.Exact3DObjects = ((viewMan2D.RepresentationFlags & Cad.CyCore.Views.ViewMan2D.Representation2D.MeshObjectsExact) == Cad.CyCore.Views.ViewMan2D.Representation2D.MeshObjectsExact);
-      viewProps.Contour3DObjects = ((viewMan2D.RepresentationFlags & Cad.CyCore.Views.ViewMan2D.Representation2D.MeshObjectsContour) == Cad.CyCore.Views.ViewMan2D.Representation2D.MeshObjectsContour);
-      viewProps.SectionHiddenLine = ((viewMan2D.RepresentationFlags & Cad.CyCore.Views.ViewMan2D.Representation2D.HiddenLineSection) == Cad.CyCore.Views.ViewMan2D.Representation2D.HiddenLineSection);
-      viewProps.EnhancedHiddenLine = ((viewMan2D.RepresentationFlags & Cad.CyCore.Views.ViewMan2D.Representation2D.EnhancedHiddenLine) == Cad.CyCore.Views.ViewMan2D.Representation2D.EnhancedHiddenLine);
+      viewProps.Exact3DObjects = ((viewMan2D.RepresentationFlags & Cad.CyCore.ViewMan2D.Representation2D.MeshObjectsExact) == Cad.CyCore.ViewMan2D.Representation2D.MeshObjectsExact);
+      viewProps.Contour3DObjects = ((viewMan2D.RepresentationFlags & Cad.CyCore.ViewMan2D.Representation2D.MeshObjectsContour) == Cad.CyCore.ViewMan2D.Representation2D.MeshObjectsContour);
+      viewProps.SectionHiddenLine = ((viewMan2D.RepresentationFlags & Cad.CyCore.ViewMan2D.Representation2D.HiddenLineSection) == Cad.CyCore.ViewMan2D.Representation2D.HiddenLineSection);
+      viewProps.EnhancedHiddenLine = ((viewMan2D.RepresentationFlags & Cad.CyCore.ViewMan2D.Representation2D.EnhancedHiddenLine) == Cad.CyCore.ViewMan2D.Representation2D.EnhancedHiddenLine);
 
       ViewManSection viewManSection = viewMan2D as ViewManSection;
       // Only section managers carry clip settings; others keep the default line and hatch

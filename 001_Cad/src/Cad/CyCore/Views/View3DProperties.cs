@@ -24,6 +24,7 @@ namespace Cad.CyCore.Views {
 	using Cad.CyCore.Sections;
 	using System.Runtime.Serialization;
 	using System.Text;
+	using Cad.CyCore.Resources;
 
 	#endregion Includes.
 	

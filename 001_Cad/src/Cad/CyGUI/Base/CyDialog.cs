@@ -126,7 +126,7 @@ namespace Cad.CyGUI.Base
 				initialized = true;
 				if (AcceptButton == null && CancelButton == null && (createFlags & DialogCreateFlags.PreventValidation) == 0)
 				{
-					Control bar = CreateButtonBar(this, createFlags);
+					Control bar = CreateButtonBar(this, createFlags, SaveDefaults);
 					ClientSize = new System.Drawing.Size(ClientSize.Width, ClientSize.Height + bar.Height);
 					Controls.Add(bar);
 				}
@@ -165,7 +165,7 @@ namespace Cad.CyGUI.Base
 		}
 
 		/// <summary>Builds the bottom bar with the buttons the flags ask for.</summary>
-		internal static Control CreateButtonBar(Form form, DialogCreateFlags flags)
+		internal static Control CreateButtonBar(Form form, DialogCreateFlags flags, Action saveDefaults)
 		{
 			FlowLayoutPanel bar = new FlowLayoutPanel
 			{
@@ -191,7 +191,27 @@ namespace Cad.CyGUI.Base
 				bar.Controls.Add(accept);
 				form.AcceptButton = accept;
 			}
+			if ((flags & DialogCreateFlags.Defaults) != 0)
+			{
+				Button defaults = new Button { Text = ResourceHelper.GetString("strSaveAsDefaults"), AutoSize = true };
+				defaults.Click += delegate { saveDefaults(); };
+				bar.Controls.Add(defaults);
+			}
 			return bar;
+		}
+
+		/// <summary>Writes the controls to the data and stores its values as its defaults.</summary>
+		private void SaveDefaults()
+		{
+			UpdateDialogData(true);
+			if (data is ICyDialogDefaultsProvider provider)
+			{
+				CyDialogDefaultsEventArgs args = new CyDialogDefaultsEventArgs(data);
+				if (provider.WriteDefaults(args))
+				{
+					data.RaiseWrittenDefaults(args);
+				}
+			}
 		}
 	}
 }

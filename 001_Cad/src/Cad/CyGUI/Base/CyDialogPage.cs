@@ -182,6 +182,7 @@ namespace Cad.CyGUI.Base
 			OnFinishedDialogPage(sender, e);
 		}
 
+		/// <summary>Part of the designer's initialization; the control has nothing to defer.</summary>
 		public void BeginInit()
 		{
 		}

@@ -12,7 +12,6 @@ namespace Cad.CyGUI.Base
 	/// </summary>
 	public class CyPageDialog : Form
 	{
-		private readonly DialogCreateFlags createFlags;
 		private readonly Panel pagePanel = new Panel();
 		private readonly CyDialogPageContainer pageContainer = new CyDialogPageContainer();
 		private readonly List<CyDialogPage> pages = new List<CyDialogPage>();
@@ -26,7 +25,6 @@ namespace Cad.CyGUI.Base
 
 		public CyPageDialog(DialogCreateFlags createFlags)
 		{
-			this.createFlags = createFlags;
 			Text = string.Empty;
 			ShowInTaskbar = false;
 			MinimizeBox = false;
@@ -38,13 +36,7 @@ namespace Cad.CyGUI.Base
 			pagePanel.AutoScroll = true;
 			Controls.Add(pagePanel);
 			Controls.Add(CreateNavigation());
-			Control bar = CyDialog.CreateButtonBar(this, createFlags | DialogCreateFlags.OKCancel);
-			if ((createFlags & DialogCreateFlags.Defaults) != 0)
-			{
-				Button defaults = new Button { Text = ResourceHelper.GetString("strSaveAsDefaults"), AutoSize = true };
-				defaults.Click += delegate { SaveDefaults(); };
-				bar.Controls.Add(defaults);
-			}
+			Control bar = CyDialog.CreateButtonBar(this, createFlags | DialogCreateFlags.OKCancel, SaveDefaults);
 			Button presets = new Button { Text = ResourceHelper.GetString("strPresets"), AutoSize = true, Visible = false };
 			presets.Click += delegate { ShowPresetMenu(presets); };
 			bar.Controls.Add(presets);
@@ -260,7 +252,13 @@ namespace Cad.CyGUI.Base
 				return;
 			}
 			CyFinishDialogEventArgs finishing = new CyFinishDialogEventArgs(DialogResult);
-			pages.ForEach(p => { if (p.Data != null) p.Data.Validated = true; });
+			foreach (CyDialogPage page in pages)
+			{
+				if (page.Data != null)
+				{
+					page.Data.Validated = true;
+				}
+			}
 			if (DialogResult == DialogResult.OK)
 			{
 				foreach (CyDialogPage page in pages)

@@ -139,7 +139,13 @@ namespace Cad.CyGUI.Base
 				pages[current].DoUpdateDialogData(true);
 			}
 			CyFinishDialogEventArgs finishing = new CyFinishDialogEventArgs(DialogResult);
-			pages.ForEach(p => { if (p.Data != null) p.Data.Validated = true; });
+			foreach (CyDialogPage page in pages)
+			{
+				if (page.Data != null)
+				{
+					page.Data.Validated = true;
+				}
+			}
 			foreach (CyDialogPage page in pages)
 			{
 				page.RaiseFinishing(this, finishing);

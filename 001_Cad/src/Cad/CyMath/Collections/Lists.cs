@@ -12,6 +12,7 @@ namespace Cad.CyMath.Collections
 	{
 		public Vector2List() { }
 		public Vector2List(IEnumerable<Vector2> items) : base(items) { }
+		public Vector2List(int capacity) : base(capacity) { }
 
 		public BBox2 GetBBox() { BBox2 b = new BBox2(); foreach (Vector2 v in this) b.Add(v); return b; }
 		/// <summary>Drops points equal to their predecessor.</summary>
@@ -38,6 +39,7 @@ namespace Cad.CyMath.Collections
 	{
 		public Vector3List() { }
 		public Vector3List(IEnumerable<Vector3> items) : base(items) { }
+		public Vector3List(int capacity) : base(capacity) { }
 		public Vector3List(params Vector3[] items) : base(items) { }
 
 		/// <summary>A deep copy.</summary>
@@ -61,6 +63,7 @@ namespace Cad.CyMath.Collections
 
 		public Line2List() { }
 		public Line2List(IEnumerable<Line2> items) : base(items) { }
+		public Line2List(int capacity) : base(capacity) { }
 		/// <summary>The xy projections of 3D lines.</summary>
 		public Line2List(IEnumerable<Line3> items) { foreach (Line3 l in items) Add(new Line2(l)); }
 
@@ -85,6 +88,7 @@ namespace Cad.CyMath.Collections
 	{
 		public Line3List() { }
 		public Line3List(IEnumerable<Line3> items) : base(items) { }
+		public Line3List(int capacity) : base(capacity) { }
 		/// <summary>2D lines at z = 0.</summary>
 		public Line3List(IEnumerable<Line2> items) { foreach (Line2 l in items) Add(new Line3(l)); }
 
@@ -144,6 +148,7 @@ namespace Cad.CyMath.Collections
 	{
 		public Poly2List() { }
 		public Poly2List(IEnumerable<Poly2> items) : base(items) { }
+		public Poly2List(int capacity) : base(capacity) { }
 
 		public BBox2 GetBBox() { BBox2 b = new BBox2(); foreach (Poly2 p in this) b.Add(p.GetBBox()); return b; }
 		public void Translate(Vector2 t) { foreach (Poly2 p in this) p.Translate(t); }
@@ -156,6 +161,7 @@ namespace Cad.CyMath.Collections
 	{
 		public Poly3List() { }
 		public Poly3List(IEnumerable<Poly3> items) : base(items) { }
+		public Poly3List(int capacity) : base(capacity) { }
 
 		/// <summary>A deep copy.</summary>
 		public Poly3List Copy() { return new Poly3List(this.Select(p => new Poly3(p))); }
@@ -167,6 +173,7 @@ namespace Cad.CyMath.Collections
 	{
 		public Poly2ExList() { }
 		public Poly2ExList(IEnumerable<Poly2Ex> items) : base(items) { }
+		public Poly2ExList(int capacity) : base(capacity) { }
 
 		/// <summary>A deep copy.</summary>
 		public Poly2ExList Copy() { return new Poly2ExList(this.Select(p => new Poly2Ex(p))); }
@@ -180,6 +187,7 @@ namespace Cad.CyMath.Collections
 	{
 		public Poly3ExList() { }
 		public Poly3ExList(IEnumerable<Poly3Ex> items) : base(items) { }
+		public Poly3ExList(int capacity) : base(capacity) { }
 
 		/// <summary>A copy of the list holding the same polygons; changes to it do not reach the source.</summary>
 		public static Poly3ExList ReadOnly(Poly3ExList l) { return new Poly3ExList(l); }
@@ -198,6 +206,7 @@ namespace Cad.CyMath.Collections
 	{
 		public Triangle3List() { }
 		public Triangle3List(IEnumerable<Triangle3> items) : base(items) { }
+		public Triangle3List(int capacity) : base(capacity) { }
 
 		public void TrimToSize() { TrimExcess(); }
 

@@ -101,6 +101,9 @@ namespace Cad.CyMath.Geo2D
 		public Vector2 CreateCollinearPoint(double distance) { return p1.AddedToPoint(distance, p2 - p1); }
 		/// <summary>Unit normal of the line, to its left.</summary>
 		public Vector2 PerpendicularDirection() { return Direction.Perpendicular(); }
+		/// <summary>Writes CreateParallel(distance) into result.</summary>
+		public void CreateParallel(double distance, Line2 result) { result.CopyValuesFrom(CreateParallel(distance)); }
+
 		/// <summary>A copy moved by distance to the left (negative: right).</summary>
 		public Line2 CreateParallel(double distance)
 		{
@@ -125,6 +128,8 @@ namespace Cad.CyMath.Geo2D
 		public void Transform(Matrix4 m) { p1.Transform(m); p2.Transform(m); }
 		/// <summary>Rotates both points by angle (radians) about center.</summary>
 		public void Rotate(Vector2 center, double angle) { p1.Rotate(center, angle); p2.Rotate(center, angle); }
+		/// <summary>Rotates about the origin.</summary>
+		public void Rotate(double angle) { Rotate(Vector2.zeroVector, angle); }
 
 		/// <summary>Stretches this line to cover the extreme points of the collinear lines along it.</summary>
 		public void Merge(IEnumerable<Line2> lines, bool keepDirection)

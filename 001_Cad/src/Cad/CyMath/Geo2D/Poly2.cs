@@ -121,6 +121,14 @@ namespace Cad.CyMath.Geo2D
 			return inside;
 		}
 
+		/// <summary>Whether p lies inside (on the outline when includeBorder); an open polyline holds points only when asClosed.</summary>
+		public bool IsPointInside(Vector2 p, bool includeBorder, bool asClosed)
+		{
+			if (!closed && !asClosed) return false;
+			if (new Poly2(points, true).GetEdges().Any(e => e.OnLineSegment(p))) return includeBorder;
+			return IsPointInside(p);
+		}
+
 		/// <summary>Whether all points of this polygon lie inside p.</summary>
 		public bool IsInside(Poly2 p) { return points.All(p.IsPointInside); }
 		/// <summary>Whether all points lie inside the box.</summary>
@@ -137,6 +145,7 @@ namespace Cad.CyMath.Geo2D
 		}
 
 		public void Translate(Vector2 v) { foreach (Vector2 p in points) p.Translate(v); }
+		public void Translate(double dx, double dy) { Translate(new Vector2(dx, dy)); }
 		public void Scale(double sx, double sy) { foreach (Vector2 p in points) { p.x *= sx; p.y *= sy; } }
 		/// <summary>Rotates about the origin by angle (radians).</summary>
 		public void Rotate(double angle) { foreach (Vector2 p in points) p.Rotate(Vector2.zeroVector, angle); }

@@ -34,7 +34,8 @@ namespace Cad.CyMath.Geo2D
 	}
 
 	/// <summary>
-	/// An elliptic arc in the plane: radii, rotation of the x axis, start parameter and sweep (radians).
+	/// An elliptic arc in the plane: radii, counter-clockwise rotation of the x axis, start parameter and sweep
+	/// (radians).
 	/// </summary>
 	[Serializable]
 	public class Arc2
@@ -59,17 +60,20 @@ namespace Cad.CyMath.Geo2D
 
 		double ParameterOf(Vector2 p)
 		{
-			Vector2 d = new Vector2(p - Center).Rotate(Vector2.zeroVector, -Angle);
+			Vector2 d = new Vector2(p - Center).Rotate(Vector2.zeroVector, Angle);
 			return Math.Atan2(d.y / RadiusY, d.x / RadiusX);
 		}
 
 		public Vector2 PointAt(double t)
 		{
-			return new Vector2(RadiusX * Math.Cos(t), RadiusY * Math.Sin(t)).Rotate(Vector2.zeroVector, Angle) + Center;
+			return new Vector2(RadiusX * Math.Cos(t), RadiusY * Math.Sin(t)).Rotate(Vector2.zeroVector, -Angle) + Center;
 		}
 
 		/// <summary>The arc as segments + 1 points; pie adds the centre and closes the outline.</summary>
-		public Poly2 Discretize(bool pie, int segments = 32)
+		public Poly2 Discretize(bool pie, int segments = 32) { return Discretize(pie, segments, false); }
+
+		/// <summary>As Discretize; the last point lies on the end of the arc whether or not closedEnd is set.</summary>
+		public Poly2 Discretize(bool pie, int segments, bool closedEnd)
 		{
 			Poly2 p = new Poly2(segments + 2, pie);
 			for (int i = 0; i <= segments; i++) p.Points.Add(PointAt(StartAngle + SweepAngle * i / segments));

@@ -4,7 +4,7 @@ namespace Cad.CyMath.Geo3D
 {
 	/// <summary>
 	/// An ellipse in the plane through Center with Normal; its x axis is the plane's horizontal direction
-	/// turned by Angle (radians).
+	/// turned counter-clockwise about the normal by Angle (radians).
 	/// </summary>
 	[Serializable]
 	public class Ellipse3 : IGeo3D
@@ -29,7 +29,7 @@ namespace Cad.CyMath.Geo3D
 		{
 			u = Vector3.CrossProduct(Vector3.unitZ, normal);
 			if (u.Length < 1e-9) u = Vector3.unitX;
-			u = u.Normalized().Rotate(Vector3.zeroVector, normal, Angle);
+			u = u.Normalized().Rotate(Vector3.zeroVector, normal, -Angle);
 			v = Vector3.CrossProduct(normal, u).Normalized();
 		}
 

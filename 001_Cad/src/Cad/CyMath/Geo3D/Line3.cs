@@ -81,11 +81,14 @@ namespace Cad.CyMath.Geo3D
 		}
 
 		/// <summary>Foot of the perpendicular from p on the infinite line.</summary>
-		public Vector3 PerpendicularPoint(Vector3 p) { return Vector3.PlumbPoint(p1, p2, p); }
+		public Vector3 PerpendicularPoint(Vector3 p) { return Vector3.PlumbPoint(p, p1, p2); }
 		public Vector3 Project(Vector3 p) { return PerpendicularPoint(p); }
 		/// <summary>Distance of p from the infinite line.</summary>
 		public double GetDistanceTo(Vector3 p) { return PerpendicularPoint(p).GetDistanceTo(p); }
-		public bool OnLineSegment(Vector3 p) { return Vector3.OnLineSegment(p1, p2, p); }
+		public bool OnLineSegment(Vector3 p) { return Vector3.OnLineSegment(p, p1, p2); }
+
+		/// <summary>Distance of p from the line within the plane, negative on the left (where CreateParallel with a positive distance goes).</summary>
+		public double GetDistanceTo(Vector3 p, Plane plane) { return Vector3.DotProduct(p - p1, Vector3.CrossProduct(Direction, plane.Normal).Normalized()); }
 
 		/// <summary>Direction angle (radians, 0..2PI) of the line projected onto a principal plane, from its first axis.</summary>
 		public double GetAngleTo(Util.PlaneType plane)

@@ -277,6 +277,14 @@ namespace Cad.CyMath.Geo3D
 			return r;
 		}
 
+		/// <summary>The horizontal rectangle with the corners min and max (in x and y) at the height of min.</summary>
+		public static Poly3 CreateShapeRectangular(Vector3 min, Vector3 max)
+		{
+			Poly3 p = CreateShapeRectangular(max.x - min.x, max.y - min.y, 0);
+			p.Translate(min);
+			return p;
+		}
+
 		/// <summary>The horizontal rectangle from (0, 0, z) to (width, depth, z), counter-clockwise.</summary>
 		public static Poly3 CreateShapeRectangular(double width, double depth, double z)
 		{

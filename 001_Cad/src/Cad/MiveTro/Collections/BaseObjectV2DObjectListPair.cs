@@ -1,5 +1,7 @@
 using System;
 using Cad.MiveTro.V2D;
+using Cad.CyCore;
+using Cad.CyCore.V2D;
 
 namespace Cad.MiveTro.Collections
 {
@@ -11,9 +13,9 @@ namespace Cad.MiveTro.Collections
     /// despite the guards in the constructor and setter.
     /// </summary>
     private BaseObject _key;
-    private Cad.MiveTro.V2D.V2DObjectList _value;
+    private Cad.CyCore.V2D.V2DObjectList _value;
 
-    public BaseObjectV2DObjectListPair(BaseObject key, Cad.MiveTro.V2D.V2DObjectList value)
+    public BaseObjectV2DObjectListPair(BaseObject key, Cad.CyCore.V2D.V2DObjectList value)
     {
       if (key == null)
         throw new ArgumentNullException(nameof(key));

@@ -3,17 +3,21 @@ using System.Collections.Generic;
 using System.Drawing.Drawing2D;
 using System.Runtime.Serialization;
 using System.Windows.Forms;
-using Cad.WelneRel.Algorithm;
-using Cad.WelneRel.Drawing;
-using Cad.JalneRel;
-using Cad.JalneRel.Collections;
-using Cad.JalneRel.Geo2D;
-using Cad.JalneRel.Geo3D;
-using Cad.PrilaZo;
-using Cad.PrilaZo.Attributes;
-using Cad.WelneRel.Base;
+using Cad.CyGUI.Drawing;
+using Cad.CyMath;
+using Cad.CyMath.Collections;
+using Cad.CyMath.Geo2D;
+using Cad.CyMath.Geo3D;
+using Cad.CyUtil;
+using Cad.CyUtil.Attributes;
+using Cad.CyGUI.Base;
 using Cad.MiveTro.Collections;
 using Cad.MiveTro.V2D;
+using Cad.CyCore;
+using Application = Cad.CyCore.Application;
+using Cad.CyCore.Graphics2D;
+using Cad.CyCore.Resources;
+using Cad.CyCore.V2D;
 
 namespace Cad.MiveTro.Graphics2D
 {

@@ -3,16 +3,21 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Drawing.Drawing2D;
 using System.Runtime.Serialization;
-using Cad.WelneRel.Drawing;
-using Cad.JalneRel;
-using Cad.JalneRel.Collections;
-using Cad.JalneRel.Geo2D;
-using Cad.JalneRel.Geo3D;
-using Cad.PrilaZo;
-using Cad.PrilaZo.Attributes;
-using Cad.WelneRel.Base;
+using Cad.CyGUI.Drawing;
+using Cad.CyMath;
+using Cad.CyMath.Collections;
+using Cad.CyMath.Geo2D;
+using Cad.CyMath.Geo3D;
+using Cad.CyUtil;
+using Cad.CyUtil.Attributes;
+using Cad.CyGUI.Base;
 using Cad.MiveTro.Collections;
 using Cad.MiveTro.V2D;
+using Cad.CyCore;
+using Cad.CyCore.Graphics2D;
+using Cad.CyCore.Resources;
+using Cad.CyCore.Collections;
+using Cad.CyCore.V2D;
 
 namespace Cad.MiveTro.Graphics2D
 {
@@ -448,7 +453,7 @@ namespace Cad.MiveTro.Graphics2D
 			string text = this.GetTypeName(TypeNameCase.Singular) + " " + ResourceHelper.GetString("strSeparateToBaseObjects");
 			// Creating the lines and removing the group belong to one undo entry, so a single undo
 			// restores the group.
-			doc.DocUndoManager.OpenEntry(UndoRedo.UndoManager.UndoType.Inserted, text);
+			doc.DocUndoManager.OpenEntry(CyCore.UndoRedo.UndoManager.UndoType.Inserted, text);
 			BaseObjectCollList objColl = new BaseObjectCollList();
 			foreach(Line3 line in dol)
 			{

@@ -6,6 +6,7 @@ using Cad.CyMath;
 using Cad.CyMath.Collections;
 using Cad.CyMath.Geo3D;
 using Cad.CyUtil.Collections;
+using Cad.CyCore.Grids;
 
 // ReSharper disable once CheckNamespace
 namespace Cad.MiveTro.Grids

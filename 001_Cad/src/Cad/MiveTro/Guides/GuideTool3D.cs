@@ -5,6 +5,11 @@ using System.Drawing;
 using Cad.CyMath;
 using Cad.CyMath.Geo3D;
 using Cad.MiveTro.Tools;
+using Cad.CyCore;
+using Application = Cad.CyCore.Application;
+using Cad.CyCore.Guides;
+using Cad.CyCore.Tools;
+using Cad.CyCore.Resources;
 
 namespace Cad.MiveTro.Guides
 {

@@ -4,6 +4,8 @@ using System.Runtime.Serialization;
 using Cad.CyGUI.Base;
 using Cad.CyUtil;
 using Cad.CyUtil.Attributes;
+using Cad.CyCore.Guides;
+using Cad.CyCore.Resources;
 
 namespace Cad.MiveTro.Guides
 {

@@ -1,17 +1,20 @@
 using System;
 using System.Collections;
 using System.Runtime.Serialization;
-using Cad.MiveTro.Document;
-using Cad.MiveTro.History;
-using Cad.MiveTro.Hatchures;
-using Cad.MiveTro.Text;
+using Cad.CyCore;
+using static Cad.CyCore.Document;
+using Cad.CyCore.Hatchures;
+using Cad.CyCore.Text;
 using Cad.MiveTro.V2D;
-using Cad.WelneRel;
-using Cad.WelneRel.Base;
-using Cad.WelneRel.Drawing;
-using Cad.JalneRel;
-using Cad.JalneRel.Geo2D;
-using Cad.PrilaZo.Attributes;
+using Cad.CyGUI;
+using ResourceHelper = Cad.CyCore.Resources.ResourceHelper;
+using Cad.CyGUI.Base;
+using Cad.CyGUI.Drawing;
+using Cad.CyMath;
+using Cad.CyMath.Geo2D;
+using Cad.CyUtil.Attributes;
+using Cad.CyCore.Measurement;
+using Cad.CyCore.V2D;
 
 
 namespace Cad.MiveTro.Measurement

@@ -2,6 +2,8 @@ using System;
 using System.Windows.Forms;
 using Cad.DalraVel;
 using Cad.CyUtil;
+using Cad.CyCore.PlugIn;
+using Cad.CyCore.Resources;
 
 namespace Cad.MiveTro.PlugIn
 {

@@ -7,13 +7,19 @@ using System.Windows.Forms;
 using Infragistics.Win.UltraWinEditors;
 using Infragistics.Win.UltraWinToolbars;
 using Cad.MiveTro.Collections;
-using Cad.MiveTro.Licensing;
-using Cad.MiveTro.Properties;
-using Cad.CyGui.Commands;
+using Cad.CyCore.Licensing;
 using Cad.DalraVel;
 using Cad.CyUtil;
 using Cad.CyUtil.Configuration;
 using Cad.CyUtil.IO;
+using Cad.CyCore.Collections;
+using PlugInDataList = Cad.CyCore.Collections.PlugInDataList;
+using Cad.CyCore.PlugIn;
+using IPlugInProvider = Cad.CyCore.PlugIn.IPlugInProvider;
+using PlugInLoadException = Cad.CyCore.PlugIn.PlugInLoadException;
+using Cad.CyCore;
+using Application = Cad.CyCore.Application;
+using Cad.CyCore.Resources;
 
 namespace Cad.MiveTro.PlugIn {
 	/// <summary>

@@ -1,6 +1,8 @@
 using System;
 using Cad.CyUtil;
 using Cad.CyUtil.Windows.Forms;
+using Cad.CyCore.PlugIn;
+using Cad.CyCore.Resources;
 
 namespace Cad.MiveTro.PlugIn
 {

@@ -7,6 +7,11 @@ using Cad.MiveTro.Tools;
 using Cad.CyUtil;
 using Cad.CyUtil.Windows.Forms;
 using Infragistics.Win.UltraWinListView;
+using Cad.CyCore;
+using Application = Cad.CyCore.Application;
+using Cad.CyCore.PlugIn;
+using Cad.CyCore.Resources;
+using Cad.CyCore.Tools;
 
 namespace Cad.MiveTro.PlugIn
 {

@@ -5,9 +5,13 @@ using System.ComponentModel;
 using System.Text;
 using System.Windows.Forms;
 using Cad.MiveTro.Collections;
-using Cad.MiveTro.Controls;
+using Cad.CyCore.Controls;
 using Cad.CyGUI.Base;
 using Cad.CyUtil;
+using Cad.CyCore;
+using Application = Cad.CyCore.Application;
+using Cad.CyCore.Collections;
+using Cad.CyCore.Resources;
 
 namespace Cad.MiveTro.Settings
 {

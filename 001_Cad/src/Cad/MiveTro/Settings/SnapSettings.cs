@@ -2,6 +2,8 @@ using System;
 using Cad.MiveTro.Collections;
 using Cad.CyGUI.Base;
 using Cad.CyUtil;
+using Cad.CyCore;
+using Cad.CyCore.Resources;
 
 namespace Cad.MiveTro.Settings
 {

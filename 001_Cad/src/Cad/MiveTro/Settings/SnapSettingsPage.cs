@@ -3,7 +3,7 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Resources;
 using System.Windows.Forms;
-using Cad.MiveTro.Controls;
+using Cad.CyCore.Controls;
 using Cad.CyGUI.Base;
 using Cad.CyGUI.Controls;
 

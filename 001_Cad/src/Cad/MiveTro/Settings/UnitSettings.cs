@@ -1,5 +1,6 @@
 using Cad.CyGUI.Base;
 using Cad.CyUtil;
+using Cad.CyCore.Resources;
 
 namespace Cad.MiveTro.Settings
 {

@@ -3,6 +3,8 @@ using System.Collections.Generic;
 using System.Text;
 using System.Windows.Forms;
 using Cad.CyGUI.Base;
+using Cad.CyCore.Settings;
+using Cad.CyCore.Resources;
 
 namespace Cad.MiveTro.Settings
 {
@@ -23,7 +25,7 @@ namespace Cad.MiveTro.Settings
         {
             ViewSettings viewData = new ViewSettings();
             Snap3dSettings snap3dData = new Snap3dSettings();
-            MiveTro.Graphics3D.SunAndMoonData sunAndMoonData = new MiveTro.Graphics3D.SunAndMoonData();
+            CyCore.Graphics3D.SunAndMoonData sunAndMoonData = new CyCore.Graphics3D.SunAndMoonData();
             RaytraceSettings raytraceData = new RaytraceSettings();
             WalkthroughSettings walkthroughData = new WalkthroughSettings();
 
@@ -49,7 +51,7 @@ namespace Cad.MiveTro.Settings
 
         public ViewSettings View { get { return dataObjects[viewDataIndex] as ViewSettings; } }
         public Snap3dSettings Snap3d { get { return dataObjects[snap3dDataIndex] as Snap3dSettings; } }
-        public MiveTro.Graphics3D.SunAndMoonData SunAndMoon { get { return dataObjects[sunAndMoonDataIndex] as MiveTro.Graphics3D.SunAndMoonData; } }
+        public CyCore.Graphics3D.SunAndMoonData SunAndMoon { get { return dataObjects[sunAndMoonDataIndex] as CyCore.Graphics3D.SunAndMoonData; } }
         public RaytraceSettings Raytrace { get { return dataObjects[raytraceDataIndex] as RaytraceSettings; } }
         public WalkthroughSettings Walkthrough { get { return dataObjects[walkthroughDataIndex] as WalkthroughSettings; } }
 

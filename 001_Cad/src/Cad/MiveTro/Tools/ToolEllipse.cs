@@ -1,7 +1,10 @@
 using System.Text;
-using Cad.MiveTro.Cursors;
+using Cad.CyCore.Cursors;
 using Cad.CyMath;
 using Cad.CyUtil;
+using Cad.CyCore;
+using Cad.CyCore.Tools;
+using Cad.CyCore.Resources;
 
 namespace Cad.MiveTro.Tools;
 /// <summary>

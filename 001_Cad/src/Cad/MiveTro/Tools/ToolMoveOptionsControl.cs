@@ -2,6 +2,8 @@ using System.ComponentModel;
 using Cad.CyGUI.Controls;
 using System.Drawing;
 using System.Windows.Forms;
+using Cad.CyCore.Tools;
+using Cad.CyCore;
 
 namespace Cad.MiveTro.Tools;
 /// <summary>

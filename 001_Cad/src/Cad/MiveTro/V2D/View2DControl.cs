@@ -5,12 +5,15 @@ using System.Windows.Forms;
 using Cad.MiveTro;
 using Cad.MiveTro.Collections;
 using Cad.MiveTro.Graphics2D;
-using Cad.MiveTro.Listeners;
 using Cad.MiveTro.Tools;
-using Cad.MiveTro.Views;
 using Cad.CyMath;
 using Cad.CyMath.Geo3D;
 using Cad.CyUtil;
+using Cad.CyCore;
+using Cad.CyCore.Collections;
+using Cad.CyCore.Graphics2D;
+using Cad.CyCore.V2D;
+using Cad.CyCore.Tools;
 
 namespace Cad.MiveTro.V2D {
 
@@ -578,7 +581,7 @@ namespace Cad.MiveTro.V2D {
 				viewDocument = new Document(true);
                 viewForm.Document = viewDocument;
 				viewMan = new ViewMan2D(viewDocument,null);
-				viewFoil = new BView2D(viewForm,viewDocument, "View2DControl", new WorkingPlane("Dummy"),Cad.MiveTro.Views.View2DProperties.CreateDefaultPropertiesList("View2DControl",viewMan));
+				viewFoil = new BView2D(viewForm,viewDocument, "View2DControl", new WorkingPlane("Dummy"),Cad.CyCore.Views.View2DProperties.CreateDefaultPropertiesList("View2DControl",viewMan));
 	            viewForm.ActiveFoil = viewFoil;
 	            viewMap = new ViewMap2D(viewForm, viewMan);
 				viewMap.ActiveFoil = viewFoil;

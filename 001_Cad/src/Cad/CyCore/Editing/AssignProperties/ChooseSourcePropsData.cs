@@ -4,12 +4,10 @@ using System.Text;
 using Cad.CyUtil;
 using Cad.CyUtil.Attributes;
 using Cad.CyCore;
-using Cad.CyCore.Undo;
 using Cad.CyCore.Collections;
-using Cad.CyCore.Styles;
-using Cad.CyCore.Interfaces;
 using Cad.CyGUI.Base;
 using System.Reflection;
+using Cad.CyCore.Resources;
 
 namespace Cad.CyCore.Editing.AssignProperties
 {

@@ -1,8 +1,6 @@
 using System;
 using Cad.CyUtil;
 using Cad.CyCore;
-using Cad.CyCore.Styles;
-using Cad.CyCore.Interfaces;
 using Cad.CyCore.Collections;
 using Cad.CyGUI.Base;
 

@@ -4,13 +4,12 @@ using System.Text;
 using Cad.CyUtil;
 using Cad.CyCore;
 using Cad.CyCore.Collections;
-using Cad.CyCore.Styles;
-using Cad.CyCore.Undo;
 using Cad.CyGUI.Base;
 using System.Windows.Forms;
 using System.ComponentModel;
 using Infragistics.Win.UltraWinEditors;
 using Infragistics.Win;
+using Cad.CyCore.Resources;
 
 namespace Cad.CyCore.Editing.AssignProperties
 {

@@ -7,6 +7,7 @@ using System.Windows.Forms;
 using System.Reflection;
 using Cad.CyGUI.Base;
 using Cad.CyGUI;
+using ResourceHelper = Cad.CyCore.Resources.ResourceHelper;
 using Cad.CyCore.Collections;
 using Cad.CyCore.Tools;
 using Cad.CyCore.Cursors;

@@ -7,6 +7,7 @@ using Cad.CyCore.Collections;
 using Cad.CyCore.Cursors;
 using Cad.CyMath;
 using Cad.CyCore.Tools;
+using Cad.CyCore.Resources;
 
 namespace Cad.CyCore.Editing.AssignProperties
 {

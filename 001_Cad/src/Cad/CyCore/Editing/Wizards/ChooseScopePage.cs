@@ -6,6 +6,7 @@ using System.Resources;
 using Cad.CyCore.Collections;
 using Cad.CyGUI.Base;
 using Cad.CyUtil.Win32;
+using Cad.CyCore.Resources;
 
 namespace Cad.CyCore.Editing.Wizards
 {

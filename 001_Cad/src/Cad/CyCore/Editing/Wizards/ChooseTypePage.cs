@@ -2,7 +2,6 @@ using System;
 using System.ComponentModel;
 using System.Windows.Forms;
 using System.Resources;
-using Cad.CyCore.Properties;
 using Cad.CyGUI.Base;
 
 namespace Cad.CyCore.Editing.Wizards

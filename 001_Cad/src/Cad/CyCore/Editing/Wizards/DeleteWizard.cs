@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Text;
 using Cad.CyGUI.Base;
 using Cad.CyGUI;
+using ResourceHelper = Cad.CyCore.Resources.ResourceHelper;
 using System.Windows.Forms;
 
 namespace Cad.CyCore.Editing.Wizards

@@ -13,6 +13,9 @@ using Cad.CyMath.Collections;
 using Cad.CyVisu.Public;
 using Cad.CyVisu.SceneGraph;
 using PlaneType = Cad.CyMath.Util.PlaneType;
+using Cad.CyCore.Resources;
+using Cad.MiveTro;
+using Cad.MiveTro.Tools.MultiCopy;
 
 namespace Cad.CyCore.Tools.MultiCopy
 {

@@ -1,6 +1,7 @@
 using System;
 using Cad.CyMath.Geo3D;
 using Cad.CyMath.Collections;
+using Cad.MiveTro.Tools.MultiSelection;
 
 namespace Cad.CyCore.Tools.MultiSelection
 {

@@ -2,6 +2,7 @@ using Cad.CyCore.Tools;
 using Cad.CyMath;
 using Cad.CyMath.Geo3D;
 using Cad.CyMath.Collections;
+using Cad.MiveTro.Tools.MultiSelection;
 
 namespace Cad.CyCore.Tools.MultiSelection
 {

@@ -6,7 +6,7 @@ using Cad.CyMath.Geo3D;
 using Cad.CyCore.Cursors;
 using Cad.CyCore.Cursors.PointConstruction;
 using Cad.CyGUI.Controls;
-using CyCore.Res;
+using Cad.CyCore.Resources;
 
 namespace Cad.CyCore.Tools.PointConstruction
 {

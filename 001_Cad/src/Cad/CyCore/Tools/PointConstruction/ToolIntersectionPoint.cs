@@ -5,7 +5,7 @@ using Cad.CyMath.Geo2D;
 using Cad.CyGUI.Controls;
 using Cad.CyCore.Cursors;
 using Cad.CyCore.Cursors.PointConstruction;
-using CyCore.Res;
+using Cad.CyCore.Resources;
 
 namespace Cad.CyCore.Tools.PointConstruction
 {

@@ -1,5 +1,3 @@
-using CyCore.Res;
-
 namespace Cad.CyCore.Tools.PointConstruction
 {
 	/// <summary>

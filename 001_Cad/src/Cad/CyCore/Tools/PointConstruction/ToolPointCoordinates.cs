@@ -2,7 +2,8 @@ using System.Windows.Forms;
 
 using Cad.CyMath;
 using Cad.CyGUI;
-using CyCore.Res;
+using ResourceHelper = Cad.CyCore.Resources.ResourceHelper;
+using Cad.CyCore.Resources;
 namespace Cad.CyCore.Tools.PointConstruction
 {
 	/// <summary>

@@ -4,9 +4,10 @@ using System.Windows.Forms;
 
 using Cad.CyMath;
 using Cad.CyGUI;
+using ResourceHelper = Cad.CyCore.Resources.ResourceHelper;
 using Cad.CyGUI.Controls;
 using Cad.CyCore.Cursors;
-using CyCore.Res;
+using Cad.CyCore.Resources;
 
 namespace Cad.CyCore.Tools.PointConstruction
 {

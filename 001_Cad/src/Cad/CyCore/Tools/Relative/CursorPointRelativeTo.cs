@@ -9,6 +9,7 @@ using Cad.CyMath.Geo3D;
 using Cad.CyVisu.Public;
 using Cad.CyVisu;
 using Cad.CyCore.Cursors;
+using Cad.MiveTro;
 
 namespace Cad.CyCore.Tools.Relative
 {

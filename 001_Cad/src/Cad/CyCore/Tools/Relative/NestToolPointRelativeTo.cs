@@ -1,8 +1,5 @@
 using Cad.CyCore.Cursors;
-using Cad.CyCore.Base;
 using Cad.CyCore.Collections;
-using Cad.CyCore.Geo2D;
-using Cad.CyCore.Geo3D;
 using Cad.CyMath;
 using Cad.CyMath.Collections;
 using Cad.CyMath.Geo2D;
@@ -16,6 +13,8 @@ using System.Collections.Generic;
 using System.Windows.Forms;
 using Cursor = Cad.CyCore.Cursors.Cursor;
 using Point = System.Drawing.Point;
+using Cad.MiveTro;
+using Cad.CyCore.Resources;
 
 namespace Cad.CyCore.Tools.Relative
 {

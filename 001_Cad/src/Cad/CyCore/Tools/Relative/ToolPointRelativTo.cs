@@ -1,5 +1,6 @@
 using Cad.CyCore.Cursors;
 using Cursor = Cad.CyCore.Cursors.Cursor;
+using Cad.CyCore.Resources;
 
 namespace Cad.CyCore.Tools.Relative
 {

@@ -109,6 +109,7 @@ namespace Cad.CyGUI.Controls.ComboListView
 			e.DrawFocusRectangle();
 		}
 
+		/// <summary>Part of the designer's initialization; the control has nothing to defer.</summary>
 		public void BeginInit()
 		{
 		}

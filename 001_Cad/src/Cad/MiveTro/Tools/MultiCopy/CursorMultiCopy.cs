@@ -9,6 +9,9 @@ using Cad.CyMath;
 using Cad.CyMath.Collections;
 
 using CyVisu = Cad.CyVisu.Public;
+using Cad.CyCore;
+using Cad.CyCore.Tools;
+using Cad.CyCore.Tools.MultiCopy;
 #endregion
 
 namespace Cad.MiveTro.Tools.MultiCopy
@@ -17,7 +20,7 @@ namespace Cad.MiveTro.Tools.MultiCopy
   /// Preview for multi-copy: draws one outline of the base object for each transformation in
   /// ToolMultiCopy, in 2D and 3D.
   /// </summary>
-  public class CursorMultiCopy : Cursors.Cursor
+  public class CursorMultiCopy : CyCore.Cursors.Cursor
   {
     /// <summary>
     /// 2D cursor lines cached per view manager, keyed by its Guid, so each 2D view builds its lines

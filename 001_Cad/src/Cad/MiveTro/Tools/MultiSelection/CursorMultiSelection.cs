@@ -3,6 +3,9 @@ using System.Drawing;
 
 using CyMath = Cad.CyMath;
 using CyVisu = Cad.CyVisu.Public;
+using Cad.CyCore;
+using Cad.CyCore.Tools;
+using Cad.CyCore.Tools.MultiSelection;
 #endregion
 
 namespace Cad.MiveTro.Tools.MultiSelection
@@ -12,7 +15,7 @@ namespace Cad.MiveTro.Tools.MultiSelection
   /// list is held by reference, so entries added or removed by the tool are drawn without
   /// rebuilding this cursor.
   /// </summary>
-  public class CursorMultiSelection : Cursors.Cursor, Cursors.ISnapableCursor
+  public class CursorMultiSelection : CyCore.Cursors.Cursor, CyCore.Cursors.ISnapableCursor
 	{
     MultiSelectionModificationList _modificationList;
 

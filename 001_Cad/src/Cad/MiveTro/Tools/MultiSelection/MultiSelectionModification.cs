@@ -2,6 +2,8 @@
 
 using CyMath = Cad.CyMath;
 using CyVisu = Cad.CyVisu;
+using Cad.CyCore;
+using Cad.CyCore.Tools;
 #endregion
 
 namespace Cad.MiveTro.Tools.MultiSelection
@@ -17,12 +19,12 @@ namespace Cad.MiveTro.Tools.MultiSelection
   /// <see cref="ToolConstraintLineTransformation"/>
   public class MultiSelectionModification
   {
-    readonly Cad.MiveTro.BaseObject _baseObject;
+    readonly Cad.CyCore.BaseObject _baseObject;
     readonly CyMath.Vector3 _mutationOrigin;
     readonly CyMath.Vector3 _lastCurrentPoint;
     readonly CyMath.Vector3 _currentPoint;
     readonly ToolConstraintStack _toolConstraints;
-    private Cursors.Cursor _cursor;
+    private CyCore.Cursors.Cursor _cursor;
 
     /// <summary>
     /// Every point starts as a new Vector3 and is never reassigned. Other code updates these points
@@ -100,7 +102,7 @@ namespace Cad.MiveTro.Tools.MultiSelection
     /// Null until a tool assigns a cursor. The cursor classes skip entries whose cursor is null
     /// when drawing or clearing.
     /// </summary>
-    public Cursors.Cursor Cursor
+    public CyCore.Cursors.Cursor Cursor
     {
       set
       {

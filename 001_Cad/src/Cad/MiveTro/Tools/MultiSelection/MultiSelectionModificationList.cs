@@ -1,6 +1,7 @@
 #region Using Directives
 using System;
 using System.Collections;
+using Cad.CyCore.Tools.MultiSelection;
 #endregion
 
 namespace Cad.MiveTro.Tools.MultiSelection

@@ -2,6 +2,8 @@
 using System;
 
 using CyMath = Cad.CyMath;
+using Cad.CyCore.Tools;
+using Cad.CyCore.Tools.MultiSelection;
 #endregion
 
 namespace Cad.MiveTro.Tools.MultiSelection
