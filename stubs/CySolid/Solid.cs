@@ -128,6 +128,7 @@ namespace Cad.CySolid
 		#region transformation
 		public void Transform(Matrix4 m) { foreach (Poly3 f in faces) f.Transform(m); }
 		public void Translate(double x, double y, double z) { foreach (Poly3 f in faces) f.Translate(x, y, z); }
+		public void Translate(Vector3 v) { foreach (Poly3 f in faces) f.Translate(v); }
 		public void Rotate(Vector3 center, Vector3 axis, double angle) { foreach (Poly3 f in faces) f.Rotate(center, axis, angle); }
 		#endregion
 
@@ -232,11 +233,11 @@ namespace Cad.CySolid
 				bottom.Points.Reverse();
 			Poly3 top = new Poly3(bottom);
 			top.Translate(direction);
-			top.Points.Reverse();
 			AddFace(bottom);
 			int n = bottom.PointCount;
 			for (int i = 0; i < n; i++)
-				AddFace(new Poly3(new[] { bottom[(i + 1) % n], bottom[i], top[n - 1 - i], top[(n - i) % n] }, true));
+				AddFace(new Poly3(new[] { bottom[(i + 1) % n], bottom[i], top[i], top[(i + 1) % n] }, true));
+			top.Points.Reverse();
 			AddFace(top);
 		}
 		#endregion

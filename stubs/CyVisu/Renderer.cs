@@ -245,10 +245,11 @@ namespace Cad.CyVisu
 		/// <summary>Looks at the middle of the scene from far enough to see all of it.</summary>
 		public void ShowAll(ISceneGraph world, ICameraNode camera)
 		{
+			lastCamera = camera;
 			IBounds b = world.WorldBounds;
 			if (b.Empty)
 				return;
-			double d = Math.Max(1e-3, b.SphereRadius) / Math.Sin(camera.FieldOfView * Math.PI / 360);
+			double d = Math.Max(1e-3, (b.BoxMax - b.BoxMin).Length / 2) / Math.Sin(camera.FieldOfView * Math.PI / 360);
 			Vector3 dir = camera.Direction;
 			camera.Target = b.SphereCenter;
 			camera.Position = b.SphereCenter - dir * d;
@@ -382,11 +383,14 @@ namespace Cad.CyVisu
 				}
 			}
 			if (best != null)
+			{
+				best.hit = true;
 				best.PointHit = ray.origin + ray.direction * bestT;
+			}
 			return best;
 		}
 
-		static double HitTriangle(Ray ray, Vector3 a, Vector3 b, Vector3 c)
+		internal static double HitTriangle(Ray ray, Vector3 a, Vector3 b, Vector3 c)
 		{
 			Vector3 e1 = b - a, e2 = c - a, p = ray.direction.CrossProduct(e2);
 			double det = e1.DotProduct(p);

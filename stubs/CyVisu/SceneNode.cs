@@ -1,7 +1,10 @@
 // Stands in for the nodes of the 3D scene graph (Cad.CyVisu): groups, faces, lights and the camera.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using Cad.CyMath;
+using Cad.CyMath.Collections;
+using Cad.CyUtil.IO;
 using Cad.CyMath.Geo3D;
 using Cad.CyVisu.Collections;
 using Cad.CyVisu.Public;
@@ -20,7 +23,7 @@ namespace Cad.CyVisu
 		public Guid GUID { get; set; } = Guid.NewGuid();
 		public string Name { get; set; }
 		public object Tag { get; set; }
-		public ISceneNode Parent { get; private set; }
+		public ISceneNode Parent { get; set; }
 		public ISceneNode Root => Parent == null ? this : Parent.Root;
 		public bool Visible { get; set; } = true;
 		public bool Selectable { get; set; } = true;
@@ -33,6 +36,32 @@ namespace Cad.CyVisu
 		public ITransformControl TransformControl => this;
 		public virtual IDisplayList DisplayList => null;
 		public bool IsDisposed { get; private set; }
+		[field: NonSerialized] public FileChunkList NonVisualChunks { get; set; }
+		public IMeasurement3DCollection Measures { get; private set; } = new MeasurementList();
+		public bool Selected { get; set; }
+		public bool IsSelected => Selected;
+		public bool Highlighted { get; set; }
+		public bool IsHighlighted => Highlighted;
+		public bool Moveable { get; set; }
+		public bool HasGhost { get; set; }
+		public Vector3 GhostOffset { get; set; }
+		public int SolidMaterialIndex { get; set; }
+		public double DefaultZ { get; set; }
+
+		/// <summary>Whether the node is set see-through or a material below is.</summary>
+		public bool Transparent
+		{
+			get { return transparent || Descendants().Any(n => n.Material != null && n.Material.Transparency > 0); }
+			set { transparent = value; }
+		}
+
+		bool transparent;
+
+		/// <summary>Whether there are points to snap to below.</summary>
+		public bool HasSnapPoints => Descendants().Any(n => n.LocalPoints().Any());
+
+		[Serializable]
+		class MeasurementList : List<Measurement3D>, IMeasurement3DCollection { }
 
 		public int ChildCount => children.Count;
 		public ISceneNode GetChild(int index) { return children[index]; }
@@ -109,6 +138,115 @@ namespace Cad.CyVisu
 			return b.Empty ? new Vector3() : b.BoxMax - b.BoxMin;
 		}
 
+		/// <summary>Moves the points of this node and those below so that the middle of the bounds lies at the node's origin.</summary>
+		public void HardCenterObject()
+		{
+			IBounds b = WorldBounds;
+			if (!b.Empty)
+				HardTranslate(GetWorldPosition() - b.SphereCenter);
+		}
+
+		/// <summary>Moves the points of this node and those below, leaving the transformations.</summary>
+		public void HardTranslate(Vector3 delta)
+		{
+			foreach (SceneNode n in Descendants())
+				n.TransformPoints(Matrix4.Translation(delta));
+		}
+
+		/// <summary>Puts the transformation of each node below into its points and resets it.</summary>
+		public void ApplyTransformToGeometry()
+		{
+			foreach (SceneNode n in Descendants())
+			{
+				n.TransformPoints(n.WorldTransform.Matrix);
+				n.lines.ForEach(l => l.ParentNode = n);
+			}
+			foreach (SceneNode n in Descendants())
+				n.transform.Reset();
+		}
+
+		internal virtual void TransformPoints(Matrix4 m)
+		{
+			foreach (ColoredLine3 l in lines)
+			{
+				l.Line.p1.Transform(m);
+				l.Line.p2.Transform(m);
+			}
+		}
+
+		/// <summary>Turns the faces of this node's geometry round, and of those below if recursive.</summary>
+		public void RevertFaces(bool recursive = true)
+		{
+			foreach (SceneNode n in recursive ? Descendants() : new[] { this })
+				(n as GeometryNode)?.Revert();
+		}
+
+		/// <summary>Lets nodes below with materials of equal values share one material.</summary>
+		public void WeldMaterials()
+		{
+			List<IMaterial> kept = new List<IMaterial>();
+			foreach (SceneNode n in Descendants().Where(n => n.Material != null))
+			{
+				IMaterial same = kept.FirstOrDefault(m => CyVisu.Material.SameValues(m, n.Material));
+				if (same == null)
+					kept.Add(n.Material);
+				else
+					n.Material = same;
+			}
+		}
+
+		/// <summary>Joins equal vertices of the geometry below.</summary>
+		public void WeldGeometry()
+		{
+			foreach (SceneNode n in Descendants())
+				(n as GeometryNode)?.Weld();
+		}
+
+		/// <summary>Gives the nodes below the material of the list with the same guid.</summary>
+		public void ReassignMaterials(IMaterialList materials)
+		{
+			foreach (SceneNode n in Descendants().Where(n => n.Material != null))
+				n.Material = materials.FirstOrDefault(m => m.GUID == n.Material.GUID) ?? n.Material;
+		}
+
+		/// <summary>Adds the world points of the nodes below; with verticesOnly false the midpoints of the lines too.</summary>
+		public void ExtractSnapPoints(Vector3List points, bool verticesOnly)
+		{
+			foreach (SceneNode n in Descendants())
+			{
+				Matrix4 m = n.WorldTransform.Matrix;
+				foreach (Vector3 p in n.LocalPoints())
+					points.Add(p.Transformed(m));
+				if (!verticesOnly)
+					foreach (ColoredLine3 l in n.lines)
+						points.Add(l.Line.p1.MidPoint(l.Line.p2).Transformed(m));
+			}
+		}
+
+		/// <summary>The nearest face of the geometry below that the ray hits; shortens the ray to the hit.</summary>
+		public bool GetRayIntersection(Ray ray, ref ISceneNode node, Vector3 point, Vector3 normal, Vector2 texture, out int face)
+		{
+			face = -1;
+			double best = ray.length;
+			foreach (GeometryNode g in Descendants().OfType<GeometryNode>())
+			{
+				int f = g.Hit(ray, out double t);
+				if (f >= 0 && t < best)
+				{
+					best = t;
+					node = g;
+					face = f;
+				}
+			}
+			if (face < 0)
+				return false;
+			ray.length = best;
+			point?.CopyValuesFrom(ray.origin + ray.direction * best);
+			if (normal != null)
+				((GeometryNode)node).GetFaceNormal(face, normal);
+			return true;
+		}
+
 		public Vector3 GetWorldPosition() { return WorldTransform.Matrix.MultPoint(new Vector3()); }
 		public void InvalidateBounds(bool recursive) { }
 		public void InvalidateTransform(bool recursive) { }
@@ -127,17 +265,23 @@ namespace Cad.CyVisu
 					list.Add(n);
 		}
 
-		/// <summary>A deep copy with new guids; materials are shared.</summary>
-		public virtual ISceneNode Clone()
+		public object Clone() { return Clone(false, false); }
+
+		/// <summary>A deep copy; materials are shared unless copied, guids are new unless kept.</summary>
+		public virtual ISceneNode Clone(bool copyMaterials, bool sameGuids)
 		{
 			SceneNode c = (SceneNode)MemberwiseClone();
-			c.GUID = Guid.NewGuid();
+			if (!sameGuids)
+				c.GUID = Guid.NewGuid();
+			if (copyMaterials && Material != null)
+				c.Material = Material.Clone(sameGuids);
 			c.Parent = null;
 			c.transform = new Transform3D(transform);
 			c.children = new List<ISceneNode>();
+			c.Measures = new MeasurementList();
 			c.lines = new List<ColoredLine3>(lines);
 			foreach (ISceneNode ch in children)
-				c.AddChild(ch.Clone());
+				c.AddChild(ch.Clone(copyMaterials, sameGuids));
 			return c;
 		}
 
@@ -168,6 +312,9 @@ namespace Cad.CyVisu
 		public void MoveTo(Vector3 position) { transform.MoveTo(position); }
 		public void Rotate(Vector3 center, Vector3 axis, double angle) { transform.Rotate(center, axis, angle); }
 		public void RotateZ(Vector3 center, double angle) { transform.Rotate(center, Vector3.unitZ, angle); }
+		public void RotateZ(double angle) { transform.RotateZ(angle); }
+		public void Rotate(double angle) { transform.RotateZ(angle); }
+		public void MoveTo(double x, double y, double z) { transform.MoveTo(x, y, z); }
 		public void ScaleBy(Vector3 scale) { transform.Scale(scale.x, scale.y, scale.z); }
 		public void ScaleBy(double x, double y, double z) { transform.Scale(x, y, z); }
 		#endregion
@@ -181,6 +328,66 @@ namespace Cad.CyVisu
 		List<int> faces = new List<int>();
 
 		public override IDisplayList DisplayList => this;
+		public ISceneNode SceneNode => this;
+		public List<Text3DData> TextData { get; private set; } = new List<Text3DData>();
+
+		public void GetFaceNormal(int index, Vector3 normal)
+		{
+			int a = 0, b = 0, c = 0;
+			GetFace(index, ref a, ref b, ref c);
+			normal.CopyValuesFrom(Vector3.CrossProduct(vertices[b] - vertices[a], vertices[c] - vertices[a]).Normalized());
+		}
+
+		internal override void TransformPoints(Matrix4 m)
+		{
+			base.TransformPoints(m);
+			vertices.ForEach(v => v.Transform(m));
+		}
+
+		internal void Revert()
+		{
+			for (int i = 0; i < faces.Count; i += 3)
+			{
+				int t = faces[i + 1];
+				faces[i + 1] = faces[i + 2];
+				faces[i + 2] = t;
+			}
+		}
+
+		internal void Weld()
+		{
+			List<Vector3> welded = new List<Vector3>();
+			for (int i = 0; i < faces.Count; i++)
+			{
+				Vector3 v = vertices[faces[i]];
+				int k = welded.FindIndex(w => w.NearEqual(v));
+				if (k < 0)
+				{
+					welded.Add(v);
+					k = welded.Count - 1;
+				}
+				faces[i] = k;
+			}
+			vertices = welded;
+		}
+
+		/// <summary>The index of the nearest face the ray hits in world space, and the distance; -1 when none.</summary>
+		internal int Hit(Ray ray, out double distance)
+		{
+			Matrix4 m = WorldTransform.Matrix;
+			int found = -1;
+			distance = double.MaxValue;
+			for (int i = 0; i + 2 < faces.Count; i += 3)
+			{
+				double t = Renderer.HitTriangle(ray, vertices[faces[i]].Transformed(m), vertices[faces[i + 1]].Transformed(m), vertices[faces[i + 2]].Transformed(m));
+				if (t >= 0 && t < distance)
+				{
+					distance = t;
+					found = i / 3;
+				}
+			}
+			return found;
+		}
 		public int VertexCount => vertices.Count;
 		public int FaceCount => faces.Count / 3;
 		public void GetVertex(int index, Vector3 vertex) { vertex.CopyValuesFrom(vertices[index]); }
@@ -206,6 +413,12 @@ namespace Cad.CyVisu
 
 		public void AddFace(int v1, int v2, int v3) { faces.AddRange(new[] { v1, v2, v3 }); }
 
+		/// <summary>Adds the vertex; the texture coordinates are not kept by a plain renderer.</summary>
+		public int AddVertex(Vector3 vertex, Vector2 texture) { return AddVertex(vertex); }
+
+		/// <summary>Adds a face of the last three vertices.</summary>
+		public void AddFace() { AddFace(vertices.Count - 3, vertices.Count - 2, vertices.Count - 1); }
+
 		/// <summary>Adds the polygon as a fan of triangles.</summary>
 		public void AddPolygon(Poly3 poly)
 		{
@@ -218,10 +431,12 @@ namespace Cad.CyVisu
 				AddFace(first, first + i, first + i + 1);
 		}
 
-		public void AddPolygons(IEnumerable<Poly3> polys)
+		/// <summary>Adds the outer outline of each polygon; a plain renderer leaves out the holes.</summary>
+		public void AddPolygons(IEnumerable<Poly3Ex> polys)
 		{
-			foreach (Poly3 p in polys)
-				AddPolygon(p);
+			foreach (Poly3Ex p in polys)
+				if (p.ContourCount > 0)
+					AddPolygon(p[0]);
 		}
 
 		internal override IEnumerable<Vector3> LocalPoints()
@@ -232,11 +447,12 @@ namespace Cad.CyVisu
 				yield return p;
 		}
 
-		public override ISceneNode Clone()
+		public override ISceneNode Clone(bool copyMaterials, bool sameGuids)
 		{
-			GeometryNode c = (GeometryNode)base.Clone();
+			GeometryNode c = (GeometryNode)base.Clone(copyMaterials, sameGuids);
 			c.vertices = new List<Vector3>(vertices);
 			c.faces = new List<int>(faces);
+			c.TextData = new List<Text3DData>(TextData);
 			return c;
 		}
 	}
@@ -254,6 +470,19 @@ namespace Cad.CyVisu
 		public double Radius { get; set; }
 		public bool CastsShadows { get; set; }
 		public bool CastsSmoothShadows { get; set; }
+		public int ShadowSamples { get; set; } = 1;
+		public double Power { get; set; } = 1;
+		public double ConstantAttenuation { get; set; } = 1;
+		public double LinearAttenuation { get; set; }
+		public double QuadraticAttenuation { get; set; }
+		public double CutoffAngle { get; set; } = 180;
+		public double CutoffExponent { get; set; }
+		public LightFactory Factory { get; set; }
+		public bool HasPosition => Factory.Name != "Ambient" && Factory.Name != "Directional";
+		public bool HasDirection => Factory.Name == "Directional" || Factory.Name == "Spot";
+		public bool HasCone => Factory.Name == "Spot";
+		public bool HasAmbient => Factory.Name == "Ambient";
+		public bool HasDistanceAttenuation => HasPosition;
 	}
 
 	/// <summary>A camera looking from a position at a target.</summary>
@@ -265,13 +494,26 @@ namespace Cad.CyVisu
 		public Vector3 Up { get; set; } = Vector3.unitZ;
 		public double FieldOfView { get; set; } = 45;
 		public bool Ortho { get; set; }
-		public Vector3 Direction => (Target - Position).Normalized();
+		/// <summary>The view direction; setting it moves the target, keeping the distance.</summary>
+		public Vector3 Direction
+		{
+			get { return (Target - Position).Normalized(); }
+			set { Target = Position + value.Normalized() * (Target - Position).Length; }
+		}
 
 		/// <summary>The angle about z of the view direction, in radians.</summary>
-		public double Phi => Math.Atan2(Direction.y, Direction.x);
+		public double Phi
+		{
+			get { return Math.Atan2(Direction.y, Direction.x); }
+			set { SetPhiPsi(value, Psi); }
+		}
 
 		/// <summary>The elevation of the view direction, in radians.</summary>
-		public double Psi => Math.Asin(Math.Max(-1, Math.Min(1, Direction.z)));
+		public double Psi
+		{
+			get { return Math.Asin(Math.Max(-1, Math.Min(1, Direction.z))); }
+			set { SetPhiPsi(Phi, value); }
+		}
 
 		/// <summary>Turns the camera about its target to the given angles.</summary>
 		public void SetPhiPsi(double phi, double psi)
@@ -280,6 +522,8 @@ namespace Cad.CyVisu
 			Vector3 dir = new Vector3(Math.Cos(psi) * Math.Cos(phi), Math.Cos(psi) * Math.Sin(phi), Math.Sin(psi));
 			Position = Target - dir * d;
 		}
+
+		public void MoveTo(double x, double y, double z) { MoveTo(new Vector3(x, y, z)); }
 
 		/// <summary>Moves position and target alike, so the position lands on the given point.</summary>
 		public void MoveTo(Vector3 position)

@@ -8,9 +8,13 @@ using Cad.CyVisu.Public;
 
 namespace Cad.CyVisu.Files
 {
+	/// <summary>What a scene file holds.</summary>
+	public enum CygObjectType { _3dVisObject, LaminaObject, ObstacleObject, ProfileObject }
+
 	/// <summary>The product and maker data of a scene file.</summary>
 	public class CygFileInfo : IDisposable
 	{
+		public CygObjectType ObjectType;
 		public string Product, ProductLink, ProductLinkText, Company, CompanyLink, CompanyLinkText, ToolTipTitle, ToolTipText;
 		public Image ToolTipImage;
 
@@ -27,7 +31,8 @@ namespace Cad.CyVisu.Files
 				CygFileInfo i = new CygFileInfo
 				{
 					Product = r.ReadString(), ProductLink = r.ReadString(), ProductLinkText = r.ReadString(), Company = r.ReadString(),
-					CompanyLink = r.ReadString(), CompanyLinkText = r.ReadString(), ToolTipTitle = r.ReadString(), ToolTipText = r.ReadString()
+					CompanyLink = r.ReadString(), CompanyLinkText = r.ReadString(), ToolTipTitle = r.ReadString(), ToolTipText = r.ReadString(),
+					ObjectType = (CygObjectType)r.ReadInt32()
 				};
 				int n = r.ReadInt32();
 				if (n > 0)

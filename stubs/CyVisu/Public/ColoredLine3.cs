@@ -5,6 +5,7 @@ using Cad.CyMath.Geo3D;
 namespace Cad.CyVisu.Public
 {
 	/// <summary>A line drawn in a colour, as part of a node.</summary>
+	[System.Serializable]
 	public class ColoredLine3
 	{
 		public Line3 Line = new Line3();
@@ -15,6 +16,7 @@ namespace Cad.CyVisu.Public
 		public bool Selected;
 		public float Width = 1;
 		public ISceneNode ParentNode;
+		public Plane ReferencePlane;
 
 		public ColoredLine3() { }
 
@@ -24,6 +26,14 @@ namespace Cad.CyVisu.Public
 			Endless = endless;
 			Color = color;
 			SelectedColor = selectedColor;
+		}
+
+		public ColoredLine3(Line3 line, bool endless, Color4 color, Color4 selectedColor, bool selected, Plane referencePlane, bool stayOnTop)
+			: this(line, endless, color, selectedColor)
+		{
+			Selected = selected;
+			ReferencePlane = referencePlane;
+			StayOnTop = stayOnTop;
 		}
 	}
 }

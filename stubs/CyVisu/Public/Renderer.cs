@@ -42,7 +42,9 @@ namespace Cad.CyVisu.Public
 		public Vector3 PointHit;
 		public Line3 LineHit;
 		public int FaceHit = -1;
+		public Plane PlaneHit;
 		public SnapFlags SnappedOn;
+		public bool hit;
 	}
 
 	/// <summary>Draws a scene as seen by a camera into a window.</summary>

@@ -26,8 +26,8 @@ namespace Cad.CyVisu.Public
 		public static IGroupNode CreateGroupNode() { return Register(new SceneNode()); }
 		public static IGeometryNode CreateGeometryNode() { return Register(new GeometryNode { Material = CreateBaseMaterial() }); }
 		public static ICameraNode CreateCameraNode() { return Register(new CameraNode()); }
-		public static ILightNode CreateAmbientLight() { return Register(new LightNode { AmbientIntensity = 1 }); }
-		public static ILightNode CreateDirectionalLight() { return Register(new LightNode()); }
+		public static ILightNode CreateAmbientLight() { return Register(new LightNode { AmbientIntensity = 1, Factory = new LightFactory("Ambient") }); }
+		public static ILightNode CreateDirectionalLight() { return Register(new LightNode { Factory = new LightFactory("Directional") }); }
 		public static ISceneGraph CreateSceneGraph() { return new Scene(); }
 
 		/// <summary>Creates a node by its kind: "BoxNode" is a unit cube about the origin, any other kind a group.</summary>

@@ -95,6 +95,7 @@ namespace Cad.CyCore
 					return blackBox;
 				return null;
 			}
+			set { blackBox = value; }
 		} // ObjectBlackBox
 
 		/// <summary>

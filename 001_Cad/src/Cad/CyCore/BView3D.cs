@@ -11,7 +11,6 @@ using ResourceHelper = Cad.CyCore.Resources.ResourceHelper;
 using Cad.CyGUI.Base;
 using Cad.CyMath;
 using Cad.CyUtil;
-using Cad.CyVisu.Internals;
 using SystemImage=System.Drawing;
 using Cad.MiveTro;
 

@@ -16,7 +16,6 @@ using Cad.CyUtil.Attributes;
 using Cad.CyUtil.IO;
 using Cad.CyUtil.Serialization;
 using Cad.CyVisu.Collections;
-using Cad.CyVisu.Internals;
 using Cad.CyVisu.Public;
 
 namespace Cad.CyCore

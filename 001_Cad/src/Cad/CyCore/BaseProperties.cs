@@ -10,7 +10,6 @@ using Infragistics.Win.UltraWinTree;
 using Cad.CyCore.Collections;
 
 using Cad.CyGUI.Base;
-using Cad.CyGUI.Controls.Core;
 
 using Cad.CyUtil;
 using Cad.CyUtil.Collections;
@@ -18,7 +17,6 @@ using Cad.CyUtil.Configuration;
 using Cad.CyUtil.IO;
 using Cad.CyUtil.Serialization;
 
-using Cad.DalraVel.Core;
 using Cad.CyCore.Resources;
 
 namespace Cad.CyCore

@@ -4,7 +4,6 @@ using System;
 using Cad.CyMath;
 using Cad.CyUtil.Serialization;
 
-using Cad.CyVisu.Private;
 
 namespace Cad.CyCore
 {

@@ -9,7 +9,6 @@ using System.Windows.Forms;
 using Cad.CyMath;
 using Cad.CyMath.Geo2D;
 using Cad.CyVisu;
-using Cad.CyVisu.Objects;
 using Cad.CyVisu.Public;
 using Cad.CyVisu.SceneGraph;
 using Cad.CyCore.Collections;
@@ -17,7 +16,6 @@ using Cad.CyGUI;
 using ResourceHelper = Cad.CyCore.Resources.ResourceHelper;
 using Cad.CyGUI.Base;
 using Cad.CyGUI.Controls;
-using Cad.CySolid.Physics.Shape;
 using Cad.CyUtil;
 using Cad.MiveTro;
 

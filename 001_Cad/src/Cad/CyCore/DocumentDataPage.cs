@@ -4,7 +4,6 @@ using System.ComponentModel;
 using System.Windows.Forms;
 using Cad.CyGUI.Base;
 using Cad.CyUtil;
-using Cad.CyGUI.Dialogs;
 
 #endregion Using Directives
 

@@ -10,7 +10,6 @@ using Cad.CyCore.Serialization;
 using Cad.CyCore.Views;
 using Cad.CyGUI;
 using ResourceHelper = Cad.CyCore.Resources.ResourceHelper;
-using Cad.CyGUI.Views;
 using Cad.CyMath;
 using Cad.CyUtil;
 using Cad.CyUtil.Configuration;
@@ -394,7 +393,7 @@ namespace Cad.CyCore
                     {
                         if (doc is not null && doc.IsModified)
                         {
-                            doc.OK();
+                            doc.RenewDocumentGuid();
                             string fileName = doc.DocumentFileName;
                             if (string.IsNullOrEmpty(fileName))
                             {
@@ -472,7 +471,7 @@ namespace Cad.CyCore
                     return false;
                 // The modified flag is cleared before views close, so closing each view does not
                 // prompt again.
-                doc.Ok(false);
+                doc.SetModified(false);
 
                 // The views are copied to an array first because closing a view can change
                 // doc.Views during the loop.
@@ -828,7 +827,7 @@ namespace Cad.CyCore
                 }
                 else if (dr == DialogResult.No)
                 {
-                    doc.Ok(false);
+                    doc.SetModified(false);
                 }
             }
             return dr;
@@ -980,9 +979,9 @@ namespace Cad.CyCore
                         writer = sfd.ChosenWriter as IDocumentWriter;
                         if (writer != null)
                         {
-                            // Only on an explicit "save as" is doc.OK() called before writing.
+                            // Only on an explicit "save as" does the document get a new GUID before writing.
                             if (forceSaveAs)
-                                doc.OK();
+                                doc.RenewDocumentGuid();
                             fileSaved = WriteDocumentToFile(writer, doc, sfd.ChosenFile);
                             if (fileSaved)
                                 Application.MDIParent.UpdateTitleBar();
@@ -1039,7 +1038,7 @@ namespace Cad.CyCore
             // successful write.
             if (fileSaved)
             {
-                doc.Ok(false);
+                doc.SetModified(false);
                 DocumentEventArgs e = new DocumentEventArgs(doc);
                 FireDocumentWritten(e);
             }

@@ -1,6 +1,5 @@
 using Cad.CyCore.V2D;
 using Cad.CyMath;
-using Cad.CyMath.Util;
 using Cad.CyMath.Geo3D;
 using Cad.CyMath.Collections;
 using Cad.CyVisu.Public;

@@ -10,7 +10,6 @@ using Cad.CyGUI.Base;
 using Cad.CyCore.PlugIn;
 using Infragistics.Win.UltraWinToolbars;
 using Cad.CyCore.Settings;
-using Cad.CyGUI.WindowContainer;
 using Cad.CyCore.Tools;
 using Document = Cad.CyCore.Document;
 

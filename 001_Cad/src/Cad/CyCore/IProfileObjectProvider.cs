@@ -1,7 +1,7 @@
 using Cad.CyMath.Geo3D;
 using Cad.CyMath.Geo2D;
 using Cad.CyMath;
-using Cad.CyMath.Util;
+using static Cad.CyMath.Util;
 
 namespace Cad.CyCore
 {

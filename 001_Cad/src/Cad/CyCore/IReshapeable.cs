@@ -5,7 +5,6 @@ using Cad.CyMath.Collections;
 using Cad.CyCore.Collections;
 using System.Windows.Forms;
 using Cad.CyUtil;
-using Cad.CyMath.Util;
 using Cad.CyVisu.Public;
 
 namespace Cad.CyCore

@@ -4,10 +4,8 @@ using Cad.CyMath;
 using Cad.CyMath.Geo2D;
 
 using Cad.CyUtil;
-using Cad.CyUtil.Controls;
 
 using Cad.CyGUI;
-using Cad.CyGUI.Editors;
 using Cad.CyCore.Resources;
 using Cad.CyCore.V2D;
 using System.Linq;

@@ -8,7 +8,6 @@ using Cad.CyCore.Graphics2D;
 using Cad.CyCore.Text;
 using Cad.CyMath;
 using Cad.CyUtil;
-using Cad.CyUtil.Resources;
 using Cad.CyMath.Geo2D;
 using Cad.CyCore.V2D;
 using Cad.CyGUI.Controls;

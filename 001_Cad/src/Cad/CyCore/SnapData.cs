@@ -6,7 +6,6 @@ using Cad.CyMath;
 using Cad.CyMath.Collections;
 using Cad.CyMath.Geo2D;
 using Cad.CyMath.Geo3D;
-using Cad.CyMath.Func;
 using Cad.CyGUI;
 using Cad.CyCore.Collections;
 using Cad.CyCore.Tools;

@@ -9,6 +9,14 @@ namespace Cad.CyMath
 		void CopyValuesFrom(IGeo3D geo);
 	}
 
+	/// <summary>Something that can be transformed and clamped to a coordinate range.</summary>
+	public interface ITransformable
+	{
+		void Transform(Matrix4 matrix);
+		/// <summary>Clamps all coordinates into [minVal, maxVal].</summary>
+		void ClipBounds(double minVal, double maxVal);
+	}
+
 	/// <summary>A 2D geometry that can be copied.</summary>
 	public interface IGeo2D : ICloneable
 	{

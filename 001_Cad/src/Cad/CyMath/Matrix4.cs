@@ -29,13 +29,16 @@ namespace Cad.CyMath
 		public override bool Equals(object obj)
 		{
 			Matrix4 a = obj as Matrix4;
-			if (a == null) return false;
+			if (ReferenceEquals(a, null)) return false;
 			for (int i = 0; i < 4; i++)
 				for (int j = 0; j < 4; j++)
 					if (Math.Abs(a.m[i, j] - m[i, j]) > 1e-12) return false;
 			return true;
 		}
 		public override int GetHashCode() { return m[3, 0].GetHashCode() ^ m[0, 0].GetHashCode(); }
+		/// <summary>Equal by value (see Equals).</summary>
+		public static bool operator ==(Matrix4 a, Matrix4 b) { return ReferenceEquals(a, b) || (!ReferenceEquals(a, null) && a.Equals(b)); }
+		public static bool operator !=(Matrix4 a, Matrix4 b) { return !(a == b); }
 
 		public double this[int row, int col] { get { return m[row, col]; } set { m[row, col] = value; } }
 

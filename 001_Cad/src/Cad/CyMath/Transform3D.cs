@@ -134,6 +134,14 @@ namespace Cad.CyMath
 		public Color4(double r, double g, double b, double a = 1) { this.r = r; this.g = g; this.b = b; this.a = a; }
 		public Color4(System.Drawing.Color c) : this(c.R / 255.0, c.G / 255.0, c.B / 255.0, c.A / 255.0) { }
 
+		/// <summary>0 when every component differs by at most tolerance, else the sign of the first difference.</summary>
+		public int CompareTo(Color4 c, double tolerance)
+		{
+			foreach (double d in new[] { r - c.r, g - c.g, b - c.b, a - c.a })
+				if (Math.Abs(d) > tolerance) return Math.Sign(d);
+			return 0;
+		}
+
 		public void Set(double r, double g, double b) { this.r = r; this.g = g; this.b = b; }
 		public void CopyValuesFrom(Color4 c) { r = c.r; g = c.g; b = c.b; a = c.a; }
 		public void CopyValuesFrom(System.Drawing.Color c) { CopyValuesFrom(new Color4(c)); }

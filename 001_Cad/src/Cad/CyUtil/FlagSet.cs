@@ -13,7 +13,7 @@ namespace Cad.CyUtil
 		}
 
 		/// <summary>True if one of the flags is set in value.</summary>
-		public static bool AnyFlagsSet<T>(T value, T flags) where T : struct, IConvertible
+		public static bool AnyFlagsSet<T>(this T value, T flags) where T : struct, IConvertible
 		{
 			return (value.ToInt64(null) & flags.ToInt64(null)) != 0;
 		}

@@ -9,6 +9,12 @@ namespace Cad.CyUtil
 		None, Length, Angle, Area, Mass, Time, Temperature, Velocity, Acceleration, Force, Pressure, Volume, Density, Energy, Power, Illuminance
 	}
 
+	/// <summary>The description IDs of the SI base units, in which values are kept internally.</summary>
+	public enum BaseUnits : byte
+	{
+		Length = 0
+	}
+
 	/// <summary>How values are formatted.</summary>
 	[Flags]
 	public enum UnitFlags

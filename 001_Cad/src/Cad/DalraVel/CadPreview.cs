@@ -247,7 +247,7 @@ namespace Cad.Preview
 			if (!UIEnabled || e.Button != MouseButtons.Left
 				|| !_renderer.PickObject(e.X + 0.5, e.Y + 0.5, _scene, _camera, ref node, hit, SnapFlags.SnapX | SnapFlags.SnapY | SnapFlags.SnapZ, (int)PickRadius))
 				return;
-			for (; node != null && !node.Selectable; node = node.Parent)
+			for (; node != null && !node.Moveable; node = node.Parent)
 			{
 			}
 			if (node == null)

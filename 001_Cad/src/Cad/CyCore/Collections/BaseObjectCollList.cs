@@ -21,7 +21,7 @@ namespace Cad.CyCore.Collections
 
     [Serializable]
     public class BaseObjectCollList :
-        IIBaseObjectList, IEnumerable<IBaseObject>
+        IIBaseObjectList, IList, IEnumerable<IBaseObject>
     {
         #region ListInfo
 

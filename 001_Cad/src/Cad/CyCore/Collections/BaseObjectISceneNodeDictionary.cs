@@ -15,7 +15,7 @@ namespace Cad.CyCore.Collections
   /// </summary>
   [ Serializable ]
   public class BaseObjectISceneNodeDictionary :
-    IBaseObjectISceneNodeDictionary
+    IBaseObjectISceneNodeDictionary, IDictionary
   {
 
     #region Construction
@@ -1026,7 +1026,7 @@ namespace Cad.CyCore.Collections
     /// </summary>
     [Serializable]
     private sealed class Enumerator :
-      IBaseObjectISceneNodeEnumerator
+      IBaseObjectISceneNodeEnumerator, IDictionaryEnumerator
     {
       public BaseObjectISceneNodePair Current
       {
@@ -1247,7 +1247,7 @@ namespace Cad.CyCore.Collections
     /// </summary>
     [Serializable]
     private sealed class BaseObjectList :
-      IBaseObjectList
+      IBaseObjectList, IList
     {
       [ SuppressMessage(
         "Microsoft.Performance",
@@ -1436,7 +1436,7 @@ namespace Cad.CyCore.Collections
 
     [Serializable]
     private sealed class BaseObjectEnumerator :
-      IBaseObjectEnumerator
+      IBaseObjectEnumerator, IEnumerator
     {
       public BaseObject Current
     {
@@ -1497,7 +1497,7 @@ namespace Cad.CyCore.Collections
     /// </summary>
     [Serializable]
     private sealed class ISceneNodeList :
-      IISceneNodeList
+      IISceneNodeList, IList
   {
       [ SuppressMessage(
       "Microsoft.Performance",
@@ -1680,7 +1680,7 @@ namespace Cad.CyCore.Collections
 
     [Serializable]
     private sealed class ISceneNodeEnumerator :
-      IISceneNodeEnumerator
+      IISceneNodeEnumerator, IEnumerator
   {
       public Cad.CyVisu.Public.ISceneNode Current
       {

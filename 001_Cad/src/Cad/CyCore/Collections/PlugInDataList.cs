@@ -7,7 +7,7 @@ using JetBrains.Annotations;
 using Cad.DalraVel;
 
 [Serializable]
-public class PlugInDataList : IPlugInDataList
+public class PlugInDataList : IPlugInDataList, IList
 {
 	/// <summary>
 	/// All state lives in one Data object so the read-only wrapper and the enumerators see the same
@@ -516,7 +516,7 @@ public class PlugInDataList : IPlugInDataList
 	}
 
 	[Serializable]
-	private sealed class ListPlugInDataEnumerator : IPlugInDataEnumerator
+	private sealed class ListPlugInDataEnumerator : IPlugInDataEnumerator, IEnumerator
 	{
 		private readonly PlugInDataList.Data _data;
 

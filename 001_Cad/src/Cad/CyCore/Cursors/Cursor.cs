@@ -6,7 +6,6 @@ using System.Windows.Forms;
 
 using Cad.CyCore;
 using Cad.CyCore.Tools;
-using Cad.CyGUI.Dialogs;
 using Cad.CyMath;
 using Cad.CyMath.Collections;
 using Cad.CyMath.Geo2D;
@@ -687,7 +686,7 @@ namespace Cad.CyCore.Cursors
             Unit unitLength = Application.Settings.Unit.Units[1];
             if (unitLength != null)
             {
-                string measure = unitLength.FormatValue(line.Length, false) + " " + unitLength.PresentationDescription.Token;
+                string measure = unitLength.FormatValue(line.Length, false) + " " + unitLength.PresentationDescription.Symbol;
 
                 Font fontRuler = new Font("Arial", 10.0f);
                 SizeF sizeString = graphics.MeasureString(measure, fontRuler);
@@ -907,7 +906,7 @@ namespace Cad.CyCore.Cursors
             Unit unitLength = Application.Settings.Unit.Units[1];
             if (unitLength != null)
             {
-                sResult = unitLength.FormatValue(dResult, true, unitLength.DefaultDescription.DecimalPlaces);
+                sResult = unitLength.FormatValue(dResult, true, unitLength.DefaultDescription.Decimals);
             }
 
 

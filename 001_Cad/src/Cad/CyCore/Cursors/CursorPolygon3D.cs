@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using Cad.CyCore.Tools;
 using Cad.CyMath;
+using Cad.CyUtil;
 using Cad.CyMath.Geo3D;
 using Cad.CyVisu;
 using Cad.CyVisu.Collections;

@@ -6,7 +6,7 @@ using Cad.CyMath;
 using Cad.CyMath.Collections;
 using Cad.CyMath.Geo2D;
 using Cad.CyMath.Geo3D;
-using Cad.CyMath.Util;
+using static Cad.CyMath.Util;
 using Cad.CyUtil;
 using Cad.MiveTro;
 
@@ -499,7 +499,7 @@ namespace Cad.CyCore.Cursors
         }
         else
         {
-          Cad.CyVisu.Public.ColoredLine3 visuLine = new Cad.CyVisu.Public.ColoredLine3((Cad.CyMath.Geo3D.Line3)geometry, false, new Cad.CyVisu.Color4(Color.Green), new Cad.CyVisu.Color4(Color.Green), false, null,true);
+          Cad.CyVisu.Public.ColoredLine3 visuLine = new Cad.CyVisu.Public.ColoredLine3((Cad.CyMath.Geo3D.Line3)geometry, false, new Cad.CyMath.Color4(Color.Green), new Cad.CyMath.Color4(Color.Green), false, null,true);
 
           visuObject.Lines3D.Add(visuLine);
         }

@@ -1,5 +1,6 @@
 using Cad.CyCore.Tools;
 using Cad.CyMath;
+using Cad.CyUtil;
 using Cad.CyMath.Geo3D;
 using Cad.CyVisu.Collections;
 using System;
@@ -59,8 +60,8 @@ namespace Cad.CyCore.Cursors
 						double num = line.Length / 2.0 * Cad.CyMath.Util.Sqrt(3f);
 						Vector3 linePoint = line.CreateCollinearPoint(line.Length / 2.0);
 						// The apex goes to the side of the base on which the mouse lies relative
-						// to the reference point.
-						Line3 line2 = line.CreateParallel((vector.y < toolTriangle.ReferencePoint.y) ? (0.0 - num) : num);
+						// to the start point.
+						Line3 line2 = line.CreateParallel((vector.y < toolTriangle.StartPoint.y) ? (0.0 - num) : num);
 						triangle.p3 = line2.PerpendicularPoint(linePoint);
 						this.Lines3DAddLine(line);
 					}

@@ -5,10 +5,8 @@ using System.Windows.Forms;
 
 using Cad.CyCore.Tools;
 using Cad.CyGUI.Controls;
-using Cad.CyGUI.GraphicsUtil;
 using Cad.CyMath;
 using Cad.CyMath.Geo3D;
-using Cad.CyVisu.Util;
 
 
 namespace Cad.CyCore.Cursors {

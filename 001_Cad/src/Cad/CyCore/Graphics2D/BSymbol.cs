@@ -17,10 +17,7 @@ using Cad.CyMath.Geo3D;
 using Cad.CyMath.Collections;
 
 using Cad.CyGUI.Base;
-using Cad.CyGUI.Base.Dialogs;
 using Cad.CyGUI.Drawing;
-using Cad.CyGUI.Files;
-using Cad.CyGUI.Files.Dialogs;
 
 using Cad.CyVisu.Files;
 

@@ -6,7 +6,7 @@ using Cad.CyMath;
 using Cad.CyMath.Collections;
 using Cad.CyMath.Geo2D;
 using Cad.CyMath.Geo3D;
-using Cad.CyMath.Util;
+using static Cad.CyMath.Util;
 using Cad.CyUtil;
 using Cad.CyUtil.Attributes;
 using Cad.CyCore.Resources;

@@ -3,7 +3,6 @@ using System.Runtime.Serialization;
 using System.Windows.Forms;
 using Cad.CyUtil;
 using Cad.CyUtil.IO;
-using Cad.CyUtil.Undo;
 using Cad.CyUtil.Attributes;
 using Cad.CyUtil.Configuration;
 using Cad.CyMath;

@@ -9,7 +9,6 @@ using Cad.CyUtil;
 using Cad.CyUtil.Attributes;
 using Cad.CyGUI.Drawing;
 using Cad.CyGUI.Base;
-using Cad.CyGUI.Control;
 using Cad.CyCore.V2D;
 using Cad.CyCore.Graphics2D;
 using Cad.CyCore.Hatchures;

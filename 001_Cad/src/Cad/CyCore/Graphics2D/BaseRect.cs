@@ -15,8 +15,6 @@ using System.Windows.Forms;
 using System.Runtime.Serialization;
 using Cad.CyCore.Hatchures;
 using Cad.CyGUI.Base;
-using Infragistics.Win.ListViewLayouts;
-using Cad.CyMath.Interfaces;
 using Cad.CyCore.Resources;
 
 

@@ -19,7 +19,6 @@ using Cad.CyUtil.Attributes;
 using Cad.CyUtil.Configuration;
 using Cad.CyUtil.Errors;
 using Cad.CyUtil.IO;
-using Cad.CyGUI.Base.UI.PropertyGridItems;
 using Cad.CyCore.Resources;
 
 namespace Cad.CyCore.Graphics2D

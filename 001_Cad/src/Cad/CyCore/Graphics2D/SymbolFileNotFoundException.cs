@@ -5,7 +5,6 @@ using System.Reflection;
 using Cad.CyCore.Serialization;
 using Cad.CyUtil;
 using Cad.CyUtil.IO;
-using Cad.CyGUI.Forms;
 using Cad.CyCore.Resources;
 
 namespace Cad.CyCore.Graphics2D

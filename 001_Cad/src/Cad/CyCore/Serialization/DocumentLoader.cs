@@ -18,7 +18,6 @@ using Cad.CyUtil.Drawing;
 using Cad.CyUtil.Errors;
 using Cad.CyUtil.Globalization;
 using Cad.CyUtil.IO;
-using Cad.CyUtil.Perf;
 using Cad.CyUtil.Serialization;
 using Cad.CyVisu;
 using Cad.CyVisu.Files;
@@ -281,9 +280,9 @@ namespace Cad.CyCore.Serialization
                 }
                 else if (currentFoil != null)
                 {
-                  if (currentFoil.InvalidChunks == null)
+                  if (currentFoil.ObjectBlackBox == null)
                   {
-                    currentFoil.InvalidChunks = new FileChunkList();
+                    currentFoil.ObjectBlackBox = new FileChunkList();
                   }
 
                   FileChunk invalidChunk = (FileChunk)chunk.Clone();
@@ -297,7 +296,7 @@ namespace Cad.CyCore.Serialization
                     }
                   }
 
-                  currentFoil.InvalidChunks.Add(invalidChunk);
+                  currentFoil.ObjectBlackBox.Add(invalidChunk);
                 }
               }
               else if (chunk.ChunkID == CadChunkIDs.CYG_CHUNK_ID_MATERIAL)
@@ -428,7 +427,7 @@ namespace Cad.CyCore.Serialization
                 {
                   if (guids.Contains(obj.ObjectGuid))
                   {
-                    (obj as BChildText).RemoveTextFromParent();
+                    (obj as BChildText).DMForceNewGuid();
                   }
                   else
                   {
@@ -444,11 +443,7 @@ namespace Cad.CyCore.Serialization
               }
               ++progress;
             }
-
-            foil.RebuildHashMap(null);
           }
-
-          doc.RebuildHashMap(null);
 
           progress = 1;
           this.m_progressDlg.OverallMaximum = numObjs;
@@ -637,7 +632,7 @@ namespace Cad.CyCore.Serialization
           }
         }
 
-        doc.ResetDocumentChanged();
+        doc.SetModified(false);
 
         CorrectDocument(doc);
 
@@ -743,7 +738,7 @@ namespace Cad.CyCore.Serialization
         chunk.Close();
         if (doc != null)
         {
-          doc.OnFileVersionDeserialized(header.VersionHigh, header.VersionLow);
+          doc.SetFileVersion(header.VersionHigh, header.VersionLow);
         }
         return doc;
       }

@@ -159,8 +159,8 @@ if(foil != null)
 {
 countChunks++;
 countChunks += foil.BaseObjectList.Count;
-if(foil.EmbeddedChunks != null)
-countChunks += foil.EmbeddedChunks.Count;
+if(foil.ObjectBlackBox != null)
+countChunks += foil.ObjectBlackBox.Count;
 }
 }
 if(showProgress)
@@ -274,9 +274,9 @@ CollectMaterials(bObjChild, materials, textures, strings);
 }
 #endregion
 #region Embedded Chunks
-if(foil.EmbeddedChunks != null)
+if(foil.ObjectBlackBox != null)
 {
-foreach(FileChunk foilChunk in foil.EmbeddedChunks)
+foreach(FileChunk foilChunk in foil.ObjectBlackBox)
 {
 if(foilChunk != null)
 {

@@ -192,9 +192,9 @@ namespace Cad.CyCore.Serialization
                     if (obj != null) {
                         obj.Document = foil.Document;
                         foil.AddBaseObject(obj);
-                        if (foil.hn.Contains(fileChunk)) {
+                        if (foil.ObjectBlackBox.Contains(fileChunk)) {
                             fileChunk.Dispose();
-                            foil.hn.Remove(fileChunk);
+                            foil.ObjectBlackBox.Remove(fileChunk);
                         }
                         return true;
                     }

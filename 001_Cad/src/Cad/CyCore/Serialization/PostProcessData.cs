@@ -59,18 +59,18 @@ namespace Cad.CyCore.Serialization
         {
             int materialCounter = 1;
             if (docLoader != null) {
-                docLoader.dzx.OverallMaximum = cea.Count;
-                docLoader.sV();
+                docLoader.ProgressDialog.OverallMaximum = cea.Count;
+                docLoader.Update();
             }
             foreach (MaterialCreationData materialCreationData1 in cea)
             {
                 if (docLoader != null) {
-                    docLoader.dzx.OverallText = string.Format("{0} ({1}/{2})",
+                    docLoader.ProgressDialog.OverallText = string.Format("{0} ({1}/{2})",
                                                               ResourceHelper.GetString("strDocLoadProgressMaterial"),
                                                               materialCounter, cea.Count);
-                    docLoader.sV();
-                    docLoader.dzx.OverallValue = materialCounter;
-                    docLoader.sV();
+                    docLoader.Update();
+                    docLoader.ProgressDialog.OverallValue = materialCounter;
+                    docLoader.Update();
                 }
                 if (materialCreationData1 != null)
                 {
@@ -120,19 +120,19 @@ namespace Cad.CyCore.Serialization
         {
             int viewCounter = 1;
             if (docLoader != null) {
-                docLoader.dzx.OverallMaximum = doc.Views.Count;
-                docLoader.sV();
+                docLoader.ProgressDialog.OverallMaximum = doc.Views.Count;
+                docLoader.Update();
             }
             IIViewEnumerator enumerator = doc.Views.GetEnumerator();
             while (enumerator.MoveNext())
             {
                 if (docLoader != null) {
-                    docLoader.dzx.OverallText = string.Format("{0} ({1}/{2})",
+                    docLoader.ProgressDialog.OverallText = string.Format("{0} ({1}/{2})",
                                                               ResourceHelper.GetString("strDocLoadProgressInsert"),
                                                               viewCounter, doc.Views.Count);
-                    docLoader.sV();
-                    docLoader.dzx.OverallValue = viewCounter;
-                    docLoader.sV();
+                    docLoader.Update();
+                    docLoader.ProgressDialog.OverallValue = viewCounter;
+                    docLoader.Update();
                 }
                 if (enumerator.Current != null)
                 {

@@ -166,7 +166,8 @@ namespace Cad.CyCore.Tools
 				// from the new state and views are redrawn.
 				this.ParentTool.CurrentTransferPoint = w;
 				this.ParentTool.TransferPoint();
-				this.ParentTool.ModifyCursor();
+				if (this.ParentTool.CurrentViewMap is IViewMapGeo viewMap)
+					this.ParentTool.ModifyCursorOnReplace(viewMap);
 				this.ParentTool.UpdateAllViews(ViewUpdateReason.DrawCursor);
 			}
 			// Focus goes back to distance so the next segment can be typed at once.

@@ -165,7 +165,11 @@ namespace Cad.CyCore.Tools
             /// <summary>
             /// Focus auf das Optionsfenster, wenn es geöffnet wird.
             /// </summary>
-            FocusOptionsControl = 1 << 5
+            FocusOptionsControl = 1 << 5,
+            /// <summary>
+            /// Das Werkzeug bringt eigene Eingabefelder in der Ansicht mit.
+            /// </summary>
+            HasOptionsControl = 1 << 6
         }
         #endregion
 

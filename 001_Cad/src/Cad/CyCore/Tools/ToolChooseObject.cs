@@ -9,10 +9,8 @@ using Cad.CyMath;
 using Cad.CyMath.Collections;
 using Cad.CyMath.Geo2D;
 using Cad.CyMath.Geo3D;
-using Cad.CyMath.Visitors;
 using Cad.CySolid;
 using Cad.CyUtil;
-using Cad.CyVisu.Mathematics;
 using Cad.CyCore.Resources;
 using Cad.MiveTro;
 

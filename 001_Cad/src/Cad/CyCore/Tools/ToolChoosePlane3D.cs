@@ -145,7 +145,7 @@ namespace Cad.CyCore.Tools
         {
             // Node of the element whose top is highest under the cursor; the vertical ray is cast
             // against it alone.
-            CyVisu.Geometry.SceneNode extExcludeNode = null;
+            CyVisu.SceneNode extExcludeNode = null;
             if (CurrentViewMap is ViewMap3D)
             {
                 base.UpdateSnapInfo();
@@ -178,11 +178,11 @@ namespace Cad.CyCore.Tools
                             BConstructionalElement cyElem = (BConstructionalElement)list[i];
                             // Overwrites currentPoint.z with the element's top at the cursor, so
                             // the loop below reads a fresh height for each element.
-                            ViewMap3D.GetTopInterSectionPoint(currentPoint, null, null, null, cyElem.GetVisualizationObject() as CyVisu.Geometry.SceneNode);
+                            ViewMap3D.GetTopInterSectionPoint(currentPoint, null, null, null, cyElem.GetVisualizationObject() as CyVisu.SceneNode);
                             if (max < currentPoint.z)
                             {
                                 max = currentPoint.z;
-                                extExcludeNode = (CyVisu.Geometry.SceneNode)cyElem.GetVisualizationObject();
+                                extExcludeNode = (CyVisu.SceneNode)cyElem.GetVisualizationObject();
                             }
                         }
 

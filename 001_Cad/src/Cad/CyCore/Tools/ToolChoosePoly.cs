@@ -148,7 +148,7 @@ namespace Cad.CyCore.Tools
 				// Fallback that works only in a 2D view map with a current object: the object's 2D
 				// outline is converted to world coordinates, and Tag is set to that view's plane.
 				Poly2 wPoly = currentObject.GetPoly2D(currMap.ViewMan2D);
-				chosenPoly = currMap.CreatePoly2WC(wPoly);
+				chosenPoly = currMap.ViewMan2D.ViewManCtoWC(wPoly);
 				chosenPoly.Tag = currMap.ViewMan2D.ViewPlane;
 				base.ResultingObject = chosenPoly;
 				return Result.Object;
@@ -189,7 +189,7 @@ namespace Cad.CyCore.Tools
 				// When GetPoly2D returns null no entry is added, so the next ModifyCursorOnReplace
 				// for this view map tries again.
 				if (wPoly != null)
-					viewMapPolys.Add(viewMap, vm2D.CreatePoly2WC(wPoly));
+					viewMapPolys.Add(viewMap, ((ViewMan2D) vman).ViewManCtoWC(wPoly));
 			}
 			else // ignore that we go back to 3D (thus two steps still required!)
 			{

@@ -75,11 +75,11 @@ namespace Cad.CyCore.Tools
             if (point!=null)
             {
                 if (disableXAxis)
-                    point.x=tool.lastCurrentPoint.x;
+                    point.x=tool.PublicLastCurrentPoint.x;
                 if (disableYAxis)
-                    point.y=tool.lastCurrentPoint.y;
+                    point.y=tool.PublicLastCurrentPoint.y;
                 if (disableZAxis)
-                    point.z=tool.lastCurrentPoint.z;
+                    point.z=tool.PublicLastCurrentPoint.z;
                 // Reports a change only when at least one axis is locked, even if the values
                 // happened to match already.
                 return (disableXAxis||disableYAxis||disableZAxis);

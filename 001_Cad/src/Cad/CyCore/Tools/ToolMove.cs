@@ -7,7 +7,6 @@ namespace Cad.CyCore.Tools {
 	using Cad.CyMath;
 	using Cad.CyMath.Collections;
 	using Cad.CyMath.Geo2D;
-	using Cad.CyMath.Gdi;
 	using Cad.CyUtil;
 	using Cad.CyVisu.Public;
 	using Cad.CyVisu.SceneGraph;

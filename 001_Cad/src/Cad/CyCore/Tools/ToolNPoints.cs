@@ -1,7 +1,6 @@
 namespace Cad.CyCore.Tools {
 	using Cad.CyCore.Cursors;
 	using Cad.CyMath;
-	using Cad.CyMath.Internals;
 	using Cad.CyMath.Collections;
 	using Cad.CyMath.Geo2D;
 	using Cad.CyMath.Geo3D;

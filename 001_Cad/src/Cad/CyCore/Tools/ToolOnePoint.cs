@@ -1,7 +1,6 @@
 namespace Cad.CyCore.Tools {
 	using Cad.CyCore.Cursors;
 	using Cad.CyMath;
-	using Cad.CyMath.Internals;
 	using Cad.CyUtil;
 	using System.Windows.Forms;
 	using Application = Cad.CyCore.Application;

@@ -75,7 +75,7 @@ namespace Cad.CyCore.Tools
 								Application.Settings.Tool.ToolsWithOptionsControl.SetCheckedState(toc.ParentTool.GetType(), false);
 							// The tool's reference is cleared so it no longer points at a closed
 							// window.
-							toc.ParentTool.frmOptions = null;
+							toc.ParentTool.ToolOptionsControl = null;
 						}
 					}
 				}

@@ -7,7 +7,6 @@ using Cad.CyCore.Graphics3D;
 using Cad.CyCore.Tools;
 
 using Cad.CyGUI.Base;
-using Cad.CyGUI.Forms;
 using Cad.CyGUI.Controls;
 
 using Cad.CyMath;

@@ -1,8 +1,6 @@
 using System;
 using System.Windows;
 using Cad.CyGUI.Base;
-using Cad.CyGUI.Dialog;
-using Cad.CyGUI.STHControls;
 using Cad.CyUtil;
 using Cad.CyUtil.Configuration;
 using Cad.CyCore.Collections;

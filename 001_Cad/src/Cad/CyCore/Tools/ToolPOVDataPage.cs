@@ -8,7 +8,6 @@ using Infragistics.Win.UltraWinToolbars;
 using Cad.CyGUI.Base;
 using Cad.CyUtil;
 using Cad.CyGUI;
-using Cad.CyGUI.Forms;
 using Cad.CyGUI.Controls;
 
 namespace Cad.CyCore.Tools

@@ -4,7 +4,6 @@ using System.Windows.Forms;
 using Cad.CyCore.Tools;
 
 using Cad.CyGUI.Controls;
-using Cad.CyGUI.Forms;
 using Cad.CyVisu.Public;
 
 

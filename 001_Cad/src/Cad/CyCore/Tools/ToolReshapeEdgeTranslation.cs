@@ -35,7 +35,7 @@ namespace Cad.CyCore.Tools
 
         public ToolReshapeEdgeTranslation(Document doc, BFoil foil, bool moveAllEdges, HookInformation hookInformation, string undoText, int indexOfLine = -1, Vector3 point = null) : base(doc, foil, undoText, null, Tool.ExclusiveMode.Exclusive)
         {
-            this.startViewMap.View.Cursor = System.Windows.Forms.Cursors.Default;
+            (this.startViewMap.View as System.Windows.Forms.Control).Cursor = System.Windows.Forms.Cursors.Default;
             if (hookInformation == null)
             {
                 throw new Cad.CyUtil.BaseArgumentNullException("hookInformation");

@@ -30,20 +30,20 @@ namespace Cad.CyCore.Tools
             : base(doc, foil, undoText, cursor, exclusiveMode)
         {
             this.reshapeObj = reshapeObj;
-            this.cursor = new CursorReshapeNumeric(this, Application.Settings.Selection.SelectionRadius * 3);
+            this.cursor = new NumericReshapeToolCursor(this, Application.Settings.Selection.SelectionRadius * 3);
             flags |= ToolFlags.HasOptionsControl;
             // Two vertex indices of the edge being resized; the first also chooses the value
             // editor whose length is applied.
             SelectedPoints = new int[2];
         }
 
-        internal int EditIndex
+        internal int SegmentIndex
         {
             get { return editIndex; }
             set { editIndex = value; }
         }
 
-        internal Line3 OldLine
+        internal Line3 ReshapeLine
         {
             get { return oldLine; }
             set { oldLine = value; }
@@ -103,8 +103,8 @@ namespace Cad.CyCore.Tools
                 viewMap.ZoomOut();
 
             // After zooming, the value editors are laid out again around the unchanged geometry.
-            CursorReshapeNumeric temp = (CursorReshapeNumeric)Cursor;
-            temp.UpdateGeometry(Reshapeable.GeometricData, false);
+            NumericReshapeToolCursor temp = (NumericReshapeToolCursor)Cursor;
+            temp.SetGeoData(Reshapeable.GeometricData, false);
 
             return Result.GoOn;
         }
@@ -120,7 +120,7 @@ namespace Cad.CyCore.Tools
             if (oldLine == null)
                 return Result.GoOn;
 
-            CursorReshapeNumeric temp = (CursorReshapeNumeric)Cursor;
+            NumericReshapeToolCursor temp = (NumericReshapeToolCursor)Cursor;
             BaseObjectEventDataReshaped reshapeData = null;
             // The object leaves the view managers while its geometry changes and comes back only
             // if it is still in the document.
@@ -132,7 +132,7 @@ namespace Cad.CyCore.Tools
                 Poly3 newPoly = new Poly3(Reshapeable.GeometricData as Poly3);
                 Line3 newLine = new Line3(newPoly[SelectedPoints[0]], newPoly.Points[SelectedPoints[1]]);
                 // E.g. length 4 typed as 5: diff 1, with ResizePosition 0 each end moves 0.5.
-                double diff = temp.ValueEditors[SelectedPoints[0]].Value - newLine.Length;
+                double diff = temp.Editors[SelectedPoints[0]].Value - newLine.Length;
                 newLine.Extend(ResizePosition == 1 ? diff : ResizePosition == 0 ? diff / 2.0 : 0.0, ResizePosition == -1 ? diff : ResizePosition == 0 ? diff / 2.0 : 0.0);
                 newPoly.Points[SelectedPoints[0]].CopyValuesFrom(newLine.p1);
                 newPoly.Points[SelectedPoints[1]].CopyValuesFrom(newLine.p2);
@@ -146,7 +146,7 @@ namespace Cad.CyCore.Tools
                 Vector3 p1;
                 // A width change has priority; the height is only looked at when the width differs
                 // by at most 1E-05.
-                double diff = temp.ValueEditors[1].Value - temp2.Width;
+                double diff = temp.Editors[1].Value - temp2.Width;
 
                 Rect3 newRect;
                 if (Util.Abs(diff) > 1E-05)
@@ -164,7 +164,7 @@ namespace Cad.CyCore.Tools
                 }
                 else
                 {
-                    diff = temp.ValueEditors[0].Value - temp2.Height;
+                    diff = temp.Editors[0].Value - temp2.Height;
                     Line3 line = new Line3(temp2.leftBottom, temp2.leftTop);
                     if (ResizePosition == 1)
                         p1 = line.CreateCollinearPoint(-diff);
@@ -178,17 +178,17 @@ namespace Cad.CyCore.Tools
                 {
                     // Both branches build the same rectangle from the corner and the typed width
                     // and height.
-                    newRect = new Rect3(p1, temp.ValueEditors[1].Value, temp.ValueEditors[0].Value);
+                    newRect = new Rect3(p1, temp.Editors[1].Value, temp.Editors[0].Value);
                 }
                 else
                 {
-                    newRect = new Rect3(p1, temp.ValueEditors[1].Value, temp.ValueEditors[0].Value);
+                    newRect = new Rect3(p1, temp.Editors[1].Value, temp.Editors[0].Value);
                 }
 
                 reshapeData = new BaseObjectEventDataReshaped(Reshapeable.GeometricData, newRect);
                 // Stores the edited rectangle edge so a later click measures from the new
                 // geometry.
-                oldLine = EditIndex == 0 ? new Line3(newRect.leftBottom, newRect.leftTop) : new Line3(newRect.leftBottom, newRect.RightBottom);
+                oldLine = SegmentIndex == 0 ? new Line3(newRect.leftBottom, newRect.leftTop) : new Line3(newRect.leftBottom, newRect.RightBottom);
                 g = newRect;
             }
 
@@ -196,7 +196,7 @@ namespace Cad.CyCore.Tools
             if(Document.FindBaseObjectByGuid(reshapeObj.ObjectGuid) != null)
                 Document.ViewManInsert(reshapeObj, true);
 
-            temp.UpdateGeometry(g, true);
+            temp.SetGeoData(g, true);
             Application.ActiveViewMap.UpdateView(ViewUpdateReason.RedrawAllObjects, null);
             Application.ActiveViewMap.ViewForm.Focus();
             return base.TransferPoint(point);
@@ -208,7 +208,7 @@ namespace Cad.CyCore.Tools
             if (e.KeyValue > 36 && e.KeyValue < 41)
             {
                 IReshapeable reshape = (IReshapeable)reshapeObj;
-                ((CursorReshapeNumeric)Cursor).UpdateGeometry(reshape.GeometricData, false);
+                ((NumericReshapeToolCursor)Cursor).SetGeoData(reshape.GeometricData, false);
             }
 
             return base.OnKeyUp(sender, e, viewMap);

@@ -2,16 +2,10 @@ using Cad.CyCore.Cursors;
 using Cad.CyCore.Graphics3D;
 using Cad.CyCore.Tools;
 using Cad.CyGUI.Base;
-using Cad.CyGUI.Forms;
-using Cad.CyGUI.Import;
-using Cad.CyGUI.Import.Dialogs;
-using Cad.CyGUI.Report.Dialogs;
 using Cad.CyMath;
 using Cad.CyMath.Geo2D;
 using Cad.CyMath.Geo3D;
 using Cad.CyUtil;
-using Cad.CyVisu.Render;
-using Cad.CyVisu.Util;
 
 using Cad.CyCore.Resources;
 using Cad.MiveTro;

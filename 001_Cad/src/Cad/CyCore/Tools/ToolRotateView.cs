@@ -6,7 +6,6 @@ namespace Cad.CyCore.Tools
 	using Cad.CyMath.Geo3D;
 	using System.Windows.Forms;
 	using Tools;
-	using Cad.CyGUI.Types;
 	using Cad.CyCore.Graphics3D;
 	using Cad.CyMath.Geo2D;
 	using Cad.CyCore.Cursors;

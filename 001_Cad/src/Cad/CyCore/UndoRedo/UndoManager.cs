@@ -278,7 +278,7 @@ public class UndoManager
 
 		if (this.doc != null)
 		{
-			this.doc.Ok(true);
+			this.doc.SetModified(true);
 		}
 	} // CloseEntry
 
@@ -446,7 +446,7 @@ public class UndoManager
 
 			this.ChangeAffectedObjects(this.currentEntryUndo, affectedObjects);
 
-			this.doc.Ok(true);
+			this.doc.SetModified(true);
 			// This flag makes the next AddElement clear the redo history.
 			this.undoForInsertAll = true;
 		}
@@ -564,7 +564,7 @@ public class UndoManager
 
 			if (this.doc != null)
 			{
-				this.doc.Ok(true);
+				this.doc.SetModified(true);
 			}
 		}
 	} // Redo

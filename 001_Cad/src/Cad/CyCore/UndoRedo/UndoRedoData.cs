@@ -2,27 +2,16 @@ using Infragistics.Win.UltraWinToolbars;
 
 using Cad.CyMath;
 using Cad.CyMath.Geo3D;
-using Cad.CyMath.IO;
-using Cad.CyMath.IO.SVG;
 
 using Cad.CyVisu;
-using Cad.CyVisu.Ray;
 using Cad.CyVisu.Collections;
 
 using Cad.CySolid;
-using Cad.CySolid.Math;
-using Cad.CySolid.Mesh;
 using Cad.CySolid.Collections;
 
 using Cad.CyGUI;
 using Cad.CyGUI.Base;
 using Cad.CyGUI.Controls;
-using Cad.CyGUI.Commands;
-using Cad.CyGUI.Materials;
-using Cad.CyGUI.Controls.MatchingUI;
-
-using Cad.DalraVel.Attributes;
-using Cad.DalraVel.Collections;
 
 using Cad.CyUtil;
 

@@ -274,7 +274,7 @@ namespace Cad.CyCore.UndoRedo
                 }
 
                 UndoRedoData undoRedoData = new UndoRedoData(isUndo, this);
-                doc.Om(undoRedoData);
+                doc.OnUndoRedo(undoRedoData);
 
                 // iterate over all saved changes
                 for (int index = 0; index < count; index++)

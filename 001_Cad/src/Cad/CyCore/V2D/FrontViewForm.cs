@@ -4,7 +4,6 @@ using System.Windows.Forms;
 using Cad.CyCore.Graphics2D;
 using Cad.CyCore.Views;
 using Cad.CyGUI.Base;
-using Cad.CyGUI.User;
 using Cad.CyMath;
 using Cad.CyMath.Geo2D;
 using Cad.CyUtil;

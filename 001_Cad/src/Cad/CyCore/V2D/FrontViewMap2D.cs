@@ -98,7 +98,7 @@ namespace Cad.CyCore.V2D
             }
             // The view manager stays disabled while objects are swapped, and is enabled again only
             // when a document and foil exist.
-            ViewMan2D.Disable();
+            ViewMan2D.Disable(true);
             // remove old forms object only
             if (!viewMan.ViewManDoc.IsEmbedded)
             {
@@ -193,7 +193,7 @@ namespace Cad.CyCore.V2D
 
 
                 ZoomAll();
-                ViewMan2D.Enable();
+                ViewMan2D.Enable(true);
             }
         }
         #endregion
@@ -325,7 +325,7 @@ namespace Cad.CyCore.V2D
 
                 return;
             }
-            UpdateView(ViewUpdateReason.RedrawAllObjects);
+            UpdateView(ViewUpdateReason.RedrawAllObjects, null);
 
         }
 
@@ -438,7 +438,7 @@ namespace Cad.CyCore.V2D
                     item.Poly.LineProps = selectedLineProps;
                     item.Poly.DrawingPriority = 20;
                     selectedItems.Add(item);
-                    UpdateView(ViewUpdateReason.RedrawAllObjects);
+                    UpdateView(ViewUpdateReason.RedrawAllObjects, null);
                 }
             }
         }
@@ -454,7 +454,7 @@ namespace Cad.CyCore.V2D
             }
             selectedSubItems.Clear();
             selectedItems.Clear();
-            UpdateView(ViewUpdateReason.RedrawAllObjects);
+            UpdateView(ViewUpdateReason.RedrawAllObjects, null);
         }
 
         #endregion

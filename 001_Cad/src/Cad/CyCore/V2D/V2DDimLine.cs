@@ -184,7 +184,7 @@ namespace Cad.CyCore.V2D
             if (wp1.NearEqual(wp2))
                 return null;
 
-            MeasureProperties baseProps = (MeasureProperties)Application.BaseProps.FindBaseProperties(typeof(BMeasure));
+            MeasureProperties baseProps = (MeasureProperties)Application.BaseProps.FindBaseProperties(typeof(BMeasure), 0);
             IView view;
             // The first view is used when there is one; otherwise the measurement is built without
             // a view.
@@ -429,7 +429,7 @@ namespace Cad.CyCore.V2D
 
         bool IsSlash()
         {
-            return marginStyle == MarginStyle.ObliqueStroke || marginStyle == MarginStyle.Circle;
+            return marginStyle == MarginStyle.Slash || marginStyle == MarginStyle.Circle;
         }
 
         void ComputeValues()
@@ -568,7 +568,7 @@ namespace Cad.CyCore.V2D
             Vector2 P2 = new Vector2(line2.p2);
             Vector2 d = P2.SubtractNormalized(P1);
 
-            if (marginStyle == MarginStyle.ObliqueStroke)
+            if (marginStyle == MarginStyle.Slash)
             {
                 // H1 is the unit diagonal 45° between d and its left normal, so the stroke is
                 // centred on the end point and marginLength long.

@@ -58,7 +58,7 @@ namespace Cad.CyCore.V2D
 				{
 					// The value is formatted in the current length unit; if that fails, it falls
 					// back to two decimals, e.g. 12.5 gives "12.50".
-					Unit unit = Application.Settings.Unit.Units[Unit.UnitType.LENGTH];
+					Unit unit = Application.Settings.Unit.Units[(int)Unit.UnitType.LENGTH];
 					this.text = unit.FormatValue(val);
 				}
 				catch(Exception ex)

@@ -292,6 +292,14 @@ namespace Cad.CyCore.V2D
         {
             return new V2DGridRadial(this);
         }
+
+        /// <summary>
+        /// A grid is a view aid, not a document object: none is created.
+        /// </summary>
+        public override BaseObject CreateBaseObject(ViewMan2D viewMan2D)
+        {
+            return null;
+        }
         
         public override void Transform(Matrix4 matrix)
         {
@@ -803,6 +811,14 @@ namespace Cad.CyCore.V2D
         }
 
         /// <summary>
+        /// A grid is a view aid, not a document object: none is created.
+        /// </summary>
+        public override BaseObject CreateBaseObject(ViewMan2D viewMan2D)
+        {
+            return null;
+        }
+
+        /// <summary>
         /// The rectangular grid ignores transforms. Its origin and steps stay in view coordinates.
         /// </summary>
         public override void Transform(Matrix4 matrix)
@@ -937,7 +953,7 @@ namespace Cad.CyCore.V2D
         /// <param name="lineColor">Die Zeichenfarbe für die Polylinie.</param>
         protected override void Draw(ViewMap2D viewMap, Graphics graphics, Color fillColor, Color lineColor)
         {
-            if (viewMap.IsPrinting) return;
+            if (Application.IsPrinting) return;
             // A brush that could not be created in the constructor is tried again here. A copy
             // made by the copy or serialization constructor has no brush and gets one on its first
             // draw.

@@ -108,12 +108,12 @@ namespace Cad.CyCore.V2D {
             this.lineProperties = lineProperties ?? new LineProperties();
 
             //Polygon offset flag:
-            usePolygonOffset = (ViewMan2D.Representation2D.PreventDisplayOfHiddenLines == 
-                (reprFlags & ViewMan2D.Representation2D.PreventDisplayOfHiddenLines));
+            usePolygonOffset = (ViewMan2D.Representation2D.MeshObjectsContour == 
+                (reprFlags & ViewMan2D.Representation2D.MeshObjectsContour));
 
             //Representation?
-            if (ViewMan2D.Representation2D.AccurateHiddenLineRepr == 
-                (reprFlags & ViewMan2D.Representation2D.AccurateHiddenLineRepr)) {
+            if (ViewMan2D.Representation2D.MeshObjectsExact == 
+                (reprFlags & ViewMan2D.Representation2D.MeshObjectsExact)) {
                 // Accurate mode runs the hidden-line processor over every front-facing triangle.
                 // Otherwise only boundary edges of front faces are kept.
                 CreateViewLinesExact(meshObject, meshPosition, viewTrans);

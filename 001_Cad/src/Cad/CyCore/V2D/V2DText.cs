@@ -12,7 +12,6 @@ using Cad.CyMath;
 using Cad.CyMath.Geo2D;
 using Cad.CyMath.Collections;
 using Cad.CyGUI.Drawing;
-using Cad.CyGUI.Drawing.Plot2D;
 using Cad.CyCore.Text;
 
 namespace Cad.CyCore.V2D
@@ -688,7 +687,7 @@ namespace Cad.CyCore.V2D
 						// the proportion from font height to gdi+ FontHeight differs from correct valiues.
 						float theFontHeight = scaledFont.GetHeight();
 						Measurement.BMeasureText cc = Owner as Measurement.BMeasureText;
-						if (cc != null && cc.ChildTextIndex == 1 && type == V2DTextModificationType.Normal)
+						if (cc != null && cc.ChildTextIndex == 1 && type == V2DTextModificationType.Superscript)
 							heightB = ((float)graphics.DpiY*(theFontHeight*0.25f/72f));
 						graphics.DrawString(string1, theFont, textBrush, 0.0f, heightB, stringFormat);
 						if (string2!=null) 
@@ -702,7 +701,7 @@ namespace Cad.CyCore.V2D
 								// pt at 96 dpi gives 8 px.
 								heightOffset = (float)graphics.DpiY*(theFontHeight/72f);
 							} 
-							else if (type==V2DTextModificationType.Normal) 
+							else if (type==V2DTextModificationType.Superscript) 
 							{
 								if (vAlign == VAlignment.Top)
 									heightOffset += -((float)graphics.DpiY*(theFontHeight*0.5f/72f));
@@ -1261,7 +1260,7 @@ namespace Cad.CyCore.V2D
 							down = true;
 							maxAdd = Math.Max(maxAdd,h*o.Scale);
 						} 
-						else if (o.ModificationType == V2DTextModificationType.Normal) 
+						else if (o.ModificationType == V2DTextModificationType.Superscript) 
 						{
 							up = true;
 							maxAdd = Math.Max(maxAdd,h*o.Scale);

@@ -329,7 +329,7 @@ namespace Cad.CyCore.V2D
 				activeFoil = new BView2D(viewForm, document, "View2DDrawer", new WorkingPlane("Dummy"), new Cad.CyCore.Collections.BasePropertiesCollList());
 				viewForm.ActiveFoil = activeFoil;
 				
-				viewMan2D = new ViewMan2D(document);
+				viewMan2D = new ViewMan2D(document, null);
 				viewMap2D = new ViewMap2D(viewForm, viewMan2D);
 				viewForm.ViewMap = viewMap2D;
 

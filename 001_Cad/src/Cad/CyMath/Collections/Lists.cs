@@ -265,6 +265,13 @@ namespace Cad.CyMath.Collections
 		}
 	}
 
+	/// <summary>A list of numbers.</summary>
+	[Serializable]
+	public class DoubleList : List<double> { }
+
+	/// <summary>A list of pixel lines.</summary>
+	public class LinePixList : List<LinePix> { }
+
 	/// <summary>A list of rectangles.</summary>
 	[Serializable]
 	public class Rect3List : List<Rect3> { }

@@ -44,6 +44,8 @@ namespace Cad.CyMath.Geo2D
 		public void Add(BBox2 b) { if (!b.IsEmpty) { Add(b.min); Add(b.max); } }
 		public void AddBounds(BBox2 b) { Add(b); }
 
+		/// <summary>Grows each side outwards by d.</summary>
+		public void Inflate(double d) { if (!IsEmpty) { min.x -= d; min.y -= d; max.x += d; max.y += d; } }
 		public void Translate(Vector2 v) { if (!IsEmpty) { min.Translate(v); max.Translate(v); } }
 		public bool IsPointInside(Vector2 p) { return p.x >= min.x && p.x <= max.x && p.y >= min.y && p.y <= max.y; }
 		/// <summary>Whether both boxes overlap.</summary>

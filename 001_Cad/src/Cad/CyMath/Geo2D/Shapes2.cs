@@ -145,3 +145,35 @@ namespace Cad.CyMath.Geo2D
 		}
 	}
 }
+
+namespace Cad.CyMath.Geo2D
+{
+	/// <summary>
+	/// A line segment between two device (pixel) points.
+	/// </summary>
+	public class LinePix
+	{
+		public System.Drawing.Point p1, p2;
+
+		public LinePix(System.Drawing.Point p1, System.Drawing.Point p2) { this.p1 = p1; this.p2 = p2; }
+		public LinePix(int x1, int y1, int x2, int y2) : this(new System.Drawing.Point(x1, y1), new System.Drawing.Point(x2, y2)) { }
+
+		/// <summary>Rounded length in pixels.</summary>
+		public int Length => (int)Math.Round(Math.Sqrt((double)(p2.X - p1.X) * (p2.X - p1.X) + (double)(p2.Y - p1.Y) * (p2.Y - p1.Y)));
+
+		/// <summary>Whether p lies on the infinite line through p1 and p2 (within half a pixel).</summary>
+		public bool Contains(System.Drawing.Point p)
+		{
+			double dx = p2.X - p1.X, dy = p2.Y - p1.Y, l = Math.Sqrt(dx * dx + dy * dy);
+			double c = dx * (p.Y - p1.Y) - dy * (p.X - p1.X);
+			return l == 0 ? p == p1 : Math.Abs(c) / l <= 0.5;
+		}
+
+		/// <summary>Place of p along the line: 0 at p2, 1 at p1, outside 0..1 beyond the ends.</summary>
+		public double SectionIndicator(System.Drawing.Point p)
+		{
+			double dx = p1.X - p2.X, dy = p1.Y - p2.Y, l2 = dx * dx + dy * dy;
+			return l2 == 0 ? 0 : ((p.X - p2.X) * dx + (p.Y - p2.Y) * dy) / l2;
+		}
+	}
+}

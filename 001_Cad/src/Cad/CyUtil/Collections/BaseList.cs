@@ -6,7 +6,7 @@ namespace Cad.CyUtil.Collections
 {
 	/// <summary>A serializable list that can be kept free of duplicates.</summary>
 	[Serializable]
-	public class BaseList<T> : List<T>, ISerializable, ICloneable
+	public class BaseList<T> : List<T>, ISerializable, ICloneable, ICopyable<BaseList<T>>
 	{
 		/// <summary>When true, adding or inserting an element the list already holds throws.</summary>
 		public bool IsUnique { get; set; }
@@ -85,6 +85,15 @@ namespace Cad.CyUtil.Collections
 			BaseList<T> copy = new BaseList<T>(Count);
 			DeepCopyFieldsTo(copy);
 			return copy;
+		}
+
+		/// <summary>Replaces the destination's elements by copies of this list's.</summary>
+		public void CopyValuesTo(BaseList<T> destination)
+		{
+			if (ReferenceEquals(destination, this))
+				return;
+			destination.Clear();
+			DeepCopyFieldsTo(destination);
 		}
 
 		/// <summary>Fills the destination with clones of the elements.</summary>

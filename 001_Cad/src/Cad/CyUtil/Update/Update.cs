@@ -177,6 +177,11 @@ namespace Cad.CyUtil.Update
 			LastNewsShownDate = source.LastNewsShownDate;
 		}
 
+		public void CopyValuesTo(UpdateOptions destination)
+		{
+			destination.CopyValuesFrom(this);
+		}
+
 		public void RememberLastNewsShownDate()
 		{
 			LastNewsShownDate = DateTime.Now;

@@ -96,9 +96,9 @@ namespace Cad.CyCore.Editing.AssignProperties
 		public override void OnActivate()
 		{
 			base.OnActivate();
-			// firstCall is true until the first wizard has been shown; it decides which page opens
-			// and what happens on dispose.
-			this.ShowWizard(this.data1.firstCall);
+			// DestroyAfterActivate is set when the user left through "Select objects"; it decides
+			// which page opens and what happens on dispose.
+			this.ShowWizard(this.data1.DestroyAfterActivate);
 		}
 
 		/// <summary>
@@ -122,9 +122,8 @@ namespace Cad.CyCore.Editing.AssignProperties
 				return;
 			}
 
-			// This is reset before the dialog opens, so the finish and dispose handlers of this
-			// run see the second-call state.
-			this.data1.firstCall = false;
+			// This is reset before the dialog opens; only "Select objects" sets it again in this run.
+			this.data1.DestroyAfterActivate = false;
 
 			CyDialogDataList dataList = new CyDialogDataList(null, 2);
 
@@ -185,7 +184,7 @@ namespace Cad.CyCore.Editing.AssignProperties
 
 			// On the first call, closing the wizard starts target picking; on later calls, all
 			// tools are aborted, which ends this tool as well.
-			if (this.data1.firstCall)
+			if (this.data1.DestroyAfterActivate)
 			{
 				this.ChooseTargetObjects();
 			}
@@ -214,7 +213,7 @@ namespace Cad.CyCore.Editing.AssignProperties
 
 			// On the first call OK only leads to target picking; properties are assigned after the
 			// targets are chosen.
-			if (this.data1.firstCall)
+			if (this.data1.DestroyAfterActivate)
 			{
 				return;
 			}

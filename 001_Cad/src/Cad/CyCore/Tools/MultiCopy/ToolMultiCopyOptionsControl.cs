@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Windows.Forms;
 using Cad.CyGUI.Controls;
 using Cad.CyMath.Geo3D;
-using Cad.CyMath.Util;
+using static Cad.CyMath.Util;
 using Cad.CyUtil;
 using Infragistics.Win;
 using Infragistics.Win.UltraWinEditors;

@@ -19,13 +19,13 @@ namespace Cad.CyCore.Tools.Relative {
 				// In step 0 the snap edge is fetched again for every constrained point, so a newly
 				// picked group replaces the previous edge.
 				if (this.parentTool.Step == 0) {
-					this.parentTool.sourceEdge = null; // Reset whenever a new Group is selected
-					this.parentTool.sourceEdge = this.parentTool.GetSnapEdge();
+					this.parentTool.bwu = null; // Reset whenever a new Group is selected
+					this.parentTool.bwu = this.parentTool.GetSnapEdge();
 				}
 
-				this.parentTool.RelativeTypeConstrain (map, point);
+				this.parentTool.RX(map, point);
 
-				// The point is passed on after RelativeTypeConstrain even when it was not changed.
+				// The point is passed on after RX even when it was not changed.
 				return true;
 			} else return false;
 		}

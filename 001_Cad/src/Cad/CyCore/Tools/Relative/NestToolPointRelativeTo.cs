@@ -301,7 +301,7 @@ namespace Cad.CyCore.Tools.Relative
           if (snapInfo.Count > 0)
           {
             SnapData snapData = snapInfo[0];
-            if (snapData.Type == SnapData.SnapType.Line_Unused || snapData.Type == SnapData.SnapType.Line)
+            if (snapData.Type == SnapData.SnapType.Line)
             {
               //Snap auf eine Kante z.B. eine höhere Ebene
               try
@@ -479,7 +479,7 @@ namespace Cad.CyCore.Tools.Relative
           if (fromOuterWorldTri != null)
             triSurface = fromOuterWorldTri;
           else
-            triSurface = CursorPointRelativeTo.Rr(this, pos3D_map, true);
+            triSurface = CursorPointRelativeTo.GetActiveTriangle3List(this, pos3D_map, true);
           if (triSurface != null && triSurface.Count > 0)
           {
             Triangle3 firstTri = triSurface[0];
@@ -518,7 +518,7 @@ namespace Cad.CyCore.Tools.Relative
           }
           else
           {
-            Triangle3List tril = CursorPointRelativeTo.Rr(this, pos3D_map, false);
+            Triangle3List tril = CursorPointRelativeTo.GetActiveTriangle3List(this, pos3D_map, false);
             if (tril != null && tril.Count > 0)
             {//Die Linien bestimmen
               tris.AddRange(tril);

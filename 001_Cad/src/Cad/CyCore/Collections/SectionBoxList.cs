@@ -1,0 +1,32 @@
+using System;
+using Cad.CyCore.Sections;
+
+namespace Cad.CyCore.Collections
+{
+	/// <summary>
+	/// Typed list of SectionBox.
+	/// </summary>
+	[Serializable]
+	public class SectionBoxList : CollList<SectionBox>, ISectionBoxList
+	{
+		public SectionBoxList()
+		{
+		}
+
+		public SectionBoxList(int capacity) : base(capacity)
+		{
+		}
+
+		public new ISectionBoxEnumerator GetEnumerator()
+		{
+			return new TypedEnumerator(this);
+		}
+
+		private sealed class TypedEnumerator : Enumerator, ISectionBoxEnumerator
+		{
+			public TypedEnumerator(SectionBoxList list) : base(list)
+			{
+			}
+		}
+	}
+}

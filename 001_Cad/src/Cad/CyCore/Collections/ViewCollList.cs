@@ -1,0 +1,23 @@
+using System;
+
+namespace Cad.CyCore.Collections
+{
+	/// <summary>
+	/// Typed list of IView.
+	/// </summary>
+	[Serializable]
+	public class ViewCollList : CollList<IView>, IIViewCollList
+	{
+		public new IIViewEnumerator GetEnumerator()
+		{
+			return new TypedEnumerator(this);
+		}
+
+		private sealed class TypedEnumerator : Enumerator, IIViewEnumerator
+		{
+			public TypedEnumerator(ViewCollList list) : base(list)
+			{
+			}
+		}
+	}
+}
