@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using Cad.CyCore.PlugIn;
 using Cad.DalraVel;
 using Xunit;
 
@@ -47,7 +48,8 @@ namespace Cad.DalraVel.Tests
 		{
 			IPlugInProvider provider = new DynamicFindPlugInProvider(Path.Combine(_folder, "Addons"));
 			provider.LoadPlugIns();
-			Assert.Equal("Test", Assert.Single(provider.LoadedPlugIns).PlugIn.Name);
+			Assert.Equal(1, provider.LoadedPlugIns.Count);
+			Assert.Equal("Test", provider.LoadedPlugIns[0].PlugIn.Name);
 			Assert.Contains("Broken.dll", Failed());
 			Assert.Contains(typeof(FailingPlugIn).FullName, Failed());
 		}

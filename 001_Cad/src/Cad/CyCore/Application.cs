@@ -1030,7 +1030,7 @@ namespace Cad.CyCore
         {
             // The plug-in host is told about the close request. A handler that cancels is
             // responsible for closing the application later.
-            PlugInHost?.NotifyPlugInsApplicationClosing(e);
+            PlugInHost?.OnApplicationClosing(e);
         }
 
         /// <summary>Shows html-help for a view.</summary>
@@ -1181,7 +1181,7 @@ namespace Cad.CyCore
                 // it closes the document. Closing any other view never asks to save.
                 if (view.Document.VisibleViewCount == 1)
                 {
-                    DialogResult result = DocumentManager.SaveDocumentIfDirty(MDIWindow, view.Document);
+                    DialogResult result = DocumentManager.AskSaveDocument(MDIWindow, view.Document);
 
                     if (DialogResult.Cancel == result)
                     {
@@ -1210,7 +1210,7 @@ namespace Cad.CyCore
                 // Observers get the last chance to veto. This runs after the user's dialogs, so a
                 // veto here can follow an earlier answer to save.
                 ViewCancelEventArgs viewEventArgs = new ViewCancelEventArgs(view);
-                dm.FireBeforeViewClosed(viewEventArgs);
+                dm.FireViewClosing(viewEventArgs);
                 if (viewEventArgs.Cancel)
                 {
                     eventArgs.Cancel = true;
@@ -1236,7 +1236,7 @@ namespace Cad.CyCore
                     // that read ActiveDocument then fall back to the active MDI child instead of
                     // the closed document.
                     activeDocument = null;
-                    dm.FireDocumentClosed(view.Document);
+                    dm.FinishClosingDocument(view.Document);
                 }
             }
         }
@@ -1247,7 +1247,7 @@ namespace Cad.CyCore
             {
                 // Save prompts run document by document. The first Cancel aborts the shutdown, and
                 // documents later in the list are not asked.
-                if (DocumentManager.SaveDocumentIfDirty(MDIWindow, doc) == DialogResult.Cancel)
+                if (DocumentManager.AskSaveDocument(MDIWindow, doc) == DialogResult.Cancel)
                 {
                     eventArgs.Cancel = true;
                     return;
@@ -1517,7 +1517,7 @@ namespace Cad.CyCore
                             }
 
                             int guideCounter = 0;
-                            BaseObjectCollList collList = doc.FindBaseObjectsByType<BGuide>(false, null, true);
+                            var collList = doc.FindBaseObjectsByType<BGuide>(false, null, true);
 
                             // Before executing Update of Guides disable all existing Viewmans
                             // Better performance with suspendable disabling and update of all ViewMans at once

@@ -158,7 +158,7 @@ namespace Cad.CyCore
 			// Listeners are told only after the foil has been set active on the view map, so they
 			// see the new state.
 			if (docMan != null && viewMap != null)
-				docMan.OnActiveFoilChanged(new ViewEventArgs(viewMap.View));
+				docMan.FireActiveViewFoilChanged(new ViewEventArgs(viewMap.View));
 
 			if (viewMap != null)
 				viewMap.UpdateView(ViewUpdateReason.InvalidateView, null);
@@ -230,7 +230,7 @@ namespace Cad.CyCore
 
 				BaseObjectEventArgs eventArgs = new BaseObjectEventArgs(baseObject, BaseObjectEventDescription.ObjectDocInserted, objectDocument);
 
-				objectDocument.OnNotifyEvent(eventArgs);
+				objectDocument.BaseObjectListVisibilityChanged(eventArgs);
 
 				// finalize the insert
 				baseObject.FinalizeInsert();
@@ -326,7 +326,7 @@ namespace Cad.CyCore
 
 				BaseObjectEventArgs eventArgs = new BaseObjectEventArgs(baseObject, BaseObjectEventDescription.ObjectDocRemoved, objectDocument);
 
-				objectDocument.OnNotifyEvent(eventArgs);
+				objectDocument.BaseObjectListVisibilityChanged(eventArgs);
 
 				// finalize the remove
 				baseObject.FinalizeRemove(this);
@@ -444,7 +444,7 @@ namespace Cad.CyCore
 
 					// The data is applied before UpdateModified and FinalizeTransform, and the
 					// object goes back into the views only after that.
-					baseObject.OnApplyData(eventArgs);
+					baseObject.OD(eventArgs);
 					baseObject.UpdateModified(eventArgs);
 
 					// finalize the object's transformation
@@ -460,7 +460,7 @@ namespace Cad.CyCore
 					else
 						afterEventArgs = new BaseObjectEventArgs(baseObject, BaseObjectEventDescription.ObjectFinalizedTransform, eventData);
 
-					baseObject.OnApplyData(afterEventArgs);
+					baseObject.OD(afterEventArgs);
 				}
 
 				// If an object throws, refresh stays off, though FinalizedTransform is still
@@ -560,7 +560,7 @@ namespace Cad.CyCore
 				// create EventArgs for the update
 				BaseObjectEventArgs eventArgs = new BaseObjectEventArgs(baseObject, eventDescription, eventDataReshape);
 
-				baseObject.OnApplyData(eventArgs);
+				baseObject.OD(eventArgs);
 				baseObject.UpdateModified(eventArgs);
 
 				// finalize the object's reshaping
@@ -571,7 +571,7 @@ namespace Cad.CyCore
 				// create EventArgs for notifying the reshaping is complete
 				BaseObjectEventArgs afterEventArgs = new BaseObjectEventArgs(baseObject, BaseObjectEventDescription.ObjectFinalizedReshape, eventDataReshape);
 
-				baseObject.OnApplyData(afterEventArgs);
+				baseObject.OD(afterEventArgs);
 			}
 
 			if (initializeResult != null && initializeResult.EnableAllViewMans)
@@ -647,12 +647,12 @@ namespace Cad.CyCore
 				if (baseObject.Foil == this)
 				{
 					BaseObjectEventArgs eventArgs = new BaseObjectEventArgs(baseObject, BaseObjectEventDescription.ObjectChanged, null);
-					baseObject.OnApplyData(eventArgs);
+					baseObject.OD(eventArgs);
 					baseObject.UpdateModified(eventArgs);
 					objectDocument.ViewManInsert(baseObject, false);
 
 					BaseObjectEventArgs afterEventArgs = new BaseObjectEventArgs(baseObject, BaseObjectEventDescription.ObjectFinalizedUpdate, null);
-					baseObject.OnApplyData(afterEventArgs);
+					baseObject.OD(afterEventArgs);
 				}
 			}
 

@@ -1432,11 +1432,11 @@ namespace Cad.CyCore
                 viewMansToggleBehavior = toggleBehavior;
                 ushort tf = (ushort) viewMansToggleBehavior;
                 
-                // PrepareForAllViewModificationsFlag is tested as a bit mask and passed to every
+                // AccumulateUpdates is tested as a bit mask and passed to every
                 // manager as prepareAll.
                 bool prepareAll =
-                    ((ushort) ViewManEnableToggleFlags.PrepareForAllViewModificationsFlag ==
-                     (tf & (ushort) ViewManEnableToggleFlags.PrepareForAllViewModificationsFlag));
+                    ((ushort) ViewManEnableToggleFlags.AccumulateUpdates ==
+                     (tf & (ushort) ViewManEnableToggleFlags.AccumulateUpdates));
 
                 foreach (ViewMan vm in viewManContainer)
                 {
@@ -1622,9 +1622,9 @@ namespace Cad.CyCore
             bool reToUpdateSkinning = false;
             foreach (IBaseObject obj in toSelect)
             {
-                // Section lines whose symbol is taller than 0.9 and that request a forced redraw
+                // Lines whose symbol is taller than 0.9 and that request a forced redraw
                 // make the active view redraw all objects once the selection change is finished.
-                if (obj is BSectionLine sectionLine && sectionLine.LineProps.Symbol != null &&
+                if (obj is Cad.MiveTro.Graphics2D.BaseLine sectionLine && sectionLine.LineProps.Symbol != null &&
                     sectionLine.LineProps.SymbolDimensions.y > 0.9 && sectionLine.ReforceRedraw == true)
                 {
                     reToUpdateSkinning = true;
@@ -1636,7 +1636,7 @@ namespace Cad.CyCore
             {
                 foreach (IBaseObject obj in toDeselect)
                 {
-                    if (obj is BSectionLine sectionLine && sectionLine.LineProps.Symbol != null &&
+                    if (obj is Cad.MiveTro.Graphics2D.BaseLine sectionLine && sectionLine.LineProps.Symbol != null &&
                         sectionLine.LineProps.SymbolDimensions.y > 0.9 && sectionLine.ReforceRedraw == true)
                     {
                         reToUpdateSkinning = true;
@@ -2287,7 +2287,7 @@ namespace Cad.CyCore
                 BaseObjectCollList insertedObjects = new BaseObjectCollList(1);
                 insertedObjects.Add(baseObject);
                 // don't fire the actual inserted event yet, cause we want to access finished initialized objects.
-                InsertObjectsEventArgs args = new InsertObjectsEventArgs(this, insertedObjects);
+                InsertObjectsEventArgs args = new InsertObjectsEventArgs(this, insertedObjects, false, false);
 
                 if (sendEvents)
                 {
@@ -2514,7 +2514,7 @@ namespace Cad.CyCore
             bool areEnabled = DisableAllViewMans(baseObjectList.ViewManUpdateFlags);
             try
             {
-                InsertObjectsEventArgs args = new InsertObjectsEventArgs(this, baseObjectList);
+                InsertObjectsEventArgs args = new InsertObjectsEventArgs(this, baseObjectList, false, false);
                 FireObjectsInsertingEvent(args);
 
                 // initialize all objects that are to be inserted
@@ -2751,7 +2751,7 @@ namespace Cad.CyCore
             bool areEnabled = DisableAllViewMans(baseObjectList.ViewManUpdateFlags);
             try
             {
-                InsertObjectsEventArgs event_args = new InsertObjectsEventArgs(this, baseObjectList);
+                InsertObjectsEventArgs event_args = new InsertObjectsEventArgs(this, baseObjectList, false, false);
                 FireObjectsInsertingEvent(event_args);
 
                 foreach (IBaseObject obj in baseObjectList)

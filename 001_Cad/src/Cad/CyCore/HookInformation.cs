@@ -234,7 +234,7 @@ namespace Cad.CyCore
 			var viewMap = this.ViewMap as ViewMap2D;
 
 			// ViewMap must be a ViewMap2D; otherwise viewMap is null and this throws.
-			Vector3 cpos = viewMap.WCtoViewManC(new Vector3(cursorPos));
+			Vector2 cpos = viewMap.WCtoViewManC(new Vector3(cursorPos));
 			Vector2 cpos2d = new Vector2(viewMap.WCtoViewManC(cursorPos));
 
 			// distance call

@@ -13,6 +13,7 @@ namespace Cad.CyCore
   using Cad.CyMath.Collections;
   using Cad.CyCore.Hatchures;
   using Cad.CyCore.V2D;
+  using Cad.CyCore.Shadowing;
 
   #endregion
 
@@ -341,7 +342,7 @@ namespace Cad.CyCore
   /// representing the mesh on the underlying geometrical/numerical level. The <b>V2D_Mesh</b>
   /// class is responsible for extracting those triangles.
   /// </remarks>
-  internal class V2D_Mesh : V2DBase
+  internal class V2D_Mesh : TriangledObject
   {
     #region Constructor and public interface
 

@@ -20,6 +20,13 @@ namespace Cad.CyCore
 			dist = distance;
 		}
 
+		/// <summary>
+		/// Initializes a <see cref="Selection"/> object of an object selected without a hit, at distance 0.
+		/// </summary>
+		public Selection(BaseObject baseObject) : this(baseObject, 0.0)
+		{
+		}
+
 		//--- Public Properities ---
 
 		/// <summary>

@@ -260,9 +260,9 @@ namespace Cad.CyCore
 		{
 			if ( tool == null)
 				return;
-			// A high-exclusivity tool first aborts the whole stack; otherwise the current top only
+			// An exclusive tool first aborts the whole stack; otherwise the current top only
 			// clears its cursor and stays below the new tool.
-			if ( tool.ExclusivityMode == ToolExclusivity.High )
+			if ( tool.ExclusivityMode == Tool.ExclusiveMode.Exclusive )
 				this.AbortAllTools();
 				// all tools will be aborted
 			else if (!IsEmpty)

@@ -1509,7 +1509,7 @@ namespace Cad.CyCore
 						BMeshObject bmo = new BMeshObject(View.Document, m, fileName);
 						error = bmo == null;
 						Tool ptp = new ToolPlaceObject(bmo, view.Document, view.ActiveFoil, ResourceHelper.GetString("strMeshObjectSingular"), Tool.ExclusiveMode.Exclusive);
-						this.ToolStack.Push(ptp);
+						this.ToolStack.Push(ptp, true);
 					}
 					else if (fileType == CyFileType.GrpFile)
 					{
@@ -1532,7 +1532,7 @@ namespace Cad.CyCore
 							Tool ptp = new ToolPlaceObjectGroup(
 								new BBaseObjectGroup(this.ViewMan.ViewManDoc, group, fileName, baseProps),
 								view.Document, view.ActiveFoil, Strings.strObjectGroupSingular, Tool.ExclusiveMode.Exclusive);
-							this.ToolStack.Push(ptp);
+							this.ToolStack.Push(ptp, true);
 						}
 					}
 					else
@@ -1546,7 +1546,7 @@ namespace Cad.CyCore
 						if (fbt != null)
 							fbt.Initialize(fileName);
 						if (tempTool != null)
-							this.ToolStack.Push(tempTool);
+							this.ToolStack.Push(tempTool, true);
 					}
 
 					// The loaded scene node is disposed once the tool has been created.

@@ -23,7 +23,7 @@ namespace Cad.CyCore
         #region Members
         protected SectionData sectionData;
 
-        private ViewManSectionDeferredInserter mDeferredMeshInserter;
+        private ViewDependentEntityList mDeferredMeshInserter;
 
         /// <summary>
         /// Flag, that recalculate content should be performed.
@@ -81,7 +81,7 @@ namespace Cad.CyCore
                 }
             }
 
-            mDeferredMeshInserter = new ViewManSectionDeferredInserter(this);
+            mDeferredMeshInserter = new ViewDependentEntityList(this);
             // The default styles are set after the inserter is created, so a new view always
             // starts with the clip and no-clip props filled in.
             CreateDefaultProps();
@@ -98,7 +98,7 @@ namespace Cad.CyCore
             this.mNoClipFillProps = new HatchFillProperties(source.mNoClipFillProps);
             this.mNoClipLineProps = new LineProperties(source.mNoClipLineProps);
 
-            mDeferredMeshInserter = new ViewManSectionDeferredInserter(this);
+            mDeferredMeshInserter = new ViewDependentEntityList(this);
             this.mApplyClipFillPropsGenerally = source.mApplyClipFillPropsGenerally;
         }
         protected ViewManSection(SerializationInfo info, StreamingContext context):base(info, context)
@@ -161,7 +161,7 @@ namespace Cad.CyCore
             }
 
             // The inserter is not part of the stream and must be recreated here.
-            mDeferredMeshInserter = new ViewManSectionDeferredInserter(this);
+            mDeferredMeshInserter = new ViewDependentEntityList(this);
         }
 
         #region IViewMan implementation
@@ -797,12 +797,12 @@ namespace Cad.CyCore
                 if (v2dObjList != null)
                 {
                     // The list is walked backwards so that RemoveAt does not shift entries that
-                    // have not been visited yet. Only entries tagged HiddenLineTag are removed.
+                    // have not been visited yet. Only entries tagged TriangleOwner are removed.
                     // Other drawing of the object stays in place.
                     for (int i = v2dObjList.Count - 1; i >= 0; --i)
                     {
                         V2DObject obj = v2dObjList[i];
-                        if (obj != null && obj.Tag is HiddenLineTag)
+                        if (obj != null && obj.Tag is TriangleOwner)
                         {
                             v2dObjList.RemoveAt(i);
                             // When updates are accumulated, the area of each removed drawing is
@@ -826,7 +826,7 @@ namespace Cad.CyCore
                     {
                         foreach (Triangle3 tri in tObj.faceTris)
                         {
-                            HiddenLineTag tag = new HiddenLineTag();
+                            TriangleOwner tag = new TriangleOwner();
                             tag.baseObject = bobj;
                             tag.triangledObject = tObj;
                             // The clipped flag tells whether a triangle comes from the original
@@ -847,7 +847,7 @@ namespace Cad.CyCore
                     {
                         foreach (Triangle3 tri in tObj.clippedFaceTris)
                         {
-                            HiddenLineTag tag = new HiddenLineTag();
+                            TriangleOwner tag = new TriangleOwner();
                             tag.baseObject = bobj;
                             tag.triangledObject = tObj;
                             tag.clipped = true;
@@ -866,8 +866,8 @@ namespace Cad.CyCore
                 return;
 
             // Group the resulting polylines by their base object:
-            Dictionary<BaseObject, List<KeyValuePair<hPolyLine, HiddenLineTag>>> linesByObject =
-                new Dictionary<BaseObject, List<KeyValuePair<hPolyLine, HiddenLineTag>>>();
+            Dictionary<BaseObject, List<KeyValuePair<hPolyLine, TriangleOwner>>> linesByObject =
+                new Dictionary<BaseObject, List<KeyValuePair<hPolyLine, TriangleOwner>>>();
             foreach (Poly2 poly in visiblePolys)
             {
                 // Entries returned by Compute are expected to be hPolyLine. The tag carried by
@@ -875,33 +875,33 @@ namespace Cad.CyCore
                 hPolyLine hLine = (hPolyLine)poly;
                 if (hLine == null)
                     continue;
-                HiddenLineTag tag = hLine.HiddenTag as HiddenLineTag;
+                TriangleOwner tag = hLine.HiddenTag as TriangleOwner;
                 if (tag == null)
                     continue;
-                List<KeyValuePair<hPolyLine, HiddenLineTag>> lines;
+                List<KeyValuePair<hPolyLine, TriangleOwner>> lines;
                 if (linesByObject.ContainsKey(tag.baseObject))
                 {
                     lines = linesByObject[tag.baseObject];
                 }
                 else
                 {
-                    lines = new List<KeyValuePair<hPolyLine, HiddenLineTag>>();
+                    lines = new List<KeyValuePair<hPolyLine, TriangleOwner>>();
                     linesByObject.Add(tag.baseObject, lines);
                 }
-                lines.Add(new KeyValuePair<hPolyLine, HiddenLineTag>(hLine, tag));
+                lines.Add(new KeyValuePair<hPolyLine, TriangleOwner>(hLine, tag));
             }
 
             foreach (BaseObject bobj in linesByObject.Keys)
             {
-                List<KeyValuePair<hPolyLine, HiddenLineTag>> lines = linesByObject[bobj];
+                List<KeyValuePair<hPolyLine, TriangleOwner>> lines = linesByObject[bobj];
                 if (lines == null)
                     continue;
 
                 // Visible, unclipped parts:
-                foreach (KeyValuePair<hPolyLine, HiddenLineTag> line in lines)
+                foreach (KeyValuePair<hPolyLine, TriangleOwner> line in lines)
                 {
                     Poly2 outline = line.Key;
-                    HiddenLineTag tag = line.Value;
+                    TriangleOwner tag = line.Value;
                     if (outline != null && tag != null && !tag.clipped && outline.Points != null && outline.Points.Count > 0)
                     {
                         Poly2Ex polyEx = new Poly2Ex();
@@ -921,10 +921,10 @@ namespace Cad.CyCore
                 }
 
                 // Clipped parts: collect the section faces once each
-                Dictionary<Poly3Ex, HiddenLineTag> sectionFaces = new Dictionary<Poly3Ex, HiddenLineTag>();
-                foreach (KeyValuePair<hPolyLine, HiddenLineTag> line in lines)
+                Dictionary<Poly3Ex, TriangleOwner> sectionFaces = new Dictionary<Poly3Ex, TriangleOwner>();
+                foreach (KeyValuePair<hPolyLine, TriangleOwner> line in lines)
                 {
-                    HiddenLineTag tag = line.Value;
+                    TriangleOwner tag = line.Value;
                     if (tag == null || !tag.clipped)
                         continue;
                     // Lines without a source face are drawn one by one with the clip style. Lines
@@ -958,10 +958,10 @@ namespace Cad.CyCore
                     }
                 }
 
-                foreach (KeyValuePair<Poly3Ex, HiddenLineTag> entry in sectionFaces)
+                foreach (KeyValuePair<Poly3Ex, TriangleOwner> entry in sectionFaces)
                 {
                     Poly3Ex face = entry.Key;
-                    HiddenLineTag tag = entry.Value;
+                    TriangleOwner tag = entry.Value;
                     Poly2Ex polyEx = new Poly2Ex();
                     if (face.ContourCount == 1)
                     {
@@ -1428,7 +1428,7 @@ namespace Cad.CyCore
                 }
                 // The solid is triangulated in view coordinates. Uncut faces get the uncut fill,
                 // cut faces get the clip line style and the fill chosen above.
-                TriangledSolidObject tO = new TriangledSolidObject(newSolid, matrixWC_ViewManC);
+                TriangledSolid tO = new TriangledSolid(newSolid, matrixWC_ViewManC);
                 tO.lineProps = unClippedLineProps != null ? unClippedLineProps : mNoClipLineProps;
                 tO.fillProps = mNoClipFillProps;
                 tO.clippedLineProps = mClipLineProps;
@@ -1485,7 +1485,7 @@ namespace Cad.CyCore
                 // entries later.
                 if (IsFrozen || !ViewManagerEnabled) // i.e. default behavior for 2d-preview!
                 {
-                    mDeferredMeshInserter.AddEntry(new ViewManSectionDeferredInserterEntry(
+                    mDeferredMeshInserter.AddEntry(new ViewDependentMeshEntity(
                         baseObject, meshObject, lineProps, fillProps, objectBehaviorFlags, priority));
                     return;
                 }
@@ -1521,7 +1521,7 @@ namespace Cad.CyCore
                 triangledObjects = new TriangledObjectList();
                 mBaseObjectMesh.Add(baseObject, triangledObjects);
             }
-            TriangledMeshObject tO = new TriangledMeshObject(meshObject, matrixWC_ViewManC, RepresentationFlags);
+            V2D_Mesh tO = new V2D_Mesh(meshObject, matrixWC_ViewManC, RepresentationFlags);
             tO.lineProps = lineProps;
             tO.fillProps = fillProps;
             // Meshes use the same line and fill properties for cut and uncut parts. The view's
@@ -1538,5 +1538,12 @@ namespace Cad.CyCore
             }
         }
         #endregion
+    }
+
+    /// <summary>
+    /// The triangulated objects of each base object, for the hidden line calculation.
+    /// </summary>
+    internal class TriangledObjectDictionary : Dictionary<BaseObject, TriangledObjectList>
+    {
     }
 }

@@ -132,9 +132,15 @@ namespace Cad.CyUtil
 		/// <summary>Formats the internal value in the presentation unit, with its symbol if withSymbol.</summary>
 		public string FormatValue(double value, bool withSymbol)
 		{
+			return FormatValue(value, withSymbol, PresentationDescription.Decimals);
+		}
+
+		/// <summary>Formats the internal value in the presentation unit with the given number of decimals.</summary>
+		public string FormatValue(double value, bool withSymbol, int decimals)
+		{
 			if (ShouldBeFormattedImperial)
 				return FormatImperial(value);
-			string s = GetPresentationValue(value).ToString("F" + PresentationDescription.Decimals, CultureInfo.CurrentCulture);
+			string s = GetPresentationValue(value).ToString("F" + decimals, CultureInfo.CurrentCulture);
 			return withSymbol ? s + " " + PresentationDescription.Symbol : s;
 		}
 

@@ -4,8 +4,9 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Xml.Linq;
-using Cad.CyUtil;
 using Cad.CyUtil.IO;
+using Cad.CyCore.Collections;
+using Cad.CyCore.PlugIn;
 
 namespace Cad.DalraVel
 {

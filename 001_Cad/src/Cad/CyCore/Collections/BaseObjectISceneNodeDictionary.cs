@@ -316,7 +316,7 @@ namespace Cad.CyCore.Collections
     {
       get
       {
-        return Keys;
+        return (ICollection)Keys;
       }
     }
 
@@ -355,7 +355,7 @@ namespace Cad.CyCore.Collections
     {
       get
       {
-        return Values;
+        return (ICollection)Values;
       }
     }
     #endregion Public Properties
@@ -566,12 +566,12 @@ namespace Cad.CyCore.Collections
 
     IDictionaryEnumerator IDictionary.GetEnumerator()
     {
-      return GetEnumerator();
+      return (IDictionaryEnumerator)GetEnumerator();
     }
 
     IEnumerator IEnumerable.GetEnumerator()
     {
-      return GetEnumerator();
+      return (IEnumerator)GetEnumerator();
     }
 
     /// <summary>
@@ -1381,7 +1381,7 @@ namespace Cad.CyCore.Collections
 
       IEnumerator IEnumerable.GetEnumerator()
       {
-        return GetEnumerator();
+        return (IEnumerator)GetEnumerator();
       }
 
       public int IndexOf( BaseObject key )
@@ -1631,7 +1631,7 @@ namespace Cad.CyCore.Collections
 
       IEnumerator IEnumerable.GetEnumerator()
       {
-        return GetEnumerator();
+        return (IEnumerator)GetEnumerator();
       }
 
       public int IndexOf( Cad.CyVisu.Public.ISceneNode value )

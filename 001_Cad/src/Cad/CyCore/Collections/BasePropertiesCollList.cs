@@ -1,13 +1,90 @@
 using System;
+using System.Collections;
+using System.Windows.Forms;
+using Cad.CyGUI.Base;
 
 namespace Cad.CyCore.Collections
 {
 	/// <summary>
-	/// Typed list of BaseProperties.
+	/// Typed list of BaseProperties, the property sets of one owner (object, tool, ...). As CyDialogDataList,
+	/// Add gives an entry the owner as parent and its position as data index, so a dialog can show and apply them.
 	/// </summary>
 	[Serializable]
 	public class BasePropertiesCollList : CollList<BaseProperties>, IBasePropertiesList
 	{
+		/// <summary>
+		/// Not serialized: the owner binds itself again through PV after deserialization.
+		/// </summary>
+		[NonSerialized]
+		private object owner;
+
+		public BasePropertiesCollList()
+		{
+		}
+
+		public BasePropertiesCollList(object owner, int capacity) : base(capacity)
+		{
+			this.owner = owner;
+		}
+
+		public override int Add(BaseProperties value)
+		{
+			int index = base.Add(value);
+			if (value != null)
+			{
+				if (value.Parent == null)
+				{
+					value.Parent = owner;
+				}
+				value.DataIndex = index;
+			}
+			return index;
+		}
+
+		/// <summary>
+		/// Binds the list and all its entries to a new owner (after a copy or deserialization).
+		/// </summary>
+		public void PV(object owner)
+		{
+			this.owner = owner;
+			foreach (BaseProperties p in this)
+			{
+				p.Parent = owner;
+			}
+		}
+
+		/// <summary>
+		/// The first entry of the given type (or a type derived from it), or null.
+		/// </summary>
+		public BaseProperties GetTypedObject(Type type)
+		{
+			return Find(p => type.IsInstanceOfType(p));
+		}
+
+		/// <summary>
+		/// Deep copy: each entry is cloned; the copy has the same owner.
+		/// </summary>
+		public BasePropertiesCollList Copy()
+		{
+			BasePropertiesCollList copy = new BasePropertiesCollList(owner, Count);
+			foreach (BaseProperties p in this)
+			{
+				copy.Add((BaseProperties)p.Clone());
+			}
+			return copy;
+		}
+
+		/// <summary>
+		/// Shows the pages of all entries; on OK the edited copies are written back.
+		/// </summary>
+		public DialogResult ShowDialog(IWin32Window owner)
+		{
+			using (CyListDialog dialog = new CyListDialog(DialogCreateFlags.Default))
+			{
+				return dialog.ShowDialog(owner, new ListDialogObject(this));
+			}
+		}
+
 		public new IBasePropertiesEnumerator GetEnumerator()
 		{
 			return new TypedEnumerator(this);
@@ -17,6 +94,37 @@ namespace Cad.CyCore.Collections
 		{
 			public TypedEnumerator(BasePropertiesCollList list) : base(list)
 			{
+			}
+		}
+
+		/// <summary>
+		/// Hands the list's entries to a page dialog and takes the edited ones back by data index.
+		/// </summary>
+		private sealed class ListDialogObject : CyDialogObject
+		{
+			private readonly BasePropertiesCollList list;
+
+			public ListDialogObject(BasePropertiesCollList list)
+			{
+				this.list = list;
+			}
+
+			public override IList GetDataFromObject(bool deepCopyDataObjects)
+			{
+				return deepCopyDataObjects ? list.Copy() : (IList)list.Clone();
+			}
+
+			public override bool ApplyDataToObject(CyDialogData data, CyDialogChangeEventArgs eventArgs)
+			{
+				if (data == null || data.DataIndex < 0 || data.DataIndex >= list.Count)
+				{
+					return false;
+				}
+				if (list[data.DataIndex] != data)
+				{
+					list[data.DataIndex].CopyValuesFrom(data);
+				}
+				return true;
 			}
 		}
 	}

@@ -208,10 +208,13 @@ namespace Cad.CyCore.Collections
 			items.RemoveAt(index);
 		}
 
-		public virtual void Sort(IComparer<T> comparer)
+		/// <summary>
+		/// Sorts by the elements' own order (IComparable).
+		/// </summary>
+		public virtual void Sort()
 		{
 			CheckWrite();
-			items.Sort(comparer);
+			items.Sort();
 		}
 
 		public T[] ToArray()
@@ -228,6 +231,19 @@ namespace Cad.CyCore.Collections
 			copy.items = new List<T>(items);
 			copy.readOnly = false;
 			return copy;
+		}
+
+		/// <summary>
+		/// Fills target with clones of the elements (those that aren't ICloneable as they are) and returns it.
+		/// </summary>
+		protected L DeepCopy<L>(L target) where L : CollList<T>
+		{
+			foreach (T item in items)
+			{
+				ICloneable c = item as ICloneable;
+				target.items.Add(c != null ? (T)c.Clone() : item);
+			}
+			return target;
 		}
 
 		/// <summary>

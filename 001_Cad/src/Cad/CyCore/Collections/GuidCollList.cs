@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 
 namespace Cad.CyCore.Collections
 {
@@ -13,6 +14,10 @@ namespace Cad.CyCore.Collections
 		}
 
 		public GuidCollList(int capacity) : base(capacity)
+		{
+		}
+
+		public GuidCollList(IEnumerable<Guid> collection) : base(collection)
 		{
 		}
 

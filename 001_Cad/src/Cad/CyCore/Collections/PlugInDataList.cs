@@ -248,7 +248,7 @@ public class PlugInDataList : IPlugInDataList, IList
 
 	public IPlugInDataEnumerator GetEnumerator() => new ListPlugInDataEnumerator(_data);
 
-	IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
+	IEnumerator IEnumerable.GetEnumerator() => (IEnumerator)GetEnumerator();
 
 	public int IndexOf(PlugInData? value)
 	{

@@ -17,6 +17,14 @@ namespace Cad.CyCore.Collections
 		{
 		}
 
+		/// <summary>
+		/// Deep copy: each section box is cloned.
+		/// </summary>
+		public SectionBoxList Copy()
+		{
+			return DeepCopy(new SectionBoxList(Count));
+		}
+
 		public new ISectionBoxEnumerator GetEnumerator()
 		{
 			return new TypedEnumerator(this);

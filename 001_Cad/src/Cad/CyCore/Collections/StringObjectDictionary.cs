@@ -63,6 +63,21 @@ namespace Cad.CyCore.Collections
 			return i < 0 ? null : this[i].Value;
 		}
 
+		/// <summary>
+		/// Index of the first entry holding the value, or -1.
+		/// </summary>
+		public int IndexOfValue(object value)
+		{
+			for (int i = 0; i < Count; i++)
+			{
+				if (Equals(this[i].Value, value))
+				{
+					return i;
+				}
+			}
+			return -1;
+		}
+
 		public new IStringObjectEnumerator GetEnumerator()
 		{
 			return new TypedEnumerator(this);

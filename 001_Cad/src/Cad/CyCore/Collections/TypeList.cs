@@ -21,6 +21,16 @@ namespace Cad.CyCore.Collections
 		{
 		}
 
+		public TypeList GetRange(int index, int count)
+		{
+			TypeList range = new TypeList(count);
+			for (int i = index; i < index + count; i++)
+			{
+				range.Add(this[i]);
+			}
+			return range;
+		}
+
 		public new ITypeEnumerator GetEnumerator()
 		{
 			return new TypedEnumerator(this);

@@ -8,6 +8,14 @@ namespace Cad.CyCore.Collections
 	[Serializable]
 	public class ViewCollList : CollList<IView>, IIViewCollList
 	{
+		/// <summary>
+		/// The view of the given ViewGuid, or null.
+		/// </summary>
+		public IView GetByKey(Guid key)
+		{
+			return Find(v => v.ViewGuid == key);
+		}
+
 		public new IIViewEnumerator GetEnumerator()
 		{
 			return new TypedEnumerator(this);

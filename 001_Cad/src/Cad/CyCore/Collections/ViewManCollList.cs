@@ -8,6 +8,14 @@ namespace Cad.CyCore.Collections
 	[Serializable]
 	public class ViewManCollList : CollList<ViewMan>, IViewManCollList
 	{
+		/// <summary>
+		/// The first 2D view manager, or null.
+		/// </summary>
+		public ViewMan2D GetViewMan2D()
+		{
+			return (ViewMan2D)Find(v => v is ViewMan2D);
+		}
+
 		public new IViewManEnumerator GetEnumerator()
 		{
 			return new TypedEnumerator(this);

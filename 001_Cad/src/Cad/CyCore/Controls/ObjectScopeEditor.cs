@@ -11,7 +11,6 @@ namespace Cad.CyCore.Controls
   using Cad.CyCore.Collections;
   using Cad.CyGUI.Controls;
   using Cad.CyUtil;
-  using Cad.CyUtil.PublicObject;
   using Infragistics.Win.UltraWinEditors;
   using Cad.CyGUI;
 

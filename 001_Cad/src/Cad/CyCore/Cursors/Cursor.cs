@@ -972,7 +972,7 @@ namespace Cad.CyCore.Cursors
             visuFaces.Material.TwoSided = true;
         }
 
-        protected void DrawLine3D(Vector3 p1, Vector3 p2, Color4 color)
+        protected void DrawLine3D(Vector3 p1, Vector3 p2, Color4 color = null)
         {
             DrawLine3D(p1, p2, color, false, false, false);
         }
@@ -1019,7 +1019,7 @@ namespace Cad.CyCore.Cursors
         /// </summary>
         /// <param name="point">Position of the crosswire.</param>
         /// <param name="color">Color the crosswire should be drawn in or <b>null</b> for the default <see cref="Cursor.colorCursor"/>.</param>
-        protected virtual void DrawCrosswire3D(Vector3 point, Color4 color)
+        protected virtual void DrawCrosswire3D(Vector3 point, Color4 color = null)
         {
             if (visuObject is null || point is null)
             {
@@ -1116,7 +1116,7 @@ namespace Cad.CyCore.Cursors
         /// <remarks>
         /// Visibile lines will not be changed any more.
         /// </remarks>
-        protected void DrawPolygon3D(Poly3 poly, Vector3 planeNormal, Color4 color)
+        protected void DrawPolygon3D(Poly3 poly, Vector3 planeNormal, Color4 color = null)
         {
             if (visuObject is null || poly is null)
             {

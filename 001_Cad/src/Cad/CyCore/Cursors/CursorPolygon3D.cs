@@ -40,7 +40,7 @@ namespace Cad.CyCore.Cursors
         // The rubber-band segment from the last fixed point to the mouse is split into points by
         // CreateSegments; the segment length passed is always 0.02, overwriting the constructor
         // value.
-        poly3.Points.AddRange((IEnumerable<Vector3>) ViewMap3D.CreateSegments(viewMap3D, new Line3(poly3.Points[tool.Poly.Points.Count - 1], point), tool.Document, this.m_scanSegLength = 0.02, new SceneNodeList(), true, (DrawProps) null, true, true, true).Points);
+        poly3.Points.AddRange((IEnumerable<Vector3>) ViewMap3D.CreateSegments(viewMap3D, new Line3(poly3.Points[tool.Poly.Points.Count - 1], point), tool.Document, this.m_scanSegLength = 0.02, new SceneNodeList(), true, (SceneNodeList) null, true, true, true).Points);
         // Left open so the preview does not join the mouse position back to the first point.
         poly3.Closed = false;
         Vector3 point1_1 = (Vector3) null;
@@ -58,7 +58,7 @@ namespace Cad.CyCore.Cursors
         this.DrawPolygon3D(poly3, point1_1 ?? Vector3.unitZ, (Color4) null);
       }
       viewMap3D.AddVisuObject(this.visuObject);
-      this.DrawCrosswire3D(point, (DrawRange) null);
+      this.DrawCrosswire3D(point, (Color4) null);
     }
   }
 }

@@ -17,7 +17,7 @@ namespace Cad.CyCore.Cursors
   /// index of 0 or more moves one point; the move-line constructor sets it to -1 and moves an edge
   /// in parallel instead.
   /// </summary>
-  public class CursorReshapeObject : Cursor, Cad.CyCore.ISnapableCursor
+  public class CursorReshapeObject : Cursor, ISnapableCursor
   {
     readonly HookInformation hookInformation;
     readonly int hookIndex;

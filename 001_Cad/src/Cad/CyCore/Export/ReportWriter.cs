@@ -51,7 +51,7 @@ namespace Cad.CyCore.Export
 			exportTable = new DataTable();
 		    _fileTypeDescriptions = new FileTypeDescriptionList();
             _fileTypeDescriptions.Add(new FileTypeDescription(ResourceHelper.GetString("strPDFFileDescription"), ".pdf"));
-            _fileTypeDescriptions.Add(new FileTypeDescription(ResourceHelper.GetString("strHTMLFileDescription"), FileType.HTML));
+            _fileTypeDescriptions.Add(new FileTypeDescription(ResourceHelper.GetString("strHTMLFileDescription"), 2));
 			_fileTypeDescriptions[_fileTypeDescriptions.Count - 1].Extensions[0] = ".htm";
             _fileTypeDescriptions[_fileTypeDescriptions.Count - 1].Extensions[1] = ".html";
             _fileTypeDescriptions.Add(new FileTypeDescription(ResourceHelper.GetString("strXLSFileDescription"), ".xls"));
@@ -336,8 +336,8 @@ namespace Cad.CyCore.Export
 			if(pActiveDocument != null)
 			{
 				// some very simple info to begin with
-				ExportVariables.Add(ResourceHelper.GetString("strProjectName"), pActiveDocument.DocumentName);
-				ExportVariables.Add(ResourceHelper.GetString("strDocumentFileName"), pActiveDocument.DocumentFileName);
+				ExportVariables.Add(new StringObjectPair(ResourceHelper.GetString("strProjectName"), pActiveDocument.DocumentName));
+				ExportVariables.Add(new StringObjectPair(ResourceHelper.GetString("strDocumentFileName"), pActiveDocument.DocumentFileName));
 		    }
 		}
 

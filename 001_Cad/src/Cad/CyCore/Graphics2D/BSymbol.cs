@@ -186,7 +186,7 @@ namespace Cad.CyCore.Graphics2D
         {
             // Rotation about the X, Y or Z axis is refused. The symbol is rotated only through its
             // Angle property.
-            if (FlagSet.AnyFlagsSet((object)modification, (object)(Modifications.RotateX | Modifications.RotateY | Modifications.RotateZ)))
+            if (FlagSet.AnyFlagsSet(modification, Modifications.RotateX | Modifications.RotateY | Modifications.RotateZ))
                 return false;
             return true;
         }
@@ -408,7 +408,7 @@ namespace Cad.CyCore.Graphics2D
                 SerializationContext serializationContext = Cad.CyUtil.Serialization.Util.DefaultFormatter.Context.Context as SerializationContext;
                 if (serializationContext != null)
                 {
-                    DocumentFileLoader documentLoader = serializationContext.Tag as DocumentFileLoader;
+                    IFileInfo documentLoader = serializationContext.Tag as IFileInfo;
                     if (documentLoader != null)
                     {
                         if (PathListItem.IsRelativePath(documentLoader.FileName))
@@ -452,7 +452,7 @@ namespace Cad.CyCore.Graphics2D
         {
             get
             {
-                SymbolProperties symbolProperties = this.objectProps.GetTypedObject(typeof(SymbolProperties), true) as SymbolProperties;
+                SymbolProperties symbolProperties = this.objectProps.GetTypedObject(typeof(SymbolProperties)) as SymbolProperties;
                 return symbolProperties;
             }
         }

@@ -600,7 +600,7 @@ namespace Cad.CyCore.Graphics2D
 		{
 			get
 			{
-				return LineProps.eap;
+				return LineProps.DrawnSymbolPolygon;
 			}
 		}
 

@@ -828,7 +828,7 @@ namespace Cad.CyCore.Graphics2D
             editedSymbolLP.LineColor = props.LineColor;
             editedSymbolLP.Width = props.Width;
 
-            ISelectableObject parentObject = Parent as ISelectableObject;
+            BaseObject parentObject = Parent as BaseObject;
             // Symbol parts get the line color, or the selection color while the parent is
             // selected. Parts with an empty color keep it, which preserves the transparent closing
             // segment of generated patterns.
@@ -845,8 +845,8 @@ namespace Cad.CyCore.Graphics2D
                 }
                 else if (v2d.LineProps.LineColor != Color.Empty)
                 {
-                    // parentObject is used without a null check, so this needs Parent to be an
-                    // ISelectableObject whenever a part has a non-empty color.
+                    // parentObject is used without a null check, so this needs Parent to be a
+                    // BaseObject whenever a part has a non-empty color.
                     v2d.LineProps.LineColor = parentObject.IsSelected ? Application.Settings.Selection.SelectionColor
                         : editedSymbolLP.LineColor;
                     v2d.LineProps.EndCap = LineCap.Square;
@@ -980,7 +980,7 @@ namespace Cad.CyCore.Graphics2D
                     }
                     if (this.props.UserPenstyle == null)
                     {
-                        this.props.UserPenstyle = new LineData(sourcePropContainer.props.UserPenstyle);
+                        this.props.UserPenstyle = new UserPenStyle(sourcePropContainer.props.UserPenstyle);
                         return;
                     }
 

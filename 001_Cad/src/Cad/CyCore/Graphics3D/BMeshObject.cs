@@ -12,6 +12,7 @@ using Cad.CyMath;
 using Cad.CyMath.Geo2D;
 using Cad.CyMath.Geo3D;
 using Cad.CyMath.Collections;
+using Util = Cad.CyMath.Util;
 using Cad.CyVisu.Public;
 using Cad.CyVisu.Collections;
 using Cad.CyVisu.Files;
@@ -1073,7 +1074,7 @@ namespace Cad.CyCore.Graphics3D
                 {
                     foreach(IMutatorObject mutator in MutatorReferences)
                     {
-                        if(mutator.CheckBounds(box) != MutatorResult.Inside)
+                        if(mutator.CheckBounds(box) == BoundsIntersectionType.Enclosure)
                         {
                             return true;
                         }

@@ -12,7 +12,6 @@ using Cad.CyUtil;
 using Cad.CyUtil.IO;
 using Cad.Preview;
 using Cad.CyUtil.Configuration;
-using Cad.CyUtil.Logging;
 
 namespace Cad.CyCore.Graphics3D
 {
@@ -962,7 +961,7 @@ namespace Cad.CyCore.Graphics3D
         catch (Exception ex)
         {
           // Write failures are logged and not rethrown, and the method still returns true.
-          Log.Write(this, "SavePresetData()", ex, LoggingType.Exception);
+          Logging.Log(this, "SavePresetData()", ex, LoggingType.Exception);
         }
         SceneManager.DisposeMaterial(tmp);
         // True here means the user confirmed the dialog and a writer was available.

@@ -7,6 +7,7 @@ using Cad.CyGUI.Controls;
 using Cad.CyVisu.Public;
 using Cad.CyGUI.Controls.ColorSelection;
 using Cad.CyCore;
+using Cad.Preview;
 
 namespace Cad.CyCore.Graphics3D {
    /// <summary>

@@ -32,13 +32,13 @@ namespace Cad.CyCore.Graphics3D
         public Measure3DObject()
         {
             this.materialORed = SceneManager.CreateBaseMaterial();
-            this.materialORed.BaseColor = new Cad.CyVisu.Color4(Color.Red);
+            this.materialORed.BaseColor = new Color4(Color.Red);
             // The materials start half transparent; drawing sets them opaque.
             this.materialORed.Transparency = 0.5;
             this.materialORed.TwoSided = true;
 
             this.materialGreen = SceneManager.CreateBaseMaterial();
-            this.materialGreen.BaseColor = new Cad.CyVisu.Color4(Color.Green);
+            this.materialGreen.BaseColor = new Color4(Color.Green);
             this.materialGreen.Transparency = 0.5;
             this.materialGreen.TwoSided = true;
         }
@@ -71,7 +71,7 @@ namespace Cad.CyCore.Graphics3D
             Transform3DList m_Transform = new Transform3DList();
             m_Transform.Add(new Transform3D());
             Solid coneSolid = csgCone.ComputeSolid(m_Transform);
-            coneSolid.Rotate(Vector3.zeroVector, Vector3.unitX, -Math.HalfPI);
+            coneSolid.Rotate(Vector3.zeroVector, Vector3.unitX, -Util.PIhalf);
             coneSolid.Translate(0.0, -this.arrowOffset / 2, 0);
 
             // now create visu objects...
@@ -86,7 +86,7 @@ namespace Cad.CyCore.Graphics3D
             this.measureVisuObject = SceneManager.CreateGeometryNode();
 
             // The second arrow is turned half a turn so that it points the other way.
-            this.measureArrow2.TransformControl.Rotate(Math.Pi);
+            this.measureArrow2.TransformControl.Rotate(Util.PI);
             Solid measureLine = new Solid();
             // The shaft is shortened by one arrow at each end. For example, a line of 1.0 gives a
             // shaft of 1.0 - 2 × 0.05 = 0.9.
@@ -94,24 +94,24 @@ namespace Cad.CyCore.Graphics3D
 
             // The shaft is tilted by the vertical angle before it is placed, then turned about z
             // by the horizontal angle.
-            measureLine.Rotate(Vector3.zeroVector, Vector3.unitX, Math.HalfPI - vertAngle);
+            measureLine.Rotate(Vector3.zeroVector, Vector3.unitX, Util.PIhalf - vertAngle);
 
             materialList = new MaterialList();
             materialList.Add(this.materialORed);
             this.measureLine3Dvis = measureLine.VisualizationObject(materialList);
             this.measureLine3Dvis.TransformControl.MoveTo(position);
-            this.measureLine3Dvis.TransformControl.Rotate(position, Vector3.unitZ, (Math.HalfPI - horiAngle));
+            this.measureLine3Dvis.TransformControl.Rotate(position, Vector3.unitZ, (Util.PIhalf - horiAngle));
             // arrow1 transform...
             this.measureArrow1.TransformControl.MoveBy(position);
             // The tilt pivots on the arrow's own position, then the heading pivots on the line
             // point, matching the shaft.
             this.measureArrow1.TransformControl.Rotate(this.measureArrow1.GetWorldPosition(), Vector3.unitX, -vertAngle);
-            this.measureArrow1.TransformControl.Rotate(position, Vector3.unitZ, (Math.HalfPI - horiAngle));
+            this.measureArrow1.TransformControl.Rotate(position, Vector3.unitZ, (Util.PIhalf - horiAngle));
             // arrow2 transform...
             position = line.CreateCollinearPoint(line.Length-this.arrowOffset);
             this.measureArrow2.TransformControl.MoveBy(position);
             this.measureArrow2.TransformControl.Rotate(measureArrow2.GetWorldPosition(), Vector3.unitX, -vertAngle);
-            this.measureArrow2.TransformControl.Rotate(position, Vector3.unitZ, (Math.HalfPI - horiAngle));
+            this.measureArrow2.TransformControl.Rotate(position, Vector3.unitZ, (Util.PIhalf - horiAngle));
 
             IGeometryNode textVisu = SceneManager.CreateGeometryNode();
 
@@ -155,7 +155,7 @@ namespace Cad.CyCore.Graphics3D
             {
                 return;
             }
-            ISceneGroup visuGroup = conEle.GetVisualizationObject();
+            ISceneNode visuGroup = conEle.GetVisualizationObject();
             if (visuGroup != null)
             {
                 visuGroup.RemoveChild(measureVisuObject);
@@ -187,7 +187,7 @@ namespace Cad.CyCore.Graphics3D
         public void HighLight(MeasurePosition measurePosition, Vector3 position )
         {
             MeasurePosition measurePosVisu = measurePosition;
-            this.materialGreen.BaseColor = new Cad.CyVisu.Color4(Color.Green);
+            this.materialGreen.BaseColor = new Color4(Color.Green);
             this.measureLine3Dvis.Material = this.materialORed;
             this.measureArrow2.Material = measurePosVisu == MeasurePosition.RightArrow ? this.materialGreen : this.materialORed;
             this.measureArrow1.Material = measurePosVisu == MeasurePosition.LeftArrow ? this.materialGreen : this.materialORed;

@@ -9,22 +9,16 @@ using Infragistics.Win;
 using Cad.CyUtil;
 using Cad.CyUtil.Attributes;
 using Cad.CyUtil.Configuration;
-using Cad.CyUtil.Design;
 using Cad.CyUtil.IO;
-using Cad.CyUtil.Text;
 
 using Cad.CyMath;
 using Cad.CyCore.Controls;
 using Cad.CyGUI.Base;
 using Cad.CyGUI.Controls;
-using Cad.CyGUI.Resources;
 
-using Cad.CyVisu.Geom;
 using Cad.CyVisu.Public;
 
-using Cad.CySolid.SolidModeling3D;
 
-using Cad.CyMath.InverseKinematics;
 using Cad.Preview;
 using Cad.CyCore.Resources;
 
@@ -54,7 +48,7 @@ namespace Cad.CyCore.Graphics3D
         #region Konstruktoren & Destruktoren
 
         public MeshObjectProperties()
-            : base(typeof(BMeshObject))
+            : base(typeof(BMeshObject), 0)
         {
         }
 

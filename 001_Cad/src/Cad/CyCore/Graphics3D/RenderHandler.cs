@@ -11,7 +11,6 @@ using Cad.CyCore.Graphics3D;
 using Cad.CyGUI;
 using ResourceHelper = Cad.CyCore.Resources.ResourceHelper;
 using Cad.CyGUI.Base;
-using Cad.CyGUI.Elements;
 using Cad.CyUtil.Threading;
 using Cad.CyVisu.Public;
 using Cad.MiveTro;

@@ -4,9 +4,7 @@ using Cad.CyCore.Collections;
 using Cad.CyGUI;
 using Cad.CyGUI.Base;
 using Cad.CyGUI.Controls;
-using Cad.CyGUI.Documents;
 
-using Cad.CyVisu.Graphics3D;
 
 using Cad.CyMath;
 using Cad.CyUtil;

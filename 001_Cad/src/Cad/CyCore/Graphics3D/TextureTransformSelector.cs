@@ -8,7 +8,6 @@ using WinNum = System.Windows.Forms.NumericUpDown;
 using Win = System.Windows.Forms;
 using Inf = Infragistics.Win;
 using System.ComponentModel;
-using Cad.CyVisu.Graphics3D;
 
 namespace Cad.CyCore.Graphics3D
 {

@@ -10,7 +10,6 @@ using Cad.CyCore.Collections;
 using Cad.CyGUI;
 using ResourceHelper = Cad.CyCore.Resources.ResourceHelper;
 using Cad.CyGUI.Base;
-using Cad.CyGUI.Documents;
 
 using Win=System.Windows.Forms;
 

@@ -35,7 +35,7 @@ public class ViewPointsHandler : CyDialogObject
                 {
                     if (bo2 is BViewPoint vp)
                     {
-                        viewPoints.ViewPoints.Add(vp.Props.ObjectName, vp.ObjectGuid);
+                        viewPoints.ViewPoints.Add(new StringObjectPair(vp.Props.ObjectName, vp.ObjectGuid));
                         this._viewPointList.Add(vp);
                     }
                 }

@@ -104,7 +104,7 @@ namespace Cad.CyCore.Grids
         {
             // Height is the sum of the plain heights of the fields; an empty column gives 0. The
             // setter ignores its value.
-            get { return gridFields.Sum(field => field.Height); }
+            get { return gridFields.Sum(@field => @field.Height); }
             set { }
         }
 

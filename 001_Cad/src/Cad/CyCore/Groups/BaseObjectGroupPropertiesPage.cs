@@ -7,7 +7,6 @@ using Cad.CyCore.Collections;
 using Cad.CyCore.Resources;
 using Cad.CyCore.Serialization;
 using Cad.CyGUI.Base;
-using Cad.CyGUI.Base.Program;
 using Cad.CyGUI.Controls;
 using Cad.CyUtil;
 using Cad.CyVisu.Files;
@@ -72,7 +71,7 @@ namespace Cad.CyCore.Groups
 				return;
 			}
 
-			InitializePage ();
+			InitializeComponent ();
 		}
 		#endregion
 
@@ -332,7 +331,7 @@ namespace Cad.CyCore.Groups
 		{
 			base.PostInitialize ();
 			// Builds the controls that the pre-initializing constructor skipped.
-			InitializePage ();
+			InitializeComponent ();
 		}
 		#endregion
 	}

@@ -5,7 +5,6 @@ using Cad.CyCore.Hatchures;
 using Cad.CyCore.UndoRedo;
 using Cad.CyCore.V2D;
 using Cad.CyGUI.Base;
-using Cad.CyGUI.BaseControls;
 using Cad.CyMath;
 using Cad.CyMath.Collections;
 using Cad.CyMath.Geo2D;

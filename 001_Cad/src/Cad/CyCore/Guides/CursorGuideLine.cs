@@ -51,7 +51,7 @@ namespace Cad.CyCore.Guides
 					return;
 				}
 
-				if (tool.ExtensionType == GuideExtensionType.Map)
+				if (tool.ExtensionType == GuideLineExtensionType.Infinite)
 				{
 					DrawViewExtension (graphics, viewMap, point, tool);
 				}

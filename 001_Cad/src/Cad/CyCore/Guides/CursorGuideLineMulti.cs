@@ -7,9 +7,7 @@ using Cad.CyGUI.Base;
 using Cad.CyMath;
 using Cad.CyMath.Geo2D;
 using Cad.CyMath.Geo3D;
-using Cad.CyMath.Grid;
 using Cad.CyUtil;
-using Cad.CyUtil.Registry;
 
 namespace Cad.CyCore.Guides
 {
@@ -106,7 +104,7 @@ namespace Cad.CyCore.Guides
                         }
                         else // wenn sie bereits existiert, wird die schon existierende gezeichnet
                         {
-                            Line3 lineZero = glmt.DrGuideMulti[glmt.DrGuideMulti.Count - 1].ConstructionLine;
+                            Line3 lineZero = glmt.DrGuideMulti[glmt.DrGuideMulti.Count - 1].Line;
                             // Moves a copy of the last guide through the mouse point, so the
                             // preview shows where the next parallel would go.
                             Vector3 parimeterPoint = lineZero.PerpendicularPoint(point) - point;
@@ -143,8 +141,8 @@ namespace Cad.CyCore.Guides
                 {
                     for (int i = 0; i < glmt.DrGuideMulti.Count; i++)
                     {
-                        DrGuideLineMulti guide = glmt.DrGuideMulti[i];
-                        Line3 l3 = guide.ConstructionLine;
+                        GuideLineItem guide = glmt.DrGuideMulti[i];
+                        Line3 l3 = guide.Line;
                         Vector2 p1View = vm2D.WCtoViewManC(l3.p1);
                         Vector2 p2View = vm2D.WCtoViewManC(l3.p2);
 

@@ -24,7 +24,7 @@ namespace Cad.CyCore.Guides
 
 			// Falls back to default properties when none are registered for guides, so the stored
 			// guide always has properties.
-			guideProperties = (GuideProperties)Application.BaseProps.FindBaseProperties (typeof (BGuide));
+			guideProperties = (GuideProperties)Application.BaseProps.FindBaseProperties (typeof (BGuide), 0);
 
 			if (guideProperties == null)
 				guideProperties = new GuideProperties ();

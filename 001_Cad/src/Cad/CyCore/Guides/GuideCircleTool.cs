@@ -17,7 +17,7 @@ namespace Cad.CyCore.Guides
 		{
 			restrictToWorkingPlane = false;
 
-			guideProperties = (GuideProperties)Application.BaseProps.FindBaseProperties (typeof (BGuide));
+			guideProperties = (GuideProperties)Application.BaseProps.FindBaseProperties (typeof (BGuide), 0);
 
 			if (guideProperties == null)
 				guideProperties = new GuideProperties ();

@@ -25,7 +25,7 @@ namespace Cad.CyCore.Guides
     {
         private readonly GuideMultiToolData _data;
         private readonly GuideProperties _props;
-        private List<DrGuideLineMulti> _drGuideMulti;
+        private List<GuideLineItem> _drGuideMulti;
         private int _currentDrGuide;
         private bool _xAxis;
         private Vector3 _direction;
@@ -45,7 +45,7 @@ namespace Cad.CyCore.Guides
                 Logging.Log(this, "GuideLineMultiTool", "No base properties registered for 'BGuide(0)'!", LoggingType.Error);
                 _props = new GuideProperties();
             }
-            _drGuideMulti = new List<DrGuideLineMulti>();
+            _drGuideMulti = new List<GuideLineItem>();
             _data = new GuideMultiToolData();
             _data.ReadDefaults(new CyDialogDefaultsEventArgs(_data, false));
             _props.LineType = GuideLineType.UserDefined;
@@ -75,7 +75,7 @@ namespace Cad.CyCore.Guides
             get { return _data; }
         }
 
-        internal List<DrGuideLineMulti> DrGuideMulti
+        internal List<GuideLineItem> DrGuideMulti
         {
             get { return _drGuideMulti; }
             set { _drGuideMulti = value; }
@@ -103,7 +103,7 @@ namespace Cad.CyCore.Guides
                 if (_drGuideMulti.Count == 0)
                     return ((CursorGuideLineMulti) cursor).Angle;
 
-                return _drGuideMulti[0].ConstructionLine.Angle;
+                return _drGuideMulti[0].Line.Angle;
             }
         }
         #endregion
@@ -129,14 +129,14 @@ namespace Cad.CyCore.Guides
                 GuideMultiControl guideMultiControl = optionsControl as GuideMultiControl;
                 // Distance is measured from the last guide, and XAxis becomes true only when the
                 // mouse sits on the step direction side of the current guide.
-                double lineDistance = _drGuideMulti[_drGuideMulti.Count - 1].ConstructionLine.GetDistanceTo(currentPoint);
-                Line3 perpendicularLine = new Line3(_drGuideMulti[_currentDrGuide].ConstructionLine.PerpendicularPoint(currentPoint), currentPoint);
+                double lineDistance = _drGuideMulti[_drGuideMulti.Count - 1].Line.GetDistanceTo(currentPoint);
+                Line3 perpendicularLine = new Line3(_drGuideMulti[_currentDrGuide].Line.PerpendicularPoint(currentPoint), currentPoint);
                 Vector3 mouseDirection = perpendicularLine.GetDirection(true);
                 _xAxis = _direction.NearEqual(mouseDirection);
                 if (guideMultiControl != null)
                 {
-                    guideMultiControl.onDistance = lineDistance;
-                    guideMultiControl.UpdateDistanceOfLines();
+                    guideMultiControl.Distance = lineDistance;
+                    guideMultiControl.OnUpdateToolUIinformation();
                 }
             }
             return base.OnMouseMove(sender, e, viewMap);
@@ -184,10 +184,10 @@ namespace Cad.CyCore.Guides
                 }
                 Line3 gl2 = new Line3(_constructionLineStart, point);
                 _direction = gl2.GetDirection(true);
-                _drGuideMulti.Add(new DrGuideLineMulti(line3, 0.0));
+                _drGuideMulti.Add(new GuideLineItem(line3, 0.0));
                 optionsControl = new GuideMultiControl(this);
                 optionsControl.Focus();
-                (optionsControl as GuideMultiControl).InitMulti();
+                (optionsControl as GuideMultiControl).OnUpdateToolUIinformation();
                 return Result.GoOn;
             }
             // Clicks on the opposite side of the current guide add nothing.
@@ -269,9 +269,9 @@ namespace Cad.CyCore.Guides
             }
             _props.LineProps.CopyValuesFrom(_data.LineProps);
             bool flag = viewMan2D.PrefersViewSpecific;
-            foreach (DrGuideLineMulti current in _drGuideMulti)
+            foreach (GuideLineItem current in _drGuideMulti)
             {
-                BGuide guide = new BGuide(document, flag, GuideType.Line, GuideLineExtensionType.Infinite, GuideLineType.UserDefined, _props, current.ConstructionLine.p1, current.ConstructionLine.p2);
+                BGuide guide = new BGuide(document, flag, GuideType.Line, GuideLineExtensionType.Infinite, GuideLineType.UserDefined, _props, current.Line.p1, current.Line.p2);
                 bocBaseObjects.Add(guide);
             }
             if (flag)
@@ -288,22 +288,22 @@ namespace Cad.CyCore.Guides
         /// </summary>
         internal void InitMultiGuideLinesWithZDistance(double dDistance)
         {
-            Line3 line = new Line3(_drGuideMulti[_drGuideMulti.Count - 1].ConstructionLine);
+            Line3 line = new Line3(_drGuideMulti[_drGuideMulti.Count - 1].Line);
             line.Translate(_direction * dDistance);
-            _drGuideMulti.Add(new DrGuideLineMulti(line, dDistance));
+            _drGuideMulti.Add(new GuideLineItem(line, dDistance));
             _currentDrGuide++;
             Count += 1;
         }
 
         internal void AddGuideLineAtPoint(Vector3 vVector)
         {
-            Line3 line = _drGuideMulti[_drGuideMulti.Count - 1].ConstructionLine;
+            Line3 line = _drGuideMulti[_drGuideMulti.Count - 1].Line;
             // The spacing comes from currentPoint, not from vVector, so the argument does not set
             // the position.
             double dZDistance = line.GetDistanceTo(currentPoint);
             Line3 line2 = new Line3(line);
             line2.Translate(_direction * dZDistance);
-            _drGuideMulti.Add(new DrGuideLineMulti(line2, dZDistance));
+            _drGuideMulti.Add(new GuideLineItem(line2, dZDistance));
             _currentDrGuide++;
         }
 
@@ -318,16 +318,16 @@ namespace Cad.CyCore.Guides
             {
                 return;
             }
-            DrGuideLineMulti currentGuide = _drGuideMulti[_currentDrGuide];
-            DrGuideLineMulti movedGuide = _drGuideMulti[_currentDrGuide];
+            GuideLineItem currentGuide = _drGuideMulti[_currentDrGuide];
+            GuideLineItem movedGuide = _drGuideMulti[_currentDrGuide];
             var _lineDist = distance - currentGuide.Distance;
-            movedGuide.ConstructionLine.Translate(_lineDist * _direction);
+            movedGuide.Line.Translate(_lineDist * _direction);
             movedGuide.Distance = distance;
             if (isAllMove)
             {
                 for (int i = _currentDrGuide + 1; i < _drGuideMulti.Count; i++)
                 {
-                    _drGuideMulti[i].ConstructionLine.Translate(_lineDist*_direction);
+                    _drGuideMulti[i].Line.Translate(_lineDist*_direction);
                 }
             }
         }
@@ -368,7 +368,7 @@ namespace Cad.CyCore.Guides
         {
             for (int i = 0; i < _drGuideMulti.Count; i++)
             {
-                Line3 line = _drGuideMulti[i].ConstructionLine;
+                Line3 line = _drGuideMulti[i].Line;
                 Line2 gl2 = new Line2(line);
                 gl2.Rotate(-gl2.Angle);
                 gl2.Rotate(angel);
@@ -377,9 +377,9 @@ namespace Cad.CyCore.Guides
                 line.p2.x = gl2.p2.x;
                 line.p2.y = gl2.p2.y;
             }
-            Vector3 vx = new Vector3(_drGuideMulti[0].ConstructionLine.p2);
-            vx.Rotate(_drGuideMulti[0].ConstructionLine.p1, Vector3.unitZ, -(Math.PI / 2));
-            Line3 gl1 = new Line3(_drGuideMulti[0].ConstructionLine.p1, vx);
+            Vector3 vx = new Vector3(_drGuideMulti[0].Line.p2);
+            vx.Rotate(_drGuideMulti[0].Line.p1, Vector3.unitZ, -(Math.PI / 2));
+            Line3 gl1 = new Line3(_drGuideMulti[0].Line.p1, vx);
             _direction = gl1.GetDirection(true);
         }
          

@@ -51,7 +51,7 @@ namespace Cad.CyCore.Guides
         {
             InitializeComponent();
             numDistance.TabKeyPressedEvent += NumDistance_TabKeyPressed;
-            prvLineProps.LineProperties = guideLineMultiTool.MultiToolData.LineProps;
+            prvLineProps.LineProperties = guideLineMultiTool.Data.LineProps;
         }
 
         #region Internal Properties
@@ -102,18 +102,18 @@ namespace Cad.CyCore.Guides
         internal void OnUpdateToolUIinformation()
         {
             GuideLineMultiTool tool = MultiTool;
-            numAngle.Value = tool.InsertionAngle;
+            numAngle.Value = tool.Angle;
 
             // Index 0 is the first guide; its distance field stays disabled unless it is the only
             // guide in the list.
-            Boolean isFirstGuide = tool.CurrentGuideIndex < 1;
-            numDistance.Enabled = !isFirstGuide || (tool.GuideLineList.Count == 1);
+            Boolean isFirstGuide = tool.CurrentDrGuide < 1;
+            numDistance.Enabled = !isFirstGuide || (tool.DrGuideMulti.Count == 1);
 
             // An existing guide before the last one shows its own distance; the last guide, or a
             // single guide, shows the last distance entered.
-            if (tool.GuideLineList.Count > 1 && tool.CurrentGuideIndex < tool.GuideLineList.Count - 1)
+            if (tool.DrGuideMulti.Count > 1 && tool.CurrentDrGuide < tool.DrGuideMulti.Count - 1)
             {
-                numDistance.Value = CyMath.Util.Abs(tool.GuideLineList[tool.CurrentGuideIndex].Distance);
+                numDistance.Value = CyMath.Util.Abs(tool.DrGuideMulti[tool.CurrentDrGuide].Distance);
             }
             else
             {
@@ -134,19 +134,19 @@ namespace Cad.CyCore.Guides
                 numDistance.SelectText();
             }
 
-			lblCurrentGuideIndex.Text = tool.GetCurrentGuideIndex();
+			lblCurrentGuideIndex.Text = tool.GetGuideLinesCountText();
             // On the last guide the button creates a new guide instead of stepping forward; ">>"
             // is appended in both cases.
-            btnNextGuide.Text = ((tool.CurrentGuideIndex != tool.GuideLineList.Count - 1) 
+            btnNextGuide.Text = ((tool.CurrentDrGuide != tool.DrGuideMulti.Count - 1) 
 				? btnNextGuide.Text = ResourceHelper.GetString("strNextGuideLine") 
 				: ResourceHelper.GetString("strNewGuideLine")) + " >>";
 
             // Deleting and stepping back are blocked at index 0, so the first guide cannot be
             // removed and the index never drops below zero through these buttons.
-            btnNextGuide.Enabled = tool.CurrentGuideIndex < tool.GuideLineList.Count;
-            btnLastGuide.Enabled = tool.CurrentGuideIndex > 0;
-            btnDeleteGuideLine.Enabled = tool.CurrentGuideIndex > 0;
-			this.MultiTool.SetCursor(false);
+            btnNextGuide.Enabled = tool.CurrentDrGuide < tool.DrGuideMulti.Count;
+            btnLastGuide.Enabled = tool.CurrentDrGuide > 0;
+            btnDeleteGuideLine.Enabled = tool.CurrentDrGuide > 0;
+			this.MultiTool.RedrawAllLines(false);
 		}
 
 
@@ -328,13 +328,13 @@ namespace Cad.CyCore.Guides
 
             // On the last guide, no new guide is added here; focus only returns to the distance
             // field, and entering a value there changes the list.
-            if (tool.CurrentGuideIndex == tool.GuideLineList.Count - 1)
+            if (tool.CurrentDrGuide == tool.DrGuideMulti.Count - 1)
             {
                 SelectDistanceInput();
             }
             else
             {
-                tool.CurrentGuideIndex++;
+                tool.CurrentDrGuide++;
             }
 
             OnUpdateToolUIinformation();
@@ -342,13 +342,13 @@ namespace Cad.CyCore.Guides
 
         private void prvLineProps_PropertiesChanged(Object sender, PropertiesPreviewEventArgs e)
         {
-            MultiTool.MultiToolData.LineProps.CopyValuesFrom(this.prvLineProps.LineProperties);
+            MultiTool.Data.LineProps.CopyValuesFrom(this.prvLineProps.LineProperties);
         }
 
         private void btnLastGuide_Click(Object sender, EventArgs e)
         {
             GuideLineMultiTool tool = MultiTool;
-            tool.CurrentGuideIndex--;
+            tool.CurrentDrGuide--;
 
             OnUpdateToolUIinformation();
         }
@@ -362,13 +362,13 @@ namespace Cad.CyCore.Guides
 
             // The last guide is edited in place; an earlier guide is moved, and the checkbox
             // decides whether the following guides move with it.
-            if (tool.CurrentGuideIndex == tool.GuideLineList.Count - 1)
+            if (tool.CurrentDrGuide == tool.DrGuideMulti.Count - 1)
             {
-                tool.EditLastGuideLine(numDistance.Value);
+                tool.InitMultiGuideLinesWithZDistance(numDistance.Value);
             }
             else
             {
-                tool.MoveGuideIndex(numDistance.Value, chkMoveNextGuides.Checked);
+                tool.UpdateInfo(numDistance.Value, chkMoveNextGuides.Checked);
             }
 
             OnUpdateToolUIinformation();
@@ -380,7 +380,7 @@ namespace Cad.CyCore.Guides
 
             // The post-decrement removes the guide at the current index and then selects the one
             // before it, e.g. index 3 of 5 removes item 3 and leaves index 2.
-            tool.GuideLineList.RemoveAt(tool.CurrentGuideIndex--);
+            tool.DrGuideMulti.RemoveAt(tool.CurrentDrGuide--);
 			// Count is kept apart from the list and must be lowered together with every removal.
 			tool.Count--;
             OnUpdateToolUIinformation();
@@ -388,14 +388,14 @@ namespace Cad.CyCore.Guides
 
         private void GuideMultiControl_Enter(object sender, EventArgs e)
         {
-			this.MultiTool.SetCursor(false);
+			this.MultiTool.RedrawAllLines(false);
             numDistance.Focus();
             numDistance.SelectText();
         }
 
         private void GuideMultiControl_MouseEnter(object sender, EventArgs e)
         {
-			this.MultiTool.SetCursor(false);
+			this.MultiTool.RedrawAllLines(false);
 		}
 
         private void btnFinishTool_Click(object sender, EventArgs e)
@@ -404,12 +404,12 @@ namespace Cad.CyCore.Guides
             // Finish runs before OnFinishTool, so the tool's state is closed before the finish
             // notification.
             tool.Finish(false);
-            tool.OnFinishTool();
+            tool.AbortByStack();
         }
 
         private void numAngle_ValueChanged(Object sender, EventArgs e)
         {
-            MultiTool.RotateCurrentGuideLine(numAngle.Value);
+            MultiTool.Angel(numAngle.Value);
         }
 
         internal void SelectDistanceInput()
@@ -420,7 +420,7 @@ namespace Cad.CyCore.Guides
 
         private void btnCacelAll_Click(object sender, EventArgs e)
         {
-            MultiTool.Cancel();
+            MultiTool.AbortTool();
         }
 
         private void NumDistance_TabKeyPressed(object sender, System.EventArgs e)

@@ -46,8 +46,8 @@ namespace Cad.CyCore.Guides
 		}
 		
 		/// <summary>
-		/// Only the FromCenter rectangle type creates a guide; any other type inserts nothing but
-		/// the cursor is still cleared.
+		/// Only the two-point (corner to corner) rectangle type creates a guide; any other type
+		/// inserts nothing but the cursor is still cleared.
 		/// </summary>
 		private void InsertMe()
 		{			
@@ -55,7 +55,7 @@ namespace Cad.CyCore.Guides
 			UpdateAllViews (ViewUpdateReason.ClearCursor);
 			
 			/// Create new base objects
-			if (this.Type == ToolRectangle.RectType.FromCenter)
+			if (this.Type == ToolRectangle.RectType.TwoPoints)
 			{		
 				// The view map stored at the first point decides view specificity, not the view
 				// active when the last point arrives.

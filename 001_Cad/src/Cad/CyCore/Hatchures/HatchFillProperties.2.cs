@@ -581,7 +581,7 @@ namespace Cad.CyCore.Hatchures
             Color fillColor = drawSelected ? Color.FromArgb(Application.Settings.Selection.DrawSelectionColor.A, Application.Settings.Selection.DrawSelectionColor) : this.DrawSymbolFillColor;
             // Without a positive size, a blank 16x16 bitmap stands in, so TextureBrush always gets
             // a valid image.
-            Bitmap bitmap = (bitmapWidth > 0) && (bitmapHeight > 0) ? viewMap.ViewMan2D.DrawObjectsToHatchStyle(this.symbol, bitmapWidth, bitmapHeight, fillColor, this.symbolLineWidth, dpiX, dpiY) : new Bitmap(0x10, 0x10);
+            Image bitmap = (bitmapWidth > 0) && (bitmapHeight > 0) ? viewMap.ViewMan2D.DrawObjectsToHatchStyle(this.symbol, bitmapWidth, bitmapHeight, fillColor, this.symbolLineWidth, dpiX, dpiY) : new Bitmap(0x10, 0x10);
             TextureBrush textureBrush = new TextureBrush(bitmap, WrapMode.Tile);
             // The bitmap is disposed right after the brush is built. This relies on TextureBrush
             // keeping its own copy of the image.

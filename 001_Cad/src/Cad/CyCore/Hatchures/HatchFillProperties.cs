@@ -1,13 +1,6 @@
 using Cad.CyUtil;
 using Cad.CyUtil.Attributes;
-using Cad.CyUtil.Cloning;
-using Cad.CyUtil.Geometry;
-using Cad.CyUtil.Logging;
 using Cad.CyUtil.Serialization;
-using Cad.CyUtil.Types;
-using Cad.CyUtil.UI.Forms;
-using Cad.CyUtil.UI.Ultra;
-using Cad.CyUtil.Undo;
 using Cad.CyGUI.Base;
 using Cad.CyGUI.Drawing;
 

@@ -11,6 +11,7 @@ using Cad.CyGUI.Base;
 using Cad.CyUtil;
 using Cad.CyUtil.Win32;
 using Cad.CyUtil.Win32.Unmanaged;
+using Cad.DalraVel;
 using Cad.MiveTro.PlugIn;
 
 namespace Cad.CyCore.Licensing

@@ -15,7 +15,6 @@ using Cad.CyCore.UndoRedo;
 using Cad.CyCore.V2D;
 using Cad.CyGUI.Base;
 using Cad.CyGUI.Drawing;
-using Cad.CyGUI.Menu;
 using Cad.CyMath;
 using Cad.CyMath.Collections;
 using Cad.CyMath.Geo2D;
@@ -378,11 +377,11 @@ namespace Cad.CyCore.Measurement
             {
                 // The representation and the segment objects are removed before the ends move and
                 // inserted again afterwards, so no stale geometry stays in the view.
-                Document.ViewManRemove(this);
+                Document.ViewManRemove(this, false);
                 RemoveLines(Document.UndoMode.None);
                 FindLinesIntersection();
                 InsertLines(Document.UndoMode.None);
-                Document.ViewManInsert(this);
+                Document.ViewManInsert(this, false);
                 FireBaseObjectModifiedEvent(BaseObjectEventDescription.ObjectChanged, null, true);
             }
             finally
@@ -498,14 +497,14 @@ namespace Cad.CyCore.Measurement
                  viewMan is ViewManSection ? line1.p2 : line2.p2,
                  viewMan is ViewManSection ? line2.p2 : line1.p2,
                  viewMan.ViewPlane.Normal,
-                 MathConstants.TWO_PI);
+                 Util.TWO_PI);
 
             viewMan.InsertArc3(this, arc, 20, Props.LineProps, HatchFillProperties.Empty, V2DObjectBehaviorFlags.Visible | V2DObjectBehaviorFlags.Selectable);
 
             // Normalised to 0 to 2π before showing degrees. Example: -π/2 becomes 3π/2, shown as
             // "270.0 °".
             if (angle < 0)
-                angle += MathConstants.TWO_PI;
+                angle += Util.TWO_PI;
 
             Props.TextProps.Text = string.Format("{0:F1} {1}", Util.RadiansToDegrees(angle), "°");
         }
@@ -1534,7 +1533,7 @@ namespace Cad.CyCore.Measurement
                     if (measureText != null && measureText.Parent == this)
                     {
                         measureText.TextProps.CopyValuesFrom(Props.TextProps);
-                        Document.ViewManRemove(measureText);
+                        Document.ViewManRemove(measureText, false);
                         measureText.TextProps.CreateFontObject();
                         Document.ViewManInsert(measureText, true);
                     }
@@ -2082,11 +2081,11 @@ namespace Cad.CyCore.Measurement
                         {
                             if (Foil != null)
                             {
-                                Document.ViewManRemove(this);
+                                Document.ViewManRemove(this, false);
                                 RemoveLines(Document.UndoMode.None);
                                 FindLinesIntersection();
                                 InsertLines(Document.UndoMode.None);
-                                Document.ViewManInsert(this);
+                                Document.ViewManInsert(this, false);
                             }
                             else
                                 if (eventArgs.Description == BaseObjectEventDescription.ObjectChanged)
@@ -2096,8 +2095,8 @@ namespace Cad.CyCore.Measurement
                                     RemoveLines(Document.UndoMode.None);
                                     FindLinesIntersection();
                                     CreateLines(null);
-                                    this.Document.ViewManRemove(parent, refreshOnly: true);
-                                    this.Document.ViewManInsert(parent, refreshOnly: true);
+                                    this.Document.ViewManRemove(parent, updateOnly: true);
+                                    this.Document.ViewManInsert(parent, updateOnly: true);
                                 }
                             }
                         }
@@ -2128,11 +2127,11 @@ namespace Cad.CyCore.Measurement
                         }
                         else if (Foil != null)
                         {
-                            Document.ViewManRemove(this);
+                            Document.ViewManRemove(this, false);
                             RemoveLines(Document.UndoMode.None);
                             CreateLines(null);
                             InsertLines(Document.UndoMode.None);
-                            Document.ViewManInsert(this);
+                            Document.ViewManInsert(this, false);
                         }
 
                         break;
@@ -2147,11 +2146,11 @@ namespace Cad.CyCore.Measurement
                         }
                         else if (Foil != null)
                         {
-                            Document.ViewManRemove(this);
+                            Document.ViewManRemove(this, false);
                             RemoveLines(Document.UndoMode.None);
                             CreateLines(null);
                             InsertLines(Document.UndoMode.None);
-                            Document.ViewManInsert(this);
+                            Document.ViewManInsert(this, false);
                         }
                         break;
 
@@ -2354,10 +2353,10 @@ namespace Cad.CyCore.Measurement
                       && ((BMeasureLine)measureText.Parent).Parent == this
                       && measureText.Foil != destinationFoil))
                 {
-                    Document.ViewManRemove(measureText);
+                    Document.ViewManRemove(measureText, false);
                     sourceFoil.RemoveBaseObject(measureText);
                     destinationFoil.AddBaseObject(measureText);
-                    Document.ViewManInsert(measureText);
+                    Document.ViewManInsert(measureText, false);
                 }
             }
 
@@ -2365,10 +2364,10 @@ namespace Cad.CyCore.Measurement
             {
                 if (line.Foil != destinationFoil)
                 {
-                    Document.ViewManRemove(line);
+                    Document.ViewManRemove(line, false);
                     sourceFoil.RemoveBaseObject(line);
                     destinationFoil.AddBaseObject(line);
-                    Document.ViewManInsert(line);
+                    Document.ViewManInsert(line, false);
                 }
             }
         }

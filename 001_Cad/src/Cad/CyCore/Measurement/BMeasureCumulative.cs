@@ -186,7 +186,7 @@ namespace Cad.CyCore.Measurement
 
 				switch (Props.MarginStyle)
 				{
-					case MarginStyle.LineSegment:
+					case MarginStyle.Slash:
 						{
 							// Adding equal steps forward and left gives a direction at 45 degrees
 							// between the guide and the measure line; the tick is drawn along it.
@@ -201,9 +201,9 @@ namespace Cad.CyCore.Measurement
 						}
 						break;
 
-					// Any style other than LineSegment falls back to a circle of diameter
+					// Any style other than Slash falls back to a circle of diameter
 					// MarginLength, split into 32 segments.
-					case MarginStyle.BubbleShape:
+					case MarginStyle.Circle:
 					default:
 
 						var circlePoly = new Circle2(objCpLocv2, Props.MarginLength / 2).Discretize(32, true);

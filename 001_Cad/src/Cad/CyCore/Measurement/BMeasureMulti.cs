@@ -11,7 +11,6 @@ using Cad.CyCore.Resources;
 using Cad.CyGUI.Base;
 using Cad.CyUtil.Configuration;
 using Cad.CyUtil.Attributes;
-using Cad.CyUtil.TypeConverters;
 using Cad.CyMath.Geo2D;
 using Cad.CyUtil.Serialization;
 using Cad.MiveTro.Measurement;
@@ -340,7 +339,9 @@ namespace Cad.CyCore.Measurement {
 						m.Distance,
 						m.OnLeftSide,
 						MeasureType.MultiAuto,
-						m.Props);
+						m.Props,
+						null,
+						0);
 				}
 				else {
 					// Non-auto measures with a point list become N-point measures; those without

@@ -171,7 +171,7 @@ namespace Cad.CyCore.Measurement
                             Line3 middleLine = new Line3(drawPoly.Points[0], drawPoly.Points[2]);
                             Vector2 textLocation = new Vector2(viewMan.WCtoViewManC(middleLine.p1.MidPoint(middleLine.p2)));
                             Vector3 locationInView = viewMan.ViewManCtoWC(textLocation);
-                            ViewMap2D viewMap = viewMan.ViewMap;
+                            ViewMap2D viewMap = viewMan.ViewMap as ViewMap2D;
 
                             // Die ViewForm muss nach der Erstellung versteckt sein, damit keine Errors bei der DM auftreten.
 

@@ -20,7 +20,7 @@ namespace Cad.CyCore.Measurement
         }
 
         /// <summary>
-        /// Only for the Start style: draws a short tick at each end, tilted 45 degrees between the
+        /// Only for the Slash style: draws a short tick at each end, tilted 45 degrees between the
         /// measure direction and its perpendicular, 0.075 view units each way from the point.
         /// </summary>
         void DrawPartialMarginLineVertical(GdiXorDrawing xorDrawing, IViewMapGeo viewMapGeo, Vector2 startPoint, Vector2 endPoint, Vector2 marginDirection, MarginStyle marginStyle)
@@ -29,7 +29,7 @@ namespace Cad.CyCore.Measurement
             if(viewMap == null)
                 return;
 
-            if(marginStyle == MarginStyle.Start)
+            if(marginStyle == MarginStyle.Slash)
             {
                 Vector2 pos1 = startPoint.AddedToPoint(0.25, marginDirection).AddedToPoint(0.25, marginDirection.Perpendiculared()).SubtractNormalized(startPoint);
                 Vector3 mpos1 = viewMap.ViewManCtoWC(startPoint + 0.075 * pos1);

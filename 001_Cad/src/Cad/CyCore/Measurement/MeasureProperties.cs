@@ -653,13 +653,13 @@ namespace Cad.CyCore.Measurement
 		}
 
 		/// <summary>
-		/// Extension lengths apply only to simple and circle margins.
+		/// Extension lengths apply only to slash and circle margins.
 		/// </summary>
 		public bool UseExtensionLength
 		{
 			get
 			{
-				return marginStyle == MarginStyle.Simple || marginStyle == MarginStyle.Circle;
+				return marginStyle == MarginStyle.Slash || marginStyle == MarginStyle.Circle;
 			}
 		}
 
@@ -1135,7 +1135,7 @@ namespace Cad.CyCore.Measurement
 			}//if
 
 			double presValue = u.GetPresentationValue(defaultValue);
-			string unitToken = u.PresentationDescription.Token;
+			string unitToken = u.PresentationDescription.Symbol;
 			
 			// Height measures get a sign prefix: "+" above zero and, where the value is zero, the
 			// plus-minus sign.

@@ -57,7 +57,7 @@ namespace Cad.CyCore.Measurement
             }
             if (parentKey.CompareTo("AngleMeasurement") == 0)
             {
-                AngleMeasureTool tool = new AngleMeasureTool(activeView.Document, activeView.ActiveFoil);
+                MultiMeasureTool tool = new MultiMeasureTool(activeView.Document, activeView.ActiveFoil);
                 activeView.Document.ToolStack.Push(tool, true);
             }
         }

@@ -259,7 +259,7 @@ namespace Cad.CyCore.Measuring
             if (textProps == null)
                 return;
 
-            var unitDist = Application.Settings.Unit.Units[(int)UnitsTypes.Length];
+            var unitDist = Application.Settings.Unit.Units[(int)PhysicalMagnitude.Length];
 
             if (unitDist != null)
             {
@@ -328,7 +328,7 @@ namespace Cad.CyCore.Measuring
                         dreCenter.y -= scale * width;
                         wc = viewMan.ViewManCtoWC(dreCenter);
 
-                        unitDist = Application.Settings.Unit.Units[(int)UnitsTypes.Area];
+                        unitDist = Application.Settings.Unit.Units[(int)PhysicalMagnitude.Area];
 
                         if (unitDist != null)
                             textProps.Text = unitDist.FormatValue(poly2.Area, true);

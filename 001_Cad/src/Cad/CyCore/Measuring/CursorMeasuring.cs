@@ -7,7 +7,6 @@ using Cad.CyMath.Geo3D;
 using Cad.CyCore.Cursors;
 using Cad.CyCore.Tools;
 using Cad.CyUtil.Configuration;
-using Cad.CyUtil.Configuration.Scopes;
 
 namespace Cad.CyCore.Measuring
 {

@@ -195,7 +195,7 @@ namespace Cad.CyCore.Measuring
             // one.
             Lines3D.ForEach(poly => dist += poly.p1.GetDistanceTo(poly.p2));
             var text = string.Format("{0:F3} {1}", dist, "m");
-            var unitDist = Application.Settings.Unit.Units[(int)UnitsTypes.Length];
+            var unitDist = Application.Settings.Unit.Units[(int)PhysicalMagnitude.Length];
             if (unitDist != null)
                 text = unitDist.FormatValue(dist, true);
 
@@ -234,7 +234,7 @@ namespace Cad.CyCore.Measuring
                 dist = unitDist != null ? unitDist.GetPresentationValue(tool.Poly.Area) : tool.Poly.Area;
 
                 text = string.Format("{0:F1} {1}", dist, "m²");
-                unitDist = Application.Settings.Unit.Units[(int)UnitsTypes.Area];
+                unitDist = Application.Settings.Unit.Units[(int)PhysicalMagnitude.Area];
                 if (unitDist != null)
                     text = unitDist.FormatValue(dist, true);
 

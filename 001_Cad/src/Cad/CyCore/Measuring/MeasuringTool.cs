@@ -1,6 +1,7 @@
 using System;
 using System.Windows.Forms;
 using Cad.CyMath;
+using Cad.CyMath.Geo2D;
 using Cad.CyMath.Geo3D;
 using Cad.CyCore.Collections;
 using Cad.CyCore.Cursors;

@@ -148,7 +148,7 @@ namespace Cad.CyCore.Measuring
                 if (withText)
                 {
                     TextProperties textProps = bmeasuring.TextProps;
-                    var unit = Application.Settings.Unit.Units[(int)UnitsTypes.Area];
+                    var unit = Application.Settings.Unit.Units[(int)PhysicalMagnitude.Area];
                     if (unit != null)
                     {
                         // The label for the optional text tool carries the area, whether or not

@@ -11,15 +11,8 @@ using Cad.CyCore.Hatchures;
 using Cad.CyCore.Tools;
 using Cad.CyUtil;
 using Cad.CyUtil.Attributes;
-using Cad.CyUtil.Configuration.Scopes;
-using Cad.CyUtil.Controls;
-using Cad.CyUtil.Geometry;
-using Cad.CyUtil.Resources;
-using Cad.CyUtil.UI.Forms;
 using Cad.CyGUI.Base;
-using Cad.CyGUI.CoolBar;
 using Cad.CyGUI.Drawing;
-using Cad.CyGUI.Printing;
 using Cad.CyCore.Resources;
 
 namespace Cad.CyCore.Measuring
@@ -541,7 +534,7 @@ namespace Cad.CyCore.Measuring
         public MeasuringPropertyPage(bool preInitialize)
         {
             // A pre-initialized page reads only its size and text from resources and defers
-            // building the controls. For such a page, InitializeLayout is called later in
+            // building the controls. For such a page, InitializeComponent is called later in
             // PostInitialize.
             if (preInitialize)
             {
@@ -554,7 +547,7 @@ namespace Cad.CyCore.Measuring
             else
             {
                 // This call is required by the Windows.Forms designer.
-                InitializeLayout();
+                InitializeComponent();
             }
         }
 
@@ -661,7 +654,7 @@ namespace Cad.CyCore.Measuring
         {
             base.PostInitialize();
 
-			InitializeLayout();
+			InitializeComponent();
         }
 
         #endregion

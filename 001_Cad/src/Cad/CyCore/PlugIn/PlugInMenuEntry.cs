@@ -199,12 +199,12 @@ namespace Cad.CyCore.PlugIn
         if (!String.IsNullOrEmpty(_EntryKey))
           return _EntryKey;
 
-        // Only Global switches to the custom category and only Customer to the custom subcategory.
-        // Defaults with name "Export" give "Output, ReportsLists, Export". With Global and
+        // Only PlugInDefined switches to the custom category and to the custom subcategory.
+        // Defaults with name "Export" give "Output, ReportsLists, Export". With PlugInDefined and
         // CustomCategory "Mesh" they give "Mesh, ReportsLists, Export". An unset custom value
         // leaves that part empty: ", ReportsLists, Export".
-        string category    = (_Category    == MenuCategories.Global)      ? _CustomCategory    : _Category.ToString();
-        string subCategory = (_SubCategory == SubMenuCategories.Customer) ? _CustomSubCategory : _SubCategory.ToString();
+        string category    = (_Category    == MenuCategories.PlugInDefined)      ? _CustomCategory    : _Category.ToString();
+        string subCategory = (_SubCategory == SubMenuCategories.PlugInDefined) ? _CustomSubCategory : _SubCategory.ToString();
         
         return string.Format("{0}, {1}, {2}", category, subCategory, _Name);
         

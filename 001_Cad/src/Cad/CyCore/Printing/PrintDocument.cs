@@ -51,8 +51,8 @@ namespace Cad.CyCore.Printing
 
 				if (viewMapGeo != null)
 				{
-					// Paired with pT() in finally; both run only for ViewMapGeo views.
-					viewMapGeo.pt(-250000, 250000);
+					// Paired with ResetMinMaxDC() in finally; both run only for ViewMapGeo views.
+					viewMapGeo.SetMinMaxDC(-250000, 250000);
 				}
 
 				this.Print();
@@ -72,7 +72,7 @@ namespace Cad.CyCore.Printing
 
 				if (viewMapGeo != null)
 				{
-					viewMapGeo.pT();
+					viewMapGeo.ResetMinMaxDC();
 				}
 			}
 		}

@@ -190,7 +190,7 @@ namespace Cad.CyCore.Printing
                 // (210,297) and point (50,40) give (50,40)-(260,337).
                 BBox2 printArea = new BBox2(printAreaMin + posMax_ViewManC, printAreaMax + posMax_ViewManC);
 
-				// If the first attempt throws, pT() is called and printing is retried once. A
+				// If the first attempt throws, ResetMinMaxDC() is called and printing is retried once. A
 				// second throw leaves after the finally block runs.
 				try
 				{
@@ -200,7 +200,7 @@ namespace Cad.CyCore.Printing
 				{
 					// Aktualisieren der View führt zu einem Zwangsreset des
 					// ChacheVectors
-					map2d.pT();
+					map2d.ResetMinMaxDC();
 
 					Application.PrintDocument.PrintViewArea(map2d, printArea);
 				}
@@ -208,7 +208,7 @@ namespace Cad.CyCore.Printing
 				{
                     // Aktualisieren der View führt zu einem Zwangsreset des
 					// ChacheVectors, bevor die Geo-View wieder verwendet wird
-					map2d.pT();
+					map2d.ResetMinMaxDC();
 				}
 			}
 			else

@@ -3,7 +3,6 @@ using System.Runtime.Serialization;
 
 using Cad.CyUtil;
 using Cad.CyUtil.Attributes;
-using Cad.CyUtil.XmlUtils;
 using Cad.CyMath;
 using Cad.CyCore.Graphics2D;
 

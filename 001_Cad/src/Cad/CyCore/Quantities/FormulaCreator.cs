@@ -76,7 +76,7 @@ namespace Cad.CyCore.Quantities
 				return null;
 
 			VolumeResult res = new VolumeResult(solid, true);
-			res.ComputeFormula(FormulaCreator.Settings);
+			res.CreateFormula(FormulaCreator.Settings);
 			return res;
 		}
 

@@ -3,7 +3,6 @@ using System.Runtime.Serialization;
 using Cad.CyUtil;
 using Cad.CyUtil.Configuration;
 using Cad.CyGUI.Controls;
-using Cad.CyGUI.Helpers;
 using Cad.CyGUI.Base;
 
 namespace Cad.CyCore.Quantities

@@ -14,8 +14,6 @@ using Cad.CyCore.Hatchures;
 using Cad.CyCore.Resources;
 using Cad.CyGUI.Base;
 using Cad.CyGUI.Drawing;
-using Cad.CyGUI.ExtendedControls;
-using Cad.CyGUI.PropertyGridHelper;
 using Cad.CyMath;
 using Cad.CyMath.Geo3D;
 using Cad.CyMath.Geo2D;
@@ -56,7 +54,7 @@ namespace Cad.CyCore.Sections
       }
       else
       {
-        objectProps.Add(new SectionProperties(typeof(BSection)));
+        objectProps.Add(new SectionProperties(typeof(BSection), 0));
       }
 
       offsetLengthPos = new Vector3[2];
@@ -186,7 +184,7 @@ namespace Cad.CyCore.Sections
 
       SectionProperties sectionProps = objectProps[0] as SectionProperties;
       if (sectionProps == null)
-        sectionProps = new SectionProperties(typeof(BSection));
+        sectionProps = new SectionProperties(typeof(BSection), 0);
 
       // Only one section box is supported for now
       SectionBox sectionBox = sectionData.SectionBoxes[0];

@@ -1,7 +1,6 @@
 using System.Windows.Forms;
 using System.Drawing;
 using System.Resources;
-using Cad.CyGUI.Common;
 using Cad.CyGUI.Base;
 
 namespace Cad.CyCore.Sections
@@ -42,7 +41,7 @@ namespace Cad.CyCore.Sections
     public SectionPropertiesPage(bool preInitialize)
     {
       // In pre-initialized mode only the size and caption are read from resources; the controls
-      // are built later, when PostInitialize calls InitializePage.
+      // are built later, when PostInitialize calls InitializeComponent.
       if (preInitialize)
       {
         preInitialized = preInitialize;
@@ -55,7 +54,7 @@ namespace Cad.CyCore.Sections
       }
       else
       {
-        InitializePage();
+        InitializeComponent();
       }
     }
 
@@ -245,7 +244,7 @@ namespace Cad.CyCore.Sections
       base.PostInitialize();
 
       // The controls are built only after the base has finished its post-initialization.
-      InitializePage();
+      InitializeComponent();
     }
   }
 }

@@ -19,6 +19,7 @@ using Cad.CyUtil.Errors;
 using Cad.CyUtil.Globalization;
 using Cad.CyUtil.IO;
 using Cad.CyUtil.Serialization;
+using Util = Cad.CyUtil.Serialization.Util;
 using Cad.CyVisu;
 using Cad.CyVisu.Files;
 using Cad.CyVisu.Public;
@@ -569,7 +570,7 @@ namespace Cad.CyCore.Serialization
               DocumentManager docManager = Application.DocManager as DocumentManager;
               if (docManager != null)
               {
-                docManager.OpenDocumentPlanView(doc, foilList[0] as BFoil);
+                docManager.CreateView(doc, foilList[0] as BFoil);
               }
             }
           }

@@ -339,8 +339,8 @@ System.Drawing.Bitmap bmp = Application.ActiveViewMap?.GetImage((int)this.Writer
 if(bmp == null)
 {
 var manager = Application.DocManager as DocumentManager;
-if(manager != null && manager.m_renderTexture != null)
-bmp = manager.m_renderTexture.Image as System.Drawing.Bitmap;
+if(manager != null && manager.previewInfo != null)
+bmp = manager.previewInfo.Image as System.Drawing.Bitmap;
 if(bmp == null)
 {
 foreach(IView view in doc.Views)

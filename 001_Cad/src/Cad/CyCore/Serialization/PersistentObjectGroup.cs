@@ -15,6 +15,7 @@ using Cad.CyUtil.Drawing;
 using Cad.CyUtil.Globalization;
 using Cad.CyUtil.IO;
 using Cad.CyUtil.Serialization;
+using Util = Cad.CyUtil.Serialization.Util;
 using Cad.CyVisu;
 using Cad.CyVisu.Collections;
 using Cad.CyVisu.Files;

@@ -1,13 +1,10 @@
 namespace Cad.CyCore.Settings {
 	using System.ComponentModel;
-	using Cad.CyUtil.Diagnostics;
 	using Cad.CyUtil;
 	using Cad.CyUtil.Configuration;
 	using Cad.CyUtil.IO;
 	using Cad.CyVisu;
 	using Cad.CyVisu.Public;
-	using Cad.CyVisu.Public.Associate;
-	using Cad.CyVisu.Public.Drawing;
 	using Cad.CyGUI.Controls;
 	using Cad.CyGUI.Base;
 	using Infragistics.Win.Misc;

@@ -3,6 +3,7 @@ using System.Windows.Forms;
 
 using Cad.CyGUI.Base;
 using Cad.Preview;
+using Cad.CyVisu.Public;
 
 namespace Cad.CyCore.Settings
 {

@@ -7,9 +7,8 @@ namespace Cad.CyCore.Settings {
 
 	using Cad.CyUtil.Configuration;
 	using Cad.CyVisu;
+	using Cad.CyMath;
 	using Cad.CyVisu.Public;
-	using Cad.CyVisu.Public.Associate;
-	using Cad.CyVisu.Public.Drawing;
 	using Cad.CyGUI.Controls;
 	using Cad.CyGUI.Base;
 	using Cad.CyUtil;
@@ -32,11 +31,11 @@ namespace Cad.CyCore.Settings {
 		private ImageFormat currentFileFormat = System.Drawing.Imaging.ImageFormat.Jpeg;
 		private bool create = false;
 		private bool fileChecked = false;
-		private Cad.CyVisu.Color4 backColor;
-		private Cad.CyVisu.Color4 bottomColor;
-		private Cad.CyVisu.Color4 highColor;
-		private Cad.CyVisu.Color4 lowColor;
-		private Cad.CyVisu.Color4 topColor;
+		private Color4 backColor;
+		private Color4 bottomColor;
+		private Color4 highColor;
+		private Color4 lowColor;
+		private Color4 topColor;
 		private Cad.CyVisu.Public.BackgroundMode backMode;
 		private int compression = 90;
 		private bool disableAntiAliasGroup = false;
@@ -93,11 +92,11 @@ namespace Cad.CyCore.Settings {
 			this.sizeUserDefined = (bool)info.GetValue("SizeUserDefined", typeof(bool));
 			this.FileName = (string)info.GetValue("FileName", typeof(string));
 			this.create = (bool)info.GetValue("Create", typeof(bool)); 
-			this.backColor = (Cad.CyVisu.Color4)info.GetValue("BackColor", typeof(Cad.CyVisu.Color4));
-			this.bottomColor = (Cad.CyVisu.Color4)info.GetValue("BottomColor", typeof(Cad.CyVisu.Color4));
-			this.highColor = (Cad.CyVisu.Color4)info.GetValue("HighColor", typeof(Cad.CyVisu.Color4));
-			this.lowColor = (Cad.CyVisu.Color4)info.GetValue("LowColor", typeof(Cad.CyVisu.Color4));
-			this.topColor = (Cad.CyVisu.Color4)info.GetValue("TopColor", typeof(Cad.CyVisu.Color4));
+			this.backColor = (Color4)info.GetValue("BackColor", typeof(Color4));
+			this.bottomColor = (Color4)info.GetValue("BottomColor", typeof(Color4));
+			this.highColor = (Color4)info.GetValue("HighColor", typeof(Color4));
+			this.lowColor = (Color4)info.GetValue("LowColor", typeof(Color4));
+			this.topColor = (Color4)info.GetValue("TopColor", typeof(Color4));
 			this.compression = (int)info.GetValue("Compression", typeof(int));
 			this.backMode = (Cad.CyVisu.Public.BackgroundMode)info.GetValue("BackMode", typeof(Cad.CyVisu.Public.BackgroundMode));
 			// As above, a stream without "RaytraceView" leaves the field at its initializer value,
@@ -460,7 +459,7 @@ namespace Cad.CyCore.Settings {
 			}
 		}
 
-		public Cad.CyVisu.Color4 BackColor
+		public Color4 BackColor
 		{
 			get
 			{
@@ -472,7 +471,7 @@ namespace Cad.CyCore.Settings {
 			}
 		}
 	
-		public Cad.CyVisu.Color4 BottomColor
+		public Color4 BottomColor
 		{
 			get
 			{
@@ -484,7 +483,7 @@ namespace Cad.CyCore.Settings {
 			}
 		}
 
-		public Cad.CyVisu.Color4 HighColor
+		public Color4 HighColor
 		{
 			get
 			{
@@ -496,7 +495,7 @@ namespace Cad.CyCore.Settings {
 			}
 		}
 
-		public Cad.CyVisu.Color4 LowColor
+		public Color4 LowColor
 		{
 			get
 			{
@@ -508,7 +507,7 @@ namespace Cad.CyCore.Settings {
 			}
 		}
 
-		public Cad.CyVisu.Color4 TopColor
+		public Color4 TopColor
 		{
 			get
 			{

@@ -6,7 +6,6 @@ using System.ComponentModel;
 using System.Windows.Forms;
 using Cad.CyUtil;
 using Cad.CyUtil.IO;
-using Cad.CyUtil.Memory;
 using Cad.CyUtil.Serialization;
 using Cad.CyGUI;
 using ResourceHelper = Cad.CyCore.Resources.ResourceHelper;
@@ -73,7 +72,7 @@ namespace Cad.CyCore.Settings
 			} 
 			else 
 			{
-				InitializePage();
+				InitializeComponent();
 			}
 		}
 		
@@ -639,7 +638,7 @@ namespace Cad.CyCore.Settings
 		{
 			base.PostInitialize();
 			
-			InitializePage();
+			InitializeComponent();
 		}
 		
 		private void BtnRaytraceOption_Click(object sender, EventArgs e)

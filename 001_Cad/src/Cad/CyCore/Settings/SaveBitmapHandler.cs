@@ -6,7 +6,6 @@ using System.Drawing.Imaging;
 using Cad.CyUtil;
 using Cad.CyUtil.IO;
 using Cad.CyGUI.Base;
-using Cad.CyGUI.Forms;
 using Cad.CyCore.Resources;
 
 namespace Cad.CyCore.Settings

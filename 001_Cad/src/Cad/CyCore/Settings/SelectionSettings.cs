@@ -5,10 +5,7 @@ using Cad.CyUtil;
 using Cad.CyUtil.Configuration;
 using Cad.CyUtil.Serialization;
 using Cad.CyGUI.Base;
-using Cad.CyGUI.Styles;
 using Cad.CyGUI.Controls;
-using Cad.CyGUI.Enum;
-using Cad.CyGUI.Layouts;
 using Infragistics.Win.Misc;
 using Cad.CyCore.Resources;
 

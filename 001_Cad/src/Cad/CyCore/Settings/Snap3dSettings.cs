@@ -7,7 +7,6 @@ using Cad.CyGUI.Base;
 using Cad.CyGUI.Controls;
 using Cad.CyUtil.Configuration;
 using Cad.CyGUI.Controls.ColorSelection;
-using Cad.DalraVel.Attributes;
 using Cad.Preview;
 using Cad.MiveTro;
 using Cad.CyCore.Resources;
@@ -47,7 +46,7 @@ namespace Cad.CyCore.Settings
 		/// against Black and Red, and transparency 0.25 against 0.0. Which set applies depends on
 		/// whether defaults were read.
 		/// </summary>
-		public Snap3dSettings() : base(typeof(BView3D), BaseProperties.GeneralFlags.None)
+		public Snap3dSettings() : base(typeof(BView3D), 0)
 		{
 			snapPointsVisible = false;
 			snapPointRadius = 10;

@@ -8,23 +8,14 @@ using Cad.CyUtil;
 using Cad.CyGUI.Base;
 using Cad.CyGUI.Drawing;
 using Cad.CyGUI.Controls;
-using Cad.CyGUI.Forms;
-using Cad.CyVisu.Design;
-using Cad.CyVisu.Controls;
-using Cad.CyVisu.Rendering;
 using Cad.CyVisu;
 using Cad.CyMath;
-using Cad.CySolid.Components;
 using Cad.CySolid;
 using Cad.CyCore.Collections;
-using Cad.CyMath.Frames;
 using Cad.CyCore.Controls;
 using Cad.CyCore.Graphics2D;
 using Cad.CyMath.Collections;
 using Cad.CyGUI;
-using Cad.CySolid.MeshAndFrame;
-using Cad.CySolid.ModelManagement;
-using Cad.CySolid.Primitives;
 
 namespace Cad.CyCore.Text
 {

@@ -19,7 +19,6 @@ using Cad.CyMath.Geo2D;
 using Cad.CyMath.Geo3D;
 using Cad.CyCore.V2D;
 using Cad.CyCore.Collections;
-using Cad.CyGUI.Controls.PropGrid;
 
 namespace Cad.CyCore.Text
 {
@@ -417,7 +416,7 @@ namespace Cad.CyCore.Text
         {
             if (viewMan is ViewManTopView)
             {
-                return new Poly2(CalculateWireFrame(TextLabelProps, TextProps, viewMan), AxisType.XY);
+                return new Poly2(CalculateWireFrame(TextLabelProps, TextProps, viewMan), Util.AxisType.XY);
             }
             else
                 return base.GetPoly2D(viewMan);

@@ -14,7 +14,6 @@ using ResourceHelper = Cad.CyCore.Resources.ResourceHelper;
 using Cad.CyGUI.Controls;
 using Cad.CyGUI.Drawing;
 using Cad.CyGUI.Base;
-using Cad.CyGUI.Controls.GenericControls;
 using Cad.CyCore.Collections;
 using Cad.CyMath;
 using Cad.CyMath.Geo3D;
@@ -40,7 +39,7 @@ namespace Cad.CyCore.Text
         /// from deserialization.
         /// </summary>
         public ChildTextPositionProperties(int itemNumber, TextProperties textProps)
-            : base(typeof(BChildTextPosition))
+            : base(typeof(BChildTextPosition), 0)
         {
             itemPositionNumber = itemNumber;
             positionTextProps = new TextProperties(textProps);

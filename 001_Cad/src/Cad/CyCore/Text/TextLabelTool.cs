@@ -194,7 +194,7 @@ namespace Cad.CyCore.Text
 				{
 					// Labels need the parent's properties before the frame size is computed, so
 					// this runs before UpdateDimensions.
-					BChildTextLabel.sb(this.parentObject, this.TextLabelProps, this.TextProps);
+					BChildTextLabel.ComposeLabelText(this.parentObject, this.TextLabelProps, this.TextProps);
 					cursor = this.cursor as CursorTextLabel;
 					if (cursor != null)
 					{

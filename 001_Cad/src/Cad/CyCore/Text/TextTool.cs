@@ -76,7 +76,7 @@ namespace Cad.CyCore.Text
 				this.immediate = true;
 
 				// Set cursor type
-				this.cursor = new FollowCursor(this);
+				this.cursor = new CursorText(this);
 			} // if
 		}
 

@@ -61,7 +61,7 @@ namespace Cad.CyCore.Tools
             }
 
             ObjectDetectionArgs args=new ObjectDetectionArgs();
-            BaseObject konstruction=viewMap3D.ObjectUnderCursor(currentPixPoint, args);
+            BaseObject konstruction=viewMap3D.ObjectUnderCursor(currentPixPoint, args) as BaseObject;
             if (konstruction==null)
             {
                 User32Api.MessageBeep(BeepType.Exclamation);

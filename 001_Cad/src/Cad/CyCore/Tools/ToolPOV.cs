@@ -127,7 +127,7 @@ namespace Cad.CyCore.Tools
 						pp = cp + viewDir * length;
 					}
 
-					BViewPoint viewpoint = new BViewPoint(null);
+					BViewPoint viewpoint = new BViewPoint((Document)null);
 					viewpoint.Position = cp;
 					viewpoint.Target = pp;
 					viewpoint.Up = Vector3.unitZ;

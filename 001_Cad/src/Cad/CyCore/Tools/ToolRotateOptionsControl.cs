@@ -189,8 +189,8 @@ namespace Cad.CyCore.Tools
 
 		private void btnRotLeft90_Click(object sender, EventArgs e)
 		{
-			// Left is positive and right is negative, in radians; HALF_PI / 3 is 30°.
-			numAngle.Value = Constant.HALF_PI;
+			// Left is positive and right is negative, in radians; PIhalf / 3 is 30°.
+			numAngle.Value = Util.PIhalf;
 			// The handler is called directly so that the tool has the angle before Finish runs,
 			// whatever the editor raises.
 			numAngle_ValueChanged(this, EventArgs.Empty);
@@ -200,7 +200,7 @@ namespace Cad.CyCore.Tools
 
 		private void btnRotLeft45_Click(object sender, EventArgs e)
 		{
-			numAngle.Value = Constant.QUARTER_PI;
+			numAngle.Value = (Util.PI / 4);
 			numAngle_ValueChanged(this, EventArgs.Empty);
             //rotate drawing directly
             btnOk_Click(this, EventArgs.Empty);
@@ -208,7 +208,7 @@ namespace Cad.CyCore.Tools
 
 		private void btnRotLeft30_Click(object sender, EventArgs e)
 		{
-			numAngle.Value = Constant.HALF_PI / 3.0;
+			numAngle.Value = Util.PIhalf / 3.0;
 			numAngle_ValueChanged(this, EventArgs.Empty);
             //rotate drawing directly
             btnOk_Click(this, EventArgs.Empty);
@@ -216,7 +216,7 @@ namespace Cad.CyCore.Tools
 
         private void btnRotRight30_Click(object sender, EventArgs e)
 		{
-			numAngle.Value = -Constant.HALF_PI / 3.0;
+			numAngle.Value = -Util.PIhalf / 3.0;
 			numAngle_ValueChanged(this, EventArgs.Empty);
             //rotate drawing directly
             btnOk_Click(this, EventArgs.Empty);
@@ -224,7 +224,7 @@ namespace Cad.CyCore.Tools
 
 		private void btnRotRight45_Click(object sender, EventArgs e)
 		{
-			numAngle.Value = -Constant.QUARTER_PI;
+			numAngle.Value = -(Util.PI / 4);
 			numAngle_ValueChanged(this, EventArgs.Empty);
             //rotate drawing directly
             btnOk_Click(this, EventArgs.Empty);
@@ -232,7 +232,7 @@ namespace Cad.CyCore.Tools
 
 		private void btnRotRight90_Click(object sender, EventArgs e)
 		{
-			numAngle.Value = -Constant.HALF_PI;
+			numAngle.Value = -Util.PIhalf;
 			numAngle_ValueChanged(this, EventArgs.Empty);
             //rotate drawing directly
             btnOk_Click(this, EventArgs.Empty);

@@ -4,11 +4,7 @@ using System.Windows.Forms;
 
 using Cad.CyUtil;
 using Cad.CyUtil.Configuration;
-using Cad.CyUtil.Context;
-using Cad.CyUtil.Math;
-using Cad.CyUtil.Miscellaneous;
 using Cad.CyGUI.Base;
-using Cad.CyGUI.Viewing;
 using Cad.CyCore.Collections;
 using Cad.CyCore.Controls;
 using System.Collections.Generic;

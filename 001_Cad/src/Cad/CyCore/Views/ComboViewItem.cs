@@ -1,4 +1,3 @@
-using Cad.CyGUI.Viewing;
 
 namespace Cad.CyCore.Views
 {

@@ -10,9 +10,7 @@ namespace Cad.CyCore.Views {
     using Cad.CyCore.Sections;
     using Cad.CyGUI.Base;
     using Cad.CyGUI.Controls;
-    using Cad.CyGUI.Dialogs;
     using Cad.CyGUI.Drawing;
-    using Cad.CyGUI.Style.Text;
     using Cad.CyMath;
     using Cad.CyUtil;
     using Infragistics.Win;

@@ -11,16 +11,10 @@ namespace Cad.CyCore.Views {
 	using Cad.CyCore.Graphics2D;
 	using Cad.CyGUI.Controls;
 	using Cad.CyGUI.Drawing;
-	using Cad.CyGUI.Style.Line;
-	using Cad.CyGUI.Style.Fill;
-	using Cad.CyGUI.Dialogs;
-	using Cad.CyGUI.Drawing.DrawingType;
-	using Cad.CyGUI.Drawing.PropertyData;
 	using Infragistics.Win.UltraWinEditors;
 	using Infragistics.Win.Misc;
 	using System.Windows.Forms;
 	using Cad.CyMath;
-	using Cad.CyGUI.Style.Text;
 	using Cad.CyCore.Sections;
 	using System.Runtime.Serialization;
 	using System.Text;
@@ -40,7 +34,7 @@ namespace Cad.CyCore.Views {
 		/// Constructs a data object for the properties of a 3D-view.
 		/// </summary>
 		public View3DProperties()
-			: base(typeof(BView3D)) {
+			: base(typeof(BView3D), 0) {
 		}
 
 		/// <summary>

@@ -12,6 +12,11 @@ namespace Cad.CyGUI.Drawing
 	[Serializable]
 	public class UserPenStyle
 	{
+		public UserPenStyle() { }
+
+		/// <summary>A copy of source.</summary>
+		public UserPenStyle(UserPenStyle source) { CopyValuesFrom(source); }
+
 		/// <summary>Whether the pattern is given in fixed lengths.</summary>
 		public bool FixedLength { get; set; }
 

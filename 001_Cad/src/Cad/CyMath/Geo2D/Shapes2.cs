@@ -34,6 +34,30 @@ namespace Cad.CyMath.Geo2D
 	}
 
 	/// <summary>
+	/// An ellipse in the plane: radii and counter-clockwise rotation of the x axis (radians).
+	/// </summary>
+	[Serializable]
+	public class Ellipse2
+	{
+		public Vector2 Center;
+		public double RadiusX, RadiusY, Angle;
+
+		public Ellipse2(Vector2 center, double radiusX, double radiusY, double angle = 0)
+		{
+			Center = new Vector2(center); RadiusX = radiusX; RadiusY = radiusY; Angle = angle;
+		}
+
+		/// <summary>The outline as segments points, counter-clockwise.</summary>
+		public Poly2 Discretize(int segments = 32)
+		{
+			Arc2 a = new Arc2(RadiusX, RadiusY, Angle, 0, Util.TWO_PI) { Center = Center };
+			Poly2 p = new Poly2(segments, true);
+			for (int i = 0; i < segments; i++) p.Points.Add(a.PointAt(Util.TWO_PI * i / segments));
+			return p;
+		}
+	}
+
+	/// <summary>
 	/// An elliptic arc in the plane: radii, counter-clockwise rotation of the x axis, start parameter and sweep
 	/// (radians).
 	/// </summary>

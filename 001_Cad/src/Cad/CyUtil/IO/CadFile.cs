@@ -110,6 +110,13 @@ namespace Cad.CyUtil.IO
 			}
 		}
 
+		/// <summary>Reads the file of that name, as <see cref="Read(Stream)"/>.</summary>
+		public bool Read(string fileName)
+		{
+			using (FileStream s = new FileStream(fileName, FileMode.Open, FileAccess.Read, FileShare.Read))
+				return Read(s);
+		}
+
 		/// <summary>Reads the stream and replaces each container chunk by the chunks it holds; false if the stream holds no file.</summary>
 		public bool TryRepairRead(Stream stream)
 		{

@@ -38,11 +38,22 @@ namespace Cad.CyUtil.IO
 		public string Description { get; }
 		public string[] Extensions { get; }
 
+		/// <summary>The first extension, the one a new file gets.</summary>
+		public string DefaultExtension
+		{
+			get { return Extensions[0]; }
+		}
+
+		/// <summary>True if the extension (with its dot) is one of the extensions.</summary>
+		public bool IncludesExtension(string extension)
+		{
+			return Array.Exists(Extensions, e => string.Equals(e, extension, StringComparison.OrdinalIgnoreCase));
+		}
+
 		/// <summary>True if the file name has one of the extensions.</summary>
 		public bool Matches(string fileName)
 		{
-			string ext = Path.GetExtension(fileName);
-			return Array.Exists(Extensions, e => string.Equals(e, ext, StringComparison.OrdinalIgnoreCase));
+			return IncludesExtension(Path.GetExtension(fileName));
 		}
 	}
 
@@ -55,6 +66,12 @@ namespace Cad.CyUtil.IO
 
 		public FileTypeDescriptionList(int capacity) : base(capacity)
 		{
+		}
+
+		/// <summary>True if one of the file types has the extension (with its dot).</summary>
+		public bool IncludesExtension(string extension)
+		{
+			return Exists(t => t.IncludesExtension(extension));
 		}
 	}
 

@@ -136,7 +136,7 @@ namespace Cad.CyUtil.Serialization
 		}
 
 		/// <summary>The named value, or the default if the stream does not hold it.</summary>
-		public static T Deserialize<T>(SerializationInfo info, string name, T defaultValue)
+		public static T Deserialize<T>(this SerializationInfo info, string name, T defaultValue)
 		{
 			foreach (SerializationEntry e in info)
 			{

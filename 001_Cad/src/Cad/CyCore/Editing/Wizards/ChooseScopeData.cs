@@ -118,7 +118,7 @@ namespace Cad.CyCore.Editing.Wizards
 
 					this.resultingObjects.Clear();
 					// The active foil is taken from Application, not from this document.
-					this.AddBaseObjectsFromFoil(Application.ActiveFoil, filter, this.resultingObjects);
+					AddBaseObjectsFromFoil(Application.ActiveFoil, filter, this.resultingObjects);
 
 					#endregion
 
@@ -141,7 +141,7 @@ namespace Cad.CyCore.Editing.Wizards
 								// included whether or not they are selectable.
 								if ((foil.IsSelectable) || (foil is BView))
 								{
-									this.AddBaseObjectsFromFoil(foil, filter, this.resultingObjects);
+									AddBaseObjectsFromFoil(foil, filter, this.resultingObjects);
 								}
 							}
 						}
@@ -159,7 +159,7 @@ namespace Cad.CyCore.Editing.Wizards
 					{
 						if (this.foils.IsSelected(i))
 						{
-							this.AddBaseObjectsFromFoil(this.foils.GetFoil(i), filter, this.resultingObjects);
+							AddBaseObjectsFromFoil(this.foils.GetFoil(i), filter, this.resultingObjects);
 						}
 					}
 

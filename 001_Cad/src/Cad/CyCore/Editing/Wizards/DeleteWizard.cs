@@ -238,7 +238,7 @@ namespace Cad.CyCore.Editing.Wizards
 		{
 			// A new view list is built from the active document on every run, and all entries
 			// start unselected (-1 applies to every entry).
-			CloseViewsWizard.data0 = new Views.ChooseViewsData(new Views.ViewSelectionList(activeView.Document));
+			CloseViewsWizard.data0 = new Views.ChooseViewsData(new Views.ViewSelectionList(activeView.Document, null));
 			CloseViewsWizard.data0.ViewSelection.SetSelected(-1, false);
 
 			CyDialogDataList dataList = new CyDialogDataList(null, 1);

@@ -126,8 +126,8 @@ namespace Cad.CyCore.Tools.Relative
 					theTool.ToggleInputMode();
 					theTool.ShowCursorInAllViews ();
 				}
-			} catch {
-				Debug.WriteLine (DebugStrings.UnexpectedCatch);
+			} catch (Exception exc) {
+				Debug.WriteLine (exc);
 			}
 		}
 
