@@ -3,8 +3,6 @@ using Cad.CyMath.Collections;
 using Cad.CyMath.Geo2D;
 using Infragistics.Win.UltraWinToolbars;
 using Cad.CyVisu.Public;
-using Cad.CySolid.Public;
-using Cad.CyGUI.PropertyControl;
 using Cad.CyCore.Graphics2D;
 using NineRays.Decompiler;
 

@@ -4,11 +4,10 @@ namespace Cad.PlugIns.SolidConstruction.Tools
    using System.Windows.Forms;
    using Cad.CyAEC.Elements;
    using Cad.CyAEC.Elements.PathConstruction;
-   using Cad.CyAEC.Elements.Terrain;
    using Cad.CyCore;
    using Cad.CyCore.Collections;
    using Cad.CyCore.Cursors;
-   using Cad.CyCore.Internal;
+   using Cad.MiveTro;
    using Cad.CyCore.Tools;
    using Cad.CyMath;
    using Cad.CyMath.Collections;
@@ -44,10 +43,10 @@ namespace Cad.PlugIns.SolidConstruction.Tools
 
       public SolidToolFree(Cad.CyCore.Document doc, Cad.CyCore.BFoil foil,
           bool closedPoly, bool showParamDialog)
-   : base(doc, foil, SolidConstruction.GetToolName(PrimitiveType.SWEEP), null, ExclusiveMode.FRONT, closedPoly ? PolyType.CLOSED : PolyType.OPEN)
+   : base(doc, foil, SolidConstruction.GetToolName(PrimitiveType.SWEEP), null, ExclusiveMode.Exclusive, closedPoly ? PolyType.Closed : PolyType.Open)
       {
          this.showParamDialog = showParamDialog;
-         this.adjustAtObjectFlags = SnapOnObjectFlags.ALIGNED_PATH;
+         this.adjustAtObjectFlags = SnapOnObjectFlags.SnapOnObjects;
          segmentsAskForMor = segmentsChecked;
          restrictToWorkingPlane = false;
          FreezeDirection = showParamDialog;
@@ -144,7 +143,7 @@ namespace Cad.PlugIns.SolidConstruction.Tools
             {
                this.Poly.Points.Add(RestrictedLine.p2);
                this.currentPoint.CopyValuesFrom(RestrictedLine.p2);
-               UpdateAllViews(ViewUpdateReason.PROPERTIES_CHANGE);
+               UpdateAllViews(ViewUpdateReason.ReplaceCursor);
             }
          }
          else
@@ -212,7 +211,7 @@ namespace Cad.PlugIns.SolidConstruction.Tools
 
       public override Result Finish(bool aborted)
       {
-         UpdateAllViews(ViewUpdateReason.FORECE_REBUILD);
+         UpdateAllViews(ViewUpdateReason.RedrawAllObjects);
 
          // Views are rebuilt before the base method finishes. After a non-aborted finish, the
          // solid is inserted and the tool state is reset so that a new path starts from scratch.
@@ -227,7 +226,7 @@ namespace Cad.PlugIns.SolidConstruction.Tools
             this.angleH = this.angleV = 0.0;
             this.RestrictedLine = null;
             this.ToolConstraintStack.Clear();
-            return Result.FINISH;
+            return Result.Done;
          }
 
          cursor.ClearCursor3D();
@@ -276,10 +275,10 @@ namespace Cad.PlugIns.SolidConstruction.Tools
          if (planes.Count > this.Poly.PointCount) planes.Clear();
 
 
-         if (r == Result.FINISH && this.Poly.IsValid)
+         if (r == Result.Done && this.Poly.IsValid)
          {
             AddSolidObject();
-            return Result.FINISH;
+            return Result.Done;
          }
          else
          {
@@ -320,7 +319,7 @@ namespace Cad.PlugIns.SolidConstruction.Tools
                         if (dialog.Finish == true)
                         {
                            AddSolidObject();
-                           return Result.FINISH;
+                           return Result.Done;
                         }
                      }
                   }
@@ -330,7 +329,7 @@ namespace Cad.PlugIns.SolidConstruction.Tools
             // returns before reaching this line.
             planes.Add(referencePlane);
          }
-         return Result.CONTINUE;
+         return Result.GoOn;
       }
 
       private void AddPointsOnSegmentLength()
@@ -379,7 +378,7 @@ namespace Cad.PlugIns.SolidConstruction.Tools
 
       public override void UpdateAllViews(ViewUpdateReason reason)
       {
-         if (reason == ViewUpdateReason.PROPERTIES_CHANGE)
+         if (reason == ViewUpdateReason.ReplaceCursor)
          {
             var sweepCursor = cursor as SweepFreeCursor;
             if (sweepCursor != null)
@@ -433,7 +432,7 @@ namespace Cad.PlugIns.SolidConstruction.Tools
       public override Result OnKeyDown(object sender, KeyEventArgs e, IViewMapGeo viewMap)
       {
          Result res = base.OnKeyDown(sender, e, viewMap);
-         if (res == Result.FINISH)
+         if (res == Result.Done)
          {
             // Before finishing from the keyboard, the last segment is also subdivided when a
             // segment length is set.
@@ -442,9 +441,9 @@ namespace Cad.PlugIns.SolidConstruction.Tools
                AddPointsOnSegmentLength();
             }
             AddSolidObject();
-            return Result.FINISH;
+            return Result.Done;
          }
-         else if (res == Result.BACK)
+         else if (res == Result.Exit)
          {
             this.ToolConstraintStack.Clear();
          }
@@ -456,7 +455,7 @@ namespace Cad.PlugIns.SolidConstruction.Tools
             this.ToolConstraintStack.Clear();
          }
 
-         UpdateAllViews(ViewUpdateReason.FORECE_REBUILD);
+         UpdateAllViews(ViewUpdateReason.RedrawAllObjects);
          return res;
       }
 
@@ -513,7 +512,7 @@ namespace Cad.PlugIns.SolidConstruction.Tools
 
             SceneManager.DisposeSceneNode(sweepCursor.VisuObject);
          }
-         UpdateAllViews(ViewUpdateReason.CLEANUP);
+         UpdateAllViews(ViewUpdateReason.ClearCursor);
       }
 
       #endregion

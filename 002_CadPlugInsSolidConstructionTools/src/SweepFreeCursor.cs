@@ -8,6 +8,7 @@ using Cad.CyCore;
 using Cad.CyCore.Collections;
 using Cad.CyCore.Cursors;
 using Cad.CyCore.Tools;
+using Cad.MiveTro;
 using Cad.CyMath;
 using Cad.CyMath.Collections;
 using Cad.CyMath.Geo2D;
@@ -190,7 +191,7 @@ namespace Cad.PlugIns.SolidConstruction.Tools
       this.visuObject.RemoveChildren();
       this.visuFaces.ClearGeometry();
       this.visuFaces.RemoveChildren();
-      if (!FlagSet.AnyFlagsSet(drawFlags, CursorDrawingFlags.VuCrosshair))
+      if (!FlagSet.AnyFlagsSet(drawFlags, CursorDrawingFlags.DrawCrosswire3D))
         return;
       DrawCrosswire3D(point, null);
       var solidTool = this.tool as SolidToolFree;

@@ -1033,6 +1033,13 @@ namespace Cad.CyCore
             PlugInHost?.OnApplicationClosing(e);
         }
 
+        /// <summary>Refreshes the main window's buttons for the current tool and selection.</summary>
+        /// <param name="updateToolbarsManager">Whether the toolbars manager is refreshed as well.</param>
+        public static void UpdateState(bool updateToolbarsManager)
+        {
+            MDIParent?.UpdateModificationHowButtons(updateToolbarsManager);
+        }
+
         /// <summary>Shows html-help for a view.</summary>
         /// <param name="id">id as used in CyRdk.</param>
         public static void ShowHtmlHelp(string id, bool callDirectly)

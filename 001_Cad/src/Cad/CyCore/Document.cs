@@ -2280,7 +2280,7 @@ namespace Cad.CyCore
                 throw new BaseArgumentNullException("baseObject");
             }
 
-            //enable PrepareForAllViewModificationsFlag to allow model transactions through all views
+            //enable AccumulateUpdates to allow model transactions through all views
             bool areEnabled = DisableAllViewMans(baseObject.ViewManUpdateFlags);
             try
             {
@@ -2585,7 +2585,7 @@ namespace Cad.CyCore
         /// <param name="foil">The foil where to insert the object <i>baseObject</i></param>
         public void UndoInsert(BaseObject baseObject, BFoil foil)
         {
-            //enable PrepareForAllViewModificationsFlag to allow model transactions through all views
+            //enable AccumulateUpdates to allow model transactions through all views
             bool areEnabled = DisableAllViewMans(baseObject.ViewManUpdateFlags);
             try
             {
@@ -2656,7 +2656,7 @@ namespace Cad.CyCore
                     "viewMap");
             }
 
-            //enable PrepareForAllViewModificationsFlag to allow model transactions through all views
+            //enable AccumulateUpdates to allow model transactions through all views
             bool areEnabled = DisableAllViewMans(baseObject.ViewManUpdateFlags);
             try
             {
@@ -2747,7 +2747,7 @@ namespace Cad.CyCore
                     "viewMap");
             }
 
-            //enable PrepareForAllViewModificationsFlag to allow model transactions through all views
+            //enable AccumulateUpdates to allow model transactions through all views
             bool areEnabled = DisableAllViewMans(baseObjectList.ViewManUpdateFlags);
             try
             {
@@ -2840,7 +2840,7 @@ namespace Cad.CyCore
         /// <param name="sendEvents">Should the "removing" and "removed" events of the document be fired?</param>
         public void Remove(BaseObject baseObject, UndoMode undoMode, bool reactive, bool sendEvents)
         {
-            //enable PrepareForAllViewModificationsFlag to allow model transactions through all views
+            //enable AccumulateUpdates to allow model transactions through all views
             bool areEnabled = DisableAllViewMans(baseObject.ViewManUpdateFlags);
             try
             {
@@ -2958,7 +2958,7 @@ namespace Cad.CyCore
                 return;
             }
 
-            //enable PrepareForAllViewModificationsFlag to allow model transactions through all views
+            //enable AccumulateUpdates to allow model transactions through all views
             bool areEnabled = DisableAllViewMans(baseObjectList.ViewManUpdateFlags);
             try
             {
@@ -3043,7 +3043,7 @@ namespace Cad.CyCore
                 return;
             }
 
-            //enable PrepareForAllViewModificationsFlag to allow model transactions through all views
+            //enable AccumulateUpdates to allow model transactions through all views
             bool areEnabled = DisableAllViewMans(objectsToDelete.ViewManUpdateFlags);
             try
             {
@@ -3109,7 +3109,7 @@ namespace Cad.CyCore
         /// <param name="baseObject">The base object that shall be re-inserted.</param>
         public void UndoRemove(BaseObject baseObject)
         {
-            //enable PrepareForAllViewModificationsFlag to allow model transactions through all views
+            //enable AccumulateUpdates to allow model transactions through all views
             bool areEnabled = DisableAllViewMans(baseObject.ViewManUpdateFlags);
             try
             {
@@ -3237,7 +3237,7 @@ namespace Cad.CyCore
                 objects.AddRange(insertingArgs.ResultList1);
             }
 
-            //enable PrepareForAllViewModificationsFlag to allow model transactions through all views
+            //enable AccumulateUpdates to allow model transactions through all views
             bool areEnabled = DisableAllViewMans(objects.ViewManUpdateFlags);
             try
             {
@@ -3498,7 +3498,7 @@ namespace Cad.CyCore
         /// <param name="createUndoEntry">If true, an undo item will be created</param>
         public void MoveObjects(BaseObjectCollList objects, Vector3List translations, bool createUndoEntry)
         {
-            // enable PrepareForAllViewModificationsFlag to allow model transactions through all views
+            //enable AccumulateUpdates to allow model transactions through all views
             bool areEnabled = DisableAllViewMans(objects.ViewManUpdateFlags);
 
             if (MovingObjects != null)
@@ -3621,7 +3621,7 @@ namespace Cad.CyCore
         public void ReshapeObjects(BaseObjectCollList baseObjects, List<BaseObjectEventDataReshaped> reshapeDataList,
             bool createUndoEntry)
         {
-            // enable PrepareForAllViewModificationsFlag to allow model transactions through all views
+            //enable AccumulateUpdates to allow model transactions through all views
             bool areEnabled = DisableAllViewMans(baseObjects.ViewManUpdateFlags);
             try
             {
@@ -3732,7 +3732,7 @@ namespace Cad.CyCore
         public void RotateObjects(BaseObjectCollList objects, Vector3 center, Vector3 axis, double angle,
             bool createUndoEntry, bool rotateInViewPlane, string undoText)
         {
-            // enable PrepareForAllViewModificationsFlag to allow model transactions through all views
+            //enable AccumulateUpdates to allow model transactions through all views
             bool areEnabled = DisableAllViewMans(objects.ViewManUpdateFlags);
             try
             {
@@ -3851,7 +3851,7 @@ namespace Cad.CyCore
         public void MirrorObjects(BaseObjectCollList objects, Vector3 center, Vector3 mirrorAxis, Vector3 axis,
             bool createUndoEntry)
         {
-            // enable PrepareForAllViewModificationsFlag to allow model transactions through all views
+            //enable AccumulateUpdates to allow model transactions through all views
             bool areEnabled = DisableAllViewMans(objects.ViewManUpdateFlags);
             try
             {
@@ -3952,7 +3952,7 @@ namespace Cad.CyCore
         /// <param name="createUndoEntry">If true, an undo item will be created</param>
         public void MirrorObjects(BaseObjectCollList objects, Plane plane, bool createUndoEntry)
         {
-            // enable PrepareForAllViewModificationsFlag to allow model transactions through all views
+            //enable AccumulateUpdates to allow model transactions through all views
             bool areEnabled = DisableAllViewMans(objects.ViewManUpdateFlags);
             try
             {
@@ -4041,7 +4041,7 @@ namespace Cad.CyCore
         /// <param name="createUndoEntry">If true, an undo item will be created</param>
         public void TransformObjects(BaseObjectCollList objects, Matrix4 matrix, bool createUndoEntry)
         {
-            // enable PrepareForAllViewModificationsFlag to allow model transactions through all views
+            //enable AccumulateUpdates to allow model transactions through all views
             bool areEnabled = DisableAllViewMans(objects.ViewManUpdateFlags);
             try
             {
@@ -4119,7 +4119,7 @@ namespace Cad.CyCore
                 return;
             }
 
-            // enable PrepareForAllViewModificationsFlag to allow model transactions through all views
+            //enable AccumulateUpdates to allow model transactions through all views
             bool areEnabled = DisableAllViewMans(objects.ViewManUpdateFlags);
             try
             {
@@ -4213,7 +4213,7 @@ namespace Cad.CyCore
             // The object may swap the material actually hit before the replacement is recorded.
             theObject.BeforeMaterialReplaced(ref oldMaterial, hitPosition);
 
-            // enable PrepareForAllViewModificationsFlag to allow model transactions through all views
+            //enable AccumulateUpdates to allow model transactions through all views
             bool areEnabled = DisableAllViewMans(theObject.ViewManUpdateFlags);
 
             try
@@ -4276,7 +4276,7 @@ namespace Cad.CyCore
         public void UndoReplaceMaterialOnBaseObject(BaseObject obj, BaseObjectEventDroppedMaterial materialData,
             bool isUndo)
         {
-            // enable PrepareForAllViewModificationsFlag to allow model transactions through all views
+            //enable AccumulateUpdates to allow model transactions through all views
             bool areEnabled = DisableAllViewMans(obj.ViewManUpdateFlags);
             try
             {
@@ -4382,7 +4382,7 @@ namespace Cad.CyCore
         {
             theObject.BeforeTextureReplaced(ref theMaterial, hitPosition);
 
-            // enable PrepareForAllViewModificationsFlag to allow model transactions through all views
+            //enable AccumulateUpdates to allow model transactions through all views
             bool areEnabled = DisableAllViewMans(theObject.ViewManUpdateFlags);
 
             try
@@ -4446,7 +4446,7 @@ namespace Cad.CyCore
         public void UndoReplaceTextureOnBaseObject(BaseObject obj, BaseObjectEventDroppedMaterial materialData,
             bool isUndo)
         {
-            // enable PrepareForAllViewModificationsFlag to allow model transactions through all views
+            //enable AccumulateUpdates to allow model transactions through all views
             bool areEnabled = DisableAllViewMans(obj.ViewManUpdateFlags);
 
             try
@@ -4742,7 +4742,7 @@ namespace Cad.CyCore
         /// <param name="createUndoEntry">If true, an undo item will be created</param>
         public void CloneObjects(BaseObjectCollList objects, Vector3 translation, double rotateZ, bool createUndoEntry)
         {
-            // enable PrepareForAllViewModificationsFlag to allow model transactions through all views
+            //enable AccumulateUpdates to allow model transactions through all views
             bool areEnabled = DisableAllViewMans(objects.ViewManUpdateFlags);
             try
             {

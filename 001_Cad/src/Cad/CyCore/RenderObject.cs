@@ -186,7 +186,7 @@ namespace Cad.CyCore
 
 								if (!drawingRect.IsEmpty)
 								{
-									if (parentViewMap2D.IntersectsClippingRectangle(clippingRect, drawingRect))
+									if (parentViewMap2D.IsVisible(clippingRect, drawingRect))
 									{
 										drawingList.Add(v2dListObj);
 									}
@@ -235,7 +235,7 @@ namespace Cad.CyCore
 									continue;
 								}
 
-								flag = parentViewMap2D.IntersectsClippingRectangle(clippingRect, UtilizedRect);
+								flag = parentViewMap2D.IsVisible(clippingRect, UtilizedRect);
 
 								if (stopRequested)
 								{

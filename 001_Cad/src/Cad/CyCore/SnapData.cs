@@ -75,7 +75,10 @@ namespace Cad.CyCore
 			Intersection,
 			
 			///<summary>There is a plane to snap to.</summary>
-			Plane
+			Plane,
+
+			///<summary>There is an intersection of two lines that the snapping found by itself.</summary>
+			AutomaticIntersection
 		};
 		
 		/// <summary>

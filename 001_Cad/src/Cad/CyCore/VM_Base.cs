@@ -1044,7 +1044,7 @@ namespace Cad.CyCore
 		public virtual void OnDragEnter(object sender, DragEventArgs e)
 		{
 			// Copy is the only effect offered, and only for existing files of a supported type.
-			string fileName = Util.GetDragDropFileName(e.Data);
+			string fileName = GetDragDropFileName(e.Data);
 			if (IsDropableFile(fileName))
 				e.Effect = DragDropEffects.Copy;
 			else
@@ -1075,6 +1075,13 @@ namespace Cad.CyCore
 			// The type is cached for OnDragDrop. A file of no known type leaves it Undefined, and
 			// the drop is then ignored.
 			lastDragFileType = IOManager.GetTypeOfFile(fileName);
+		}
+
+		/// <summary>The first file of dropped file data, else null.</summary>
+		private static string GetDragDropFileName(IDataObject data)
+		{
+			string[] files = data?.GetData(DataFormats.FileDrop) as string[];
+			return files != null && files.Length > 0 ? files[0] : null;
 		}
 
 		/// <summary>

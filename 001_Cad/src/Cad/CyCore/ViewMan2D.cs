@@ -430,7 +430,7 @@ namespace Cad.CyCore
                 throw new BaseArgumentNullException("selectedObjects");
             }
             // Open polygons are widened by the hit radius so that thin lines can be framed.
-            // HitByFrame needs the polygon's bounding box to touch the frame. IsInFrame needs the
+            // HitByFrame needs the polygon's bounding box to touch the frame. CompleteInFrame needs the
             // polygon to lie inside it. Any other setting selects nothing.
             bool selected = false;
             AppSettings settings = Application.Settings;
@@ -458,7 +458,7 @@ namespace Cad.CyCore
                                 selected = true;
                             }
                         }
-                        if (settings.Selection.FrameSelection == SelectionSettings.FrameSelectionType.IsInFrame)
+                        if (settings.Selection.FrameSelection == SelectionSettings.FrameSelectionType.CompleteInFrame)
                         {
                             if (poly.IsInside(selectionRect))
                             {
@@ -2152,7 +2152,7 @@ namespace Cad.CyCore
                     }
                 }
                 else if (v2dObjList.GetDrawingRect(this, viewMap, snapableObjectsOnly ?
-                        GetDrawingRectFlags.CalculateNonSnapableAndInvisible : GetDrawingRectFlags.None).Intersect(bBox))
+                        GetDrawingRectFlags.SnapableObjectsOnly : GetDrawingRectFlags.None).Intersect(bBox))
                 {
                     foreach (V2DObject v2dObj in v2dObjList)
                     {

@@ -150,7 +150,7 @@ namespace Cad.CyCore
         this.baseObjISceneNodeDict.Remove(baseObject);
         // Each view map holds its own scene graph, so the node and the reshape handles must be
         // removed from every map and not only the first one.
-        foreach (ViewMap vm in this)
+        foreach (IViewMap vm in this)
         {
           // The cast assumes every map of this view manager was made by CreateViewMap, which
           // always returns a ViewMap3D.
@@ -384,7 +384,7 @@ namespace Cad.CyCore
         this.baseObjISceneNodeDict.Add(baseObject, visuObject);
 
         // also insert visuObject into all scenegraphs
-        foreach (ViewMap vm in this)
+        foreach (IViewMap vm in this)
         {
           // Every map gets the same node instance, not a copy.
           ViewMap3D vMap3D = (ViewMap3D)vm;

@@ -222,7 +222,7 @@ namespace Cad.CyCore
         if (this.View.ViewMap.ViewFoil.BaseObjectList.Contains(guide))
         {
           changedGuides.Add(guide);
-          if (guide.ExtensionType == ExtensionType.Floor)
+          if (guide.ExtensionType == GuideLineExtensionType.Infinite)
           {
             // All removals are done first and inserts second, so no guide is inserted while an old
             // representation of another guide is still present.
@@ -233,7 +233,7 @@ namespace Cad.CyCore
 
       foreach (BGuide guide in changedGuides)
       {
-        if (guide.ExtensionType == ExtensionType.Floor)
+        if (guide.ExtensionType == GuideLineExtensionType.Infinite)
         {
           this.InsertRepresentation(guide);
         }

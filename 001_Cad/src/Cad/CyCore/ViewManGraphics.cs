@@ -244,7 +244,7 @@ namespace Cad.CyCore
                     Cad.CyCore.V2D.V2DPoint p = v2dObject as Cad.CyCore.V2D.V2DPoint;
 
                     Point2DProperties pp = new Point2DProperties(typeof(BasePoint),
-                      FasterTrigType.Dexa, p.MarkerProps);
+                      0, p.MarkerProps);
 
                     newbo = new BasePoint(document, true, new Vector3(p.Point), pp, false);
                   }
@@ -256,7 +256,7 @@ namespace Cad.CyCore
                   {
                     Cad.CyCore.V2D.V2DLine l = v2dObject as Cad.CyCore.V2D.V2DLine;
 
-                    Line2DProperties lp = new Line2DProperties(typeof(BaseLine), FasterTrigType.Dexa, l.LineProps);
+                    Line2DProperties lp = new Line2DProperties(typeof(BaseLine), 0, l.LineProps);
 
                     newbo = new BaseLine(document, true, new Vector3(l.Line.p1), new Vector3(l.Line.p2), lp, false);
                   }
@@ -269,7 +269,7 @@ namespace Cad.CyCore
                       Cad.CyCore.V2D.V2DPolygon v2dpoly = v2dObject as Cad.CyCore.V2D.V2DPolygon;
 
                       Filled2DProperties fp = new Filled2DProperties(typeof(BasePoly),
-                        FasterTrigType.Dexa, Filled2DType.Poly, v2dpoly.LineProps, v2dpoly.FillProps);
+                        0, Filled2DType.Poly, v2dpoly.LineProps, v2dpoly.FillProps);
 
                       // continue goes to the next V2D object, so nothing is created for this
                       // polygon.
@@ -288,7 +288,7 @@ namespace Cad.CyCore
                         {
                           // line is defined by two points - no base poly needed
                           Line2DProperties l2DProps = new Line2DProperties(typeof(BaseLine),
-                            FasterTrigType.Dexa, fp.LineProps);
+                            0, fp.LineProps);
 
                           newbo = new BaseLine(document, true,
                             new Vector3(poly.Points[0]), new Vector3(poly.Points[1]), l2DProps, false);
@@ -315,7 +315,7 @@ namespace Cad.CyCore
                             {
                               BaseLine btl = new BaseLine(document, true,
                                new Vector3(poly2.Points[0]), new Vector3(poly2.Points[1]),
-                                new Line2DProperties(typeof(BaseLine), FasterTrigType.Dexa, fp.LineProps),
+                                new Line2DProperties(typeof(BaseLine), 0, fp.LineProps),
                                 false);
                               // Lines taken out of multi-contour polygons are inserted right away
                               // and skip the later DrawingPriority step, so they get the priority
@@ -359,7 +359,7 @@ namespace Cad.CyCore
                     {
                       // use individual baselines
                       Line2DProperties l2DProps = new Line2DProperties(typeof(BaseLine),
-                        FasterTrigType.Dexa, mesh.LineProps);
+                        0, mesh.LineProps);
 
                       foreach (Line2 l2 in lineList)
                       {
@@ -379,7 +379,7 @@ namespace Cad.CyCore
                     {
                       // use multi lines:
                       Line2DProperties l2DPropsM = new Line2DProperties(typeof(BaseMultiLines),
-                        FasterTrigType.Dexa, mesh.LineProps);
+                        0, mesh.LineProps);
 
                       Line3List lineList3 = new Line3List();
 
@@ -398,7 +398,7 @@ namespace Cad.CyCore
                     Cad.CyCore.V2D.V2DPolyList polyList = v2dObject as Cad.CyCore.V2D.V2DPolyList;
                     Poly3ExList allContours = new Poly3ExList();
 
-                    Filled2DProperties fp = new Filled2DProperties(typeof(BasePoly), FasterTrigType.Dexa,
+                    Filled2DProperties fp = new Filled2DProperties(typeof(BasePoly), 0,
                       Filled2DType.Poly, polyList.LineProps, polyList.FillProps);
 
                     Poly2Ex poly = null;
@@ -433,7 +433,7 @@ namespace Cad.CyCore
 
                     Line2List lineList = multiLines.Lines;
                     Line2DProperties l2DProps = new Line2DProperties(typeof(BaseMultiLines),
-                      FasterTrigType.Dexa, multiLines.LineProps);
+                      0, multiLines.LineProps);
 
                     Line3List lineList3 = new Line3List();
 
@@ -462,7 +462,7 @@ namespace Cad.CyCore
                       continue;
 
 
-                    Image2DProperties im2DProps = new Image2DProperties(typeof(BaseImage), FasterTrigType.Dexa,
+                    Image2DProperties im2DProps = new Image2DProperties(typeof(BaseImage), 0,
                       Filled2DType.Poly);
                     im2DProps.FillProps.CopyValuesFrom(img.FillProps);
                     im2DProps.LineProps.CopyValuesFrom(img.LineProps);
@@ -520,7 +520,7 @@ namespace Cad.CyCore
             }
 
             // insert baseObjects
-            BaseObject rbo = (this.Count > 0) ? this[0] : null;
+            IViewMap rbo = (this.Count > 0) ? this[0] : null;
             // Objects are inserted after the loop, so a V2D list is turned into objects completely
             // before any insert.
             foreach (IBaseObject bObj in baseObjList)

@@ -90,8 +90,14 @@ namespace Cad.CyCore
     static readonly int renderDrawFastTimeOut = GlobalConfig.RenderDrawFastTimeOut;
     static readonly int renderAbortTimeOut = GlobalConfig.RenderAbortTimeOut;
     Thread renderThread;
-    readonly DrawAllRenderer drawAllRenderer;
+    readonly RenderObject drawAllRenderer;
     internal bool renderCursorCleared;
+
+    /// <summary>Gets or sets whether the user is panning the view.</summary>
+    public bool IsPanning { get; set; }
+
+    /// <summary>Gets whether the view is redrawn for a pan in progress; texts are left out then.</summary>
+    public bool IsRecalculation => IsPanning;
     #endregion DrawAll Render
     #endregion Fields
 
@@ -115,7 +121,7 @@ namespace Cad.CyCore
         this.backBuffer = new Bitmap(this.viewForm.ClientRectangle.Width, this.viewForm.ClientRectangle.Height);
         this.backGraphics = Graphics.FromImage(this.backBuffer);
       }
-      this.drawAllRenderer = new DrawAllRenderer(this);
+      this.drawAllRenderer = new RenderObject(this);
     }
     #endregion
 
@@ -229,7 +235,7 @@ namespace Cad.CyCore
           this.UpdateView(ViewUpdateReason.InvalidateView, viewMap);
           break;
         case ViewUpdateReason.RedrawInfiniteObjects:
-          viewMan.ReInsertInfiniteObjects();
+          viewMan.ReInsertGuides();
           this.UpdateView(ViewUpdateReason.InvalidateView, viewMap);
           break;
         default:
@@ -2430,7 +2436,7 @@ namespace Cad.CyCore
     {
       get
       {
-        View2DControl.du paneView = this.view as View2DControl.du;
+        View2DControl.ViewHostForm paneView = this.view as View2DControl.ViewHostForm;
         if (paneView != null)
         {
           return paneView.HostingControl;
@@ -2547,7 +2553,7 @@ namespace Cad.CyCore
       bool hairline = true;
       if (Application.Settings.Common.ShowLineWidth)
       {
-        View2DControl.du du = this.ViewForm as View2DControl.du;
+        View2DControl.ViewHostForm du = this.ViewForm as View2DControl.ViewHostForm;
         View2DControl c = du != null ? du.HostingControl as View2DControl : null;
         hairline = c != null && c.HideLineWidth;
       }

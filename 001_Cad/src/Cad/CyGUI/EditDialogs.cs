@@ -45,6 +45,31 @@ namespace Cad.CyGUI
 	}
 
 	/// <summary>
+	/// Edits one line of text; CurrentValue holds it after OK.
+	/// </summary>
+	public class EditTextDialog : Form
+	{
+		private readonly TextBox editor = new TextBox { Dock = DockStyle.Top };
+
+		public EditTextDialog(string text)
+		{
+			EditPointDialog.Prepare(this, editor.Height, editor);
+			editor.Text = text;
+		}
+
+		public string Title
+		{
+			get { return Text; }
+			set { Text = value; }
+		}
+
+		public string CurrentValue
+		{
+			get { return editor.Text; }
+		}
+	}
+
+	/// <summary>
 	/// Edits the coordinates of a point; the point itself is changed only when the user accepts.
 	/// </summary>
 	public class EditPointDialog : Form

@@ -133,6 +133,7 @@ namespace Cad.CyMath
 		public Color4() { }
 		public Color4(double r, double g, double b, double a = 1) { this.r = r; this.g = g; this.b = b; this.a = a; }
 		public Color4(System.Drawing.Color c) : this(c.R / 255.0, c.G / 255.0, c.B / 255.0, c.A / 255.0) { }
+		public Color4(Color4 c) : this(c.r, c.g, c.b, c.a) { }
 
 		/// <summary>0 when every component differs by at most tolerance, else the sign of the first difference.</summary>
 		public int CompareTo(Color4 c, double tolerance)

@@ -21,6 +21,14 @@ namespace Cad.Preview
 	}
 
 	/// <summary>
+	/// A preview node that shows a material on an object of a chosen type.
+	/// </summary>
+	public interface IMaterialPreviewNode : ISceneNode
+	{
+		PreviewObjectType ObjectType { get; set; }
+	}
+
+	/// <summary>
 	/// Handles the moving of a node in the preview.
 	/// </summary>
 	public delegate void ObjectPickedEventHandler(object sender, IObjectPickedEventArgs args);

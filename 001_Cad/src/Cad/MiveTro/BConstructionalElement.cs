@@ -4,12 +4,14 @@ using System.Runtime.Serialization;
 
 using Cad.MiveTro.Collections;
 using Cad.CyCore.Groups;
+using Cad.CyCore.Collections;
 using Cad.CyCore.Hatchures;
 using Cad.CySolid;
 using Cad.CySolid.Collections;
 using Cad.CyUtil;
 using Cad.CyUtil.Attributes;
 using Cad.CyUtil.Serialization;
+using Util = Cad.CyUtil.Serialization.Util;
 using Cad.CyVisu.Collections;
 
 using Cad.CyMath;

@@ -2758,7 +2758,7 @@ namespace Cad.MiveTro
 			invView = invView * Matrix4.RotationZ(rotZ);
 			invView = invView.Inverse();
 			Poly2List exportGraphics = new Poly2List();
-			ViewMap2DSelectionList objList = new ViewMap2DSelectionList();
+			Cad.CyCore.Shadowing.TriangledObjectList objList = new Cad.CyCore.Shadowing.TriangledObjectList();
 			foreach (IDisplayList nodeData in this.world.DrawableObjects)
 			{
 				if (nodeData == null)
@@ -2766,7 +2766,7 @@ namespace Cad.MiveTro
 				ISceneNode node = nodeData.SceneNode;
 				if (node != null)
 				{
-					objList.Add(new ViewMap2DSelectionNode(node, invView, ViewMan2D.Representation2D.MeshObjectsContour));
+					objList.Add(new V2D_Mesh(node, invView, ViewMan2D.Representation2D.MeshObjectsContour));
 				}
 			}
 			if (removeHiddenLines)
@@ -2774,7 +2774,7 @@ namespace Cad.MiveTro
 				HiddenLineProcessor hlp = new HiddenLineProcessor(eUnitOfMeasurement.MilliMeter);
 
 				// convert the 3D mesh objects' content into hidden line input
-				foreach (ViewMap2DSelectionNode node in objList)
+				foreach (Cad.CyCore.Shadowing.TriangledObject node in objList)
 				{
 					if (node.faceTris != null)
 					{
@@ -2800,7 +2800,7 @@ namespace Cad.MiveTro
 			}
 			else
 			{
-				foreach (ViewMap2DSelectionNode node in objList)
+				foreach (Cad.CyCore.Shadowing.TriangledObject node in objList)
 				{
 					if (node.faceTris != null)
 					{
@@ -2936,11 +2936,11 @@ namespace Cad.MiveTro
         
         private ISceneNode Create3DHook(Matrix4 inverseHookPlaneMatrix, Vector3 vectorPosition)
         {
-            Cad.CyVisu.Color4 hookSelectionColor;
-            Cad.CyVisu.Color4 currentViewDirection;
+            Color4 hookSelectionColor;
+            Color4 currentViewDirection;
             double calculatedDistance;
-            hookSelectionColor = new Cad.CyVisu.Color4(System.Drawing.Color.Blue);
-			hookSelectionColor = new Cad.CyVisu.Color4(Cad.CyCore.Application.Settings.Selection.HookColor);
+            hookSelectionColor = new Color4(System.Drawing.Color.Blue);
+			hookSelectionColor = new Color4(Cad.CyCore.Application.Settings.Selection.HookColor);
             
             // The template box is shared by all views and is built once; every hook is a clone of
             // it.
@@ -2949,7 +2949,7 @@ namespace Cad.MiveTro
 				ViewMap3D.hook3D = SceneManager.CreateSceneNode("BoxNode");
 				ViewMap3D.hook3D.Material = SceneManager.CreateBaseMaterial();
 				ViewMap3D.hook3D.Material.Transparency = 0.55;
-				ViewMap3D.hook3D.Material.BaseColor = new Cad.CyVisu.Color4(hookSelectionColor);
+				ViewMap3D.hook3D.Material.BaseColor = new Color4(hookSelectionColor);
             }
 
 			Point vectorPositionPoint = this.WCtoDC(vectorPosition);
@@ -3106,7 +3106,7 @@ namespace Cad.MiveTro
             else
             {
                 this.ViewAdjustmentMode = ViewAdjustment.Side;
-                ToolViewAdjustment tool = new ToolViewAdjustment(this.viewMan.ViewManDoc, this.ActiveFoil, string.Empty, null, Tool.ExclusiveMode.Exclusive, this, center, cameraPosition);
+                ToolRotateView tool = new ToolRotateView(this.viewMan.ViewManDoc, this.ActiveFoil, string.Empty, null, Tool.ExclusiveMode.Exclusive, this, center, cameraPosition);
                 this.viewMan.ViewManDoc.ToolStack.Push(tool, true);
                 Application.StatusbarText = Strings.strViewAdjustmentSide;
             }

@@ -58,7 +58,15 @@ namespace Cad.CyCore.Collections
 		/// </summary>
 		public BaseProperties GetTypedObject(Type type)
 		{
-			return Find(p => type.IsInstanceOfType(p));
+			return GetTypedObject(type, false);
+		}
+
+		/// <summary>
+		/// The first entry of the given type, or null; unless exactType, of a type derived from it as well.
+		/// </summary>
+		public BaseProperties GetTypedObject(Type type, bool exactType)
+		{
+			return Find(p => exactType ? p != null && p.GetType() == type : type.IsInstanceOfType(p));
 		}
 
 		/// <summary>

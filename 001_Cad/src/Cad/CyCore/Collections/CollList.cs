@@ -276,7 +276,7 @@ namespace Cad.CyCore.Collections
 			int i = items.IndexOf(value, 0, count);
 			if (i >= 0 && i != index)
 			{
-				throw new ArgumentException("The list is unique and holds the value already.");
+				throw new NotSupportedException("Unique collections cannot contain duplicate elements.");
 			}
 		}
 

@@ -9,6 +9,14 @@ namespace Cad.CyCore.Collections
 	public class ViewManCollList : CollList<ViewMan>, IViewManCollList
 	{
 		/// <summary>
+		/// The view manager of the given ViewManGuid, or null.
+		/// </summary>
+		public ViewMan this[Guid key]
+		{
+			get { return Find(v => v.ViewManGuid == key); }
+		}
+
+		/// <summary>
 		/// The first 2D view manager, or null.
 		/// </summary>
 		public ViewMan2D GetViewMan2D()

@@ -333,8 +333,8 @@ namespace Cad.CyCore.Graphics3D
                    SerializationContext context = streamingContext.Context as SerializationContext;
                    if (context != null)
                    {
-                      PostDeserializationSceneNodeResolver cachedResolver =  context.Tag as
-                         PostDeserializationSceneNodeResolver;
+                      IFileInfo cachedResolver =  context.Tag as
+                         IFileInfo;
                       if (cachedResolver != null)
                       {
                          // If the stored path fails, the resolver's file name is tried, and the

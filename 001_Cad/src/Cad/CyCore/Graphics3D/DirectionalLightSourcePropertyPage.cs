@@ -36,6 +36,10 @@ namespace Cad.CyCore.Graphics3D {
     private Cad.CyGUI.Controls.NumericEditor numShadowSamples;
     private System.ComponentModel.IContainer components;
 
+    public DirectionalLightSourcePropertyPage() {
+      InitializeComponent();
+    }
+
     protected override void Dispose(bool disposing) {
       if( disposing && components != null) {
         components.Dispose();

@@ -42,7 +42,7 @@ public partial class ViewPointsDataPage : CyUserDialogPage
             this.preInitText = resources.GetString("$this.Text");
         }
         else
-            this.InitializeComponent();
+            this.InitializeLayout();
     }
 
     protected override void Dispose(bool disposing)

@@ -364,7 +364,7 @@ namespace Cad.CyCore.Serialization
           }
 
           // Check for missing image files
-          MissingFileHandler handler = new MissingFileHandler(doc, this);
+          MissingFilesData handler = new MissingFilesData(doc, this);
           handler.ShowMissingFileDialog(this.m_progressDlg);
 
           bool restartViews = doc.DisableAllViewMans(ViewManEnableToggleFlags.WaitCursor);
@@ -776,7 +776,7 @@ namespace Cad.CyCore.Serialization
         {
           Logging.Log(this, ex);
         }
-        return new InvalidBaseObject(docReference, chunk);
+        return new BFoilUnknown(docReference, chunk);
       }
       catch (SerializationException ex)
       {
@@ -785,7 +785,7 @@ namespace Cad.CyCore.Serialization
         {
           Logging.Log(this, "ReadBFoilChunk", ex, LoggingType.Error);
         }
-        return new InvalidBaseObject(docReference, chunk);
+        return new BFoilUnknown(docReference, chunk);
       }
       catch (Exception ex)
       {

@@ -183,7 +183,7 @@ else
 {
 // V1 Compatibility Mode!
 MemoryStream ms = new MemoryStream(br.ReadBytes(size));
-resultReader = new PersistentSymbol((V2D.V2DObjectList)CyUtil.Serialization.Util.DefaultFormatter.Deserialize(ms));
+resultReader = new PersistentSymbol((V2D.V2DObjectList)CyUtil.Serialization.Util.DefaultFormatter.Deserialize(ms), null);
 ms.Close();
 }
 theChunk.Close();

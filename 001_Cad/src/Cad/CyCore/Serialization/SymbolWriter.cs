@@ -121,7 +121,7 @@ namespace Cad.CyCore.Serialization
 				{
 					// Falls back to the writer's Name option when the symbol has no logical name.
 					previewChunk = CadFile.CreatePreviewChunk(bmp, symbol.LogicalName ??
-						this.WriterOptions["Name"], fileName);
+						this.WriterOptions["Name"] as string, fileName);
 				}
 				catch (Exception e)
 				{

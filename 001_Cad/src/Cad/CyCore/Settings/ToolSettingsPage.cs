@@ -48,7 +48,7 @@ namespace Cad.CyCore.Settings
             }
             else
             {
-                InitializeComponent();
+                initializeControls();
             }
         }
 
@@ -76,8 +76,8 @@ namespace Cad.CyCore.Settings
             base.PostInitialize();
 
             // Runs for every PostInitialize, including pages already built by the parameterless
-            // constructor, which calls InitializeComponent right away.
-            InitializeComponent();
+            // constructor, which calls initializeControls right away.
+            initializeControls();
         }
         #endregion
         #region Event handling / callbacks

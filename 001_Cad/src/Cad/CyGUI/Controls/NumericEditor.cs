@@ -36,7 +36,7 @@ namespace Cad.CyGUI.Controls
 		/// <summary>Set while the text holds an entry that was not taken yet.</summary>
 		protected bool valueChanged;
 
-		/// <summary>Raised when the value was set or the user committed an entry.</summary>
+		/// <summary>Raised when the user committed an entry that changed the value.</summary>
 		public event EventHandler ValueChanged;
 		/// <summary>Raised while the user types a valid number.</summary>
 		public event EventHandler ValueChanging;
@@ -254,7 +254,7 @@ namespace Cad.CyGUI.Controls
 			return Math.Max(minValue, Math.Min(maxValue, v));
 		}
 
-		private void SetValue(double newValue, bool show)
+		private void SetValue(double newValue, bool show, bool byUser = false)
 		{
 			newValue = Bound(newValue);
 			bool changed = newValue != reportedValue;
@@ -267,7 +267,7 @@ namespace Cad.CyGUI.Controls
 			{
 				ShowValue();
 			}
-			if (changed && !initializing)
+			if (changed && byUser && !initializing)
 			{
 				OnValueChanged(EventArgs.Empty);
 			}
@@ -290,7 +290,7 @@ namespace Cad.CyGUI.Controls
 			double parsed;
 			if (TryParse(textBox.Text, out parsed))
 			{
-				SetValue(parsed, true);
+				SetValue(parsed, true, true);
 			}
 			else
 			{

@@ -232,6 +232,12 @@ namespace Cad.CyUtil.IO
 			items.Clear();
 		}
 
+		/// <summary>True if the chunk itself is in the list.</summary>
+		public bool Contains(FileChunk chunk)
+		{
+			return items.Contains(chunk);
+		}
+
 		/// <summary>True if a chunk of the ID is in the list.</summary>
 		public bool ContainsChunk(FourCC chunkID)
 		{

@@ -14,6 +14,7 @@ using Cad.CyGUI.Base;
 using Cad.MiveTro.Collections;
 using Cad.MiveTro.V2D;
 using Cad.CyCore;
+using Cad.CyCore.Collections;
 using Application = Cad.CyCore.Application;
 using Cad.CyCore.Graphics2D;
 using Cad.CyCore.Resources;
@@ -150,7 +151,7 @@ namespace Cad.MiveTro.Graphics2D
 			{
 				// Both the active view and its map may be missing, for example while no plan is
 				// open, so the redraw is skipped in that case.
-				Application.ActiveView?.ViewMap?.UpdateView(ViewUpdateReason.RedrawAllObjects);
+				Application.ActiveView?.ViewMap?.UpdateView(ViewUpdateReason.RedrawAllObjects, null);
 			}
 		}
 
@@ -676,7 +677,7 @@ namespace Cad.MiveTro.Graphics2D
 		/// <summary>
 		/// Gets the extended polygon for enlarging this <see cref="BaseObject"/>.
 		/// </summary>
-		public Poly2 DrawPoly { get { return LineProps.eap; } }
+		public Poly2 DrawPoly { get { return LineProps.DrawnSymbolPolygon; } }
 		#endregion
 
 		#region private methods

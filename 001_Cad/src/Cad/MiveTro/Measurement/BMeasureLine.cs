@@ -208,7 +208,7 @@ namespace Cad.MiveTro.Measurement
             {
                 case 0:
                     {
-                        MeasureSubInfo measureSI = BMeasure.SI(this, point1, point2);		// measure info
+                        Vector3 measureSI = BMeasure.GetPairLineDisplayInUnit(this, point1, point2);		// measure info
                         value = measureSI.Length;
                     }
                     break;
@@ -586,7 +586,7 @@ namespace Cad.MiveTro.Measurement
             // Margin style
             switch (props.MarginStyle)
             {
-                case MarginStyle.Border:
+                case MarginStyle.Slash:
                     {
                         // ╝ & ╔
                         // The endpoints of the margin borders

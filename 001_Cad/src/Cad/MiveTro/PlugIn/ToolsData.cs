@@ -8,6 +8,7 @@ using Cad.CyUtil;
 using Cad.CyUtil.Windows.Forms;
 using Infragistics.Win.UltraWinListView;
 using Cad.CyCore;
+using Cad.CyCore.Collections;
 using Application = Cad.CyCore.Application;
 using Cad.CyCore.PlugIn;
 using Cad.CyCore.Resources;

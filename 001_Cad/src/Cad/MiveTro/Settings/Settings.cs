@@ -250,7 +250,7 @@ namespace Cad.MiveTro.Settings
 		/// FinalizeUpdate.
 		/// </summary>
 		public ViewVisibleCategories(Type baseObjectType, TypeList excludedTypes, VisibilitySubTypeList excludedSubTypes)
-			: base(baseObjectType)
+			: base(baseObjectType, 0)
 		{
 			if (excludedTypes == null) { throw new BaseArgumentNullException("excludedTypes"); }
 			if (excludedSubTypes == null) { throw new BaseArgumentNullException("excludedSubTypes"); }
@@ -619,7 +619,7 @@ namespace Cad.MiveTro.Settings
 		#region + Constructor
 
 		public ViewVisibleFoils(Type baseObjectType, string[] indexedFoilName, bool[] indexedFoilVisible)
-			: base(baseObjectType)
+			: base(baseObjectType, 0)
 		{
 			if (indexedFoilName == null) { throw new BaseArgumentNullException(); }
 			if (indexedFoilVisible == null) { throw new BaseArgumentNullException(); }

@@ -3,6 +3,7 @@ using Cad.MiveTro.Collections;
 using Cad.CyGUI.Base;
 using Cad.CyUtil;
 using Cad.CyCore;
+using Cad.CyCore.Collections;
 using Cad.CyCore.Resources;
 
 namespace Cad.MiveTro.Settings

@@ -187,12 +187,12 @@ public class ToolMoveOptionsControl : ToolOptionsControl
         }
 
         // Finish(false) decides the outcome. The tool is popped only when a stack exists and the
-        // result is neither Complete nor Active.
+        // result is neither Abort nor GoOn.
         Tool.Result toolResult = ParentTool.Finish(false);
         ToolStack toolStack = ParentTool.Document.ToolStack;
         if (toolStack == null
-          || toolResult == Tool.Result.Complete
-          || toolResult == Tool.Result.Active)
+          || toolResult == Tool.Result.Abort
+          || toolResult == Tool.Result.GoOn)
         {
             return;
         }

@@ -8,7 +8,6 @@ using System.Drawing.Text;
 using Cad.CyMath;
 using Cad.CyMath.Collections;
 
-using CyVisu = Cad.CyVisu.Public;
 using Cad.CyCore;
 using Cad.CyCore.Tools;
 using Cad.CyCore.Tools.MultiCopy;
@@ -16,6 +15,8 @@ using Cad.CyCore.Tools.MultiCopy;
 
 namespace Cad.MiveTro.Tools.MultiCopy
 {
+  using CyVisu = Cad.CyVisu.Public;
+
   /// <summary>
   /// Preview for multi-copy: draws one outline of the base object for each transformation in
   /// ToolMultiCopy, in 2D and 3D.

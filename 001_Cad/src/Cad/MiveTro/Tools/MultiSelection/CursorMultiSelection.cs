@@ -2,7 +2,6 @@
 using System.Drawing;
 
 using CyMath = Cad.CyMath;
-using CyVisu = Cad.CyVisu.Public;
 using Cad.CyCore;
 using Cad.CyCore.Tools;
 using Cad.CyCore.Tools.MultiSelection;
@@ -10,6 +9,8 @@ using Cad.CyCore.Tools.MultiSelection;
 
 namespace Cad.MiveTro.Tools.MultiSelection
 {
+  using CyVisu = Cad.CyVisu.Public;
+
   /// <summary>
   /// Cursor that shows one per-object cursor for each entry in the shared modification list. The
   /// list is held by reference, so entries added or removed by the tool are drawn without

@@ -11,7 +11,7 @@ namespace Cad.MiveTro.Tools.MultiSelection
   /// from Count up to Items.Length stay null.
   /// </summary>
   [Serializable]
-  public class MultiSelectionModificationList : IMultiSelectionModificationList, ICloneable
+  public class MultiSelectionModificationList : IMultiSelectionModificationList, IList, ICloneable
   {
     #region Inner Classes
     [Serializable]

@@ -35,12 +35,14 @@ namespace Cad.MiveTro.Tools.MultiSelection
       
       // A copy of the tool's StartPoint, taken because the loop below overwrites tool.StartPoint
       // per entry.
-      CyMath.Vector3 toolStartPoint = new CyMath.Vector3(tool.StartPoint);
+      // Only ToolMove pushes this constraint; its start point is changed in place.
+      CyMath.Vector3 startPoint = ((ToolMove)tool).StartPoint;
+      CyMath.Vector3 toolStartPoint = new CyMath.Vector3(startPoint);
       // Single selection
       if (_modificationList.Count == 1)
       {
         // The entry's own constraint stack must see its last constrained point as the start point.
-        tool.StartPoint.CopyValuesFrom((CyMath.IGeo3D)_modificationList[0].LastCurrentPoint);
+        startPoint.CopyValuesFrom((CyMath.IGeo3D)_modificationList[0].LastCurrentPoint);
         // the processExternConstraintHandler boolean is necessary because down in the code
         // the usual processing does not work for move-point & move-line & rotation-combi
         // and is handled "manually" using the DoProcess... and tool.OnTempInputValueConstraintUsed calls
@@ -56,7 +58,7 @@ namespace Cad.MiveTro.Tools.MultiSelection
           _modificationList[0].CurrentPoint.CopyValuesFrom ((CyMath.IGeo3D)point);
           // In this branch the stack runs against the tool's real start point rather than the
           // entry's last point.
-          tool.StartPoint.CopyValuesFrom((CyMath.IGeo3D)toolStartPoint);
+          startPoint.CopyValuesFrom((CyMath.IGeo3D)toolStartPoint);
           if (_modificationList[0].ToolConstraintStack.ConstrainPoint(tool, ref point))
           {
             // The entry's points are updated only when its stack reports that it constrained the
@@ -72,7 +74,7 @@ namespace Cad.MiveTro.Tools.MultiSelection
         foreach (MultiSelectionModification modification in _modificationList)
         {
           // Each object is constrained relative to its own last point, using the same input point.
-          tool.StartPoint.CopyValuesFrom((CyMath.IGeo3D)modification.LastCurrentPoint);
+          startPoint.CopyValuesFrom((CyMath.IGeo3D)modification.LastCurrentPoint);
           ProcessReferencePointModification ( multiTool,
                                               modification,
                                               tool,
@@ -83,7 +85,7 @@ namespace Cad.MiveTro.Tools.MultiSelection
         processExternConstraintHandler = false;
       }
 
-      tool.StartPoint.CopyValuesFrom((CyMath.IGeo3D)toolStartPoint);
+      startPoint.CopyValuesFrom((CyMath.IGeo3D)toolStartPoint);
 
       return processExternConstraintHandler;
     }
