@@ -37,7 +37,7 @@ namespace Cad.MiveTro.PlugIn {
 		/// <summary>
 		/// the exceptions collected while trying to load PlugIns
 		/// </summary>
-		private static readonly ExceptionStack _plugInLoadException = new ExceptionStack();
+		private static readonly ExceptionStack _plugInLoadException = PlugInProvider.LoadExceptionStack;
 
 		#endregion private fields
 
