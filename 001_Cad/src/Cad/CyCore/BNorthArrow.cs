@@ -37,12 +37,15 @@ namespace Cad.CyCore {
 			// Scaling from the loaded geometry's extents to the configured size: for example,
 			// extents 2 × 4 and size 1 × 1 give scale 0.5 × 0.25. A zero extent would divide by
 			// zero.
+			// Without its geometry file the arrow has no node to scale, as in the other members.
+			if (visualizationObject != null) {
 			Vector3 mdExtends = visualizationObject.GetWorldExtends();
 			Vector3 napSize = nap.Size;
 			// Only x and y are stored as the property scale; CalcTransformation and
 			// SetVisuObjectTransformation then always use 1 for z.
 			nap.Scale = new Vector2(napSize.x / mdExtends.x, napSize.y / mdExtends.y);
 			visualizationObject.TransformControl.ScaleBy(napSize.x / mdExtends.x, napSize.y / mdExtends.y, napSize.z / mdExtends.z);
+			}
 
 			// Must run before CalcTransformation, because it sets zPosition, which the
 			// transformation uses as its height.

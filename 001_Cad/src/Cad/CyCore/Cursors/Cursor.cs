@@ -208,6 +208,8 @@ namespace Cad.CyCore.Cursors
                 int orgY = (int)graphics.Transform.OffsetY;
 
                 hDC = graphics.GetHdc();
+                try
+                {
                 if (hRgn != System.IntPtr.Zero)
                 {
                     SelectClipRgn(hDC, hRgn);
@@ -230,6 +232,12 @@ namespace Cad.CyCore.Cursors
                 Win32.Gdi32Api.LOGFONT lf = new Win32.Gdi32Api.LOGFONT();
                 hFont = Win32.Gdi32Api.CreateFontIndirect(ref lf);
                 hOldFont = GdiXorDrawing.SelectObject(hDC, hFont);
+                }
+                catch
+                {
+                    Abandon();
+                    throw;
+                }
             }
 
             /// <summary>
@@ -247,7 +255,8 @@ namespace Cad.CyCore.Cursors
 
                 this.graphics = graphics;
                 hDC = graphics.GetHdc();
-
+                try
+                {
                 hPen = GdiXorDrawing.CreatePen(GdiXorDrawing.PenStyles.PS_SOLID, 1, 0);
                 hOldPen = GdiXorDrawing.SelectObject(hDC, hPen);
 
@@ -256,6 +265,24 @@ namespace Cad.CyCore.Cursors
 
                 hFont = Win32.Gdi32Api.CreateFontIndirect(ref logFont);
                 hOldFont = GdiXorDrawing.SelectObject(hDC, hFont);
+                }
+                catch
+                {
+                    Abandon();
+                    throw;
+                }
+            }
+
+            /// <summary>
+            /// Where gdi32 cannot draw (as under Mono) a constructor fails: the HDC goes back to the
+            /// Graphics and no finalizer touches the handles.
+            /// </summary>
+            private void Abandon()
+            {
+                graphics.ReleaseHdc(hDC);
+                hDC = System.IntPtr.Zero;
+                bDisposed = true;
+                GC.SuppressFinalize(this);
             }
 
             ~GdiXorDrawing()

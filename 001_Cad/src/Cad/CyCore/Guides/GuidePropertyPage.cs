@@ -10,6 +10,11 @@ namespace Cad.CyCore.Guides
   /// </summary>
   public class GuidePropertyPage : CyUserDialogPage
   {
+    public GuidePropertyPage()
+    {
+      InitializeComponent();
+    }
+
     #region Windows Form Designer generated code
 
     Label lblColor;

@@ -13,6 +13,11 @@ namespace Cad.CyCore.Measurement
     /// </summary>
     public class MeasureDetailsPage : CyUserDialogPage
     {
+        public MeasureDetailsPage()
+        {
+            InitializeComponent();
+        }
+
         private Label lblExtension;
         private Label lblGuideOffset;
         private GroupBox grpLineRepresentation;

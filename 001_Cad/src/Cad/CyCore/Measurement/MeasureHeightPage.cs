@@ -11,6 +11,11 @@ namespace Cad.CyCore.Measurement {
 	/// option.
 	/// </summary>
 	public class MeasureHeightPage : CyUserDialogPage {
+		public MeasureHeightPage()
+		{
+			InitializeComponent();
+		}
+
 		private GroupBox grpMeasureHeight;
 		private Label lblSectionGuideLine;
 		private Label lblFilling;

@@ -15,6 +15,11 @@ namespace Cad.CyCore.Measurement
     /// </summary>
     public class MeasurePropertyPage : Cad.CyGUI.Base.CyUserDialogPage
     {
+        public MeasurePropertyPage()
+        {
+            InitializeComponent();
+        }
+
         Infragistics.Win.UltraWinEditors.UltraComboEditor cboMarginStyle;
         Cad.CyGUI.Controls.TextDataSelector textDataSelector;
         private System.Windows.Forms.ImageList imageList;

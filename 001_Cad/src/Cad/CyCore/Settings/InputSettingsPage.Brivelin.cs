@@ -11,6 +11,11 @@ namespace Cad.CyCore.Settings
 {
 	public partial class InputSettingsPage : CyUserDialogPage
 	{
+		public InputSettingsPage()
+		{
+			InitializeComponent();
+		}
+
 		private System.Windows.Forms.GroupBox grpZoom;
 		private Infragistics.Win.UltraWinEditors.UltraOptionSet optZoomInput;
 		private System.Windows.Forms.Label label1;

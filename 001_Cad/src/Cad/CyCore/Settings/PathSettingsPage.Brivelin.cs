@@ -14,6 +14,11 @@ namespace Cad.CyCore.Settings {
 	using System.Windows.Forms;
 
 	public class PathSettingsPage : CyUserDialogPage {
+		public PathSettingsPage()
+		{
+			InitializeComponent();
+		}
+
 		private Infragistics.Win.Misc.UltraGroupBox grpObjectPaths;
 		private Cad.CyGUI.Controls.FolderListBox flbObjectPaths;
 		private Infragistics.Win.Misc.UltraGroupBox grpTexturePaths;

@@ -15,6 +15,11 @@ namespace Cad.CyCore.Settings
 	public class RaytraceSettingsPage
 		:CyUserDialogPage
 	{
+		public RaytraceSettingsPage()
+		{
+			InitializeComponent();
+		}
+
 		private System.Windows.Forms.GroupBox grpAntialias;
 		private System.Windows.Forms.Label lblAntialias;
 		private System.Windows.Forms.ComboBox cboAntialiasing;

@@ -22,6 +22,12 @@ namespace Cad.CyCore.Settings
 {
 	public class SelectionSettingsPage : CyUserDialogPage
 	{
+		public override void PostInitialize()
+		{
+			base.PostInitialize();
+			InitializeComponent();
+		}
+
 		#region Konstruktor(en)
 
 		public SelectionSettingsPage() : this(false) {}

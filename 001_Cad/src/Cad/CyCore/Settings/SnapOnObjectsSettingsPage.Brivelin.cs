@@ -13,6 +13,12 @@ namespace Cad.CyCore.Settings
 {
 	public partial class SnapOnObjectsSettingsPage : CyUserDialogPage
 	{
+		public override void PostInitialize()
+		{
+			base.PostInitialize();
+			InitializeComponent();
+		}
+
 		#region Designer components - variables definitions
 
 

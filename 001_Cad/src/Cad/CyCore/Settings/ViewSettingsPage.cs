@@ -26,6 +26,11 @@ namespace Cad.CyCore.Settings
   /// </summary>
   public class ViewSettingsPage : CyUserDialogPage
   {
+    public ViewSettingsPage()
+    {
+      InitializeComponent();
+    }
+
     #region Fields
     private Cad.CyCore.Controls.DisplayModeComboBox cboDisplayModes;
     private Label lblChooseDisplayMode;

@@ -12,6 +12,11 @@ namespace Cad.CyCore.Settings
     /// </summary>
     public class WalkthroughSettingsPage : CyUserDialogPage
     {
+        public WalkthroughSettingsPage()
+        {
+            InitializeComponent();
+        }
+
         #region Fields
         private GroupBox grpKeySettings;
         private Label lblUp;

@@ -23,6 +23,11 @@ namespace Cad.CyCore.Views {
 	/// Dialog page for the properties of a 2D-view.
 	/// </summary>
 	public class View2DPropertiesPage : CyUserDialogPage {
+		public View2DPropertiesPage()
+		{
+			InitializeComponent();
+		}
+
 
 		#region Protected methods.
 

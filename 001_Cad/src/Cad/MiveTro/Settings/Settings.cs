@@ -374,6 +374,11 @@ namespace Cad.MiveTro.Settings
 
 	public class ViewVisibleCategoriesPage : CyUserDialogPage
 	{
+		public ViewVisibleCategoriesPage()
+		{
+			InitializeComponent();
+		}
+
 		private TypeList checkedTypes;
 		private VisibilitySubTypeList checkedSubTypes;
 		private GroupBox grpVisibleCategories;

@@ -15,6 +15,12 @@ namespace Cad.MiveTro.Settings
 	/// </summary>
 	public class SnapSettingsPage : CyUserDialogPage
 	{
+		public override void PostInitialize()
+		{
+			base.PostInitialize();
+			InitializeComponent();
+		}
+
 		public SnapSettingsPage() : this(false)
 		{
 		}

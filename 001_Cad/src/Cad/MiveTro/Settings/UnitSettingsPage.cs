@@ -15,6 +15,11 @@ namespace Cad.MiveTro.Settings
 	/// </summary>
 	public class UnitSettingsPage : CyUserDialogPage
 	{
+		public UnitSettingsPage()
+		{
+			InitializeComponent();
+		}
+
 		protected override void Dispose(bool disposing)
 		{
 			bool flag = disposing && components != null;
