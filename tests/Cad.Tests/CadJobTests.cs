@@ -151,6 +151,7 @@ namespace Cad.Tests
 			BMeshObject box2 = loadedFoil.BaseObjectList.OfType<BMeshObject>().Single();
 			Assert.Equal(box.ObjectGuid, box2.ObjectGuid);
 			Near(box.Transformation.Matrix.Origin, box2.Transformation.Matrix.Origin);
+			Assert.Equal(box.Props.ObjectName, box2.Props.ObjectName);
 
 			File.WriteAllText(file, "no chunks");
 			Assert.Null(loader.Load(file, new EventHandlerList()));
@@ -234,7 +235,7 @@ namespace Cad.Tests
 			Assert.Equal(new[] { 3.0, 1.0 }, parts.ItemList.Select(i => i.Amount));
 			Assert.Equal(17.5m, parts.Sum);
 
-			ReportData data = new ReportData { DocType = ExportType.HTML, ExportFile = Path.Combine(Dir, "parts.html"), TemplateFile = Path.Combine(Dir, "parts.lst") };
+			ReportData data = new ReportData { DocType = ExportType.HTML, ExportFile = Path.Combine(Dir, "parts.html"), TemplateFile = Path.Combine(Dir, "parts.lst"), LaunchApp = false };
 			File.WriteAllLines(data.TemplateFile, new[] { "Article", "Amount" });
 			ReportWriter writer = new ReportWriter(data);
 			Assert.Equal(ExportError.NoData, writer.Write());

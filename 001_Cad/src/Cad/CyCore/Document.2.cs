@@ -458,6 +458,11 @@ namespace Cad.CyCore
 
 	public class FoilPropertiesPage : CyUserDialogPage
 	{
+		public FoilPropertiesPage()
+		{
+			InitializeComponent();
+		}
+
 		#region Fields (8) 
 
 		private IContainer components;
@@ -1412,6 +1417,11 @@ namespace Cad.CyCore
 
 	public class GroupPropertiesPage : CyUserDialogPage
 	{
+		public GroupPropertiesPage()
+		{
+			InitializeComponent();
+		}
+
 		#region Fields (5) 
 
 		private IContainer components;

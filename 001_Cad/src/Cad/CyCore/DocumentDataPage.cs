@@ -14,6 +14,11 @@ namespace Cad.CyCore
 	/// </summary>
 	public class DocumentDataPage : CyUserDialogPage
 	{
+		public DocumentDataPage()
+		{
+			InitializeComponent();
+		}
+
 		#region Construction and Destruction		
 
 

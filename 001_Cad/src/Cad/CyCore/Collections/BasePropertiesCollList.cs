@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Runtime.Serialization;
 using System.Windows.Forms;
 using Cad.CyGUI.Base;
 
@@ -10,7 +11,7 @@ namespace Cad.CyCore.Collections
 	/// Add gives an entry the owner as parent and its position as data index, so a dialog can show and apply them.
 	/// </summary>
 	[Serializable]
-	public class BasePropertiesCollList : CollList<BaseProperties>, IBasePropertiesList
+	public class BasePropertiesCollList : CollList<BaseProperties>, IBasePropertiesList, ISerializable, IDeserializationCallback
 	{
 		/// <summary>
 		/// Not serialized: the owner binds itself again through PV after deserialization.
@@ -25,6 +26,48 @@ namespace Cad.CyCore.Collections
 		public BasePropertiesCollList(object owner, int capacity) : base(capacity)
 		{
 			this.owner = owner;
+		}
+
+		/// <summary>
+		/// The entries are stored one by one and read when first needed: while deserializing, they
+		/// are set in info only after this constructor, but owners (BMeshObject, ...) read their
+		/// properties in their own deserialization constructor.
+		/// </summary>
+		protected BasePropertiesCollList(SerializationInfo info, StreamingContext context)
+		{
+			pending = info;
+		}
+
+		[NonSerialized]
+		private SerializationInfo pending;
+
+		private void Resolve()
+		{
+			SerializationInfo info = pending;
+			if (info == null)
+			{
+				return;
+			}
+			pending = null;
+			int count = info.GetInt32("Count");
+			for (int i = 0; i < count; i++)
+			{
+				base.Add((BaseProperties)info.GetValue("P" + i, typeof(BaseProperties)));
+			}
+		}
+
+		void IDeserializationCallback.OnDeserialization(object sender)
+		{
+			Resolve();
+		}
+
+		public virtual void GetObjectData(SerializationInfo info, StreamingContext context)
+		{
+			info.AddValue("Count", Count);
+			for (int i = 0; i < Count; i++)
+			{
+				info.AddValue("P" + i, this[i]);
+			}
 		}
 
 		public override int Add(BaseProperties value)
@@ -46,6 +89,7 @@ namespace Cad.CyCore.Collections
 		/// </summary>
 		public void PV(object owner)
 		{
+			Resolve();
 			this.owner = owner;
 			foreach (BaseProperties p in this)
 			{
@@ -66,6 +110,7 @@ namespace Cad.CyCore.Collections
 		/// </summary>
 		public BaseProperties GetTypedObject(Type type, bool exactType)
 		{
+			Resolve();
 			return Find(p => exactType ? p != null && p.GetType() == type : type.IsInstanceOfType(p));
 		}
 
@@ -95,6 +140,7 @@ namespace Cad.CyCore.Collections
 
 		public new IBasePropertiesEnumerator GetEnumerator()
 		{
+			Resolve();
 			return new TypedEnumerator(this);
 		}
 

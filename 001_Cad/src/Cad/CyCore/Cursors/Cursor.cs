@@ -153,6 +153,14 @@ namespace Cad.CyCore.Cursors
             private IntPtr hBrush = System.IntPtr.Zero;
             private readonly IntPtr hRgn = System.IntPtr.Zero;
             private const int R2_XORPEN = 7;
+            /// <summary>
+            /// gdi32 is there only on Windows; elsewhere (Mono on Linux) the same shapes are drawn
+            /// with GDI+ on the Graphics, in copy mode as the gdi32 pen draws, with this pen and font.
+            /// </summary>
+            private static readonly bool NoGdi = Environment.OSVersion.Platform != PlatformID.Win32NT;
+            private readonly Pen pen;
+            private readonly Font font;
+            private int textAlign;
             #endregion
 
             #region construction
@@ -194,6 +202,12 @@ namespace Cad.CyCore.Cursors
                 }
 
                 this.graphics = graphics;
+                if (NoGdi)
+                {
+                    pen = new Pen(ColorTranslator.FromWin32(penColorRGB), penWidth);
+                    font = SystemFonts.DefaultFont;
+                    return;
+                }
                 // The clip region and the transform offset are read before GetHdc because the
                 // Graphics object may not be used while its HDC is held. They are then reapplied
                 // to the raw HDC, which does not inherit them.
@@ -208,8 +222,6 @@ namespace Cad.CyCore.Cursors
                 int orgY = (int)graphics.Transform.OffsetY;
 
                 hDC = graphics.GetHdc();
-                try
-                {
                 if (hRgn != System.IntPtr.Zero)
                 {
                     SelectClipRgn(hDC, hRgn);
@@ -232,12 +244,6 @@ namespace Cad.CyCore.Cursors
                 Win32.Gdi32Api.LOGFONT lf = new Win32.Gdi32Api.LOGFONT();
                 hFont = Win32.Gdi32Api.CreateFontIndirect(ref lf);
                 hOldFont = GdiXorDrawing.SelectObject(hDC, hFont);
-                }
-                catch
-                {
-                    Abandon();
-                    throw;
-                }
             }
 
             /// <summary>
@@ -254,9 +260,15 @@ namespace Cad.CyCore.Cursors
                 }
 
                 this.graphics = graphics;
-                hDC = graphics.GetHdc();
-                try
+                if (NoGdi)
                 {
+                    pen = new Pen(Color.Black);
+                    FontStyle style = (logFont.lfWeight >= 700 ? FontStyle.Bold : 0) | (logFont.lfItalic != 0 ? FontStyle.Italic : 0) | (logFont.lfUnderline != 0 ? FontStyle.Underline : 0);
+                    font = logFont.lfHeight == 0 ? new Font(SystemFonts.DefaultFont, style) : new Font(logFont.lfFaceName ?? "", Math.Abs(logFont.lfHeight), style, GraphicsUnit.Pixel);
+                    return;
+                }
+                hDC = graphics.GetHdc();
+
                 hPen = GdiXorDrawing.CreatePen(GdiXorDrawing.PenStyles.PS_SOLID, 1, 0);
                 hOldPen = GdiXorDrawing.SelectObject(hDC, hPen);
 
@@ -265,24 +277,6 @@ namespace Cad.CyCore.Cursors
 
                 hFont = Win32.Gdi32Api.CreateFontIndirect(ref logFont);
                 hOldFont = GdiXorDrawing.SelectObject(hDC, hFont);
-                }
-                catch
-                {
-                    Abandon();
-                    throw;
-                }
-            }
-
-            /// <summary>
-            /// Where gdi32 cannot draw (as under Mono) a constructor fails: the HDC goes back to the
-            /// Graphics and no finalizer touches the handles.
-            /// </summary>
-            private void Abandon()
-            {
-                graphics.ReleaseHdc(hDC);
-                hDC = System.IntPtr.Zero;
-                bDisposed = true;
-                GC.SuppressFinalize(this);
             }
 
             ~GdiXorDrawing()
@@ -297,7 +291,15 @@ namespace Cad.CyCore.Cursors
             /// </summary>
             private void Dispose(bool bConcise)
             {
-                if (!bDisposed)
+                if (pen != null)
+                {
+                    if (bConcise)
+                    {
+                        pen.Dispose();
+                        font.Dispose();
+                    }
+                }
+                else if (!bDisposed)
                 {
                     GdiXorDrawing.SelectObject(hDC, hOldPen);
                     GdiXorDrawing.DeleteObject(hPen);
@@ -364,6 +366,11 @@ namespace Cad.CyCore.Cursors
             [NotObfuscate]
             public void DrawLine(System.Drawing.Point startPoint, System.Drawing.Point endPoint)
             {
+                if (pen != null)
+                {
+                    graphics.DrawLine(pen, startPoint, endPoint);
+                    return;
+                }
                 MoveToEx(hDC, startPoint.X, startPoint.Y, System.IntPtr.Zero);
                 LineTo(hDC, endPoint.X, endPoint.Y);
             }
@@ -376,6 +383,11 @@ namespace Cad.CyCore.Cursors
             [NotObfuscate]
             public void DrawRectangle(System.Drawing.Point topLeft, System.Drawing.Point bottomRight)
             {
+                if (pen != null)
+                {
+                    graphics.DrawRectangle(pen, Bounds(topLeft, bottomRight));
+                    return;
+                }
                 Rectangle(hDC, topLeft.X, topLeft.Y, bottomRight.X, bottomRight.Y);
             }
 
@@ -389,6 +401,18 @@ namespace Cad.CyCore.Cursors
             [NotObfuscate]
             public void DrawArc(System.Drawing.Point topLeft, System.Drawing.Point bottomRight, System.Drawing.Point startPoint, System.Drawing.Point endPoint)
             {
+                if (pen != null)
+                {
+                    // gdi32 draws counterclockwise from the start radial to the end radial (the
+                    // same one: a full ellipse); GDI+ angles run clockwise.
+                    System.Drawing.Rectangle r = Bounds(topLeft, bottomRight);
+                    float a0 = Angle(r, startPoint), sweep = (a0 - Angle(r, endPoint) + 360) % 360;
+                    if (r.Width > 0 && r.Height > 0)
+                    {
+                        graphics.DrawArc(pen, r, a0, sweep == 0 ? -360 : -sweep);
+                    }
+                    return;
+                }
                 Arc(hDC, topLeft.X, topLeft.Y, bottomRight.X, bottomRight.Y, startPoint.X, startPoint.Y, endPoint.X, endPoint.Y);
             }
 
@@ -400,6 +424,11 @@ namespace Cad.CyCore.Cursors
             [NotObfuscate]
             public void DrawEllipse(System.Drawing.Point topLeft, System.Drawing.Point bottomRight)
             {
+                if (pen != null)
+                {
+                    graphics.DrawEllipse(pen, Bounds(topLeft, bottomRight));
+                    return;
+                }
                 Ellipse(hDC, topLeft.X, topLeft.Y, bottomRight.X, bottomRight.Y);
             }
 
@@ -411,6 +440,14 @@ namespace Cad.CyCore.Cursors
             [NotObfuscate]
             public void DrawText(System.Drawing.Point pos, string text)
             {
+                if (pen != null)
+                {
+                    // TA_RIGHT 2, TA_CENTER 6, TA_BOTTOM 8 (TA_BASELINE 24 is taken as bottom).
+                    SizeF size = graphics.MeasureString(text, font);
+                    float x = (textAlign & 6) == 6 ? size.Width / 2 : (textAlign & 2) != 0 ? size.Width : 0;
+                    graphics.DrawString(text, font, Brushes.Black, pos.X - x, pos.Y - ((textAlign & 8) != 0 ? size.Height : 0));
+                    return;
+                }
                 // Text is drawn as a path and then filled, rather than being output directly.
                 // SetBkMode 1 is TRANSPARENT, so no background box is painted behind the glyphs.
                 int iSavedDC = SaveDC(hDC);
@@ -443,7 +480,28 @@ namespace Cad.CyCore.Cursors
             {
                 // Alignment stays in effect for every later DrawText call on this instance until
                 // it is changed again.
+                if (pen != null)
+                {
+                    textAlign = wFlags;
+                    return;
+                }
                 Win32.Gdi32Api.SetTextAlign(hDC, wFlags);
+            }
+
+            /// <summary>
+            /// The rectangle of two corners in any order.
+            /// </summary>
+            private static System.Drawing.Rectangle Bounds(System.Drawing.Point a, System.Drawing.Point b)
+            {
+                return System.Drawing.Rectangle.FromLTRB(Math.Min(a.X, b.X), Math.Min(a.Y, b.Y), Math.Max(a.X, b.X), Math.Max(a.Y, b.Y));
+            }
+
+            /// <summary>
+            /// The GDI+ angle (degrees, clockwise) of a point seen from the centre of a rectangle.
+            /// </summary>
+            private static float Angle(System.Drawing.Rectangle r, System.Drawing.Point p)
+            {
+                return (float)(Math.Atan2(p.Y - (r.Top + r.Height / 2.0), p.X - (r.Left + r.Width / 2.0)) * 180 / Math.PI);
             }
             #endregion methods
         }

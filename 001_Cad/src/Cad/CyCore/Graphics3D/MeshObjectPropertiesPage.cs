@@ -17,6 +17,11 @@ namespace Cad.CyCore.Graphics3D
 {
 	public class MeshObjectPropertiesPage : CyUserDialogPage
 	{
+		public MeshObjectPropertiesPage()
+		{
+			InitializeComponent();
+		}
+
 		private Label lblWidth;
 
 		private Label lblHeight;

@@ -224,6 +224,11 @@ namespace Cad.CyCore.Text
    /// </summary>
    public class AutoPosTextSettingsPage : CyUserDialogPage
    {
+      public AutoPosTextSettingsPage()
+      {
+         InitializeComponent();
+      }
+
       private System.Windows.Forms.GroupBox grpText;
       private System.Windows.Forms.Label label2;
       private System.Windows.Forms.Label ctElements;

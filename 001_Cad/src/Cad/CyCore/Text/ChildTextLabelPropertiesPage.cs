@@ -17,6 +17,11 @@ namespace Cad.CyCore.Text
 	/// </summary>
 	public class ChildTextLabelPropertiesPage : CyUserDialogPage
 	{
+		public ChildTextLabelPropertiesPage()
+		{
+			InitializeComponent();
+		}
+
 		private GroupBox grpText;
 
 		private CheckBox chkItemText;

@@ -12,6 +12,11 @@ namespace Cad.CyCore.Text
 	/// </summary>
 	public class ChildTextPropertiesPage : CyUserDialogPage
 	{
+		public ChildTextPropertiesPage()
+		{
+			InitializeComponent();
+		}
+
 		#region Designer code
 		private CheckBox						chkAutoPlace;
 		private System.Windows.Forms.CheckBox chkAutoText;

@@ -12,6 +12,11 @@ namespace Cad.CyCore.Text
 	/// </summary>
 	public class TextPropertiesPage : CyUserDialogPage
 	{
+		public TextPropertiesPage()
+		{
+			InitializeComponent();
+		}
+
 		/// <summary>
 		/// Rich text edit control.
 		/// </summary>

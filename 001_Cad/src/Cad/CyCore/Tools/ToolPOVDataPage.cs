@@ -18,6 +18,11 @@ namespace Cad.CyCore.Tools
     /// </summary>
     public class ToolPOVDataPage : CyUserDialogPage
     {
+        public ToolPOVDataPage()
+        {
+            InitializeComponent();
+        }
+
         #region Fields (14)
 
         private System.ComponentModel.IContainer components;

@@ -297,7 +297,7 @@ namespace Cad.CyGUI.Base
 
 		protected override Control CreateNavigation()
 		{
-			list = new ListBox { Dock = DockStyle.Left, Width = 150, IntegralHeight = false };
+			list = new ListBox { Dock = DockStyle.Left, Width = 150, IntegralHeight = false, FormattingEnabled = true };
 			list.SelectedIndexChanged += delegate { SelectPage(list.SelectedItem as CyDialogPage); };
 			list.Format += delegate(object s, ListControlConvertEventArgs e) { e.Value = ((CyDialogPage)e.ListItem).Text; };
 			return list;

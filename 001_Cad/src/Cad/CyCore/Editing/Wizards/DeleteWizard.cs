@@ -359,7 +359,9 @@ namespace Cad.CyCore.Editing.Wizards
 								}
 							}
 
-							if (!sectionViewHasParent)
+							// A view whose form close already removed it from its document has had
+							// its closing and closed notifications.
+							if (!sectionViewHasParent && pView.Document.Views.Contains(pView))
 							{
 								// HardCloseView is set before the closing notifications so the
 								// view is not merely hidden.
