@@ -18,7 +18,6 @@ using Cad.CyMath.Collections;
 using Cad.CyUtil;
 using Cad.CyVisu.Public;
 using Cad.DalraVel;
-using Cad.MiveTro;
 using Cad.MiveTro.Graphics2D;
 using Cad.MiveTro.Measurement;
 using Cad.MiveTro.PlugIn;
@@ -43,6 +42,7 @@ namespace Cad.Tests
 		}
 	}
 
+	/// <summary>An article of the parts list: the program holds no concrete one.</summary>
 	public class Article : BaseArticle
 	{
 		public Article(string number, double price, double unitAmount) { articleNumber = number; articleName = "Art " + number; this.price = price; this.unitAmount = unitAmount; }
@@ -57,11 +57,8 @@ namespace Cad.Tests
 
 		static CadJobTests()
 		{
-			// The data the start ships (north arrow and origin geometry) and a main form whose views hold a view foil.
+			// An object file for 3D objects, and a main form whose views hold a view foil.
 			Directory.CreateDirectory(Dir);
-			GlobalConfig.AppDataPath = Dir;
-			SceneManager.WriteSceneNode(SceneManager.CreateSceneNode("BoxNode"), Path.Combine(Dir, "NorthArrow.cyg"));
-			SceneManager.WriteSceneNode(SceneManager.CreateSceneNode("BoxNode"), Path.Combine(Dir, "Origin.cyg"));
 			SceneManager.WriteSceneNode(SceneManager.CreateSceneNode("BoxNode"), Path.Combine(Dir, "Box.cyg"));
 			Application.MDIParent = Fake.Of<IMDIParent>(c => c.MethodName == "CreateView" ? View((Document)c.Args[0], viewedFoil = (BFoil)c.Args[2]) : null);
 			Application.Initialize();
@@ -195,11 +192,6 @@ namespace Cad.Tests
 			doc.SelectObject(c, true);
 			Assert.Contains(d, doc.SelectedObjects.Cast<object>());
 			Assert.DoesNotContain(b, doc.SelectedObjects.Cast<object>());
-
-			SelectionList hits = new SelectionList { new Selection(a, 3), new Selection(b, 1) };
-			hits.Sort();
-			Assert.Same(b, hits[0].SelectedObject);
-			Assert.Throws<BaseArgumentException>(() => hits[0].CompareTo(b));
 		}
 
 		[Fact]

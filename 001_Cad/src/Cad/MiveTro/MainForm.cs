@@ -8,6 +8,7 @@ using Cad.CyCore;
 using Cad.CyCore.PlugIn;
 using Cad.CyCore.Resources;
 using Cad.CyCore.Views;
+using Cad.CyCore.ViewVisibilityTemplates;
 using Cad.CyGUI.Base;
 using Cad.CyMath;
 using Cad.CyUtil;
@@ -75,7 +76,14 @@ namespace Cad.MiveTro
 			documentItems.Add(view.DropDownItems.Add("New &3D view", null, (s, e) => Application.DocManager.New3DView()));
 			view.DropDownItems.Add(new ToolStripSeparator());
 			menu.MdiWindowListItem = view;
-			tools.ToolClick += (s, e) => InvokeToolClickEvent(e.Tool.Key);
+			// The view templates' menu entries carry no handler of their own: their settings answer them.
+			tools.ToolClick += (s, e) =>
+			{
+				if (ViewVisibilityTemplateSettings.IsActiveTool(new Guid(e.Tool.Key)))
+					ViewVisibilityTemplateSettings.OnVisibilityItemClicked(e.Tool);
+				else
+					InvokeToolClickEvent(e.Tool.Key);
+			};
 			Controls.Add(toolbox);
 			Controls.Add(toolPanel);
 			Controls.Add(menu);

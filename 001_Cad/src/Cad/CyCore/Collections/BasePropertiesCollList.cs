@@ -11,7 +11,7 @@ namespace Cad.CyCore.Collections
 	/// Add gives an entry the owner as parent and its position as data index, so a dialog can show and apply them.
 	/// </summary>
 	[Serializable]
-	public class BasePropertiesCollList : CollList<BaseProperties>, IBasePropertiesList, ISerializable, IDeserializationCallback
+	public class BasePropertiesCollList : CollList<BaseProperties>, IBasePropertiesList, ISerializable
 	{
 		/// <summary>
 		/// Not serialized: the owner binds itself again through PV after deserialization.
@@ -29,36 +29,16 @@ namespace Cad.CyCore.Collections
 		}
 
 		/// <summary>
-		/// The entries are stored one by one and read when first needed: while deserializing, they
-		/// are set in info only after this constructor, but owners (BMeshObject, ...) read their
-		/// properties in their own deserialization constructor.
+		/// Each entry is stored on its own, so that owners (BMeshObject, ...) find their properties in
+		/// their own deserialization constructor; entries of an array would be set only after it.
 		/// </summary>
 		protected BasePropertiesCollList(SerializationInfo info, StreamingContext context)
 		{
-			pending = info;
-		}
-
-		[NonSerialized]
-		private SerializationInfo pending;
-
-		private void Resolve()
-		{
-			SerializationInfo info = pending;
-			if (info == null)
-			{
-				return;
-			}
-			pending = null;
 			int count = info.GetInt32("Count");
 			for (int i = 0; i < count; i++)
 			{
 				base.Add((BaseProperties)info.GetValue("P" + i, typeof(BaseProperties)));
 			}
-		}
-
-		void IDeserializationCallback.OnDeserialization(object sender)
-		{
-			Resolve();
 		}
 
 		public virtual void GetObjectData(SerializationInfo info, StreamingContext context)
@@ -89,7 +69,6 @@ namespace Cad.CyCore.Collections
 		/// </summary>
 		public void PV(object owner)
 		{
-			Resolve();
 			this.owner = owner;
 			foreach (BaseProperties p in this)
 			{
@@ -110,7 +89,6 @@ namespace Cad.CyCore.Collections
 		/// </summary>
 		public BaseProperties GetTypedObject(Type type, bool exactType)
 		{
-			Resolve();
 			return Find(p => exactType ? p != null && p.GetType() == type : type.IsInstanceOfType(p));
 		}
 
@@ -140,7 +118,6 @@ namespace Cad.CyCore.Collections
 
 		public new IBasePropertiesEnumerator GetEnumerator()
 		{
-			Resolve();
 			return new TypedEnumerator(this);
 		}
 

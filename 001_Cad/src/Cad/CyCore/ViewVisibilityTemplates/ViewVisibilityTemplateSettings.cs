@@ -394,7 +394,7 @@ namespace Cad.CyCore.ViewVisibilityTemplates
             var delete = Application.ViewVisibilityTemplateSettings.ViewTemplates.Find(a => a.DeleteTemplateGuid == new Guid(eventTool.Key));
             if (delete != null)
             {
-                if (MessageBox.Show(ResourceHelper.GetString("strViewTemplateAskDelete"), ResourceHelper.GetString("strViewTemplateVisibilities"), MessageBoxButtons.YesNo, MessageBoxIcon.Question) == DialogResult.Yes)
+                if (MessageBox.Show(string.Format(ResourceHelper.GetString("strViewTemplateAskDelete"), delete.ViewName), ResourceHelper.GetString("strViewTemplateVisibilities"), MessageBoxButtons.YesNo, MessageBoxIcon.Question) == DialogResult.Yes)
                 {
                     // Deletion finds the entry by name; if the configuration has no such name,
                     // neither the list nor the menus change.
