@@ -85,6 +85,10 @@ namespace Cad.CyGUI.Base
 			CyWizardPageArgs args = new CyWizardPageArgs(this);
 			foreach (object data in dataList)
 			{
+				if (data is CyDialogData d)
+				{
+					d.DialogDataObjects = dataList;
+				}
 				(data as ICyWizardPageProvider)?.AddWizardPages(args);
 			}
 			CyInitDialogEventArgs init = new CyInitDialogEventArgs(dataList);
@@ -120,9 +124,16 @@ namespace Cad.CyGUI.Base
 				pages[index].DoUpdateDialogData(false);
 			}
 			current = index;
-			pagePanel.Controls.Clear();
-			pages[index].Dock = DockStyle.Fill;
-			pagePanel.Controls.Add(pages[index]);
+			// Every page stays on the wizard (its ParentForm is the wizard), only the current one shows.
+			foreach (CyDialogPage page in pages)
+			{
+				page.Dock = DockStyle.Fill;
+				page.Visible = page == pages[index];
+				if (page.Parent != pagePanel)
+				{
+					pagePanel.Controls.Add(page);
+				}
+			}
 			back.Enabled = index > 0;
 			next.Enabled = index < pages.Count - 1;
 		}
