@@ -759,7 +759,12 @@ namespace Cad.MiveTro
 			if (!document.ViewManContainer.Contains(viewMan))
 				document.AddViewMan(viewMan);
 			document.AddFoil(viewFoil, true);
-			return ShowView(form, null, fullscreen);
+			IView view = ShowView(form, null, fullscreen);
+			// A new 3D view starts empty (a 2D one is refilled by its applied data), so it takes the
+			// document's objects here, as a loaded view does after RecreateView.
+			if (viewMan is ViewMan3D)
+				viewMan.InsertAllObjects();
+			return view;
 		}
 
 		public IView RecreateView(Document document, ViewMan viewMan, Guid viewGuid, CyFormProps formProps, Guid activeFoilGuid, BView viewFoil)
