@@ -18,6 +18,8 @@ namespace Cad.PlugIns.SolidConstruction.Tools
 			FormBorderStyle = FormBorderStyle.FixedDialog;
 			MinimizeBox = MaximizeBox = false;
 			StartPosition = FormStartPosition.CenterParent;
+			// The program's main window owns the dialog: it is centred on it and its view gets the keyboard back.
+			Owner = Cad.CyCore.Application.MDIParent as Form;
 			Button ok = new Button { Text = "Next point", DialogResult = DialogResult.OK };
 			Button finish = new Button { Text = "Finish", DialogResult = DialogResult.OK };
 			Button cancel = new Button { Text = "Cancel", DialogResult = DialogResult.Cancel };
@@ -29,6 +31,16 @@ namespace Cad.PlugIns.SolidConstruction.Tools
 			AutoSizeMode = AutoSizeMode.GrowAndShrink;
 			AcceptButton = ok;
 			CancelButton = cancel;
+		}
+
+		protected override void OnFormClosed(FormClosedEventArgs e)
+		{
+			base.OnFormClosed(e);
+			// Under Mono no window has the keyboard after a modal dialog, so Escape would not reach the tool:
+			// the active view takes the focus once the dialog's loop has ended.
+			Form view = Owner?.ActiveMdiChild;
+			if (view != null)
+				Owner.BeginInvoke(new MethodInvoker(() => view.Focus()));
 		}
 
 		public bool WithSegments { get { return withSegments.Checked; } }
