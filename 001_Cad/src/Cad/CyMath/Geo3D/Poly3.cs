@@ -53,16 +53,22 @@ namespace Cad.CyMath.Geo3D
 		{
 			get
 			{
-				Vector3 n = new Vector3();
-				for (int i = 0; i < points.Count; i++)
-				{
-					Vector3 a = points[i], b = points[(i + 1) % points.Count];
-					n.x += (a.y - b.y) * (a.z + b.z);
-					n.y += (a.z - b.z) * (a.x + b.x);
-					n.z += (a.x - b.x) * (a.y + b.y);
-				}
-				return n.Normalized();
+				return NewellSum().Normalized();
 			}
+		}
+
+		/// <summary>Newell's sum over the edges: twice the projected areas, unnormalized.</summary>
+		private Vector3 NewellSum()
+		{
+			Vector3 n = new Vector3();
+			for (int i = 0; i < points.Count; i++)
+			{
+				Vector3 a = points[i], b = points[(i + 1) % points.Count];
+				n.x += (a.y - b.y) * (a.z + b.z);
+				n.y += (a.z - b.z) * (a.x + b.x);
+				n.z += (a.x - b.x) * (a.y + b.y);
+			}
+			return n;
 		}
 
 		/// <summary>Area of the (planar) polygon.</summary>
@@ -70,9 +76,8 @@ namespace Cad.CyMath.Geo3D
 		{
 			get
 			{
-				Vector3 s = new Vector3();
-				for (int i = 0; i < points.Count; i++) s += Vector3.CrossProduct(points[i], points[(i + 1) % points.Count]);
-				return Math.Abs(Vector3.DotProduct(s, Normal)) / 2;
+				Vector3 s = NewellSum();
+				return Math.Abs(Vector3.DotProduct(s, s.Normalized())) / 2;
 			}
 		}
 
@@ -81,14 +86,7 @@ namespace Cad.CyMath.Geo3D
 		{
 			get
 			{
-				Vector3 n = new Vector3();
-				for (int i = 0; i < points.Count; i++)
-				{
-					Vector3 a = points[i], b = points[(i + 1) % points.Count];
-					n.x += (a.y - b.y) * (a.z + b.z);
-					n.y += (a.z - b.z) * (a.x + b.x);
-					n.z += (a.x - b.x) * (a.y + b.y);
-				}
+				Vector3 n = NewellSum();
 				double s = Math.Abs(n.z) > 1e-12 ? n.z : Math.Abs(n.y) > 1e-12 ? n.y : n.x;
 				return s < 0 ? Util.WindingRule.ClockWise : Util.WindingRule.CounterClockWise;
 			}
