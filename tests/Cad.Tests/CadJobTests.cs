@@ -50,7 +50,7 @@ namespace Cad.Tests
 	}
 
 	/// <summary>The program's jobs headless: one class, since they share the static Application.</summary>
-	public class CadJobTests
+	public partial class CadJobTests
 	{
 		private static readonly string Dir = Path.Combine(Path.GetTempPath(), "cadjobs-" + Guid.NewGuid().ToString("N"));
 		private static BFoil viewedFoil;

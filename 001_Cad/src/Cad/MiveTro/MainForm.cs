@@ -24,7 +24,7 @@ namespace Cad.MiveTro
 	/// The main window: an MDI container whose menus, tool strips and status strip carry what
 	/// documents, tools and plug-ins register through <see cref="IMDIParent"/>.
 	/// </summary>
-	public class MainForm : Form, IMDIParent
+	public partial class MainForm : Form, IMDIParent
 	{
 		private readonly MenuStrip menu = new MenuStrip();
 		private readonly FlowLayoutPanel toolPanel = new FlowLayoutPanel { Dock = DockStyle.Top, AutoSize = true, AutoSizeMode = AutoSizeMode.GrowAndShrink };
@@ -35,6 +35,7 @@ namespace Cad.MiveTro
 		private readonly UltraToolbarsManager tools = new UltraToolbarsManager(null);
 		private readonly Dictionary<string, ToolStrip> strips = new Dictionary<string, ToolStrip>();
 		private readonly Dictionary<string, ToolClickEventHandler> handlers = new Dictionary<string, ToolClickEventHandler>();
+		private readonly Dictionary<string, ToolRightClickEventHandler> rightHandlers = new Dictionary<string, ToolRightClickEventHandler>();
 		private readonly Dictionary<string, List<ToolStripItem>> mirrors = new Dictionary<string, List<ToolStripItem>>();
 		private readonly Dictionary<Guid, string> categories = new Dictionary<Guid, string>();
 		private readonly List<string> modificationCategories = new List<string>();
@@ -76,6 +77,8 @@ namespace Cad.MiveTro
 			documentItems.Add(view.DropDownItems.Add("New &3D view", null, (s, e) => Application.DocManager.New3DView()));
 			view.DropDownItems.Add(new ToolStripSeparator());
 			menu.MdiWindowListItem = view;
+			AddCommonCommands(file);
+			AddPrintCommands(file);
 			// The view templates' menu entries carry no handler of their own: their settings answer them.
 			tools.ToolClick += (s, e) =>
 			{
@@ -202,6 +205,7 @@ namespace Cad.MiveTro
 				else
 					tool = new ButtonTool(key);
 				tools.Tools.Add(tool);
+				tool.Item.MouseUp += (s, e) => OnToolMouseUp(key, e);
 			}
 			tool.Caption = toolData.ToolName;
 			tool.Item.ToolTipText = toolData.ToolTipText;
@@ -210,6 +214,7 @@ namespace Cad.MiveTro
 				tool.Item.Image = images.Images[toolData.ToolImageIndex];
 			tool.Visible = !toolData.IsHiddenByDefault;
 			handlers[key] = toolData.ToolClickHandler ?? fallback;
+			rightHandlers[key] = toolData.ToolRightClickHandler;
 			if (documentRelated)
 				documentTools.Add(key);
 			if (toolData.SupportView2DOnly)
@@ -254,6 +259,7 @@ namespace Cad.MiveTro
 			ToolStripItem item = tool is PopupMenuTool ? (ToolStripItem)new ToolStripDropDownButton(tool.Caption, tool.Item.Image, null, toolKey) { DropDown = ((ToolStripDropDownButton)tool.Item).DropDown } : new ToolStripButton(tool.Caption, tool.Item.Image, (s, e) => InvokeToolClickEvent(toolKey), toolKey);
 			item.ToolTipText = tool.Item.ToolTipText;
 			item.DisplayStyle = ToolStripItemDisplayStyle.ImageAndText;
+			item.MouseUp += (s, e) => OnToolMouseUp(toolKey, e);
 			item.Enabled = tool.Enabled;
 			item.Available = tool.Visible;
 			strip.Items.Add(item);
@@ -290,6 +296,7 @@ namespace Cad.MiveTro
 				tools.Tools.Remove(key);
 			mirrors.Remove(key);
 			handlers.Remove(key);
+			rightHandlers.Remove(key);
 		}
 
 		public ToolBase FindMainToolbarToolById(string toolId)
@@ -311,6 +318,27 @@ namespace Cad.MiveTro
 				StatusText = ex.Message;
 			}
 		}
+
+		/// <summary>A right click on a tool's button calls its right click handler: the tool's settings.</summary>
+		private void OnToolMouseUp(string toolKey, MouseEventArgs e)
+		{
+			if (e.Button == MouseButtons.Right && rightHandlers.TryGetValue(toolKey, out ToolRightClickEventHandler handler) && handler != null)
+				handler(Application.ActiveView, new Guid(toolKey));
+		}
+
+		/// <summary>The tools of the program's own parts, each part in its file (MainForm.*.cs); after the core tools.</summary>
+		internal void InitializeTools()
+		{
+			InitializeDrawingTools();
+			InitializeViewTools();
+			InitializeEditTools();
+		}
+
+		partial void AddCommonCommands(ToolStripMenuItem file);
+		partial void AddPrintCommands(ToolStripMenuItem file);
+		partial void InitializeDrawingTools();
+		partial void InitializeViewTools();
+		partial void InitializeEditTools();
 
 		public bool GetToolCheckedState(string toolKey)
 		{

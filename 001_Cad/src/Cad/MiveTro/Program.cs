@@ -36,6 +36,7 @@ namespace Cad.MiveTro
 			Application.RegisterCoreBaseProperties();
 			// The main window's tool strips stand; now the core tools go on them.
 			Application.InitializeCoreTools();
+			mainForm.InitializeTools();
 			Application.ReadGlobalDefaults();
 			Application.CollectPlugIns();
 			Application.InitializePlugIns();
