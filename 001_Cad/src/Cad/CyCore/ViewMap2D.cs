@@ -797,8 +797,12 @@ namespace Cad.CyCore
                   ViewMapGeo.ContextMenuAddItem(contextMenu, Resources.Strings.mnuReshapeEdgeTranslation, new EventHandler(this.OnCmdReshapeEdgeTranslation2D));
                 if (r.IsModifiableBy(ReshapeModifications.EdgesTranslation))
                   ViewMapGeo.ContextMenuAddItem(contextMenu, Resources.Strings.mnuReshapeEdgesTranslation, new EventHandler(this.OnCmdReshapeEdgesTranslation2D));
+                if (r.IsReshapeableNumeric)
+                  ViewMapGeo.ContextMenuAddItem(contextMenu, Resources.Strings.mnuReshapeNumeric, new EventHandler(this.OnCmdReshapeNumeric2D));
               }
             }
+            if (this.view.Document.SelectedObjects[0] is IFrontViewRepresentable)
+              ViewMapGeo.ContextMenuAddItem(contextMenu, Resources.Strings.mnuOpenFrontView, new EventHandler(this.OnCmdOpenFrontView));
 
           }
           if (this.viewMan is ViewManTopView)

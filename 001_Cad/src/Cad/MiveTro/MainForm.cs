@@ -798,7 +798,9 @@ namespace Cad.MiveTro
 		public IView RecreateView(Document document, ViewMan viewMan, Guid viewGuid, CyFormProps formProps, Guid activeFoilGuid, BView viewFoil)
 		{
 			ViewForm form = new ViewForm(this, document, viewGuid == Guid.Empty ? Guid.NewGuid() : viewGuid);
-			if (viewMan is ViewMan2D viewMan2D)
+			if (viewMan is ViewManFrontView frontViewMan)
+				form.ViewMap = new Cad.CyCore.V2D.FrontViewMap2D(form, frontViewMan);
+			else if (viewMan is ViewMan2D viewMan2D)
 				form.ViewMap = new ViewMap2D(form, viewMan2D);
 			else
 				form.ViewMap = new ViewMap3D(form, (ViewManGeo)viewMan);

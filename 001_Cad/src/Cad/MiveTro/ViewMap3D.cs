@@ -819,6 +819,8 @@ namespace Cad.MiveTro
 					menuItem.Click += new EventHandler(OnCmdShowAll);
 					menuItem.Enabled = !world.Empty;
 					items.Insert(0, menuItem);
+					if (worldView != null)
+						items.Insert(1, new ToolStripMenuItem(ResourceHelper.GetString("mnuLoadObject"), null, OnCmdLoadObject));
                     if (this.View.Document.SelectedObjects.Count >0)
                     {
                         IReshapeable reshapeObj = this.View.Document.SelectedObjects[0] as IReshapeable;
@@ -841,6 +843,8 @@ namespace Cad.MiveTro
                                 ContextMenuAddItem(contextMenu, Strings.mnuReshapeEdgesTranslation, new EventHandler(OnCmdReshapeEdgesTranslation), null, null, null, true, -1);
                             }
                         }
+                        if (this.View.Document.SelectedObjects[0] is Cad.CyCore.V2D.IFrontViewRepresentable)
+                            ContextMenuAddItem(contextMenu, Strings.mnuOpenFrontView, new EventHandler(OnCmdOpenFrontView), null, null, null, true, -1);
                     }
 
 					this.CompleteContextMenu(contextMenu);
