@@ -194,7 +194,7 @@ namespace Cad.CyVisu
 		/// <summary>Pixels per unit: at the target distance for an orthographic camera, per unit depth otherwise.</summary>
 		static double Scale(ICameraNode c, int h)
 		{
-			double t = Math.Tan(c.FieldOfView * Math.PI / 360);
+			double t = Math.Tan(c.FieldOfView / 2);
 			return c.Ortho ? h / (2 * t * Math.Max(1e-9, (c.Target - c.Position).Length)) : h / (2 * t);
 		}
 
@@ -249,7 +249,7 @@ namespace Cad.CyVisu
 			IBounds b = world.WorldBounds;
 			if (b.Empty)
 				return;
-			double d = Math.Max(1e-3, (b.BoxMax - b.BoxMin).Length / 2) / Math.Sin(camera.FieldOfView * Math.PI / 360);
+			double d = Math.Max(1e-3, (b.BoxMax - b.BoxMin).Length / 2) / Math.Sin(camera.FieldOfView / 2);
 			Vector3 dir = camera.Direction;
 			camera.Target = b.SphereCenter;
 			camera.Position = b.SphereCenter - dir * d;

@@ -492,7 +492,8 @@ namespace Cad.CyVisu
 		public Vector3 Position { get; set; } = new Vector3(-10, -10, 10);
 		public Vector3 Target { get; set; } = new Vector3();
 		public Vector3 Up { get; set; } = Vector3.unitZ;
-		public double FieldOfView { get; set; } = 45;
+		/// <summary>The vertical angle of view, in radians.</summary>
+		public double FieldOfView { get; set; } = Math.PI / 4;
 		public bool Ortho { get; set; }
 		/// <summary>The view direction; setting it moves the target, keeping the distance.</summary>
 		public Vector3 Direction
@@ -501,23 +502,25 @@ namespace Cad.CyVisu
 			set { Target = Position + value.Normalized() * (Target - Position).Length; }
 		}
 
-		/// <summary>The angle about z of the view direction, in radians.</summary>
+		/// <summary>The angle about z of the view direction, in degrees.</summary>
 		public double Phi
 		{
-			get { return Math.Atan2(Direction.y, Direction.x); }
+			get { return Math.Atan2(Direction.y, Direction.x) * 180 / Math.PI; }
 			set { SetPhiPsi(value, Psi); }
 		}
 
-		/// <summary>The elevation of the view direction, in radians.</summary>
+		/// <summary>The elevation of the view direction, in degrees.</summary>
 		public double Psi
 		{
-			get { return Math.Asin(Math.Max(-1, Math.Min(1, Direction.z))); }
+			get { return Math.Asin(Math.Max(-1, Math.Min(1, Direction.z))) * 180 / Math.PI; }
 			set { SetPhiPsi(Phi, value); }
 		}
 
-		/// <summary>Turns the camera about its target to the given angles.</summary>
+		/// <summary>Turns the camera about its target to the given angles, in degrees.</summary>
 		public void SetPhiPsi(double phi, double psi)
 		{
+			phi *= Math.PI / 180;
+			psi *= Math.PI / 180;
 			double d = (Target - Position).Length;
 			Vector3 dir = new Vector3(Math.Cos(psi) * Math.Cos(phi), Math.Cos(psi) * Math.Sin(phi), Math.Sin(psi));
 			Position = Target - dir * d;

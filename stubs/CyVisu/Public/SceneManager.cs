@@ -53,7 +53,13 @@ namespace Cad.CyVisu.Public
 		/// <summary>Any name makes the same plain renderer; "RendererImage" is used for images.</summary>
 		public static IRenderer CreateRenderer(string name) { return new Renderer(); }
 
-		public static IMaterial CreateBaseMaterial() { return new Material(); }
+		/// <summary>A new material, registered so that FindMaterial finds it by its guid.</summary>
+		public static IMaterial CreateBaseMaterial()
+		{
+			IMaterial material = new Material();
+			AddMaterial(material);
+			return material;
+		}
 
 		public static void DisposeSceneNode(ISceneNode node)
 		{

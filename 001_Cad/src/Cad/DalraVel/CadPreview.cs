@@ -281,7 +281,7 @@ namespace Cad.Preview
 			}
 			else if (UIEnabled && !ViewLocked && !PhiPsiLocked && e.Button == MouseButtons.Left)
 			{
-				_camera.SetPhiPsi(_camera.Phi + (e.X - _lastMouse.X) * 0.01, _camera.Psi + (e.Y - _lastMouse.Y) * 0.01);
+				_camera.SetPhiPsi(_camera.Phi + (e.X - _lastMouse.X) * 0.5, _camera.Psi + (e.Y - _lastMouse.Y) * 0.5);
 				Invalidate();
 			}
 			_lastMouse = e.Location;

@@ -41,6 +41,7 @@ namespace Cad.MiveTro
 		private readonly List<string> modificationCategories = new List<string>();
 		private readonly HashSet<string> documentTools = new HashSet<string>();
 		private readonly HashSet<string> view2DTools = new HashSet<string>();
+		private readonly HashSet<string> view3DTools = new HashSet<string>();
 		private readonly Dictionary<Guid, ToolStripMenuItem> plugInMenus = new Dictionary<Guid, ToolStripMenuItem>();
 		private readonly Dictionary<string, ToolboxItemData> toolboxItems = new Dictionary<string, ToolboxItemData>();
 		private readonly ImageList plugInImages = new ImageList { ColorDepth = ColorDepth.Depth32Bit };
@@ -140,7 +141,7 @@ namespace Cad.MiveTro
 			foreach (ToolStripItem item in documentItems)
 				item.Enabled = hasDoc;
 			foreach (string key in documentTools)
-				SetEnabled(key, hasDoc && (!view2DTools.Contains(key) || is2D));
+				SetEnabled(key, hasDoc && (!view2DTools.Contains(key) || is2D) && (!view3DTools.Contains(key) || Application.ActiveViewMap is ViewMap3D));
 			foreach (string key in view2DTools)
 				if (!documentTools.Contains(key))
 					SetEnabled(key, is2D);
@@ -779,7 +780,7 @@ namespace Cad.MiveTro
 			}
 			else
 			{
-				viewFoil = new BView3D(form, document, Strings.strView3DSingular, new WorkingPlane(Strings.strView3DSingular), new ArrayList { new View3DProperties { ObjectName = Strings.strView3DSingular } });
+				viewFoil = new BView3D(form, document, Strings.strView3DSingular, new WorkingPlane(Strings.strView3DSingular), new ArrayList { new View3DProperties { ObjectName = Strings.strView3DSingular }, Application.VisuSettings.View, Application.VisuSettings.Snap3d, Application.VisuSettings.SunAndMoon, Application.VisuSettings.Raytrace, Application.VisuSettings.Walkthrough });
 				form.ViewMap = new ViewMap3D(form, (ViewManGeo)viewMan);
 			}
 			form.ViewMap.ViewFoil = viewFoil;

@@ -206,6 +206,7 @@ public partial class ViewPointsDataPage : CyUserDialogPage
         this.treeViewPoints.ColumnSettings.RootColumnSet = rootColumnSet;
         resources.ApplyResources(this.treeViewPoints, "treeViewPoints");
         this.treeViewPoints.Name = "treeViewPoints";
+        this.treeViewPoints.AfterCheck += (sender, e) => this.UpdateDialogData(true);
 
         // ViewPointsDataPage
         this.Controls.Add(this.grpAllViewPoints);
