@@ -27,6 +27,7 @@ namespace Cad.MiveTro
 			AddViewTool("ViewAdjustSide", Strings.strViewAdjustmentSide, (v, g) => OnAdjustView(v, false), ApplicationRibbonTabs.Ribbon3D, common3D, false, true);
 			AddViewTool("ViewAdjustTop", Strings.srtViewAdjustmentTop, (v, g) => OnAdjustView(v, true), ApplicationRibbonTabs.Ribbon3D, common3D, false, true);
 			AddViewTool("ViewToolPOV", Strings.strPlacingPOV, (v, g) => Push(v, d => new ToolPOV(d, v.ActiveFoil, Strings.strPlacingPOV, null, Tool.ExclusiveMode.Exclusive)), ApplicationRibbonTabs.Ribbon3D, common3D, false, false);
+			AddViewTool("ViewSaveViewPoint", ResourceHelper.GetString("strSaveViewPoint"), (v, g) => ((ViewMap3D)v.ViewMap).ExtractViewPoint().ShowDialog(MDIWindow), ApplicationRibbonTabs.Ribbon3D, common3D, false, true);
 			AddViewTool("ViewViewPoints", Strings.strViewPointTitle, (v, g) => new ViewPointsHandler(v.Document).ShowDialog(MDIWindow), ApplicationRibbonTabs.Ribbon3D, common3D, false, false);
 			AddViewTool("ViewRectRender", ResourceHelper.GetString("strToolRectRender"), (v, g) => Push(v, d => new ToolRectRender(d, v.ActiveFoil)), ApplicationRibbonTabs.Ribbon3D, common3D, false, true);
 			AddViewTool("ViewRaytrace", Strings.strRenderPictures, (v, g) => ((ViewMap3D)v.ViewMap).Raytrace(), ApplicationRibbonTabs.Ribbon3D, common3D, false, true);
