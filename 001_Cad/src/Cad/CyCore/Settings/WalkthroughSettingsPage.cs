@@ -15,6 +15,9 @@ namespace Cad.CyCore.Settings
         public WalkthroughSettingsPage()
         {
             InitializeComponent();
+            // The key lists hold the values of Keys in their order, as GetKey counts them.
+            foreach (ComboBox combo in new[] { cboUpKey, cboDownKey, cboLeftKey, cboRightKey })
+                combo.Items.AddRange(new System.Collections.ArrayList(Enum.GetValues(typeof(Keys))).ToArray());
         }
 
         #region Fields
