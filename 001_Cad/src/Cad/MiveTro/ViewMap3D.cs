@@ -3127,8 +3127,9 @@ namespace Cad.MiveTro
 		public static void GetTopInterSectionPoint(Vector3 checkPoint, ViewMap3D viewMap3D,
 			SceneNodeList excludedNodes, SceneNodeList additionalElems = null, SceneNode singleNode = null)
 		{
-			// Starting at double.MinValue means any hit raises the point; if nothing is hit, z
-			// stays at double.MinValue and the caller must expect that.
+			// Starting at double.MinValue means any hit raises the point; if nothing is hit, the
+			// point keeps its own height.
+			double height = checkPoint.z;
 			checkPoint.z = double.MinValue;
 			// The hit point starts at the origin, so a node hit must be checked through NodeHit,
 			// not through PointHit alone.
@@ -3173,6 +3174,8 @@ namespace Cad.MiveTro
 				if (res.NodeHit != null && checkPoint.z < res.PointHit.z)
 					checkPoint.CopyValuesFrom(res.PointHit);
 			}
+			if (checkPoint.z == double.MinValue)
+				checkPoint.z = height;
 		}
 
         /// <summary>
