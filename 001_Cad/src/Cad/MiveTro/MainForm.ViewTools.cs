@@ -19,32 +19,27 @@ namespace Cad.MiveTro
 	{
 		partial void InitializeViewTools()
 		{
-			string view = ViewRibbonGroups.ViewZoom.ToString(), common3D = ThreeDRibbonGroups.Common3D.ToString();
-			AddViewTool("ViewRectZoom", ResourceHelper.GetString("strToolRectZoom"), OnRectZoom, ApplicationRibbonTabs.RibbonView, view, false, false);
+			string zoom = ViewRibbonGroups.ViewZoom.ToString(), common3D = ThreeDRibbonGroups.Common3D.ToString();
+			AddViewTool("ViewRectZoom", ResourceHelper.GetString("strToolRectZoom"), OnRectZoom, ApplicationRibbonTabs.RibbonView, zoom, false, false);
 			AddViewTool("ViewNewGraphicsView", Strings.strCreateGraphicsView, (v, g) => Application.DocManager.NewGraphicsView(v, g), ApplicationRibbonTabs.RibbonView, ViewRibbonGroups.ViewNew.ToString(), true, false);
 			AddViewTool("ViewNewPerspectiveView", Strings.strCreatePerspectiveView, (v, g) => Application.DocManager.NewPerspectiveView(v, g), ApplicationRibbonTabs.RibbonView, ViewRibbonGroups.ViewNew.ToString(), false, false);
 			AddViewTool("ViewNew3DFullscreenView", ResourceHelper.GetString("strCreate3DFullscreenView"), (v, g) => Application.DocManager.New3DFullscreenView(), ApplicationRibbonTabs.RibbonView, ViewRibbonGroups.ViewNew.ToString(), false, false);
 			AddViewTool("ViewAdjustSide", Strings.strViewAdjustmentSide, (v, g) => OnAdjustView(v, false), ApplicationRibbonTabs.Ribbon3D, common3D, false, true);
 			AddViewTool("ViewAdjustTop", Strings.srtViewAdjustmentTop, (v, g) => OnAdjustView(v, true), ApplicationRibbonTabs.Ribbon3D, common3D, false, true);
 			AddViewTool("ViewToolPOV", Strings.strPlacingPOV, (v, g) => Push(v, d => new ToolPOV(d, v.ActiveFoil, Strings.strPlacingPOV, null, Tool.ExclusiveMode.Exclusive)), ApplicationRibbonTabs.Ribbon3D, common3D, false, false);
-			AddViewTool("ViewSaveViewPoint", ResourceHelper.GetString("strSaveViewPoint"), (v, g) => ((ViewMap3D)v.ViewMap).ExtractViewPoint().ShowDialog(MDIWindow), ApplicationRibbonTabs.Ribbon3D, common3D, false, true);
-			AddViewTool("ViewViewPoints", Strings.strViewPointTitle, (v, g) => new ViewPointsHandler(v.Document).ShowDialog(MDIWindow), ApplicationRibbonTabs.Ribbon3D, common3D, false, false);
+			AddViewTool("ViewSaveViewPoint", ResourceHelper.GetString("strSaveViewPoint"), (v, g) => ((ViewMap3D)v.ViewMap).ExtractViewPoint().ShowDialog(this), ApplicationRibbonTabs.Ribbon3D, common3D, false, true);
+			AddViewTool("ViewViewPoints", Strings.strViewPointTitle, (v, g) => new ViewPointsHandler(v.Document).ShowDialog(this), ApplicationRibbonTabs.Ribbon3D, common3D, false, false);
 			AddViewTool("ViewRectRender", ResourceHelper.GetString("strToolRectRender"), (v, g) => Push(v, d => new ToolRectRender(d, v.ActiveFoil)), ApplicationRibbonTabs.Ribbon3D, common3D, false, true);
 			AddViewTool("ViewRaytrace", Strings.strRenderPictures, (v, g) => ((ViewMap3D)v.ViewMap).Raytrace(), ApplicationRibbonTabs.Ribbon3D, common3D, false, true);
-			AddViewTool("ViewSavePicture", Strings.strTitleSavePictureDlg, (v, g) => new RenderHandler(v.Document).ShowDialog(MDIWindow), ApplicationRibbonTabs.Ribbon3D, common3D, false, false);
-			AddViewTool("ViewSaveBitmap", Strings.strTitleSaveBitmapDlg, (v, g) => new SaveBitmapHandler(v).ShowDialog(MDIWindow), ApplicationRibbonTabs.RibbonView, ViewRibbonGroups.ViewCommon.ToString(), true, false);
-			AddViewTool("ViewVisuSettings", Strings.strVisuSettingsDialogTitle, (v, g) => Application.VisuSettings.ShowDialog(MDIWindow), ApplicationRibbonTabs.Ribbon3D, common3D, false, false);
+			AddViewTool("ViewSavePicture", Strings.strTitleSavePictureDlg, (v, g) => new RenderHandler(v.Document).ShowDialog(this), ApplicationRibbonTabs.Ribbon3D, common3D, false, false);
+			AddViewTool("ViewSaveBitmap", Strings.strTitleSaveBitmapDlg, (v, g) => new SaveBitmapHandler(v).ShowDialog(this), ApplicationRibbonTabs.RibbonView, ViewRibbonGroups.ViewCommon.ToString(), true, false);
+			AddViewTool("ViewVisuSettings", Strings.strVisuSettingsDialogTitle, (v, g) => Application.VisuSettings.ShowDialog(this), ApplicationRibbonTabs.Ribbon3D, common3D, false, false);
 			AddViewTool("ViewEditMaterial", Strings.strEditMaterial, (v, g) => Push(v, d => new ToolEditMaterial(d, v.ActiveFoil, Strings.strUndoMaterial, null, Tool.ExclusiveMode.Exclusive)), ApplicationRibbonTabs.Ribbon3D, common3D, false, true);
 			AddViewTool("ViewReplaceMaterial", Strings.strReplaceMaterial, (v, g) => Push(v, d => new ToolReplaceMaterial(d, v.ActiveFoil, Strings.strUndoMaterial, null, Tool.ExclusiveMode.Exclusive, false)), ApplicationRibbonTabs.Ribbon3D, common3D, false, true);
 			AddViewTool("ViewReplaceTexture", Strings.strReplaceTexture, (v, g) => Push(v, d => new ToolReplaceMaterial(d, v.ActiveFoil, Strings.strUndoTexture, null, Tool.ExclusiveMode.Exclusive, true)), ApplicationRibbonTabs.Ribbon3D, common3D, false, true);
 			AddViewTool("ViewShadowSimulation", Strings.strStatusShadowSim, OnShadowSimulation, ApplicationRibbonTabs.Ribbon3D, common3D, false, true);
 			AddViewTool("ViewStraightSection", Strings.strSectionViewCreate, (v, g) => Sections.StartStraightSectionTool(v), ApplicationRibbonTabs.RibbonView, ViewRibbonGroups.ViewCommon.ToString(), true, false);
-			AddViewTool("ViewSectionDialog", ResourceHelper.GetString("strSectionSettings"), (v, g) => Sections.ShowSectionDialog(MDIWindow), ApplicationRibbonTabs.RibbonView, ViewRibbonGroups.ViewCommon.ToString(), false, false);
-		}
-
-		private System.Windows.Forms.IWin32Window MDIWindow
-		{
-			get { return Application.MDIWindow; }
+			AddViewTool("ViewSectionDialog", ResourceHelper.GetString("strSectionSettings"), (v, g) => Sections.ShowSectionDialog(this), ApplicationRibbonTabs.RibbonView, ViewRibbonGroups.ViewCommon.ToString(), false, false);
 		}
 
 		/// <summary>Puts one tool on the strip of its ribbon tab; it works in a view of a document, of the kind given.</summary>
