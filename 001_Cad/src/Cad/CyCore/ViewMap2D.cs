@@ -84,6 +84,7 @@ namespace Cad.CyCore
     Rectangle clipRectangle;
     Matrix gdiPlusMatrix = new Matrix();
     Matrix gdiPlusPrintMatrix = new Matrix();
+    float printDpi;
     bool blockDoubleClickInteraction;
     #region DrawAll Render
     static readonly int renderDrawTimeOut = GlobalConfig.RenderDrawTimeOut;
@@ -261,6 +262,8 @@ namespace Cad.CyCore
 
       // PrintableArea and Margins are in hundredths of an inch.
       RectangleF pra = pageSettings.PrintableArea;
+      if (pra.IsEmpty) // mono gives no printable area: the paper's
+        pra = new RectangleF(0, 0, pageSettings.PaperSize.Width, pageSettings.PaperSize.Height);
 
       // Some drivers report an unrotated printable area for landscape, so width and height are
       // swapped to match the orientation.
@@ -871,6 +874,8 @@ namespace Cad.CyCore
         try
         {
           e.Graphics.Transform = this.gdiPlusPrintMatrix;
+          // A preview page of other pixels than the printer's (mono's bitmap) gets the page scaled.
+          e.Graphics.ScaleTransform(e.Graphics.DpiX / this.printDpi, e.Graphics.DpiX / this.printDpi, MatrixOrder.Append);
           e.Graphics.PixelOffsetMode = PixelOffsetMode.HighQuality;
           e.Graphics.SmoothingMode = SmoothingMode.HighQuality;
           e.Graphics.PageUnit = GraphicsUnit.Pixel;
@@ -902,11 +907,14 @@ namespace Cad.CyCore
           // initialization
 
           int graphicDpiX = (int)e.Graphics.DpiX;
+          this.printDpi = e.Graphics.DpiX;
           int graphicDpiY = (int)e.Graphics.DpiY;
 
           // draw
 
           RectangleF printableArea = e.PageSettings.PrintableArea;
+          if (printableArea.IsEmpty) // mono gives no printable area: the paper's
+            printableArea = new RectangleF(0, 0, e.PageSettings.PaperSize.Width, e.PageSettings.PaperSize.Height);
 
           if (e.PageSettings.Landscape && printableArea.Width < printableArea.Height)
           {
@@ -1002,10 +1010,14 @@ namespace Cad.CyCore
           e.Graphics.SetClip(this.clipRectangle);
 
           bool cancelPrinting = false;
+          // The preview gets the document without the printer's controller (mono's would preview
+          // through one that shows a status dialog) and leaves its own on it: the printer's is put back.
+          PrintController printController = Application.MDIParent.PrintDocument.PrintController;
           try
           {
             CustomPrintPreviewDialog ppdlg = new CustomPrintPreviewDialog();
             ppdlg.Document = Application.MDIParent.PrintDocument;
+            ppdlg.Document.PrintController = null;
             // The preview re-enters OnPrintPage with printMode true. The outer page is drawn only
             // if the preview is confirmed; cancelling also cancels this print job.
             this.printMode = true;
@@ -1019,6 +1031,7 @@ namespace Cad.CyCore
           finally
           {
             this.printMode = false;
+            Application.MDIParent.PrintDocument.PrintController = printController;
           }
 
           if (!cancelPrinting)

@@ -9,10 +9,10 @@ namespace Cad.CyUtil
 		None, Length, Angle, Area, Mass, Time, Temperature, Velocity, Acceleration, Force, Pressure, Volume, Density, Energy, Power, Illuminance
 	}
 
-	/// <summary>The description IDs of the SI base units, in which values are kept internally.</summary>
+	/// <summary>The base units in which values are kept internally, by their unit's index in <see cref="GlobalConfig.Units"/>.</summary>
 	public enum BaseUnits : byte
 	{
-		Length = 0
+		Length = PhysicalMagnitude.Length
 	}
 
 	/// <summary>How values are formatted.</summary>

@@ -141,6 +141,7 @@ namespace Cad.CyCore.Printing
 				this.PrinterSettings.DefaultPageSettings.PaperSize = pageSetupSettings.PaperSize;
 				this.PrinterSettings.DefaultPageSettings.Landscape = pageSetupSettings.Landscape;
 				this.PrinterSettings.DefaultPageSettings.Margins = pageSetupSettings.Margins;
+				pageSetupSettings.WriteDefaults(new CyDialogDefaultsEventArgs(pageSetupSettings, true));
 			}
 			return res;
 		}

@@ -162,7 +162,8 @@ namespace Cad.CyCore.Printing
 				viewMapSave = null;
 			}
 
-			Application.PrintDocument.PrintView(startViewMap);
+			if (!aborted)
+				Application.PrintDocument.PrintView(startViewMap);
 
 			return Result.Done;
 		}

@@ -32,7 +32,7 @@ namespace Cad.CyGUI.Controls
 		private int decimalPlaces = -3;
 		private bool initializing;
 		private bool settingText;
-		private int preferredDescription = -1;
+		private int preferredUnit = -1;
 		/// <summary>Set while the text holds an entry that was not taken yet.</summary>
 		protected bool valueChanged;
 
@@ -151,11 +151,15 @@ namespace Cad.CyGUI.Controls
 			textBox.SelectAll();
 		}
 
-		/// <summary>The unit the value is shown in: the program's angle or length unit, or none.</summary>
+		/// <summary>The unit the value is shown in: the preferred one, the program's angle or length unit, or none.</summary>
 		private Unit CurrentUnit
 		{
 			get
 			{
+				if (preferredUnit >= 0)
+				{
+					return GlobalConfig.Units[preferredUnit];
+				}
 				switch (valueType)
 				{
 					case NumericValueType.Angle:
@@ -169,24 +173,16 @@ namespace Cad.CyGUI.Controls
 			}
 		}
 
-		/// <summary>The unit description the value is shown in: the preferred one, else the unit's presentation.</summary>
+		/// <summary>The unit description the value is shown in: the unit's presentation.</summary>
 		private UnitDescription Description
 		{
-			get
-			{
-				Unit unit = CurrentUnit;
-				if (unit == null)
-				{
-					return null;
-				}
-				return preferredDescription >= 0 && preferredDescription < unit.Descriptions.Length ? unit.Descriptions[preferredDescription] : unit.PresentationDescription;
-			}
+			get { return CurrentUnit?.PresentationDescription; }
 		}
 
-		/// <summary>Shows the value in the unit description of the given id instead of the user's unit.</summary>
+		/// <summary>Takes the value as kept in base unit id (a <see cref="BaseUnits"/>) and shows it in the user's description of that unit, whatever the value type.</summary>
 		public void SetPreferredUnitDescription(byte id)
 		{
-			preferredDescription = id;
+			preferredUnit = id;
 			ShowValue();
 		}
 
