@@ -43,9 +43,13 @@ namespace Cad.PlugIns.SolidConstruction.Tools
 				Owner.BeginInvoke(new MethodInvoker(() => view.Focus()));
 		}
 
-		public bool WithSegments { get { return withSegments.Checked; } }
+		/// <summary>
+		/// True when the segment is divided, and when the path ends here: the caller reads Finish only with segments.
+		/// </summary>
+		public bool WithSegments { get { return withSegments.Checked || Finish; } }
 
-		public double SegmentLength { get { return (double)segmentLength.Value; } }
+		/// <summary>The length to divide by; 0 when the segment is not divided.</summary>
+		public double SegmentLength { get { return withSegments.Checked ? (double)segmentLength.Value : 0.0; } }
 
 		/// <summary>False once the user turned off asking again.</summary>
 		public bool ShowAgain { get { return showAgain.Checked; } }

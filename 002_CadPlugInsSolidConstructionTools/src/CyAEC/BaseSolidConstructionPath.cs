@@ -66,14 +66,58 @@ namespace Cad.CyAEC.Elements.PathConstruction
 			ConstructSolidGeometry();
 		}
 
+		/// <summary>
+		/// The start of the path: the point a move takes to the cursor.
+		/// </summary>
+		public override Vector3 GetMutationOrigin(Modifications modification)
+		{
+			PathConstructionProperties props = PathProps;
+			if (props == null || props.Path == null || props.Path.Count == 0)
+				return base.GetMutationOrigin(modification);
+			return new Vector3(props.Path[0].p1);
+		}
+
+		/// <summary>
+		/// Moves the solid and its path, so that a rebuild sweeps where the solid stands.
+		/// </summary>
+		public override void Move(Vector3 translation, bool createUndoEntry)
+		{
+			base.Move(translation, createUndoEntry);
+			if (PathProps?.Path != null)
+				foreach (Line3 line in PathProps.Path)
+					line.Translate(translation);
+		}
+
+		public override void Rotate(Vector3 center, Vector3 axis, double angle, bool createUndoEntry)
+		{
+			base.Rotate(center, axis, angle, createUndoEntry);
+			if (PathProps?.Path != null)
+				foreach (Line3 line in PathProps.Path)
+					line.Rotate(center, axis, angle);
+		}
+
+		/// <summary>
+		/// Transforms the solid and its path; mirroring comes here too.
+		/// </summary>
+		public override void Transform(Matrix4 matrix, bool createUndoEntry)
+		{
+			base.Transform(matrix, createUndoEntry);
+			if (PathProps?.Path != null)
+				foreach (Line3 line in PathProps.Path)
+					line.Transform(matrix);
+		}
+
 		public override object CloneUndo()
 		{
 			return new BaseSolidConstructionPath(this);
 		}
 
+		/// <summary>
+		/// A copy with a new unique id.
+		/// </summary>
 		public override object Clone()
 		{
-			return new BaseSolidConstructionPath(this);
+			return new BaseSolidConstructionPath(this) { objectGuid = Guid.NewGuid() };
 		}
 	}
 }

@@ -67,7 +67,7 @@ namespace Cad.CyAEC.Elements.PathConstruction
 			dest.width = width;
 			dest.height = height;
 			dest.SegmentLength = SegmentLength;
-			dest.Path = Path == null ? null : new Line3List(Path);
+			dest.Path = Path == null ? null : Path.Copy();
 			dest.Face = Face;
 		}
 

@@ -37,9 +37,10 @@ namespace Cad.MiveTro
 			// The main window's tool strips stand; now the core tools go on them.
 			Application.InitializeCoreTools();
 			mainForm.InitializeTools();
-			Application.ReadGlobalDefaults();
 			Application.CollectPlugIns();
 			Application.InitializePlugIns();
+			// After the plug-ins: with no configuration the selection settings take every type registered by then.
+			Application.ReadGlobalDefaults();
 			Application.OnAppInitialized();
 			mainForm.Shown += (s, e) =>
 			{

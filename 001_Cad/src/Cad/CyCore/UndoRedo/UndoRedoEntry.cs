@@ -334,7 +334,7 @@ namespace Cad.CyCore.UndoRedo
                             if (objectOnStack is BGroup)
                             {
                                 var grp = objectOnStack as BGroup;
-                                if (isUndo) doc.GroupObjects(objectOnStack.Foil, grp.BaseObjectList, true,  Document.UndoMode.None);
+                                if (isUndo) doc.GroupObjects(objectOnStack.Foil ?? doc.FindBaseObjectByGuid(objectOnStack.FoilGuid) as BFoil, grp.BaseObjectList, true,  Document.UndoMode.None);
                                 else doc.UngroupObjects(grp, true, Document.UndoMode.None);
                             }
                             continue;
