@@ -7,12 +7,16 @@ using System.Windows.Forms;
 using Cad.CyAEC.Elements.PathConstruction;
 using Cad.CyCore;
 using Cad.CyCore.Collections;
+using Cad.CyCore.Resources;
 using Cad.CyCore.Serialization;
+using Cad.CyCore.Settings;
 using Cad.CyGUI.Base;
 using Cad.CyMath;
 using Cad.CyMath.Collections;
 using Cad.CyMath.Geo3D;
+using Cad.CyUtil.Configuration;
 using Cad.MiveTro;
+using Cad.MiveTro.PlugIn;
 using Cad.PlugIns.SolidConstruction.Tools;
 using Xunit;
 
@@ -71,6 +75,85 @@ namespace Cad.Tests
 			Assert.True(a.Group == null && b.Group == null);
 			doc.DocUndoManager.Undo();
 			Assert.True(a.Group != null && a.Group == b.Group);
+		}
+
+		[Fact]
+		public void SweptSolidIsSelectableWhenTheDefaultsAreReadAfterThePlugInRegisteredIt()
+		{
+			// The start's order: the plug-in registers its type, then the defaults are read (no configuration).
+			new DalraVelHost().RegisterBaseObjectType(Strings.strCatGraphics3D, typeof(BaseSolidConstructionPath), "Sweep solid");
+			SelectionSettings settings = new SelectionSettings();
+			settings.ReadDefaults(new CyDialogDefaultsEventArgs((CyConfigCategory)null));
+			(Document doc, BFoil foil) = Doc();
+			Assert.True(new ObjectDetectionArgs(settings.SelectableObjectsList).Matches(Sweep(doc, foil, new Vector3(0, 0, 0), new Vector3(4, 0, 0))));
+		}
+
+		[Fact]
+		public void DeleteKeyDeletesTheSelectionAndUndoBringsItBack()
+		{
+			(Document doc, BFoil foil) = Doc();
+			BaseSolidConstructionPath solid = Sweep(doc, foil, new Vector3(0, 0, 0), new Vector3(4, 0, 0));
+			typeof(MainForm).GetMethod("InitializeEditTools", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(new MainForm(), null);
+			doc.SelectObject(solid, true);
+			ViewMapGeo.RegisteredShortcuts[Keys.Delete].ToolClickHandler(EditView(doc, foil), ViewMapGeo.RegisteredShortcutMenuID);
+			Assert.DoesNotContain(solid, foil.BaseObjectList.Cast<object>());
+			doc.DocUndoManager.Undo();
+			Assert.Contains(solid, foil.BaseObjectList.Cast<object>());
+		}
+
+		[Fact]
+		public void CopyOfASweptSolidIsASeparateObject()
+		{
+			(Document doc, BFoil foil) = Doc();
+			BaseSolidConstructionPath solid = Sweep(doc, foil, new Vector3(0, 0, 0), new Vector3(4, 0, 0));
+			BaseSolidConstructionPath copy = (BaseSolidConstructionPath)solid.Clone();
+			Assert.NotEqual(solid.ObjectGuid, copy.ObjectGuid);
+			copy.Move(new Vector3(0, 3, 0), false);
+			Near(new Vector3(0, 0, 0), PathStart(solid));
+			Assert.Equal(solid.ObjectGuid, ((BaseObject)solid.CloneUndo()).ObjectGuid);
+		}
+
+		[Fact]
+		public void MovedAndRotatedSweptSolidLoadsBackWhereItStands()
+		{
+			(Document doc, BFoil foil) = Doc();
+			BaseSolidConstructionPath solid = Sweep(doc, foil, new Vector3(0, 0, 0), new Vector3(4, 0, 0));
+			doc.MoveObject(solid, new Vector3(10, 0, 0), true);
+			doc.RotateObject(solid, new Vector3(10, 0, 0), Vector3.unitZ, Math.PI / 2, true);
+			Vector3 centre = FacesCentre(solid);
+			string file = Path.Combine(Dir, "sweep.cvp");
+			Assert.True(new DocumentWriter().Write(doc, file, false));
+			Document loaded = new DocumentLoader().Load(file, new EventHandlerList());
+			Near(centre, FacesCentre(loaded.FindBaseObjectByGuid(solid.ObjectGuid) as BaseSolidConstructionPath));
+			doc.DocUndoManager.Undo();
+			doc.DocUndoManager.Undo();
+			Near(new Vector3(0, 0, 0), PathStart(solid));
+		}
+
+		[Fact]
+		public void DraggedSweptSolidMovesFromItsPathStart()
+		{
+			(Document doc, BFoil foil) = Doc();
+			BaseSolidConstructionPath solid = Sweep(doc, foil, new Vector3(2, 3, 0), new Vector3(6, 3, 0));
+			Near(new Vector3(2, 3, 0), solid.GetMutationOrigin(Modifications.MoveX | Modifications.MoveY | Modifications.MoveZ));
+			doc.MoveObject(solid, new Vector3(1, 1, 0), false);
+			Near(new Vector3(3, 4, 0), solid.GetMutationOrigin(Modifications.MoveX | Modifications.MoveY | Modifications.MoveZ));
+		}
+
+		[Fact]
+		public void SegmentDialogsFinishIsReadWithOrWithoutSegments()
+		{
+			foreach (bool divide in new[] { true, false })
+				using (SegmentDialog dialog = new SegmentDialog())
+				{
+					dialog.Show();
+					Control[] controls = dialog.Controls[0].Controls.Cast<Control>().ToArray();
+					controls.OfType<CheckBox>().First().Checked = divide;
+					controls.OfType<Button>().Single(b => b.Text == "Finish").PerformClick();
+					// As the sweep tool reads it: Finish only with segments, the length only when divided.
+					Assert.True(dialog.WithSegments && dialog.Finish);
+					Assert.Equal(divide ? 1.0 : 0.0, dialog.SegmentLength);
+				}
 		}
 	}
 }
