@@ -1,11 +1,10 @@
-using System;
 using System.Drawing;
 using System.Windows.Forms;
 using Cad.CyCore;
 using Cad.CyCore.PlugIn;
-using Cad.MiveTro.PlugIn;
 using Cad.CyCore.Resources;
 using Cad.CyMath;
+using Cad.MiveTro.PlugIn;
 using Application = Cad.CyCore.Application;
 
 namespace Cad.MiveTro
@@ -18,15 +17,15 @@ namespace Cad.MiveTro
 	{
 		partial void InitializeEditTools()
 		{
-			AddEditTool("RotateSelection", ResourceHelper.GetString("strRotateSelection"), false, EditRibbonGroups.EditCommon,
+			AddEditTool("RotateSelection", ResourceHelper.GetString("strRotateSelection"), false,
 				(view, id) => view?.Document.RotateSelection(view, Util.AxisType.AxisZ, false));
-			AddEditTool("RotateSelectionInViewPlane", ResourceHelper.GetString("strRotateSelectionInViewPlane"), true, EditRibbonGroups.EditCommon,
+			AddEditTool("RotateSelectionInViewPlane", ResourceHelper.GetString("strRotateSelectionInViewPlane"), true,
 				(view, id) => view?.Document.RotateSelectionInViewPlane(view, false));
-			AddEditTool("MirrorSelection", Strings.strMirrorSelection, true, EditRibbonGroups.EditCommon,
+			AddEditTool("MirrorSelection", Strings.strMirrorSelection, true,
 				(view, id) => view?.Document.MirrorSelection(view, true, false));
-			AddEditTool("GroupSelectedObjects", Strings.strGroupObjects, false, EditRibbonGroups.EditCommon,
+			AddEditTool("GroupSelectedObjects", Strings.strGroupObjects, false,
 				(view, id) => view?.Document.GroupSelectedObjects(view));
-			AddEditTool("UngroupSelectedObjects", Strings.strUngroupObjects, false, EditRibbonGroups.EditCommon,
+			AddEditTool("UngroupSelectedObjects", Strings.strUngroupObjects, false,
 				(view, id) => view?.Document.UngroupSelectedObjects(view));
 
 			// The editing strips grow wider than the window: each strip keeps to the window's width and
@@ -46,7 +45,7 @@ namespace Cad.MiveTro
 		}
 
 		/// <summary>A push button on the editing toolbar and the Edit ribbon tab, as the core wizards stand.</summary>
-		private static void AddEditTool(string guidName, string name, bool view2DOnly, EditRibbonGroups group, ToolClickEventHandler handler)
+		private static void AddEditTool(string guidName, string name, bool view2DOnly, ToolClickEventHandler handler)
 		{
 			ToolsData tool = new ToolsData(ResourceHelper.GetGuid(guidName));
 			tool.ToolType = ToolsData.TypeOfTool.PushButton;
@@ -55,7 +54,7 @@ namespace Cad.MiveTro
 			tool.SupportView2DOnly = view2DOnly;
 			tool.ToolClickHandler = handler;
 			Application.ModificationToolbarAddTool(Strings.strEditingToolbar, -1, null, tool);
-			Application.RibbonTabAddExistingTool(tool.ToolID.ToString(), ApplicationRibbonTabs.RibbonEdit.ToString(), group.ToString());
+			Application.RibbonTabAddExistingTool(tool.ToolID.ToString(), ApplicationRibbonTabs.RibbonEdit.ToString(), EditRibbonGroups.EditCommon.ToString());
 		}
 	}
 }
