@@ -2,6 +2,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Runtime.Serialization;
 using Cad.CyMath;
 using Cad.CyMath.Collections;
 using Cad.CyUtil.IO;
@@ -36,7 +37,7 @@ namespace Cad.CyVisu
 		public ITransformControl TransformControl => this;
 		public virtual IDisplayList DisplayList => null;
 		public bool IsDisposed { get; private set; }
-		[field: NonSerialized] public FileChunkList NonVisualChunks { get; set; }
+		[field: NonSerialized] public FileChunkList NonVisualChunks { get; set; } = new FileChunkList();
 		public IMeasurement3DCollection Measures { get; private set; } = new MeasurementList();
 		public bool Selected { get; set; }
 		public bool IsSelected => Selected;
@@ -59,6 +60,10 @@ namespace Cad.CyVisu
 
 		/// <summary>Whether there are points to snap to below.</summary>
 		public bool HasSnapPoints => Descendants().Any(n => n.LocalPoints().Any());
+
+		/// <summary>The chunks are not in the scene file; a loaded node starts with none.</summary>
+		[OnDeserialized]
+		void OnDeserialized(StreamingContext context) { NonVisualChunks = new FileChunkList(); }
 
 		[Serializable]
 		class MeasurementList : List<Measurement3D>, IMeasurement3DCollection { }
@@ -280,6 +285,7 @@ namespace Cad.CyVisu
 			c.children = new List<ISceneNode>();
 			c.Measures = new MeasurementList();
 			c.lines = new List<ColoredLine3>(lines);
+			c.NonVisualChunks = NonVisualChunks.Copy();
 			foreach (ISceneNode ch in children)
 				c.AddChild(ch.Clone(copyMaterials, sameGuids));
 			return c;

@@ -17,7 +17,7 @@ namespace Cad.CyVisu.Public
 		static readonly Dictionary<Guid, ITexture> textures = new Dictionary<Guid, ITexture>();
 		static readonly Dictionary<Guid, WeakReference> nodes = new Dictionary<Guid, WeakReference>();
 
-		static T Register<T>(T node) where T : ISceneNode
+		internal static T Register<T>(T node) where T : ISceneNode
 		{
 			nodes[node.GUID] = new WeakReference(node);
 			return node;

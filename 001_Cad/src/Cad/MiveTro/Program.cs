@@ -62,6 +62,10 @@ namespace Cad.MiveTro
 			io[CyFileType.Symbol].Loaders.Add(symbolLoader);
 			io[CyFileType.CyGraphicsFile].Loaders.Add(symbolLoader);
 			io[CyFileType.Symbol].Writers.Add(new SymbolWriter());
+			// Symbols are dropped as files of their category; one in a symbol folder is placed by its category's tool.
+			FileTypeCategory symbols = new FileTypeCategory(CyCore.Serialization.CyGCommands.CyGCommandID.BSymbol, CyCore.Resources.Strings.strSymbolPlural, CyFileType.Symbol);
+			IOManager.IOCategories.Add(symbols);
+			CyCore.Tools.ToolPlaceObject.SpecializedToolTypes[symbols] = typeof(CyCore.Tools.ToolPlaceSymbol);
 			ObjectGroupLoader groupLoader = new ObjectGroupLoader();
 			ObjectGroupWriter groupWriter = new ObjectGroupWriter();
 			foreach (CyFileType type in new[] { CyFileType.ObjectGroup, CyFileType.Group, CyFileType.GroupObject, CyFileType.GrpFile })
@@ -70,6 +74,14 @@ namespace Cad.MiveTro
 				io[type].Writers.Add(groupWriter);
 			}
 			io[CyFileType.ReportTemplates].Loaders.Add(new ReportTemplateLoader());
+			// The 3D stand-in's scene files: a dropped one is typed by the first register, a 3D object to place.
+			CyVisu.Files.SceneFileLoader sceneLoader = new CyVisu.Files.SceneFileLoader();
+			CyVisu.Files.SceneFileWriter sceneWriter = new CyVisu.Files.SceneFileWriter();
+			foreach (CyFileType type in new[] { CyFileType.CgfList, CyFileType.Geometry, CyFileType.Scene, CyFileType.EntireScene })
+			{
+				io[type].Loaders.Add(sceneLoader);
+				io[type].Writers.Add(sceneWriter);
+			}
 		}
 	}
 }

@@ -249,6 +249,9 @@ namespace Cad.CyCore.Graphics2D
                 // already been dereferenced above.
                 Matrix4 mat = ComputeGlobalMatrix4(viewMan, false);
                 curV2DObjects.Transform(mat);
+                // Transforming moves the polygons but not their boxes, which drawing and picking use.
+                foreach (V2DObject v2dObject in curV2DObjects)
+                    (v2dObject as V2DPolyList)?.UpdateBoundingBox();
                 if (DrawCustom)
                 {
                     foreach (V2DObject v2dObject in curV2DObjects)

@@ -49,7 +49,7 @@ namespace Cad.CyUtil.IO
 		}
 	}
 
-	/// <summary>The registers of all file types, created on first use.</summary>
+	/// <summary>The registers of all file types, created on first use and kept in that order.</summary>
 	public class IORegistry : IEnumerable<IORegister>
 	{
 		private readonly Dictionary<CyFileType, IORegister> registers = new Dictionary<CyFileType, IORegister>();
@@ -62,7 +62,10 @@ namespace Cad.CyUtil.IO
 				{
 					IORegister r;
 					if (!registers.TryGetValue(fileType, out r))
+					{
 						registers[fileType] = r = new IORegister(fileType);
+						IOManager.AddDefaultPaths(r);
+					}
 					return r;
 				}
 			}
@@ -166,23 +169,33 @@ namespace Cad.CyUtil.IO
 		/// <summary>True once <see cref="Initialize"/> ran.</summary>
 		public static bool IsInitialized { get; private set; }
 
+		private static string userPath, catalogPath;
+
 		/// <summary>Gives every file type the user's folder and the catalog folder as search paths.</summary>
 		public static void Initialize(string userPath, string catalogPath)
 		{
-			foreach (CyFileType t in Enum.GetValues(typeof(CyFileType)))
-			{
-				PathList paths = IORegistry[t].DefaultPaths;
-				paths.UserPath = userPath;
-				if (paths.Count == 0)
-				{
-					paths.Add(new PathListItem(userPath, PathFlags.None, "User", PathLocation.UserDefined));
-					paths.Add(new PathListItem(catalogPath, PathFlags.ReadOnly, "Catalog", PathLocation.System));
-				}
-			}
+			IOManager.userPath = userPath;
+			IOManager.catalogPath = catalogPath;
 			IsInitialized = true;
+			foreach (IORegister r in IORegistry)
+				AddDefaultPaths(r);
 		}
 
-		/// <summary>The first registered file type that reads the file, else Undefined.</summary>
+		/// <summary>Once initialized, gives the register the user's folder and the catalog folder as search paths.</summary>
+		internal static void AddDefaultPaths(IORegister register)
+		{
+			if (!IsInitialized)
+				return;
+			PathList paths = register.DefaultPaths;
+			paths.UserPath = userPath;
+			if (paths.Count == 0)
+			{
+				paths.Add(new PathListItem(userPath, PathFlags.None, "User", PathLocation.UserDefined));
+				paths.Add(new PathListItem(catalogPath, PathFlags.ReadOnly, "Catalog", PathLocation.System));
+			}
+		}
+
+		/// <summary>The first file type, in the order their registers were first used, whose loaders read the file, else Undefined.</summary>
 		public static CyFileType GetTypeOfFile(string fileName)
 		{
 			foreach (IORegister r in IORegistry)
