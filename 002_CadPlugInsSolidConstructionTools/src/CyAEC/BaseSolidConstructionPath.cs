@@ -57,6 +57,8 @@ namespace Cad.CyAEC.Elements.PathConstruction
 			profile.Rotate(profile.GetCenter(), Vector3.unitZ, Math.PI / 2);
 			Solid solid = new Solid();
 			solid.Sweep(profile, path, 0, 0, 0, 0);
+			// The path stays where it was drawn; the moves and turns since then are in the transformation.
+			solid.Transform(transformation.Matrix);
 			solids.Add(solid);
 			solidFacePolys.AddRange(solid.FacesPolys());
 		}
