@@ -45,7 +45,7 @@ namespace Cad.CyVisu
 		public bool IsHighlighted => Highlighted;
 		public bool Moveable { get; set; }
 		public bool HasGhost { get; set; }
-		public Vector3 GhostOffset { get; set; }
+		public Vector3 GhostOffset { get; set; } = new Vector3();
 		public int SolidMaterialIndex { get; set; }
 		public double DefaultZ { get; set; }
 
