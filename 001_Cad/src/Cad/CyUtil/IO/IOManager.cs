@@ -53,6 +53,7 @@ namespace Cad.CyUtil.IO
 	public class IORegistry : IEnumerable<IORegister>
 	{
 		private readonly Dictionary<CyFileType, IORegister> registers = new Dictionary<CyFileType, IORegister>();
+		private readonly List<IORegister> order = new List<IORegister>();
 
 		public IORegister this[CyFileType fileType]
 		{
@@ -64,6 +65,7 @@ namespace Cad.CyUtil.IO
 					if (!registers.TryGetValue(fileType, out r))
 					{
 						registers[fileType] = r = new IORegister(fileType);
+						order.Add(r);
 						IOManager.AddDefaultPaths(r);
 					}
 					return r;
@@ -75,7 +77,7 @@ namespace Cad.CyUtil.IO
 		{
 			List<IORegister> l;
 			lock (registers)
-				l = new List<IORegister>(registers.Values);
+				l = new List<IORegister>(order);
 			return l.GetEnumerator();
 		}
 
