@@ -133,7 +133,10 @@ namespace Cad.CyVisu
 						{
 							pen.Color = l.Color != null ? ToColor(l.Color) : Color.Black;
 							pen.Width = Math.Max(1, l.Width);
-							DrawLine(g, pen, camera, w, h, l.Line.p1.Transformed(m), l.Line.p2.Transformed(m));
+							if (l.Endless)
+								DrawEndless(g, pen, camera, w, h, l.Line.p1.Transformed(m), l.Line.p2.Transformed(m));
+							else
+								DrawLine(g, pen, camera, w, h, l.Line.p1.Transformed(m), l.Line.p2.Transformed(m));
 							pen.Width = 1;
 						}
 					}
@@ -153,6 +156,33 @@ namespace Cad.CyVisu
 			Vector2 p = Project(camera, w, h, a), q = Project(camera, w, h, b);
 			if (p != null && q != null && Math.Abs(p.x) + Math.Abs(q.x) + Math.Abs(p.y) + Math.Abs(q.y) < 1e6)
 				g.DrawLine(pen, (float)p.x, (float)p.y, (float)q.x, (float)q.y);
+		}
+
+		/// <summary>The line through a and b without ends: across the whole image, in perspective from its vanishing point on.</summary>
+		void DrawEndless(Graphics g, Pen pen, ICameraNode camera, int w, int h, Vector3 a, Vector3 b)
+		{
+			Axes(camera, out Vector3 r, out Vector3 u, out Vector3 f);
+			Vector3 d = (b - a).Normalized();
+			double df = camera.Ortho ? 0 : d.DotProduct(f), far = 4.0 * (w + h);
+			Vector2 from, through;
+			if (Math.Abs(df) < 1e-9)
+			{
+				// Parallel to the image: a straight line through both ends.
+				from = Project(camera, w, h, a);
+				through = Project(camera, w, h, b);
+			}
+			else
+			{
+				// Towards the camera it runs out of the image, away from it up to its vanishing point.
+				double s = Scale(camera, h);
+				from = new Vector2(w / 2.0 + d.DotProduct(r) / df * s, h / 2.0 - d.DotProduct(u) / df * s);
+				through = Project(camera, w, h, a + d * ((1 - (a - camera.Position).DotProduct(f)) / df));
+			}
+			if (from == null || through == null || (through - from).Length < 1e-9)
+				return;
+			Vector2 dir = (through - from).Normalized();
+			Vector2 start = Math.Abs(df) < 1e-9 || (from - through).Length > far ? through + dir * -far : from, end = through + dir * far;
+			g.DrawLine(pen, (float)start.x, (float)start.y, (float)end.x, (float)end.y);
 		}
 
 		static Color ToColor(Color4 c)

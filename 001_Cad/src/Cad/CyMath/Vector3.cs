@@ -157,6 +157,10 @@ namespace Cad.CyMath
 			return Util.AxisType.None;
 		}
 
+		/// <summary>Equal when x, y and z are equal.</summary>
+		public override bool Equals(object obj) { return obj is Vector3 v && x == v.x && y == v.y && z == v.z; }
+		public override int GetHashCode() { return (x.GetHashCode() * 397 ^ y.GetHashCode()) * 397 ^ z.GetHashCode(); }
+
 		public override string ToString() { return $"({x}, {y}, {z})"; }
 	}
 }

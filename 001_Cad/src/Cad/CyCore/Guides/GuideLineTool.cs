@@ -451,9 +451,9 @@ namespace Cad.CyCore.Guides
           ls = pickPoint.AddedToPoint(dis, snapDirection.Perpendiculared());
         }
 
-        #region Range
+        #region Infinite
 
-        if (guideExtensionType == GuideLineExtensionType.Range) {
+        if (guideExtensionType != GuideLineExtensionType.Range) {
           Form frm = CurrentViewMap.View as Form;
           if (frm != null) {
             System.Drawing.Rectangle rect = frm.ClientRectangle;
@@ -474,7 +474,7 @@ namespace Cad.CyCore.Guides
         #endregion
 
         else {
-          startPoint = new Vector3(ls);
+          startPoint = cm.ViewManCtoWC(ls);
           return true;
         }
       }

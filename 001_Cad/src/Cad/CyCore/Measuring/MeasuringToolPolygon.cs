@@ -139,9 +139,9 @@ namespace Cad.CyCore.Measuring
                 if (Poly.Points[0].Equals(Poly.Points[Poly.PointCount - 1]))
                     Poly.Closed = true;
 
-                // The measuring keeps a reference to Poly and not a copy. BMeasuring marks it as
-                // not undoable.
-                var bmeasuring = new BMeasuring(document, true, Poly, type, props);
+                // The measuring gets a copy of Poly, whose points are cleared below. BMeasuring
+                // marks it as not undoable.
+                var bmeasuring = new BMeasuring(document, true, new Poly3(Poly), type, props);
 
                 document.InsertExclusively(bmeasuring, startViewMap, Document.UndoMode.None);
 
@@ -186,7 +186,7 @@ namespace Cad.CyCore.Measuring
             // cursor is within the snap radius, which closes the polygon.
             if (e.KeyCode == Keys.Return && Count > 2)
             {
-                var currentPointDc = viewMap.WCtoDC(currentPoint);
+                var currentPointDc = viewMap.WCtoDC(StartPoint);
                 var currentPixPointW = new Vector2(currentPixPoint.X, currentPixPoint.Y);
                 var currDcCursorW = new Vector2(currentPointDc.X, currentPointDc.Y);
 

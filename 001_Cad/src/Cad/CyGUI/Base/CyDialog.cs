@@ -179,7 +179,7 @@ namespace Cad.CyGUI.Base
 			{
 				form.HelpButton = true;
 			}
-			if ((flags & DialogCreateFlags.CancelButton) != 0 || ok)
+			if ((flags & (DialogCreateFlags.CancelButton | DialogCreateFlags.IncludeApply)) != 0 || ok)
 			{
 				Button cancel = new Button { Text = ResourceHelper.GetString("strCancel"), DialogResult = DialogResult.Cancel };
 				bar.Controls.Add(cancel);

@@ -23,13 +23,15 @@ namespace Cad.CyGUI.Base
 	}
 
 	/// <summary>
-	/// The grammatical case in which a type name is asked for.
+	/// The grammatical case in which a type name is asked for; the callers name the singular, plural
+	/// and genitive cases in several ways, each the same value.
 	/// </summary>
 	public enum TypeNameCase
 	{
-		Singular, Plural, Genitive, Default, Generic, Genetive, Genitiv, GuardRTNameForwaredTree, NameGenitive,
-		NamePlural, NameSingular, Nominative, genetiveCase, nominativePlural, nominativeSingular, pluralCase,
-		singularCase
+		Singular, Plural, Genitive, Default, Generic, GuardRTNameForwaredTree,
+		NameSingular = Singular, Nominative = Singular, nominativeSingular = Singular, singularCase = Singular,
+		NamePlural = Plural, nominativePlural = Plural, pluralCase = Plural,
+		NameGenitive = Genitive, Genetive = Genitive, Genitiv = Genitive, genetiveCase = Genitive
 	}
 
 	/// <summary>
