@@ -180,9 +180,11 @@ namespace Cad.CyVisu
 			}
 			if (from == null || through == null || (through - from).Length < 1e-9)
 				return;
-			Vector2 dir = (through - from).Normalized();
-			Vector2 start = Math.Abs(df) < 1e-9 || (from - through).Length > far ? through + dir * -far : from, end = through + dir * far;
-			g.DrawLine(pen, (float)start.x, (float)start.y, (float)end.x, (float)end.y);
+			// Drawn within far pixels of the image's middle.
+			Vector2 dir = (through - from).Normalized(), mid = new Vector2(w / 2.0, h / 2.0) - from;
+			double t = mid.x * dir.x + mid.y * dir.y, t0 = Math.Abs(df) < 1e-9 ? t - far : Math.Max(0, t - far);
+			if (t0 < t + far)
+				g.DrawLine(pen, (float)(from.x + dir.x * t0), (float)(from.y + dir.y * t0), (float)(from.x + dir.x * (t + far)), (float)(from.y + dir.y * (t + far)));
 		}
 
 		static Color ToColor(Color4 c)
