@@ -211,7 +211,7 @@ namespace Cad.CyUtil
 					new UnitDescription(4, "in", "Inch", 1 / 0.0254, 2, true), new UnitDescription(5, "ft", "Feet", 1 / 0.3048, 2, true)),
 				new Unit(UnitType.ANGLE, new UnitDescription(0, "rad", "Radian", 1, 4), new UnitDescription(1, "°", "Degree", 180 / Math.PI, 2),
 					new UnitDescription(2, "gon", "Gon", 200 / Math.PI, 2)),
-				new Unit(UnitType.AREA, new UnitDescription(0, "m²", "Square meter", 1, 2), new UnitDescription(1, "cm²", "Square centimeter", 1e4, 0),
+				new Unit(UnitType.AREA, new UnitDescription(0, "cm²", "Square centimeter", 1e4, 0), new UnitDescription(1, "m²", "Square meter", 1, 2),
 					new UnitDescription(2, "ft²", "Square feet", 1 / (0.3048 * 0.3048), 2)),
 				new Unit(UnitType.MASS, new UnitDescription(0, "kg", "Kilogram", 1, 2), new UnitDescription(1, "t", "Ton", 0.001, 3)),
 				new Unit(UnitType.TIME, new UnitDescription(0, "s", "Second", 1, 1), new UnitDescription(1, "min", "Minute", 1 / 60.0, 2)),

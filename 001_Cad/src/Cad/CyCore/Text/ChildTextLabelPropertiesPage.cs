@@ -20,6 +20,8 @@ namespace Cad.CyCore.Text
 		public ChildTextLabelPropertiesPage()
 		{
 			InitializeComponent();
+			// The label type is the combo's index, so the combo holds its items before the data is shown.
+			cboLabelType.InitializeContent();
 		}
 
 		private GroupBox grpText;
