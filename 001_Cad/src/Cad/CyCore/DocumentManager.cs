@@ -983,8 +983,6 @@ namespace Cad.CyCore
                             if (forceSaveAs)
                                 doc.RenewDocumentGuid();
                             fileSaved = WriteDocumentToFile(writer, doc, sfd.ChosenFile);
-                            if (fileSaved)
-                                Application.MDIParent.UpdateTitleBar();
                         }
                     }
                 }
@@ -1039,6 +1037,7 @@ namespace Cad.CyCore
             if (fileSaved)
             {
                 doc.SetModified(false);
+                Application.MDIParent.UpdateTitleBar();
                 DocumentEventArgs e = new DocumentEventArgs(doc);
                 FireDocumentWritten(e);
             }

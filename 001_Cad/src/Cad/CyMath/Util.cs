@@ -48,7 +48,8 @@ namespace Cad.CyMath
 		public static double Abs(double v) { return Math.Abs(v); }
 		public static int Abs(int v) { return Math.Abs(v); }
 		public static double Round(double v, int digits) { return Math.Round(v, digits); }
-		public static double Round(double v) { return Math.Round(v); }
+		/// <summary>v to six decimals: the value a float setting stands for (0.1f gives 0.1, a grid of 0.5 stays 0.5).</summary>
+		public static double Round(double v) { return Math.Round(v, 6); }
 		public static int RoundToInt(double v) { return (int)Math.Round(v); }
 		public static double Max(double a, double b) { return Math.Max(a, b); }
 		public static int Max(int a, int b) { return Math.Max(a, b); }

@@ -64,7 +64,6 @@ namespace Cad.MiveTro
 			documentItems.Add(file.DropDownItems.Add("Save &As...", null, (s, e) => Application.DocManager.SaveDocument(this, true)));
 			documentItems.Add(file.DropDownItems.Add("&Close", null, (s, e) => Application.DocManager.CloseDocument(this)));
 			file.DropDownItems.Add(new ToolStripSeparator());
-			file.DropDownItems.Add("Se&ttings...", null, (s, e) => Application.Settings.ShowDialog(this));
 			file.DropDownItems.Add("E&xit", null, (s, e) => Close());
 			ToolStripMenuItem edit = AddMenu("&Edit");
 			undoItem = new ToolStripMenuItem("&Undo", null, (s, e) => Application.ActiveDocument?.DocUndoManager.Undo(), Keys.Control | Keys.Z);
@@ -788,10 +787,9 @@ namespace Cad.MiveTro
 				document.AddViewMan(viewMan);
 			document.AddFoil(viewFoil, true);
 			IView view = ShowView(form, null, fullscreen);
-			// A new 3D view starts empty (a 2D one is refilled by its applied data), so it takes the
-			// document's objects here, as a loaded view does after RecreateView.
-			if (viewMan is ViewMan3D)
-				viewMan.InsertAllObjects();
+			// A new view starts empty (a 2D one's applied data re-inserts only a changed scale or
+			// flags), so it takes the document's objects here, as a loaded view does after RecreateView.
+			viewMan.InsertAllObjects();
 			return view;
 		}
 
@@ -842,10 +840,10 @@ namespace Cad.MiveTro
 			UpdateUI();
 		}
 
-		/// <summary>Asks documents and plug-ins once; after that every view closes without asking again.</summary>
+		/// <summary>Asks documents and plug-ins once; after that every view closes without asking again, and a close already cancelled asks nothing.</summary>
 		internal void PrepareClosing(CancelEventArgs e)
 		{
-			if (closing)
+			if (closing || e.Cancel)
 				return;
 			Application.OnMdiParentClosing(e);
 			if (!e.Cancel)

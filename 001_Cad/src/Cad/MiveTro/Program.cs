@@ -34,6 +34,7 @@ namespace Cad.MiveTro
 			Application.Initialize();
 			Application.RegisterCoreBaseObjectTypes();
 			Application.RegisterCoreBaseProperties();
+			Application.Settings.AppendUpdateSettings();
 			// The main window's tool strips stand; now the core tools go on them.
 			Application.InitializeCoreTools();
 			mainForm.InitializeTools();
@@ -44,9 +45,12 @@ namespace Cad.MiveTro
 			mainForm.Shown += (s, e) =>
 			{
 				Application.ReportPlugInsLoadErrors();
+				Cad.CyCore.Licensing.LicenseExpiredDialog.ReportPlugInsExpired();
 				Application.DocManager.NewDocument();
 				Application.Reanimate();
 				Application.ShowStartupPlugIns();
+				Cad.CyCore.Update.Updater.ShowUpdatesOnStartup();
+				Cad.CyCore.Update.Updater.ShowNews(true);
 			};
 			System.Windows.Forms.Application.Run(mainForm);
 			Application.FinalizePlugIns();

@@ -62,6 +62,13 @@ namespace Cad.CyGUI.Base
 			}
 		}
 
+		/// <summary>The page's title; a pre-initialized page has the one it read from its resources.</summary>
+		public override string Text
+		{
+			get { return preInitialized && preInitText != null ? preInitText : base.Text; }
+			set { base.Text = value; }
+		}
+
 		/// <summary>Whether the page was only pre-initialized and still waits for PostInitialize.</summary>
 		public bool IsPreInitialized
 		{

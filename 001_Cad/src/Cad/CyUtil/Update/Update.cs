@@ -8,10 +8,10 @@ using Cad.CyUtil.Configuration;
 
 namespace Cad.CyUtil.Update
 {
-	/// <summary>When updates are searched.</summary>
+	/// <summary>When updates are searched; the values are those of the settings page's options.</summary>
 	public enum UpdateSearchType
 	{
-		Manual, OnStartup, DayInterval
+		Manual = 0, OnStartup = 10, DayInterval = 20
 	}
 
 	public enum CommonInfoType
@@ -82,7 +82,10 @@ namespace Cad.CyUtil.Update
 		public UpdateInfo(XmlElement e, CommonInfoType type) : base(e, type)
 		{
 			Version = e.GetAttribute("Version");
+			// A relative address is taken from where the list itself stands.
 			Url = e.GetAttribute("Url");
+			if (Url.Length > 0 && !string.IsNullOrEmpty(e.BaseURI))
+				Url = new Uri(new Uri(e.BaseURI), Url).AbsoluteUri;
 			long size;
 			long.TryParse(e.GetAttribute("Size"), out size);
 			Size = size;
@@ -166,6 +169,7 @@ namespace Cad.CyUtil.Update
 		public bool ShowDownloadedUpdatesOnStartup { get; set; } = true;
 		public string DownloadPath { get; set; } = Path.Combine(GlobalConfig.AppDataPath, "Downloads");
 		public DateTime LastNewsShownDate { get; set; }
+		public DateTime LastSearchDate { get; set; }
 
 		public void CopyValuesFrom(UpdateOptions source)
 		{
@@ -175,6 +179,7 @@ namespace Cad.CyUtil.Update
 			ShowDownloadedUpdatesOnStartup = source.ShowDownloadedUpdatesOnStartup;
 			DownloadPath = source.DownloadPath;
 			LastNewsShownDate = source.LastNewsShownDate;
+			LastSearchDate = source.LastSearchDate;
 		}
 
 		public void CopyValuesTo(UpdateOptions destination)
@@ -200,10 +205,10 @@ namespace Cad.CyUtil.Update
 		/// <summary>The information of the last check.</summary>
 		public static UpdateInformation UpdateInformation { get; private set; } = new UpdateInformation();
 
-		/// <summary>True if an update source is configured.</summary>
+		/// <summary>True: the update manager runs here; without an update source its list is empty.</summary>
 		public static bool IsAvailable
 		{
-			get { return !string.IsNullOrEmpty(Options.UpdateSource); }
+			get { return true; }
 		}
 
 		/// <summary>True after an installation that needs the application to close.</summary>
@@ -225,9 +230,14 @@ namespace Cad.CyUtil.Update
 			return false;
 		}
 
+		/// <summary>True if the list holds an update, not yet chosen, of an installed component: what the updates dialog lists.</summary>
 		public static bool NewUpdatesAvailable
 		{
-			get { return Any(UpdateCategoryType.NewComponents, i => i.Status.UpdateStatus == UpdateStatusType.Unknown); }
+			get
+			{
+				SearchOnSchedule();
+				return Any(UpdateCategoryType.NewComponents, i => i.IsUpdateOfInstalledComponent && i.Status.UpdateStatus == UpdateStatusType.Unknown);
+			}
 		}
 
 		public static bool NewPlugInsAvailable
@@ -245,9 +255,10 @@ namespace Cad.CyUtil.Update
 			get { return Any(null, i => i.Status.UpdateStatus == UpdateStatusType.Downloading); }
 		}
 
+		/// <summary>True if news can be asked for; GetNextNews gives the next one, if any.</summary>
 		public static bool NewsAvailable
 		{
-			get { return GetNextNews() != null; }
+			get { return IsAvailable; }
 		}
 
 		private static string StatusFile
@@ -258,7 +269,7 @@ namespace Cad.CyUtil.Update
 		/// <summary>Reads the update information from the update source, with the local state of each entry.</summary>
 		public static void CheckForUpdates(bool force)
 		{
-			if (!IsAvailable || (loaded && !force))
+			if (string.IsNullOrEmpty(Options.UpdateSource) || (loaded && !force))
 				return;
 			UpdateInformation info = new UpdateInformation();
 			try
@@ -285,6 +296,14 @@ namespace Cad.CyUtil.Update
 			UpdateInformation = info;
 			loaded = true;
 			ReadStatus();
+			Options.LastSearchDate = DateTime.Now;
+		}
+
+		/// <summary>Searches once as the options say: on every start, or when the interval's days have passed.</summary>
+		private static void SearchOnSchedule()
+		{
+			if (Options.SearchType == UpdateSearchType.OnStartup || (Options.SearchType == UpdateSearchType.DayInterval && (DateTime.Now - Options.LastSearchDate).TotalDays >= Options.UpdateInterval))
+				CheckForUpdates(false);
 		}
 
 		private static void ReadStatus()
@@ -355,6 +374,7 @@ namespace Cad.CyUtil.Update
 				o.ShowDownloadedUpdatesOnStartup = cat.GetValue("ShowDownloaded", o.ShowDownloadedUpdatesOnStartup);
 				o.DownloadPath = cat.GetValue("DownloadPath", o.DownloadPath);
 				o.LastNewsShownDate = cat.GetValue("LastNews", o.LastNewsShownDate);
+				o.LastSearchDate = cat.GetValue("LastSearch", o.LastSearchDate);
 			}
 			return o;
 		}
@@ -369,6 +389,7 @@ namespace Cad.CyUtil.Update
 			cat.SetValue("ShowDownloaded", Options.ShowDownloadedUpdatesOnStartup);
 			cat.SetValue("DownloadPath", Options.DownloadPath);
 			cat.SetValue("LastNews", Options.LastNewsShownDate);
+			cat.SetValue("LastSearch", Options.LastSearchDate);
 			return GlobalConfig.UserConfig.PersistChanges();
 		}
 

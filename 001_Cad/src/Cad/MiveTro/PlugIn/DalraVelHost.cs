@@ -193,16 +193,15 @@ namespace Cad.MiveTro.PlugIn {
 			// nothing.
 			if (_plugInLoadException.Exceptions.Count > 0) {
 				string msgCaption = ResourceHelper.GetString("strPlugInLoadFailedCaption");
-				string msg = ResourceHelper.GetString("strPlugInLoadFailed");
+				string format = ResourceHelper.GetString("strPlugInLoadFailed"), msg = string.Empty;
 
 				foreach (Exception exc in _plugInLoadException.Exceptions) {
 					PlugInLoadException plugInLoadExc = exc as PlugInLoadException;
 					// Only PlugInLoadException entries that carry a name are listed; any other
 					// collected exception still triggers the dialog but adds no line.
 					if (plugInLoadExc != null && plugInLoadExc.PlugInName != null) {
-						// Each name is followed by a newline, so the message lists one plugin per
-						// line after the resource text.
-						msg = msg + plugInLoadExc.PlugInName + "\n";
+						// One line per plugin: the resource text with its name.
+						msg = msg + string.Format(format, plugInLoadExc.PlugInName) + "\n";
 					}
 				}
 				MessageBox.Show(msg, msgCaption, MessageBoxButtons.OK, MessageBoxIcon.Warning);

@@ -1,0 +1,182 @@
+using System;
+using System.ComponentModel;
+using System.IO;
+using System.Linq;
+using System.Runtime.Serialization;
+using System.Windows.Forms;
+using Cad.CyCore;
+using Cad.CyCore.Serialization;
+using Cad.CyCore.Settings;
+using Cad.CyCore.Update;
+using Cad.CyGUI.Base;
+using Cad.CyUtil;
+using Cad.CyUtil.IO;
+using Cad.CyUtil.Update;
+using Cad.MiveTro;
+using Cad.DalraVel;
+using Cad.MiveTro.Collections;
+using Xunit;
+using Application = Cad.CyCore.Application;
+
+namespace Cad.Tests
+{
+	/// <summary>The main window's common jobs: views, settings, updates, the title and the close.</summary>
+	public partial class CadJobTests
+	{
+		/// <summary>Runs job with a real main window beside the fake one.</summary>
+		private static void WithMainForm(Action<MainForm> job)
+		{
+			using (MainForm form = new MainForm())
+			{
+				form.Show();
+				job(form);
+			}
+		}
+
+		/// <summary>Clicks the menu item of text and, while the dialog it opens shows, hands that dialog to answer.</summary>
+		private static void ClickAndAnswer(MainForm form, string text, Action<Form> answer)
+		{
+			ToolStripMenuItem item = form.MainMenuStrip.Items.Cast<ToolStripMenuItem>().SelectMany(m => m.DropDownItems.OfType<ToolStripMenuItem>()).First(i => i.Text == text);
+			Timer timer = new Timer { Interval = 100 };
+			timer.Tick += delegate
+			{
+				Form dialog = System.Windows.Forms.Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Modal);
+				if (dialog == null)
+					return;
+				timer.Stop();
+				answer(dialog);
+			};
+			timer.Start();
+			item.PerformClick();
+			timer.Dispose();
+		}
+
+		[Fact]
+		public void NewTwoDViewShowsTheDocumentsObjects()
+		{
+			WithMainForm(form =>
+			{
+				(Document doc, BFoil foil) = Doc();
+				doc.Insert(Line(doc, 0, 0, 1, 1), foil, Document.UndoMode.None);
+				ViewMan2D viewMan = new ViewManTopView(doc, Cad.CyMath.Matrix4.identityMatrix);
+				form.CreateView(doc, viewMan, foil, false);
+				bool shown = false;
+				foreach (BaseObjectV2DObjectListPair pair in viewMan.ObjectV2DDictionary)
+					shown |= pair.Key is Cad.MiveTro.Graphics2D.BaseLine;
+				Assert.True(shown);
+			});
+		}
+
+		[Fact]
+		public void NewDocumentsGridTakesTheStepOfTheSettings()
+		{
+			Application.DocManager.NewDocument();
+			Document doc = (Document)Application.DocList[Application.DocList.Count - 1];
+			BGridRectangular grid = doc.FindBaseObjectsByType<BGridRectangular>(true, null, false).Single();
+			SerializationInfo info = new SerializationInfo(typeof(BGridRectangular), new FormatterConverter());
+			grid.GetObjectData(info, new StreamingContext());
+			Assert.Equal(0.5, info.GetDouble("distX"));
+		}
+
+		[Fact]
+		public void CommonSettingsShowTheOtherHalfTitledAndKeepTheWheelSetToZoom()
+		{
+			WithMainForm(form =>
+			{
+				string[] titles = null;
+				ClickAndAnswer(form, Cad.CyCore.Resources.ResourceHelper.GetString("strCommonSettingsDialogTitle") + "...", dialog =>
+				{
+					CyPageDialog pages = (CyPageDialog)dialog;
+					titles = pages.Pages.Select(p => p.Text).ToArray();
+					Control zoom = pages.Pages.OfType<InputSettingsPage>().Single().Controls.Find("optZoomInput", true).Single();
+					((Infragistics.Win.UltraWinEditors.UltraOptionSet)zoom).CheckedIndex = 1;
+					dialog.DialogResult = DialogResult.OK;
+				});
+				try
+				{
+					Assert.Equal(7, titles.Length);
+					Assert.DoesNotContain(titles, string.IsNullOrEmpty);
+					Assert.False(Application.Settings.Input.OldZoom);
+					Assert.False(Application.Settings.ShowCommon);
+				}
+				finally
+				{
+					Application.Settings.Input.OldZoom = true;
+				}
+			});
+		}
+
+		[Fact]
+		public void UpdatesDialogListsTheUpdatesOfInstalledComponents()
+		{
+			string list = Path.Combine(Dir, "Updates.xml");
+			File.WriteAllText(list, "<Updates><Category Type='NewComponents'>"
+				+ "<Info Id='Cad' Name='Cad 2' Version='2' Installed='true' /><Info Id='Viewer' Name='Viewer' Version='1' Installed='false' />"
+				+ "</Category></Updates>");
+			UpdateManager.Options.UpdateSource = list;
+			try
+			{
+				UpdateManager.CheckForUpdates(true);
+				WithMainForm(form =>
+				{
+					string[] listed = null;
+					ClickAndAnswer(form, Cad.CyCore.Resources.ResourceHelper.GetString("menuSearchUpdates"), dialog =>
+					{
+						listed = ((ListBox)dialog.Controls.Find("infoListBox", true).Single()).Items.Cast<CommonInfoListBoxItem>().Select(i => i.ItemName).ToArray();
+						dialog.DialogResult = DialogResult.Cancel;
+					});
+					Assert.Equal(new[] { "Cad 2" }, listed);
+				});
+			}
+			finally
+			{
+				UpdateManager.Options.UpdateSource = null;
+			}
+		}
+
+		[Fact]
+		public void TitlesStarFollowsTheModifiedState()
+		{
+			WithMainForm(form =>
+			{
+				(Document doc, BFoil foil) = Doc();
+				doc.DocumentFileName = Path.Combine(Dir, "title.cvp");
+				File.WriteAllText(doc.DocumentFileName, "");
+				if (IOManager.IORegistry[CyFileType.CyFileTypeDocument].Writers.Count == 0)
+					IOManager.IORegistry[CyFileType.CyFileTypeDocument].Writers.Add(new DocumentWriter());
+				Application.OnMdiChildActivate(form.CreateView(doc, new ViewManTopView(doc, Cad.CyMath.Matrix4.identityMatrix), foil, false));
+				doc.Insert(Line(doc, 0, 0, 1, 0), foil);
+				System.Windows.Forms.Application.RaiseIdle(EventArgs.Empty);
+				Assert.EndsWith(" *", form.Text);
+				Application.DocManager.SaveDocument(form, doc, false);
+				System.Windows.Forms.Application.RaiseIdle(EventArgs.Empty);
+				Assert.False(doc.IsModified);
+				Assert.False(form.Text.EndsWith("*"), form.Text);
+			});
+		}
+
+		[Fact]
+		public void ExitCancelledAsksOnce()
+		{
+			int asked = 0;
+			ApplicationClosingEventHandler cancel = e => { asked++; e.Cancel = true; };
+			Application.PlugInHost.ApplicationClosing += cancel;
+			try
+			{
+				WithMainForm(form =>
+				{
+					(Document doc, BFoil foil) = Doc();
+					form.CreateView(doc, new ViewManTopView(doc, Cad.CyMath.Matrix4.identityMatrix), foil, false);
+					form.CreateView(doc, new ViewManTopView(doc, Cad.CyMath.Matrix4.identityMatrix), foil, false);
+					form.Close();
+					Assert.Equal(1, asked);
+					Assert.Equal(2, form.MdiChildren.Length);
+				});
+			}
+			finally
+			{
+				Application.PlugInHost.ApplicationClosing -= cancel;
+			}
+		}
+	}
+}
