@@ -33,22 +33,28 @@ namespace Cad.Tests
 			}
 		}
 
-		/// <summary>Clicks the menu item of text and, while the dialog it opens shows, hands that dialog to answer.</summary>
+		/// <summary>Runs action and hands each modal dialog it opens to answer.</summary>
+		private static void Answering(Action action, Action<Form> answer)
+		{
+			using (Timer timer = new Timer { Interval = 100 })
+			{
+				Form answered = null;
+				timer.Tick += delegate
+				{
+					Form dialog = System.Windows.Forms.Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Modal && f.Visible);
+					if (dialog != null && dialog != answered)
+						answer(answered = dialog);
+				};
+				timer.Start();
+				action();
+			}
+		}
+
+		/// <summary>Clicks the main window's menu item of text, answering the dialog it opens.</summary>
 		private static void ClickAndAnswer(MainForm form, string text, Action<Form> answer)
 		{
 			ToolStripMenuItem item = form.MainMenuStrip.Items.Cast<ToolStripMenuItem>().SelectMany(m => m.DropDownItems.OfType<ToolStripMenuItem>()).First(i => i.Text == text);
-			Timer timer = new Timer { Interval = 100 };
-			timer.Tick += delegate
-			{
-				Form dialog = System.Windows.Forms.Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Modal);
-				if (dialog == null)
-					return;
-				timer.Stop();
-				answer(dialog);
-			};
-			timer.Start();
-			item.PerformClick();
-			timer.Dispose();
+			Answering(item.PerformClick, answer);
 		}
 
 		[Fact]
@@ -158,25 +164,30 @@ namespace Cad.Tests
 		[Fact]
 		public void ExitCancelledAsksOnce()
 		{
-			int asked = 0;
-			ApplicationClosingEventHandler cancel = e => { asked++; e.Cancel = true; };
-			Application.PlugInHost.ApplicationClosing += cancel;
-			try
+			WithMainForm(form =>
 			{
-				WithMainForm(form =>
+				(Document doc, BFoil foil) = Doc();
+				Application.DocList.Add(doc);
+				form.CreateView(doc, new ViewManTopView(doc, Cad.CyMath.Matrix4.identityMatrix), foil, false);
+				form.CreateView(doc, new ViewManTopView(doc, Cad.CyMath.Matrix4.identityMatrix), foil, false);
+				doc.Insert(Line(doc, 0, 0, 1, 0), foil);
+				int asked = 0;
+				try
 				{
-					(Document doc, BFoil foil) = Doc();
-					form.CreateView(doc, new ViewManTopView(doc, Cad.CyMath.Matrix4.identityMatrix), foil, false);
-					form.CreateView(doc, new ViewManTopView(doc, Cad.CyMath.Matrix4.identityMatrix), foil, false);
-					form.Close();
+					Answering(form.Close, question =>
+					{
+						asked++;
+						question.DialogResult = DialogResult.Cancel;
+					});
 					Assert.Equal(1, asked);
 					Assert.Equal(2, form.MdiChildren.Length);
-				});
-			}
-			finally
-			{
-				Application.PlugInHost.ApplicationClosing -= cancel;
-			}
+				}
+				finally
+				{
+					doc.IsModified = false;
+					Application.DocList.Remove(doc);
+				}
+			});
 		}
 	}
 }
