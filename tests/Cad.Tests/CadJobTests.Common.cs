@@ -189,5 +189,41 @@ namespace Cad.Tests
 				}
 			});
 		}
+
+		/// <summary>A plug-in whose trial has run out.</summary>
+		private class ExpiredPlugIn : IPlugIn, Cad.CyCore.Licensing.ILicenseComponent
+		{
+			public string Name => "Expired";
+			public string Description => "";
+			public string Version => "1";
+			public void Initialize(IPlugInHost host) { throw new Cad.CyCore.Licensing.LicenseExpiredException(); }
+			public void Dispose() { }
+			public string ApplicationID => "Expired";
+			public bool IsLicensed => false;
+			public bool TrialExpired => true;
+			public int TrialDaysLeft => 0;
+			public int ReadLicenseFile(string path) => 0;
+		}
+
+		[Fact]
+		public void PlugInsWhoseTrialExpiredAreReported()
+		{
+			PlugInData expired = new PlugInData(new ExpiredPlugIn());
+			Cad.MiveTro.PlugIn.DalraVelHost.PlugIns.Add(expired);
+			try
+			{
+				string[] listed = null;
+				Answering(Cad.CyCore.Licensing.LicenseExpiredDialog.ReportPlugInsExpired, dialog =>
+				{
+					listed = dialog.Controls.OfType<ListBox>().Single().Items.Cast<Cad.CyCore.Licensing.LicenseComponentListBoxItem>().Select(i => ((IPlugIn)i.LicenseComponent).Name).ToArray();
+					dialog.Close();
+				});
+				Assert.Equal(new[] { "Expired" }, listed);
+			}
+			finally
+			{
+				Cad.MiveTro.PlugIn.DalraVelHost.PlugIns.Remove(expired);
+			}
+		}
 	}
 }
