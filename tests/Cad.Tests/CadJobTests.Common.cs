@@ -225,5 +225,27 @@ namespace Cad.Tests
 				Cad.MiveTro.PlugIn.DalraVelHost.PlugIns.Remove(expired);
 			}
 		}
+
+		[Fact]
+		public void PlugInThatFailsToLoadIsNamedInTheMessage()
+		{
+			Cad.MiveTro.PlugIn.DalraVelHost.LoadExceptionStack.Exceptions.Push(new Cad.CyCore.PlugIn.PlugInLoadException("Name.dll", null));
+			try
+			{
+				string text = null;
+				Answering(Application.ReportPlugInsLoadErrors, message =>
+				{
+					text = string.Join("|", message.GetType().GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+						.Where(f => f.FieldType == typeof(string)).Select(f => f.GetValue(message)));
+					message.Close();
+				});
+				Assert.Contains("'Name.dll' fehlgeschlagen.", text);
+				Assert.DoesNotContain("{0}", text);
+			}
+			finally
+			{
+				Cad.MiveTro.PlugIn.DalraVelHost.LoadExceptionStack.Exceptions.Pop();
+			}
+		}
 	}
 }
