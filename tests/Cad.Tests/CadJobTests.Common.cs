@@ -23,13 +23,24 @@ namespace Cad.Tests
 	/// <summary>The main window's common jobs: views, settings, updates, the title and the close.</summary>
 	public partial class CadJobTests
 	{
-		/// <summary>Runs job with a real main window beside the fake one.</summary>
+		/// <summary>Runs job with a real main window beside the fake one; its views are closed after, their documents with them.</summary>
 		private static void WithMainForm(Action<MainForm> job)
 		{
 			using (MainForm form = new MainForm())
 			{
 				form.Show();
-				job(form);
+				try
+				{
+					job(form);
+				}
+				finally
+				{
+					foreach (Form view in form.MdiChildren)
+					{
+						((IView)view).Document.IsModified = false;
+						Answering(view.Close, question => question.DialogResult = DialogResult.Yes);
+					}
+				}
 			}
 		}
 
