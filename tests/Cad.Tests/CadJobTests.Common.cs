@@ -1,0 +1,262 @@
+using System;
+using System.ComponentModel;
+using System.IO;
+using System.Linq;
+using System.Runtime.Serialization;
+using System.Windows.Forms;
+using Cad.CyCore;
+using Cad.CyCore.Serialization;
+using Cad.CyCore.Settings;
+using Cad.CyCore.Update;
+using Cad.CyGUI.Base;
+using Cad.CyUtil;
+using Cad.CyUtil.IO;
+using Cad.CyUtil.Update;
+using Cad.MiveTro;
+using Cad.DalraVel;
+using Cad.MiveTro.Collections;
+using Xunit;
+using Application = Cad.CyCore.Application;
+
+namespace Cad.Tests
+{
+	/// <summary>The main window's common jobs: views, settings, updates, the title and the close.</summary>
+	public partial class CadJobTests
+	{
+		/// <summary>Runs job with a real main window beside the fake one; its views are closed after, their documents with them.</summary>
+		private static void WithMainForm(Action<MainForm> job)
+		{
+			using (MainForm form = new MainForm())
+			{
+				form.Show();
+				try
+				{
+					job(form);
+				}
+				finally
+				{
+					foreach (Form view in form.MdiChildren)
+					{
+						((IView)view).Document.IsModified = false;
+						Answering(view.Close, question => question.DialogResult = DialogResult.Yes);
+					}
+				}
+			}
+		}
+
+		/// <summary>Runs action and hands each modal dialog it opens to answer.</summary>
+		private static void Answering(Action action, Action<Form> answer)
+		{
+			using (Timer timer = new Timer { Interval = 100 })
+			{
+				Form answered = null;
+				timer.Tick += delegate
+				{
+					Form dialog = System.Windows.Forms.Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Modal && f.Visible);
+					if (dialog != null && dialog != answered)
+						answer(answered = dialog);
+				};
+				timer.Start();
+				action();
+			}
+		}
+
+		/// <summary>Clicks the main window's menu item of text, answering the dialog it opens.</summary>
+		private static void ClickAndAnswer(MainForm form, string text, Action<Form> answer)
+		{
+			ToolStripMenuItem item = form.MainMenuStrip.Items.Cast<ToolStripMenuItem>().SelectMany(m => m.DropDownItems.OfType<ToolStripMenuItem>()).First(i => i.Text == text);
+			Answering(item.PerformClick, answer);
+		}
+
+		[Fact]
+		public void NewTwoDViewShowsTheDocumentsObjects()
+		{
+			WithMainForm(form =>
+			{
+				(Document doc, BFoil foil) = Doc();
+				doc.Insert(Line(doc, 0, 0, 1, 1), foil, Document.UndoMode.None);
+				ViewMan2D viewMan = new ViewManTopView(doc, Cad.CyMath.Matrix4.identityMatrix);
+				form.CreateView(doc, viewMan, foil, false);
+				bool shown = false;
+				foreach (BaseObjectV2DObjectListPair pair in viewMan.ObjectV2DDictionary)
+					shown |= pair.Key is Cad.MiveTro.Graphics2D.BaseLine;
+				Assert.True(shown);
+			});
+		}
+
+		[Fact]
+		public void NewDocumentsGridTakesTheStepOfTheSettings()
+		{
+			Application.DocManager.NewDocument();
+			Document doc = (Document)Application.DocList[Application.DocList.Count - 1];
+			BGridRectangular grid = doc.FindBaseObjectsByType<BGridRectangular>(true, null, false).Single();
+			SerializationInfo info = new SerializationInfo(typeof(BGridRectangular), new FormatterConverter());
+			grid.GetObjectData(info, new StreamingContext());
+			Assert.Equal(0.5, info.GetDouble("distX"));
+		}
+
+		[Fact]
+		public void CommonSettingsShowTheOtherHalfTitledAndKeepTheWheelSetToZoom()
+		{
+			WithMainForm(form =>
+			{
+				string[] titles = null;
+				ClickAndAnswer(form, Cad.CyCore.Resources.ResourceHelper.GetString("strCommonSettingsDialogTitle") + "...", dialog =>
+				{
+					CyPageDialog pages = (CyPageDialog)dialog;
+					titles = pages.Pages.Select(p => p.Text).ToArray();
+					Control zoom = pages.Pages.OfType<InputSettingsPage>().Single().Controls.Find("optZoomInput", true).Single();
+					((Infragistics.Win.UltraWinEditors.UltraOptionSet)zoom).CheckedIndex = 1;
+					dialog.DialogResult = DialogResult.OK;
+				});
+				try
+				{
+					Assert.Equal(7, titles.Length);
+					Assert.DoesNotContain(titles, string.IsNullOrEmpty);
+					Assert.False(Application.Settings.Input.OldZoom);
+					Assert.False(Application.Settings.ShowCommon);
+				}
+				finally
+				{
+					Application.Settings.Input.OldZoom = true;
+				}
+			});
+		}
+
+		[Fact]
+		public void UpdatesDialogListsTheUpdatesOfInstalledComponents()
+		{
+			string list = Path.Combine(Dir, "Updates.xml");
+			File.WriteAllText(list, "<Updates><Category Type='NewComponents'>"
+				+ "<Info Id='Cad' Name='Cad 2' Version='2' Installed='true' /><Info Id='Viewer' Name='Viewer' Version='1' Installed='false' />"
+				+ "</Category></Updates>");
+			UpdateManager.Options.UpdateSource = list;
+			try
+			{
+				UpdateManager.CheckForUpdates(true);
+				WithMainForm(form =>
+				{
+					string[] listed = null;
+					ClickAndAnswer(form, Cad.CyCore.Resources.ResourceHelper.GetString("menuSearchUpdates"), dialog =>
+					{
+						listed = ((ListBox)dialog.Controls.Find("infoListBox", true).Single()).Items.Cast<CommonInfoListBoxItem>().Select(i => i.ItemName).ToArray();
+						dialog.DialogResult = DialogResult.Cancel;
+					});
+					Assert.Equal(new[] { "Cad 2" }, listed);
+				});
+			}
+			finally
+			{
+				UpdateManager.Options.UpdateSource = null;
+			}
+		}
+
+		[Fact]
+		public void TitlesStarFollowsTheModifiedState()
+		{
+			WithMainForm(form =>
+			{
+				(Document doc, BFoil foil) = Doc();
+				doc.DocumentFileName = Path.Combine(Dir, "title.cvp");
+				File.WriteAllText(doc.DocumentFileName, "");
+				if (IOManager.IORegistry[CyFileType.CyFileTypeDocument].Writers.Count == 0)
+					IOManager.IORegistry[CyFileType.CyFileTypeDocument].Writers.Add(new DocumentWriter());
+				Application.OnMdiChildActivate(form.CreateView(doc, new ViewManTopView(doc, Cad.CyMath.Matrix4.identityMatrix), foil, false));
+				doc.Insert(Line(doc, 0, 0, 1, 0), foil);
+				System.Windows.Forms.Application.RaiseIdle(EventArgs.Empty);
+				Assert.EndsWith(" *", form.Text);
+				Application.DocManager.SaveDocument(form, doc, false);
+				System.Windows.Forms.Application.RaiseIdle(EventArgs.Empty);
+				Assert.False(doc.IsModified);
+				Assert.False(form.Text.EndsWith("*"), form.Text);
+			});
+		}
+
+		[Fact]
+		public void ExitCancelledAsksOnce()
+		{
+			WithMainForm(form =>
+			{
+				(Document doc, BFoil foil) = Doc();
+				Application.DocList.Add(doc);
+				form.CreateView(doc, new ViewManTopView(doc, Cad.CyMath.Matrix4.identityMatrix), foil, false);
+				form.CreateView(doc, new ViewManTopView(doc, Cad.CyMath.Matrix4.identityMatrix), foil, false);
+				doc.Insert(Line(doc, 0, 0, 1, 0), foil);
+				int asked = 0;
+				try
+				{
+					Answering(form.Close, question =>
+					{
+						asked++;
+						question.DialogResult = DialogResult.Cancel;
+					});
+					Assert.Equal(1, asked);
+					Assert.Equal(2, form.MdiChildren.Length);
+				}
+				finally
+				{
+					doc.IsModified = false;
+					Application.DocList.Remove(doc);
+				}
+			});
+		}
+
+		/// <summary>A plug-in whose trial has run out.</summary>
+		private class ExpiredPlugIn : IPlugIn, Cad.CyCore.Licensing.ILicenseComponent
+		{
+			public string Name => "Expired";
+			public string Description => "";
+			public string Version => "1";
+			public void Initialize(IPlugInHost host) { throw new Cad.CyCore.Licensing.LicenseExpiredException(); }
+			public void Dispose() { }
+			public string ApplicationID => "Expired";
+			public bool IsLicensed => false;
+			public bool TrialExpired => true;
+			public int TrialDaysLeft => 0;
+			public int ReadLicenseFile(string path) => 0;
+		}
+
+		[Fact]
+		public void PlugInsWhoseTrialExpiredAreReported()
+		{
+			PlugInData expired = new PlugInData(new ExpiredPlugIn());
+			Cad.MiveTro.PlugIn.DalraVelHost.PlugIns.Add(expired);
+			try
+			{
+				string[] listed = null;
+				Answering(Cad.CyCore.Licensing.LicenseExpiredDialog.ReportPlugInsExpired, dialog =>
+				{
+					listed = dialog.Controls.OfType<ListBox>().Single().Items.Cast<Cad.CyCore.Licensing.LicenseComponentListBoxItem>().Select(i => ((IPlugIn)i.LicenseComponent).Name).ToArray();
+					dialog.Close();
+				});
+				Assert.Equal(new[] { "Expired" }, listed);
+			}
+			finally
+			{
+				Cad.MiveTro.PlugIn.DalraVelHost.PlugIns.Remove(expired);
+			}
+		}
+
+		[Fact]
+		public void PlugInThatFailsToLoadIsNamedInTheMessage()
+		{
+			Cad.MiveTro.PlugIn.DalraVelHost.LoadExceptionStack.Exceptions.Push(new Cad.CyCore.PlugIn.PlugInLoadException("Name.dll", null));
+			try
+			{
+				string text = null;
+				Answering(Application.ReportPlugInsLoadErrors, message =>
+				{
+					text = string.Join("|", message.GetType().GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+						.Where(f => f.FieldType == typeof(string)).Select(f => f.GetValue(message)));
+					message.Close();
+				});
+				Assert.Contains("'Name.dll' fehlgeschlagen.", text);
+				Assert.DoesNotContain("{0}", text);
+			}
+			finally
+			{
+				Cad.MiveTro.PlugIn.DalraVelHost.LoadExceptionStack.Exceptions.Pop();
+			}
+		}
+	}
+}
