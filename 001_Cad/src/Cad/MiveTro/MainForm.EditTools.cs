@@ -1,4 +1,3 @@
-using System.Drawing;
 using System.Windows.Forms;
 using Cad.CyCore;
 using Cad.CyCore.PlugIn;
@@ -27,14 +26,6 @@ namespace Cad.MiveTro
 				(view, id) => view?.Document.GroupSelectedObjects(view));
 			AddEditTool("UngroupSelectedObjects", Strings.strUngroupObjects, false,
 				(view, id) => view?.Document.UngroupSelectedObjects(view));
-
-			// The editing strips grow wider than the window: each strip keeps to the window's width and
-			// shows the tools that do not fit behind its overflow button.
-			toolPanel.Layout += (s, e) =>
-			{
-				foreach (Control strip in toolPanel.Controls)
-					strip.MaximumSize = new Size(toolPanel.ClientSize.Width, 0);
-			};
 
 			// The view dispatches a registered key before its own; Delete deletes the selection, as the context menu's entry does.
 			ViewMapGeo.RegisteredShortcuts[Keys.Delete] = new ToolsData(ResourceHelper.GetGuid("DeleteSelectedObjects"))

@@ -87,6 +87,12 @@ namespace Cad.MiveTro
 				else
 					InvokeToolClickEvent(e.Tool.Key);
 			};
+			// A strip keeps to the window's width: the tools that do not fit go on into its next row.
+			toolPanel.Layout += (s, e) =>
+			{
+				foreach (Control strip in toolPanel.Controls)
+					strip.MaximumSize = new Size(toolPanel.ClientSize.Width, 0);
+			};
 			Controls.Add(toolbox);
 			Controls.Add(toolPanel);
 			Controls.Add(menu);
@@ -177,7 +183,7 @@ namespace Cad.MiveTro
 				key = ApplicationToolbars.PlugIn.ToString();
 			if (!strips.TryGetValue(key, out ToolStrip strip))
 			{
-				strip = new ToolStrip { Name = key, Dock = DockStyle.None, GripStyle = ToolStripGripStyle.Hidden };
+				strip = new ToolStrip { Name = key, Dock = DockStyle.None, GripStyle = ToolStripGripStyle.Hidden, LayoutStyle = ToolStripLayoutStyle.Flow };
 				strip.Items.Add(new ToolStripLabel((key.StartsWith("Ribbon") ? key.Substring(6) : key) + ":") { Font = new Font(Font, FontStyle.Bold) });
 				strips[key] = strip;
 				toolPanel.Controls.Add(strip);
