@@ -33,15 +33,6 @@ namespace Cad.Tests
 			typeof(MainForm).Assembly.GetType("Cad.MiveTro.Program").GetMethod("RegisterFileTypes", BindingFlags.Static | BindingFlags.NonPublic).Invoke(null, null);
 		}
 
-		private static BaseSolidConstructionPath Sweep(Document doc, double x1, double y1, double x2, double y2)
-		{
-			PathConstructionProperties props = new PathConstructionProperties(typeof(BaseSolidConstructionPath), 0);
-			props.Path = new Line3List { new Line3(new Vector3(x1, y1, 0), new Vector3(x2, y2, 0)) };
-			BaseSolidConstructionPath sweep = new BaseSolidConstructionPath(doc, new BasePropertiesCollList { props });
-			sweep.ConstructSolidGeometry();
-			return sweep;
-		}
-
 		[Fact]
 		public void SymbolFileIsPlacedWithItsPolygonsBoxedWhereItStands()
 		{
@@ -85,9 +76,8 @@ namespace Cad.Tests
 		{
 			RegisterFileTypes();
 			(Document doc, BFoil foil) = Doc();
-			BaseSolidConstructionPath a = Sweep(doc, 0, 0, 4, 2), b = Sweep(doc, 0, 3, 4, 5);
-			doc.Insert(a, foil);
-			doc.Insert(b, foil);
+			BaseSolidConstructionPath a = Sweep(doc, foil, new Vector3(0, 0, 0), new Vector3(4, 2, 0));
+			BaseSolidConstructionPath b = Sweep(doc, foil, new Vector3(0, 3, 0), new Vector3(4, 5, 0));
 
 			// As "Grundobjektgruppe hinzufügen" does: the group stands at the middle of its parts.
 			Matrix4 middle = new Matrix4();
