@@ -1,4 +1,6 @@
 using System;
+using System.Drawing;
+using System.Drawing.Printing;
 using System.Windows.Forms;
 using Cad.CyCore;
 using Cad.CyCore.Resources;
@@ -15,6 +17,7 @@ namespace Cad.MiveTro
 		/// </summary>
 		partial void AddPrintCommands(ToolStripMenuItem file)
 		{
+			printDocument.PrintController = new CancellablePrintController(printDocument.PrintController);
 			ToolStripItem pageSetup = new ToolStripMenuItem(Strings.strPageSetupTitle + "...", null, (s, e) => RunPrintCommand(() => printDocument.ShowPageSetup(Application.ActiveViewMap is ViewMap2D)));
 			ToolStripItem print = new ToolStripMenuItem(ResourceHelper.GetString("strPrint") + "...", null, (s, e) => RunPrintCommand(PrintActiveView));
 			int at = 0;
@@ -45,6 +48,48 @@ namespace Cad.MiveTro
 			{
 				Logging.Log(this, "RunPrintCommand", ex, LoggingType.Error);
 				StatusText = ex.Message;
+			}
+		}
+
+		/// <summary>
+		/// Hands a print job on to the controller it wraps, but for the end of a job whose page was
+		/// cancelled under Mono: Windows stops at such a page and has the controller abort the job (its
+		/// end comes cancelled), Mono's ends the job all the same and so sends a blank page.
+		/// </summary>
+		private sealed class CancellablePrintController : PrintController
+		{
+			private readonly PrintController standard;
+			private Graphics cancelledPage;
+
+			public CancellablePrintController(PrintController standard)
+			{
+				this.standard = standard;
+			}
+
+			public override void OnStartPrint(PrintDocument document, PrintEventArgs e)
+			{
+				cancelledPage = null;
+				standard.OnStartPrint(document, e);
+			}
+
+			public override Graphics OnStartPage(PrintDocument document, PrintPageEventArgs e)
+			{
+				return standard.OnStartPage(document, e);
+			}
+
+			public override void OnEndPage(PrintDocument document, PrintPageEventArgs e)
+			{
+				standard.OnEndPage(document, e);
+				if (e.Cancel)
+					cancelledPage = e.Graphics;
+			}
+
+			public override void OnEndPrint(PrintDocument document, PrintEventArgs e)
+			{
+				if (cancelledPage == null || e.Cancel)
+					standard.OnEndPrint(document, e);
+				else
+					cancelledPage.Dispose(); // the job's page, which Mono's end of the job would send
 			}
 		}
 	}
