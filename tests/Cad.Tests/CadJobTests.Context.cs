@@ -49,27 +49,18 @@ namespace Cad.Tests
 			public ViewMap2D Map => viewMap;
 		}
 
-		/// <summary>Runs job on a view of the real main window, which stands in for the fake meanwhile
-		/// (Application takes its main window once, so the field is swapped).</summary>
+		/// <summary>Runs job on a view of the real main window, which stands in for the fake meanwhile.</summary>
 		private static void InView(bool view3D, Action<MainForm, Document, IViewMap> job)
 		{
-			System.Reflection.FieldInfo parent = typeof(Application).GetField("g_MDIParent", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic);
-			IMDIParent fake = Application.MDIParent;
-			MainForm main = new MainForm();
-			parent.SetValue(null, main);
-			try
-			{
-				main.Show();
-				Application.DocManager.NewDocument();
-				Document doc = Application.ActiveDocument;
-				IView view = view3D ? main.CreateView(doc, new ViewMan3D(doc), null, false) : (IView)main.ActiveMdiChild;
-				job(main, doc, view.ViewMap);
-			}
-			finally
-			{
-				parent.SetValue(null, fake);
-				main.Dispose();
-			}
+			using (MainForm main = new MainForm())
+				WithMDIParent(main, () =>
+				{
+					main.Show();
+					Application.DocManager.NewDocument();
+					Document doc = Application.ActiveDocument;
+					IView view = view3D ? main.CreateView(doc, new ViewMan3D(doc), null, false) : (IView)main.ActiveMdiChild;
+					job(main, doc, view.ViewMap);
+				});
 		}
 
 		/// <summary>A right click into the view: the entries of the context menu that the view map fills.</summary>

@@ -53,18 +53,13 @@ namespace Cad.Tests
 			return box.GetCenter();
 		}
 
-		private static IView EditView(Document doc, BFoil foil)
-		{
-			return Fake.Of<IView>(c => c.MethodName == "get_Document" ? doc : c.MethodName == "get_ActiveFoil" ? foil : null);
-		}
-
 		[Fact]
 		public void GroupAndUngroupOfSweptSolidsUndo()
 		{
 			(Document doc, BFoil foil) = Doc();
 			BaseSolidConstructionPath a = Sweep(doc, foil, new Vector3(0, 0, 0), new Vector3(4, 0, 0));
 			BaseSolidConstructionPath b = Sweep(doc, foil, new Vector3(0, 2, 0), new Vector3(4, 2, 0));
-			IView view = EditView(doc, foil);
+			IView view = GraphicView(doc, foil);
 			doc.SelectObjects(new SelectionList { new Selection(a), new Selection(b) }, true);
 			doc.GroupSelectedObjects(view);
 			Assert.True(a.Group != null && a.Group == b.Group);
@@ -95,7 +90,7 @@ namespace Cad.Tests
 			BaseSolidConstructionPath solid = Sweep(doc, foil, new Vector3(0, 0, 0), new Vector3(4, 0, 0));
 			typeof(MainForm).GetMethod("InitializeEditTools", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(new MainForm(), null);
 			doc.SelectObject(solid, true);
-			ViewMapGeo.RegisteredShortcuts[Keys.Delete].ToolClickHandler(EditView(doc, foil), ViewMapGeo.RegisteredShortcutMenuID);
+			ViewMapGeo.RegisteredShortcuts[Keys.Delete].ToolClickHandler(GraphicView(doc, foil), ViewMapGeo.RegisteredShortcutMenuID);
 			Assert.DoesNotContain(solid, foil.BaseObjectList.Cast<object>());
 			doc.DocUndoManager.Undo();
 			Assert.Contains(solid, foil.BaseObjectList.Cast<object>());

@@ -1,5 +1,4 @@
 using System;
-using System.Reflection;
 using System.Windows.Forms;
 using Cad.CyCore;
 using Cad.CyCore.Printing;
@@ -12,22 +11,6 @@ namespace Cad.Tests
 {
 	public partial class CadJobTests
 	{
-		/// <summary>Runs job with a main form that hands out printDocument (the shared fake hands out none).</summary>
-		private static void WithPrintDocument(PrintDocument printDocument, Action job)
-		{
-			FieldInfo parent = typeof(Application).GetField("g_MDIParent", BindingFlags.NonPublic | BindingFlags.Static);
-			object fake = parent.GetValue(null);
-			parent.SetValue(null, Fake.Of<IMDIParent>(c => c.MethodName == "get_PrintDocument" ? printDocument : null));
-			try
-			{
-				job();
-			}
-			finally
-			{
-				parent.SetValue(null, fake);
-			}
-		}
-
 		[Fact]
 		public void EscapeInThePrintAreaToolPrintsNothingAndEnterPrintsTheView()
 		{
@@ -36,7 +19,8 @@ namespace Cad.Tests
 			int jobs = 0;
 			// Each job is counted and stopped before it needs a printer.
 			printDocument.BeginPrint += (s, e) => { jobs++; e.Cancel = true; };
-			WithPrintDocument(printDocument, () =>
+			// A main form that hands out printDocument (the shared fake hands out none).
+			WithMDIParent(Fake.Of<IMDIParent>(c => c.MethodName == "get_PrintDocument" ? printDocument : null), () =>
 			{
 				foreach (Keys key in new[] { Keys.Escape, Keys.Enter })
 				{

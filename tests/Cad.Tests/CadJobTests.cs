@@ -74,6 +74,22 @@ namespace Cad.Tests
 			return view;
 		}
 
+		/// <summary>Runs job with parent as the main window in place of the fake (Application takes its main window once, so the field is swapped).</summary>
+		private static void WithMDIParent(IMDIParent parent, Action job)
+		{
+			FieldInfo field = typeof(Application).GetField("g_MDIParent", BindingFlags.Static | BindingFlags.NonPublic);
+			object fake = field.GetValue(null);
+			field.SetValue(null, parent);
+			try
+			{
+				job();
+			}
+			finally
+			{
+				field.SetValue(null, fake);
+			}
+		}
+
 		private static (Document, BFoil) Doc()
 		{
 			Document doc = new Document();

@@ -27,7 +27,7 @@ namespace Cad.MiveTro
 			string guides = Strings.strGuides;
 			Application.ModificationToolbarAddTool(guides, -1, null, GuidePopup("GuideLine", Strings.strGuideLine, lineHows, 9));
 			Application.ModificationToolbarAddTool(guides, -1, null, GuidePopup("GuideRange", Strings.strGuideLength, lineHows, 8));
-			Application.ModificationToolbarAddTool(guides, -1, null, DrawingTool("GuideRect", Strings.strRectSingular, (v, id) => GuideHandlers.OnGuideRectHow1Click(v, "GuideRect"), (v, id) => GuideHandlers.OnGuidesRightClick(v, "GuideRect")));
+			Application.ModificationToolbarAddTool(guides, -1, null, PushTool("GuideRect", Strings.strRectSingular, (v, id) => GuideHandlers.OnGuideRectHow1Click(v, "GuideRect"), (v, id) => GuideHandlers.OnGuidesRightClick(v, "GuideRect")));
 			Application.ModificationToolbarAddTool(guides, -1, null, GuidePopup("GuideCircle", Strings.strCircleSingular, circleHows, 6));
 			Application.ModificationToolbarAddTool(guides, -1, null, GuidePopup("GuideEllipse", Strings.strEllipseSingular, ellipseHows, 3));
 			ToolsData guide3D = GuidePopup("Guide3D", Strings.strGuides3D, guide3DHows, 12);
@@ -41,10 +41,10 @@ namespace Cad.MiveTro
 			string measures = Strings.strMeasures;
 			Application.ModificationToolbarAddTool(measures, -1, null, MeasurePopup("SingleMeasurement", Strings.strMeasureSingular, 5));
 			Application.ModificationToolbarAddTool(measures, -1, null, MeasurePopup("MultiMeasurement", Strings.strMeasurelines, 5));
-			Application.ModificationToolbarAddTool(measures, -1, null, DrawingTool("HeightMeasurement1", Strings.strMeasureHeight1, (v, id) => Measures.OnMeasureHow1Click(v, "HeightMeasurement1"), (v, id) => Measures.OnMeasureRightClick(v, "MeasurementHeight1")));
-			Application.ModificationToolbarAddTool(measures, -1, null, DrawingTool("HeightMeasurement2", Strings.strMeasureHeight2, (v, id) => Measures.OnMeasureHow1Click(v, "HeightMeasurement2"), (v, id) => Measures.OnMeasureRightClick(v, "MeasurementHeight2")));
+			Application.ModificationToolbarAddTool(measures, -1, null, PushTool("HeightMeasurement1", Strings.strMeasureHeight1, (v, id) => Measures.OnMeasureHow1Click(v, "HeightMeasurement1"), (v, id) => Measures.OnMeasureRightClick(v, "MeasurementHeight1")));
+			Application.ModificationToolbarAddTool(measures, -1, null, PushTool("HeightMeasurement2", Strings.strMeasureHeight2, (v, id) => Measures.OnMeasureHow1Click(v, "HeightMeasurement2"), (v, id) => Measures.OnMeasureRightClick(v, "MeasurementHeight2")));
 			Application.ModificationToolbarAddTool(measures, -1, null, MeasurePopup("CumulativeMeasurement", Strings.strMeasurePlural, 2));
-			Application.ModificationToolbarAddTool(measures, -1, null, DrawingTool("AngleMeasurement", Strings.strAngle, (v, id) => Measures.OnMeasureHow1Click(v, "AngleMeasurement"), (v, id) => Measures.OnMeasureHow1RightClick(v, "AngleMeasurement")));
+			Application.ModificationToolbarAddTool(measures, -1, null, PushTool("AngleMeasurement", Strings.strAngle, (v, id) => Measures.OnMeasureHow1Click(v, "AngleMeasurement"), (v, id) => Measures.OnMeasureHow1RightClick(v, "AngleMeasurement")));
 
 			// Measuring: a distance, a perpendicular, an area, an angle, an area with its text.
 			Action<IView>[] measuringHows = { Measuring.OnMeasuringHow1Click, Measuring.OnMeasuringHow2Click, Measuring.OnMeasuringHow3Click, Measuring.OnMeasuringHow4Click, Measuring.OnMeasuringHow5Click };
@@ -53,26 +53,20 @@ namespace Cad.MiveTro
 			for (int i = 0; i < measuringHows.Length; i++)
 			{
 				Action<IView> how = measuringHows[i];
-				measuring.SubOrHowTools.Add(DrawingTool("MeasuringToolHow" + (i + 1), measuringNames[i], (v, id) => how(v), (v, id) => Measuring.OnMeasuringRightClick(v)));
+				measuring.SubOrHowTools.Add(PushTool("MeasuringToolHow" + (i + 1), measuringNames[i], (v, id) => how(v), (v, id) => Measuring.OnMeasuringRightClick(v)));
 			}
 			Application.ModificationToolbarAddTool(Strings.strMeasuring, -1, null, measuring);
 
 			// Text: a text and a text label.
 			string texts = Strings.strTexts;
-			Application.ModificationToolbarAddTool(texts, -1, null, DrawingTool("TextTool", Strings.strText, (v, id) => TextTool.OnTextHow1Click(v), (v, id) => TextTool.OnTextRightClick(v)));
-			Application.ModificationToolbarAddTool(texts, -1, null, DrawingTool("TextLabelTool", Strings.strChildTextLabelSingular, (v, id) => TextLabelTool.OnTextLabelHowLineClick(v), (v, id) => TextLabelTool.OnTextLabelRightClick(v)));
-		}
-
-		/// <summary>A push button of the Guid named key, captioned from Strings.</summary>
-		private static ToolsData DrawingTool(string key, string caption, ToolClickEventHandler click, ToolRightClickEventHandler rightClick)
-		{
-			return new ToolsData(ResourceHelper.GetGuid(key)) { ToolType = ToolsData.TypeOfTool.PushButton, ToolName = caption, ToolTipText = caption, ToolClickHandler = click, ToolRightClickHandler = rightClick };
+			Application.ModificationToolbarAddTool(texts, -1, null, PushTool("TextTool", Strings.strText, (v, id) => TextTool.OnTextHow1Click(v), (v, id) => TextTool.OnTextRightClick(v)));
+			Application.ModificationToolbarAddTool(texts, -1, null, PushTool("TextLabelTool", Strings.strChildTextLabelSingular, (v, id) => TextLabelTool.OnTextLabelHowLineClick(v), (v, id) => TextLabelTool.OnTextLabelRightClick(v)));
 		}
 
 		/// <summary>A popup tool of the Guid named key, for the How variants as its sub tools.</summary>
 		private static ToolsData Popup(string key, string caption, ToolRightClickEventHandler rightClick)
 		{
-			ToolsData popup = DrawingTool(key, caption, null, rightClick);
+			ToolsData popup = PushTool(key, caption, null, rightClick);
 			popup.ToolType = popup.RibbonToolType = ToolsData.TypeOfTool.PopupButton;
 			popup.SubOrHowTools = new ToolsDataList();
 			return popup;
@@ -86,7 +80,7 @@ namespace Cad.MiveTro
 			{
 				Action<IView, string> how = hows[i];
 				string howKey = key + "How" + (i + 1);
-				popup.SubOrHowTools.Add(DrawingTool(howKey, caption + " " + (i + 1), (v, id) => how(v, key), (v, id) => GuideHandlers.OnGuidesHowRightClick(v, howKey, key)));
+				popup.SubOrHowTools.Add(PushTool(howKey, caption + " " + (i + 1), (v, id) => how(v, key), (v, id) => GuideHandlers.OnGuidesHowRightClick(v, howKey, key)));
 			}
 			return popup;
 		}
@@ -101,7 +95,7 @@ namespace Cad.MiveTro
 			{
 				Action<IView, string> how = hows[i];
 				Action<IView, string> howRight = i < howRights.Length ? howRights[i] : null;
-				popup.SubOrHowTools.Add(DrawingTool(key + "How" + (i + 1), caption + " " + (i + 1), (v, id) => how(v, key), howRight == null ? null : (ToolRightClickEventHandler)((v, id) => howRight(v, key))));
+				popup.SubOrHowTools.Add(PushTool(key + "How" + (i + 1), caption + " " + (i + 1), (v, id) => how(v, key), howRight == null ? null : (ToolRightClickEventHandler)((v, id) => howRight(v, key))));
 			}
 			return popup;
 		}

@@ -38,12 +38,8 @@ namespace Cad.MiveTro
 		/// <summary>A push button on the editing toolbar and the Edit ribbon tab, as the core wizards stand.</summary>
 		private static void AddEditTool(string guidName, string name, bool view2DOnly, ToolClickEventHandler handler)
 		{
-			ToolsData tool = new ToolsData(ResourceHelper.GetGuid(guidName));
-			tool.ToolType = ToolsData.TypeOfTool.PushButton;
-			tool.ToolName = name;
-			tool.ToolTipText = name;
+			ToolsData tool = PushTool(guidName, name, handler);
 			tool.SupportView2DOnly = view2DOnly;
-			tool.ToolClickHandler = handler;
 			Application.ModificationToolbarAddTool(Strings.strEditingToolbar, -1, null, tool);
 			Application.RibbonTabAddExistingTool(tool.ToolID.ToString(), ApplicationRibbonTabs.RibbonEdit.ToString(), EditRibbonGroups.EditCommon.ToString());
 		}

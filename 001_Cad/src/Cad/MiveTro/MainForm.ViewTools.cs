@@ -45,16 +45,12 @@ namespace Cad.MiveTro
 		/// <summary>Puts one tool on the strip of its ribbon tab; it works in a view of a document, of the kind given.</summary>
 		private void AddViewTool(string guidName, string name, ToolClickEventHandler handler, ApplicationRibbonTabs ribbon, string group, bool only2D, bool only3D)
 		{
-			ToolsData tool = new ToolsData(ResourceHelper.GetGuid(guidName));
-			tool.ToolType = ToolsData.TypeOfTool.PushButton;
-			tool.ToolName = name;
-			tool.ToolTipText = name;
-			tool.SupportView2DOnly = only2D;
-			tool.ToolClickHandler = (v, g) =>
+			ToolsData tool = PushTool(guidName, name, (v, g) =>
 			{
 				if (v != null && v.Document != null)
 					handler(v, g);
-			};
+			});
+			tool.SupportView2DOnly = only2D;
 			Application.RibbonTabAddTool(null, -1, null, tool, ribbon, group);
 			documentTools.Add(tool.ToolID.ToString());
 			if (only3D)

@@ -340,6 +340,12 @@ namespace Cad.MiveTro
 			InitializeEditTools();
 		}
 
+		/// <summary>A push button of the Guid named key, captioned from Strings.</summary>
+		private static ToolsData PushTool(string key, string caption, ToolClickEventHandler click, ToolRightClickEventHandler rightClick = null)
+		{
+			return new ToolsData(ResourceHelper.GetGuid(key)) { ToolType = ToolsData.TypeOfTool.PushButton, ToolName = caption, ToolTipText = caption, ToolClickHandler = click, ToolRightClickHandler = rightClick };
+		}
+
 		partial void AddCommonCommands(ToolStripMenuItem file);
 		partial void AddPrintCommands(ToolStripMenuItem file);
 		partial void InitializeDrawingTools();
