@@ -124,25 +124,30 @@ namespace Cad.Tests
 		}
 
 		[Fact]
-		public void UpdatesDialogListsTheUpdatesOfInstalledComponents()
+		public void UpdatesAndAddOnsDialogsListTheirEntries()
 		{
 			string list = Path.Combine(Dir, "Updates.xml");
 			File.WriteAllText(list, "<Updates><Category Type='NewComponents'>"
 				+ "<Info Id='Cad' Name='Cad 2' Version='2' Installed='true' /><Info Id='Viewer' Name='Viewer' Version='1' Installed='false' />"
-				+ "</Category></Updates>");
+				+ "</Category><Category Type='AddOns'><Info Id='Symbols' Name='Symbols' Version='1' /></Category></Updates>");
 			UpdateManager.Options.UpdateSource = list;
 			try
 			{
 				UpdateManager.CheckForUpdates(true);
 				WithMainForm(form =>
 				{
-					string[] listed = null;
-					ClickAndAnswer(form, Cad.CyCore.Resources.ResourceHelper.GetString("menuSearchUpdates"), dialog =>
+					string[] Listed(string menu)
 					{
-						listed = ((ListBox)dialog.Controls.Find("infoListBox", true).Single()).Items.Cast<CommonInfoListBoxItem>().Select(i => i.ItemName).ToArray();
-						dialog.DialogResult = DialogResult.Cancel;
-					});
-					Assert.Equal(new[] { "Cad 2" }, listed);
+						string[] listed = null;
+						ClickAndAnswer(form, Cad.CyCore.Resources.ResourceHelper.GetString(menu), dialog =>
+						{
+							listed = ((ListBox)dialog.Controls.Find("infoListBox", true).Single()).Items.Cast<CommonInfoListBoxItem>().Select(i => i.ItemName).ToArray();
+							dialog.DialogResult = DialogResult.Cancel;
+						});
+						return listed;
+					}
+					Assert.Equal(new[] { "Cad 2" }, Listed("menuSearchUpdates"));
+					Assert.Equal(new[] { "Symbols" }, Listed("menuSearchAddOns"));
 				});
 			}
 			finally

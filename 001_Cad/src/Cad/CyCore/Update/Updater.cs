@@ -72,30 +72,12 @@ namespace Cad.CyCore.Update
         /// </summary>
         public static void SearchAndShowUpdates()
         {
-            if (!UpdateManager.IsAvailable) return;
-
-            UpdateManager.CheckForUpdates(false);
-            if (UpdateManager.NewUpdatesAvailable)
-            {
-                using (CommonInfoDialog frmInfo = new CommonInfoDialog(CommonInfoDialog.DialogScenario.NewUpdatesAvailable))
-                {
-                    if (frmInfo.ShowDialog(Application.MDIWindow) == DialogResult.OK)
-                    {
-                        // validate download path
-                        VerifyDownloadPath();
-                    }
-                }
-            }
-            else
-            {
-                // no newer downloads available
-                MessageBox.Show(Application.MDIWindow, ResourceHelper.GetString("msgNoUpdatesAvailable"), ResourceHelper.GetString("strUpdateManager"), MessageBoxButtons.OK, MessageBoxIcon.Information);
-            }
+            SearchAndShow(CommonInfoDialog.DialogScenario.NewUpdatesAvailable, () => UpdateManager.NewUpdatesAvailable, "msgNoUpdatesAvailable");
         }
 
         /// <summary>
-        /// Add-ons come from a message and link in VersionResources rather than from UpdateManager,
-        /// so this runs even when IsAvailable is false.
+        /// Add-ons come from a message and link in VersionResources; without them, from the add-ons
+        /// of UpdateManager's list, as plug-ins do.
         /// </summary>
         public static void SearchAndShowAddOns()
         {
@@ -108,10 +90,12 @@ namespace Cad.CyCore.Update
             url = VersionResources.ReadValue<string>("lnkAddOns", string.Empty);
             VersionResources.ReadClose();
 
-            // If either the message or the link is missing, the command does nothing and tells the
-            // user nothing.
+            // If either the message or the link is missing, the update list's add-ons are offered.
             if (string.IsNullOrEmpty(msg) || string.IsNullOrEmpty(url))
+            {
+                SearchAndShow(CommonInfoDialog.DialogScenario.NewAddOnsAvailable, () => UpdateManager.NewAddOnsAvailable, "msgNoAddOnsAvailable");
                 return;
+            }
 
             if (MessageBox.Show(Application.MDIWindow, msg, ResourceHelper.GetString("strUpdateManager"), MessageBoxButtons.OKCancel, MessageBoxIcon.Information) == DialogResult.OK)
             {
@@ -139,12 +123,21 @@ namespace Cad.CyCore.Update
         /// </summary>
         public static void SearchAndShowPlugIns()
         {
+            SearchAndShow(CommonInfoDialog.DialogScenario.NewPlugInsAvailable, () => UpdateManager.NewPlugInsAvailable, "msgNoPlugInsAvailable");
+        }
+
+        /// <summary>
+        /// Forces CheckForUpdates, then offers what the scenario lists if available() is true, else
+        /// shows the message of key noneMessage.
+        /// </summary>
+        private static void SearchAndShow(CommonInfoDialog.DialogScenario scenario, Func<bool> available, string noneMessage)
+        {
             if (!UpdateManager.IsAvailable) return;
 
             UpdateManager.CheckForUpdates(false);
-            if (UpdateManager.NewPlugInsAvailable)
+            if (available())
             {
-                using (CommonInfoDialog frmInfo = new CommonInfoDialog(CommonInfoDialog.DialogScenario.NewPlugInsAvailable))
+                using (CommonInfoDialog frmInfo = new CommonInfoDialog(scenario))
                 {
                     if (frmInfo.ShowDialog(Application.MDIWindow) == DialogResult.OK)
                     {
@@ -156,7 +149,7 @@ namespace Cad.CyCore.Update
             else
             {
                 // no newer downloads available
-                MessageBox.Show(Application.MDIWindow, ResourceHelper.GetString("msgNoPlugInsAvailable"), ResourceHelper.GetString("strUpdateManager"), MessageBoxButtons.OK, MessageBoxIcon.Information);
+                MessageBox.Show(Application.MDIWindow, ResourceHelper.GetString(noneMessage), ResourceHelper.GetString("strUpdateManager"), MessageBoxButtons.OK, MessageBoxIcon.Information);
             }
         }
 

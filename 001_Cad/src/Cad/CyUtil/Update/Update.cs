@@ -245,6 +245,11 @@ namespace Cad.CyUtil.Update
 			get { return Any(UpdateCategoryType.PlugIns, i => i.Status.UpdateStatus == UpdateStatusType.Unknown); }
 		}
 
+		public static bool NewAddOnsAvailable
+		{
+			get { return Any(UpdateCategoryType.AddOns, i => i.Status.UpdateStatus == UpdateStatusType.Unknown); }
+		}
+
 		public static bool NewDownloadsInstallable
 		{
 			get { return Any(null, i => i.Status.DownloadInstallable && i.Status.UpdateStatus != UpdateStatusType.Installed); }
