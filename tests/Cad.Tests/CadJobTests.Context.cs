@@ -131,6 +131,69 @@ namespace Cad.Tests
 			});
 		}
 
+		/// <summary>A selected line in the first view, a second view open: the line and the second view's own foil.</summary>
+		private static (BaseLine, BView) SelectedLineAndSecondView(MainForm main, Document doc, IViewMap map)
+		{
+			BaseLine line = Line(doc, 0, 0, 1, 0);
+			doc.Insert(line, map.ActiveFoil);
+			doc.SelectObject(line, true);
+			Application.DocManager.New2DView();
+			return (line, ((IView)main.MdiChildren.Last()).ViewMap.ViewFoil);
+		}
+
+		/// <summary>Picks the last foil of the foil dialog's list (the newest view's) and accepts.</summary>
+		private static void ChooseLastFoil(Form dialog)
+		{
+			ListBox list = dialog.Controls.OfType<ListBox>().Single();
+			list.SelectedIndex = list.Items.Count - 1;
+			dialog.DialogResult = DialogResult.OK;
+		}
+
+		[Fact]
+		public void ContextMenuCopiesTheSelectionOntoTheChosenFoilInOneUndoStep()
+		{
+			InView(false, (main, doc, map) =>
+			{
+				(BaseLine line, BView target) = SelectedLineAndSecondView(main, doc, map);
+				Answering(RightClick(map).Single(i => i.Text == Strings.mnuCopySelectionToFoil).PerformClick, ChooseLastFoil);
+				Assert.NotSame(line, Assert.IsType<BaseLine>(Assert.Single(target.BaseObjectList.Cast<object>())));
+				doc.DocUndoManager.Undo();
+				Assert.Empty(target.BaseObjectList.Cast<object>());
+			});
+		}
+
+		[Fact]
+		public void ContextMenusFoilChangeMovesTheSelectionOntoTheChosenFoilInOneUndoStep()
+		{
+			InView(false, (main, doc, map) =>
+			{
+				(BaseLine line, BView target) = SelectedLineAndSecondView(main, doc, map);
+				Answering(RightClick(map).Single(i => i.Text == Strings.mnuChangeObjectFoilDialog).PerformClick, ChooseLastFoil);
+				Assert.Same(target, line.Foil);
+				doc.DocUndoManager.Undo();
+				Assert.Same(map.ActiveFoil, line.Foil);
+			});
+		}
+
+		[Fact]
+		public void PrintingSequenceOrdersTheViewsFoilsAndIsUsed()
+		{
+			InView(false, (main, doc, map) =>
+			{
+				Answering(RightClick(map).Single(i => i.Text == Strings.strPrintSequence).PerformClick, dialog =>
+				{
+					dialog.Controls.OfType<ListBox>().Single().SelectedIndex = 1;
+					dialog.Controls.OfType<FlowLayoutPanel>().SelectMany(p => p.Controls.OfType<Button>()).First(b => b.Text == "\u25B2").PerformClick();
+					dialog.Controls.OfType<CheckBox>().Single().Checked = true;
+					dialog.DialogResult = DialogResult.OK;
+				});
+				ViewMan2D viewMan = ((ViewMap2D)map).ViewMan2D;
+				BFoil internalFoil = doc.DocumentGroup.BaseObjectList.OfType<BFoilInternal>().Single();
+				Assert.Equal(new[] { map.ActiveFoil, internalFoil, map.ViewFoil }, viewMan.PrintFoilSequence);
+				Assert.True(viewMan.UsePrintingSequence);
+			});
+		}
+
 		[Fact]
 		public void View2DControlShowsTheObjectsOfItsDocumentOnAnotherForm()
 		{

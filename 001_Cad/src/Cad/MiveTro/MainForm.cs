@@ -79,6 +79,7 @@ namespace Cad.MiveTro
 			menu.MdiWindowListItem = view;
 			AddCommonCommands(file);
 			AddPrintCommands(file);
+			AddFoilCommands();
 			// The view templates' menu entries carry no handler of their own: their settings answer them.
 			tools.ToolClick += (s, e) =>
 			{
@@ -348,6 +349,7 @@ namespace Cad.MiveTro
 
 		partial void AddCommonCommands(ToolStripMenuItem file);
 		partial void AddPrintCommands(ToolStripMenuItem file);
+		partial void AddFoilCommands();
 		partial void InitializeDrawingTools();
 		partial void InitializeViewTools();
 		partial void InitializeEditTools();
