@@ -73,6 +73,34 @@ namespace Cad.Tests
 		}
 
 		[Fact]
+		public void GroupsRedoneAndUngroupsRedoneLeaveTheGroupsMadeAlsoInTheSavedFile()
+		{
+			(Document doc, BFoil foil) = Doc();
+			BaseSolidConstructionPath a = Sweep(doc, foil, new Vector3(0, 0, 0), new Vector3(4, 0, 0));
+			BaseSolidConstructionPath b = Sweep(doc, foil, new Vector3(0, 2, 0), new Vector3(4, 2, 0));
+			BaseSolidConstructionPath c = Sweep(doc, foil, new Vector3(0, 4, 0), new Vector3(4, 4, 0));
+			IView view = GraphicView(doc, foil);
+			doc.SelectObjects(new SelectionList { new Selection(a), new Selection(b) }, true);
+			doc.GroupSelectedObjects(view);
+			doc.SelectObjects(new SelectionList { new Selection(a), new Selection(c) }, true);
+			doc.GroupSelectedObjects(view);
+			foreach (bool undo in new[] { true, true, false, false, true, false })
+				if (undo) doc.DocUndoManager.Undo(); else doc.DocUndoManager.Redo();
+			// The outer group holds c and the inner group of a and b, both in the foil.
+			Assert.True(a.Group == c.Group && a.Group.BaseObjectList.OfType<BGroup>().Single().BaseObjectList.Contains(b));
+			Assert.Equal(2, foil.BaseObjectList.OfType<BGroup>().Count());
+			doc.SelectObject(c, true);
+			doc.UngroupSelectedObjects(view);
+			doc.DocUndoManager.Undo();
+			doc.DocUndoManager.Redo();
+			string file = Path.Combine(Dir, "groups.cvp");
+			Assert.True(new DocumentWriter().Write(doc, file, false));
+			Document loaded = new DocumentLoader().Load(file, new EventHandlerList());
+			BGroup group = loaded.FindBaseObjectsByType<BGroup>(true, null, false).Single();
+			Assert.True(loaded.FindBaseObjectByGuid(a.ObjectGuid).Group == group && loaded.FindBaseObjectByGuid(b.ObjectGuid).Group == group);
+		}
+
+		[Fact]
 		public void SweptSolidIsSelectableWhenTheDefaultsAreReadAfterThePlugInRegisteredIt()
 		{
 			// The start's order: the plug-in registers its type, then the defaults are read (no configuration).

@@ -1060,7 +1060,7 @@ namespace Cad.CyCore
                     if (symbolWriter != null)
                     {
                         PersistentSymbol symbol = new PersistentSymbol(selectedObjects, opt.LogicalName);
-                        symbolWriter.Write(symbol, saveDialog.ChosenFile, iconImage);
+                        symbolWriter.Write(symbol, opt.FileName, iconImage);
                     }
                 }
 
@@ -1160,7 +1160,7 @@ namespace Cad.CyCore
                                 writer.MeshEmbeddingType = FileEmbeddingType.EmbedAllMeshes;
                             }
                         }
-                        writer.Write(group, saveDialog.ChosenFile, iconImage);
+                        writer.Write(group, options.FileName, iconImage);
                         // After a successful write, SaveAsGroup is reset on the same objects that
                         // were put into the group.
                         foreach (IBaseObject ibo in ViewManDoc.SelectedObjects)

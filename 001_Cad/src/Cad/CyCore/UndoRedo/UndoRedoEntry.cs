@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Collections;
+using System.Linq;
 using Cad.CyCore.Collections;
 using Cad.CyMath;
 using Cad.CyMath.Collections;
@@ -182,6 +183,17 @@ namespace Cad.CyCore.UndoRedo
         #region Undo/Redo
 
         /// <summary>
+        /// The object that stands now for a stacked group or group member: a group that undo or
+        /// redo has made anew since is found as the outermost group of its first plain member.
+        /// </summary>
+        private static IBaseObject Current(IBaseObject member)
+        {
+            IBaseObject first = member;
+            while (first is BGroup group) first = group.BaseObjectList[0];
+            return member is BGroup ? first.Group : member;
+        }
+
+        /// <summary>
         /// Replays this step in the given direction and returns the clones collected through
         /// GetUndoRedoObjects; returns null when the manager has no document.
         /// </summary>
@@ -325,8 +337,8 @@ namespace Cad.CyCore.UndoRedo
                             if (objectOnStack is BGroup)
                             {
                                 var grp = objectOnStack as BGroup;
-                                if (isUndo) doc.UngroupObjects(grp, true, Document.UndoMode.None);
-                                else doc.GroupObjects(objectOnStack.Foil, grp.BaseObjectList, true, Document.UndoMode.None);
+                                if (isUndo) doc.UngroupObjects(Current(grp) as BGroup, true, Document.UndoMode.None);
+                                else doc.GroupObjects(objectOnStack.Foil ?? objectOnStack.OldFoil, new BaseObjectCollList(grp.BaseObjectList.Select(Current).ToArray()), true, Document.UndoMode.None);
                             }
                             continue;
 
@@ -334,8 +346,8 @@ namespace Cad.CyCore.UndoRedo
                             if (objectOnStack is BGroup)
                             {
                                 var grp = objectOnStack as BGroup;
-                                if (isUndo) doc.GroupObjects(objectOnStack.Foil ?? doc.FindBaseObjectByGuid(objectOnStack.FoilGuid) as BFoil, grp.BaseObjectList, true,  Document.UndoMode.None);
-                                else doc.UngroupObjects(grp, true, Document.UndoMode.None);
+                                if (isUndo) doc.GroupObjects(objectOnStack.Foil ?? doc.FindBaseObjectByGuid(objectOnStack.FoilGuid) as BFoil, new BaseObjectCollList(grp.BaseObjectList.Select(Current).ToArray()), true,  Document.UndoMode.None);
+                                else doc.UngroupObjects(Current(grp) as BGroup, true, Document.UndoMode.None);
                             }
                             continue;
 
