@@ -61,6 +61,13 @@ namespace Cad.Tests
 			}
 		}
 
+		/// <summary>The texts that a message box shows.</summary>
+		private static string MessageText(Form message)
+		{
+			return string.Join("|", message.GetType().GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+				.Where(f => f.FieldType == typeof(string)).Select(f => f.GetValue(message)));
+		}
+
 		/// <summary>Clicks the main window's menu item of text, answering the dialog it opens.</summary>
 		private static void ClickAndAnswer(MainForm form, string text, Action<Form> answer)
 		{
@@ -96,15 +103,17 @@ namespace Cad.Tests
 		}
 
 		[Fact]
-		public void CommonSettingsShowTheOtherHalfTitledAndKeepTheWheelSetToZoom()
+		public void CommonSettingsShowTheOtherHalfTitledAndKeepTheWheelSetToZoomAndTheRadialDivisionInDegrees()
 		{
 			WithMainForm(form =>
 			{
 				string[] titles = null;
+				double division = 0;
 				ClickAndAnswer(form, Cad.CyCore.Resources.ResourceHelper.GetString("strCommonSettingsDialogTitle") + "...", dialog =>
 				{
 					CyPageDialog pages = (CyPageDialog)dialog;
 					titles = pages.Pages.Select(p => p.Text).ToArray();
+					division = ((Cad.CyGUI.Controls.NumericEditor)pages.Pages.OfType<GridSettingsPage>().Single().Controls.Find("numGridDivision", true).Single()).Value;
 					Control zoom = pages.Pages.OfType<InputSettingsPage>().Single().Controls.Find("optZoomInput", true).Single();
 					((Infragistics.Win.UltraWinEditors.UltraOptionSet)zoom).CheckedIndex = 1;
 					dialog.DialogResult = DialogResult.OK;
@@ -115,6 +124,8 @@ namespace Cad.Tests
 					Assert.DoesNotContain(titles, string.IsNullOrEmpty);
 					Assert.False(Application.Settings.Input.OldZoom);
 					Assert.False(Application.Settings.ShowCommon);
+					Assert.Equal(15, division);
+					Assert.Equal(Cad.CyMath.Util.DegreesToRadians(15), Application.Settings.Grid.RadialDivision, 12);
 				}
 				finally
 				{
@@ -124,7 +135,7 @@ namespace Cad.Tests
 		}
 
 		[Fact]
-		public void UpdatesAndAddOnsDialogsListTheirEntries()
+		public void UpdatesAndAddOnsDialogsListTheirEntriesAndNoPlugInsIsSaidWhole()
 		{
 			string list = Path.Combine(Dir, "Updates.xml");
 			File.WriteAllText(list, "<Updates><Category Type='NewComponents'>"
@@ -148,6 +159,10 @@ namespace Cad.Tests
 					}
 					Assert.Equal(new[] { "Cad 2" }, Listed("menuSearchUpdates"));
 					Assert.Equal(new[] { "Symbols" }, Listed("menuSearchAddOns"));
+					string none = null;
+					ClickAndAnswer(form, Cad.CyCore.Resources.ResourceHelper.GetString("menuSearchPlugIns"), message => { none = MessageText(message); message.Close(); });
+					Assert.Contains("Für ", none);
+					Assert.DoesNotContain("{0}", none);
 				});
 			}
 			finally
@@ -164,8 +179,7 @@ namespace Cad.Tests
 				(Document doc, BFoil foil) = Doc();
 				doc.DocumentFileName = Path.Combine(Dir, "title.cvp");
 				File.WriteAllText(doc.DocumentFileName, "");
-				if (IOManager.IORegistry[CyFileType.CyFileTypeDocument].Writers.Count == 0)
-					IOManager.IORegistry[CyFileType.CyFileTypeDocument].Writers.Add(new DocumentWriter());
+				RegisterDocumentWriter();
 				Application.OnMdiChildActivate(form.CreateView(doc, new ViewManTopView(doc, Cad.CyMath.Matrix4.identityMatrix), foil, false));
 				doc.Insert(Line(doc, 0, 0, 1, 0), foil);
 				System.Windows.Forms.Application.RaiseIdle(EventArgs.Empty);
@@ -175,6 +189,74 @@ namespace Cad.Tests
 				Assert.False(doc.IsModified);
 				Assert.False(form.Text.EndsWith("*"), form.Text);
 			});
+		}
+
+		private static void RegisterDocumentWriter()
+		{
+			if (IOManager.IORegistry[CyFileType.CyFileTypeDocument].Writers.Count == 0)
+				IOManager.IORegistry[CyFileType.CyFileTypeDocument].Writers.Add(new DocumentWriter());
+		}
+
+		[Fact]
+		public void CloseWhoseSaveFailsSaysSoAndKeepsTheDocument()
+		{
+			RegisterDocumentWriter();
+			InView(false, (main, doc, map) =>
+			{
+				doc.Insert(Line(doc, 0, 0, 1, 0), map.ActiveFoil);
+				string told = "";
+				bool closed = true;
+				Answering(() => closed = Application.DocManager.CloseDocument(main, doc), dialog =>
+				{
+					Button save = dialog.Controls.OfType<Button>().FirstOrDefault(b => b.Text == "Save");
+					if (save != null)
+					{
+						dialog.Controls.OfType<ComboBox>().First(c => c.GetType() == typeof(ComboBox) && !c.Text.Contains("*.")).Text = Path.Combine(Dir, "missing", "plan.cvp");
+						save.PerformClick();
+						return;
+					}
+					told += MessageText(dialog);
+					dialog.DialogResult = DialogResult.Yes;
+				});
+				Assert.Contains(Cad.CyCore.Resources.ResourceHelper.GetString("msgWritingAborted"), told);
+				Assert.False(closed);
+				Assert.True(doc.IsModified && Application.DocList.Contains(doc));
+				doc.IsModified = false;
+			});
+		}
+
+		[Fact]
+		public void CtrlZAndCtrlYInAViewUndoAndRedo()
+		{
+			InView(false, (main, doc, map) =>
+			{
+				var line = Line(doc, 0, 0, 1, 0);
+				doc.Insert(line, map.ActiveFoil);
+				Form view = (Form)map.View;
+				// A key pressed in the view: the message loop hands it to the view's ProcessCmdKey first.
+				bool Press(Keys keys)
+				{
+					object[] args = { Message.Create(view.Handle, 0x100, (IntPtr)(keys & Keys.KeyCode), IntPtr.Zero), keys };
+					return (bool)typeof(Control).GetMethod("ProcessCmdKey", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(view, args);
+				}
+				Assert.True(Press(Keys.Control | Keys.Z));
+				Assert.DoesNotContain(line, doc.FindBaseObjectsByType<BaseObject>(true, null, false));
+				Assert.True(Press(Keys.Control | Keys.Y));
+				Assert.Contains(line, doc.FindBaseObjectsByType<BaseObject>(true, null, false));
+			});
+		}
+
+		[Fact]
+		public void SavePictureIsOnInThreeDViewsOnly()
+		{
+			foreach (bool view3D in new[] { false, true })
+				InView(view3D, (main, doc, map) =>
+				{
+					typeof(MainForm).GetMethod("InitializeTools", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(main, null);
+					Application.OnMdiChildActivate(map.View);
+					main.UpdateDocumentUI();
+					Assert.Equal(view3D, main.FindMainToolbarToolById(Cad.CyCore.Resources.ResourceHelper.GetGuid("ViewSavePicture").ToString()).Enabled);
+				});
 		}
 
 		[Fact]
@@ -251,8 +333,7 @@ namespace Cad.Tests
 				string text = null;
 				Answering(Application.ReportPlugInsLoadErrors, message =>
 				{
-					text = string.Join("|", message.GetType().GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
-						.Where(f => f.FieldType == typeof(string)).Select(f => f.GetValue(message)));
+					text = MessageText(message);
 					message.Close();
 				});
 				Assert.Contains("'Name.dll' fehlgeschlagen.", text);

@@ -88,7 +88,7 @@ namespace Cad.CyCore
                 {
                     e.Cancel = true;
                     e.BugStack.Exceptions.Push(new BaseUserException("Document already loaded!",
-                        ResourceHelper.GetString("msgDocumentAlreadyLoaded")));
+                        string.Format(ResourceHelper.GetString("msgDocumentAlreadyLoaded"), System.Windows.Forms.Application.ProductName)));
                 }
             }
 
@@ -931,9 +931,8 @@ namespace Cad.CyCore
         }
 
         /// <summary>
-        /// Returns true when the user or a DocumentWriting handler cancels, not when the save
-        /// succeeds. SaveDocument inverts this result. A failed write without a cancel returns
-        /// false, so SaveDocument still reports the document as saved.
+        /// Returns true when the user or a DocumentWriting handler cancels or the file was not
+        /// written, false when the save succeeds. SaveDocument inverts this result.
         /// </summary>
         private bool WriteDocument(IWin32Window owner, Document doc, bool forceSaveAs)
         {
@@ -1042,7 +1041,7 @@ namespace Cad.CyCore
                 FireDocumentWritten(e);
             }
 
-            return canceled;
+            return canceled || !fileSaved;
         }
 
         /// <summary>

@@ -31,7 +31,7 @@ namespace Cad.MiveTro
 			AddViewTool("ViewViewPoints", Strings.strViewPointTitle, (v, g) => new ViewPointsHandler(v.Document).ShowDialog(this), ApplicationRibbonTabs.Ribbon3D, common3D, false, false);
 			AddViewTool("ViewRectRender", ResourceHelper.GetString("strToolRectRender"), (v, g) => Push(v, d => new ToolRectRender(d, v.ActiveFoil)), ApplicationRibbonTabs.Ribbon3D, common3D, false, true);
 			AddViewTool("ViewRaytrace", Strings.strRenderPictures, (v, g) => ((ViewMap3D)v.ViewMap).Raytrace(), ApplicationRibbonTabs.Ribbon3D, common3D, false, true);
-			AddViewTool("ViewSavePicture", Strings.strTitleSavePictureDlg, (v, g) => new RenderHandler(v.Document).ShowDialog(this), ApplicationRibbonTabs.Ribbon3D, common3D, false, false);
+			AddViewTool("ViewSavePicture", Strings.strTitleSavePictureDlg, (v, g) => new RenderHandler(v.Document).ShowDialog(this), ApplicationRibbonTabs.Ribbon3D, common3D, false, true);
 			AddViewTool("ViewSaveBitmap", Strings.strTitleSaveBitmapDlg, (v, g) => new SaveBitmapHandler(v).ShowDialog(this), ApplicationRibbonTabs.RibbonView, ViewRibbonGroups.ViewCommon.ToString(), true, false);
 			AddViewTool("ViewVisuSettings", Strings.strVisuSettingsDialogTitle, (v, g) => Application.VisuSettings.ShowDialog(this), ApplicationRibbonTabs.Ribbon3D, common3D, false, false);
 			AddViewTool("ViewEditMaterial", Strings.strEditMaterial, (v, g) => Push(v, d => new ToolEditMaterial(d, v.ActiveFoil, Strings.strUndoMaterial, null, Tool.ExclusiveMode.Exclusive)), ApplicationRibbonTabs.Ribbon3D, common3D, false, true);

@@ -67,8 +67,8 @@ namespace Cad.MiveTro
 			file.DropDownItems.Add(new ToolStripSeparator());
 			file.DropDownItems.Add("E&xit", null, (s, e) => Close());
 			ToolStripMenuItem edit = AddMenu("&Edit");
-			undoItem = new ToolStripMenuItem("&Undo", null, (s, e) => Application.ActiveDocument?.DocUndoManager.Undo(), Keys.Control | Keys.Z);
-			redoItem = new ToolStripMenuItem("&Redo", null, (s, e) => Application.ActiveDocument?.DocUndoManager.Redo(), Keys.Control | Keys.Y);
+			undoItem = new ToolStripMenuItem("&Undo", null, (s, e) => Application.ActiveDocument?.DocUndoManager.Undo()) { ShortcutKeys = Keys.Control | Keys.Z };
+			redoItem = new ToolStripMenuItem("&Redo", null, (s, e) => Application.ActiveDocument?.DocUndoManager.Redo()) { ShortcutKeys = Keys.Control | Keys.Y };
 			undoHistory = new ToolStripMenuItem("Undo list");
 			redoHistory = new ToolStripMenuItem("Redo list");
 			edit.DropDownItems.AddRange(new ToolStripItem[] { undoItem, redoItem, undoHistory, redoHistory });

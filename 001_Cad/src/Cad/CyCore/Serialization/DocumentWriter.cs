@@ -115,6 +115,8 @@ catch(Exception x)
 {
 Logging.Log(this, x);
 CyUtil.Serialization.Util.RememberException(x);
+bugStack.Exceptions.Push(x);
+bugStack.ProcessAborted = true;
 if(stream != null)
 stream.Close();
 if(File.Exists(validFileName))

@@ -145,7 +145,7 @@ namespace Cad.CyCore.Settings
           this.numEdit.Value = gridSettings.GridSize;
         }
         this.chkEnableRadialGrid.Checked = gridSettings.RadialGridEnabled;
-        this.numGridDivision.Value = gridSettings.RadialDivision;
+        this.numGridDivision.Value = Cad.CyMath.Util.RadiansToDegrees(gridSettings.RadialDivision);
         this.chkRadialLengthDivision.Checked = gridSettings.RadialLengthDivision;
         this.chkProjectPoint.Checked = gridSettings.RadialProjectPoint;
         result = UpdateDialogDataResult.Update;
@@ -179,7 +179,7 @@ namespace Cad.CyCore.Settings
             break;
         }
         gridSettings.RadialGridEnabled = this.chkEnableRadialGrid.Checked;
-        gridSettings.RadialDivision = this.numGridDivision.Value;
+        gridSettings.RadialDivision = Cad.CyMath.Util.DegreesToRadians(this.numGridDivision.Value);
         gridSettings.RadialLengthDivision = this.chkRadialLengthDivision.Checked;
         gridSettings.RadialProjectPoint = this.chkProjectPoint.Checked;
         result = UpdateDialogDataResult.Changed;

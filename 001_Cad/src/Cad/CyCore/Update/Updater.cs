@@ -149,7 +149,7 @@ namespace Cad.CyCore.Update
             else
             {
                 // no newer downloads available
-                MessageBox.Show(Application.MDIWindow, ResourceHelper.GetString(noneMessage), ResourceHelper.GetString("strUpdateManager"), MessageBoxButtons.OK, MessageBoxIcon.Information);
+                MessageBox.Show(Application.MDIWindow, string.Format(ResourceHelper.GetString(noneMessage), System.Windows.Forms.Application.ProductName), ResourceHelper.GetString("strUpdateManager"), MessageBoxButtons.OK, MessageBoxIcon.Information);
             }
         }
 
