@@ -401,6 +401,7 @@ namespace Cad.CyCore.Measurement
             resources.ApplyResources(this.chkDIN1356, "chkDIN1356");
             this.chkDIN1356.Name = "chkDIN1356";
             this.chkDIN1356.UseVisualStyleBackColor = true;
+            this.chkDIN1356.CheckedChanged += new System.EventHandler(this.OnDialogPageChanged);
             // 
             // grpNumberRepresentation
             // 

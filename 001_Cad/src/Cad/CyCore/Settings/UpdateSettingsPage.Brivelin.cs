@@ -89,6 +89,7 @@ namespace Cad.CyCore.Settings
       this.optSearchType.ItemSpacingVertical = 4;
       resources.ApplyResources(this.optSearchType, "optSearchType");
       this.optSearchType.Name = "optSearchType";
+      this.optSearchType.ValueChanged += new System.EventHandler(this.OnDialogPageChanged);
       // 
       // chkShowDownloadedUpdatesOnStartup
       // 

@@ -301,7 +301,7 @@ namespace Cad.CyCore.Text
           FlagSet.SetFlag(ref newFlags, 0x20);
           FlagSet.RemoveFlag(ref newFlags, 0x2);
         }
-        else
+        else if ((oldFlags & 0x20) != 0)
         {
           FlagSet.RemoveFlag(ref newFlags, 0x20);
           FlagSet.SetFlag(ref newFlags, 0x2);

@@ -226,6 +226,7 @@ namespace Cad.CyCore.Text
 			componentResourceManager.ApplyResources(this.chkAutoItemText, "chkAutoItemText");
 			this.chkAutoItemText.Name = "chkAutoItemText";
 			this.chkAutoItemText.UseVisualStyleBackColor = true;
+			this.chkAutoItemText.CheckedChanged += new System.EventHandler(this.OnDialogPageChanged);
 			componentResourceManager.ApplyResources(this.chkItemText, "chkItemText");
 			this.chkItemText.Name = "chkItemText";
 			this.chkItemText.UseVisualStyleBackColor = true;

@@ -44,13 +44,14 @@ namespace Cad.CyGUI.Base
 		[Browsable(false), DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
 		public Image TreeImage { get; set; }
 
-		/// <summary>Whether the page's check box in the dialog is checked.</summary>
+		/// <summary>Whether the page's check box in the dialog is checked; a page that sets it has a check box.</summary>
 		[Browsable(false), DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
 		public bool IsChecked
 		{
 			get { return isChecked; }
 			set
 			{
+				IsCheckable = true;
 				if (isChecked != value)
 				{
 					isChecked = value;
@@ -61,6 +62,9 @@ namespace Cad.CyGUI.Base
 				}
 			}
 		}
+
+		/// <summary>Whether the page set IsChecked, and so has a check box in its dialog.</summary>
+		internal bool IsCheckable { get; private set; }
 
 		/// <summary>The page's title; a pre-initialized page has the one it read from its resources.</summary>
 		public override string Text

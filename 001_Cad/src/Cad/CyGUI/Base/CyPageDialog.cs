@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Drawing;
+using System.Linq;
 using System.Windows.Forms;
 
 namespace Cad.CyGUI.Base
@@ -92,7 +93,7 @@ namespace Cad.CyGUI.Base
 		/// <summary>Index of the page shown first.</summary>
 		public int StartPageIndex { get; set; }
 
-		/// <summary>How the data events reach the pages.</summary>
+		/// <summary>How the data events reach the pages: but for None, a page that reports a change is written back to its data at once, so its dependent controls follow.</summary>
 		public PageEventHandlingType DataEventHandling { get; set; }
 
 		/// <summary>How the defaults events reach the pages.</summary>
@@ -205,6 +206,7 @@ namespace Cad.CyGUI.Base
 			initArgs = new CyInitDialogEventArgs(allData);
 			foreach (CyDialogPage page in pages)
 			{
+				page.DialogPageChanged += OnDialogPageChanged;
 				if (!page.IsPreInitialized)
 				{
 					page.RaiseInit(this, initArgs);
@@ -228,7 +230,8 @@ namespace Cad.CyGUI.Base
 					service?.FinalizeUpdate(initialized);
 					if (applied)
 					{
-						foreach (object item in dataLists[i])
+						// The object's own data, which the program listens on, not the dialog's copies.
+						foreach (object item in objects[i].GetDataFromObject(false))
 						{
 							(item as CyDialogData)?.OnAppliedToObject(new CyUpdateDialogEventArgs((CyDialogData)item));
 						}
@@ -242,6 +245,15 @@ namespace Cad.CyGUI.Base
 			}
 			FinishedDialog?.Invoke(this, finished);
 			return result;
+		}
+
+		private void OnDialogPageChanged(object sender, EventArgs e)
+		{
+			CyDialogPage page = (CyDialogPage)sender;
+			if (DataEventHandling != PageEventHandlingType.None && DataEventHandling != PageEventHandlingType.none && !page.IsPreInitialized)
+			{
+				page.DoUpdateDialogData(true);
+			}
 		}
 
 		protected override void OnFormClosing(FormClosingEventArgs e)
@@ -283,7 +295,7 @@ namespace Cad.CyGUI.Base
 	/// </summary>
 	public class CyListDialog : CyPageDialog
 	{
-		private ListBox list;
+		private Panel navigation;
 
 		public CyListDialog()
 			: this(DialogCreateFlags.Default)
@@ -297,19 +309,42 @@ namespace Cad.CyGUI.Base
 
 		protected override Control CreateNavigation()
 		{
-			list = new ListBox { Dock = DockStyle.Left, Width = 150, IntegralHeight = false, FormattingEnabled = true };
-			list.SelectedIndexChanged += delegate { SelectPage(list.SelectedItem as CyDialogPage); };
-			list.Format += delegate(object s, ListControlConvertEventArgs e) { e.Value = ((CyDialogPage)e.ListItem).Text; };
-			return list;
+			navigation = new Panel { Dock = DockStyle.Left, Width = 150 };
+			return navigation;
 		}
 
+		/// <summary>Lists the pages; once a page has set IsChecked, each page has a check box, which sets IsChecked of a page that set it.</summary>
 		protected override void FillNavigation(CyDialogPageContainer container)
 		{
+			CheckedListBox checkList = Pages.Any(p => p.IsCheckable) ? new CheckedListBox() : null;
+			ListBox list = checkList ?? new ListBox();
+			list.Dock = DockStyle.Fill;
+			list.IntegralHeight = false;
+			list.FormattingEnabled = true;
+			list.SelectedIndexChanged += delegate { SelectPage(list.SelectedItem as CyDialogPage); };
+			list.Format += delegate(object s, ListControlConvertEventArgs e) { e.Value = ((CyDialogPage)e.ListItem).Text; };
 			foreach (CyDialogPage page in Pages)
 			{
-				list.Items.Add(page);
+				int index = list.Items.Add(page);
+				checkList?.SetItemChecked(index, page.IsChecked);
 			}
-			list.Visible = Pages.Count > 1;
+			if (checkList != null)
+			{
+				checkList.ItemCheck += delegate(object s, ItemCheckEventArgs e)
+				{
+					CyDialogPage page = (CyDialogPage)checkList.Items[e.Index];
+					if (page.IsCheckable)
+					{
+						page.IsChecked = e.NewValue == CheckState.Checked;
+					}
+					else
+					{
+						e.NewValue = e.CurrentValue;
+					}
+				};
+			}
+			navigation.Controls.Add(list);
+			navigation.Visible = Pages.Count > 1;
 		}
 	}
 

@@ -1,0 +1,73 @@
+using System.Linq;
+using System.Runtime.Serialization;
+using System.Windows.Forms;
+using Cad.CyCore;
+using Cad.CyCore.Settings;
+using Cad.CyCore.Text;
+using Cad.CyGUI.Base;
+using Cad.CyGUI.Controls;
+using Cad.CyMath;
+using Infragistics.Win.UltraWinEditors;
+using Xunit;
+using Application = Cad.CyCore.Application;
+
+namespace Cad.Tests
+{
+	/// <summary>The settings and a text label's page, as the user changes them in their dialogs.</summary>
+	public partial class CadJobTests
+	{
+		[Fact]
+		public void CommonSettingsReachTheOpenDocumentAtOnce()
+		{
+			InView(false, (main, doc, map) =>
+			{
+				bool sizeFollows = false;
+				try
+				{
+					ClickAndAnswer(main, Cad.CyCore.Resources.ResourceHelper.GetString("strCommonSettingsDialogTitle") + "...", dialog =>
+					{
+						GridSettingsPage grid = ((CyPageDialog)dialog).Pages.OfType<GridSettingsPage>().Single();
+						((UltraOptionSet)grid.Controls.Find("optDefaultGridSize", true).Single()).CheckedIndex = 4;
+						NumericEditor size = (NumericEditor)grid.Controls.Find("numEdit", true).Single();
+						sizeFollows = size.Enabled;
+						size.Value = 0.2;
+						dialog.DialogResult = DialogResult.OK;
+					});
+					SerializationInfo info = new SerializationInfo(typeof(BGridRectangular), new FormatterConverter());
+					doc.FindBaseObjectsByType<BGridRectangular>(true, null, false).Single().GetObjectData(info, new StreamingContext());
+					Assert.True(sizeFollows);
+					Assert.Equal(0.2, info.GetDouble("distX"), 6);
+				}
+				finally
+				{
+					Application.Settings.Grid.GridSize = 0.5f;
+				}
+			});
+		}
+
+		[Fact]
+		public void TextLabelsAutomaticItemTextStaysOffOnceUnticked()
+		{
+			InView(false, (main, doc, map) =>
+			{
+				BaseObject line = Line(doc, 0, 0, 2, 0);
+				doc.Insert(line, map.ActiveFoil);
+				BChildTextLabel label = new BChildTextLabel(doc, line, map.View, false, new TextProperties(typeof(BChildTextLabel), 0), new ChildTextLabelProperties(), new Vector3(1, 0, 0));
+				doc.Insert(label, map.ActiveFoil);
+				bool boxFollows = false;
+				Answering(() => label.ShowDialog(main), dialog =>
+				{
+					CyDialogPage page = ((CyPageDialog)dialog).Pages.OfType<ChildTextLabelPropertiesPage>().Single();
+					((CheckBox)page.Controls.Find("chkAutoItemText", true).Single()).Checked = false;
+					TextBox text = (TextBox)page.Controls.Find("txtItemText", true).Single();
+					boxFollows = text.Enabled;
+					text.Text = "Hallo";
+					dialog.DialogResult = DialogResult.OK;
+				});
+				Assert.True(boxFollows);
+				Assert.False(label.TextLabelProps.AutoItemText);
+				Assert.StartsWith("Hallo", label.TextProps.Text);
+			});
+		}
+	}
+}
