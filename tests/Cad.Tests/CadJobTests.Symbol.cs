@@ -38,7 +38,7 @@ namespace Cad.Tests
 		{
 			(Document doc, BFoil foil) = Doc();
 			V2DObjectList square = new V2DObjectList();
-			square.Add(new V2DPolyList(new Poly2ExList { new Poly2Ex(Poly2.CreateShapeRectangular(-0.5, -0.5, 1, 1)) }, null, null, V2DObjectBehaviorFlags.Visible));
+			square.Add(new V2DPolyList(new Poly2ExList { new Poly2Ex(Poly2.CreateShapeRectangular(-0.5, -0.5, 0.5, 0.5)) }, null, null, V2DObjectBehaviorFlags.Visible));
 			string file = Path.Combine(Dir, "square.cys");
 			Assert.True(new SymbolWriter().Write(new PersistentSymbol(square, "square"), file));
 

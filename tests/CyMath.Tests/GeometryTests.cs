@@ -94,6 +94,16 @@ namespace Cad.CyMath.Tests
 		}
 
 		[Fact]
+		public void RectangleSpansItsTwoCorners()
+		{
+			// As a symbol passes its half sizes and a mesh its box at negative coordinates.
+			Poly2 r = Poly2.CreateShapeRectangular(-3, -2, 1, 2);
+			Assert.Equal(16, r.Area, 12);
+			Assert.True(r.IsPointInside(new Vector2(0.5, 1.5)));
+			Assert.False(r.IsPointInside(new Vector2(1.5, 1.5)));
+		}
+
+		[Fact]
 		public void BoundingBoxOfTransformedPoints()
 		{
 			Vector3List pts = new Vector3List(new Vector3(0, 0, 0), new Vector3(2, 0, 0), new Vector3(2, 1, 1));

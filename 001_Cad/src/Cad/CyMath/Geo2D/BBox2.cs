@@ -52,6 +52,6 @@ namespace Cad.CyMath.Geo2D
 		public bool Intersect(BBox2 b) { return !IsEmpty && !b.IsEmpty && b.min.x <= max.x && b.max.x >= min.x && b.min.y <= max.y && b.max.y >= min.y; }
 
 		/// <summary>The box outline, counter-clockwise from min.</summary>
-		public Poly2 CreatePolygon() { return Poly2.CreateShapeRectangular(min.x, min.y, Width, Height); }
+		public Poly2 CreatePolygon() { return Poly2.CreateShapeRectangular(min.x, min.y, max.x, max.y); }
 	}
 }

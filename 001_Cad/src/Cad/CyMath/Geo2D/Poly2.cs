@@ -189,7 +189,7 @@ namespace Cad.CyMath.Geo2D
 		/// <summary>An outline that encloses the path at a distance of radius (for hit tests).</summary>
 		public Poly2 CreateBoundingPolygon(double radius)
 		{
-			if (points.Count == 1) return CreateShapeRectangular(points[0].x - radius, points[0].y - radius, 2 * radius, 2 * radius);
+			if (points.Count == 1) return CreateShapeRectangular(points[0].x - radius, points[0].y - radius, points[0].x + radius, points[0].y + radius);
 			if (closed)
 			{
 				Poly2 p = new Poly2(this);
@@ -205,10 +205,10 @@ namespace Cad.CyMath.Geo2D
 			return new Poly2(left.Concat(right), true);
 		}
 
-		/// <summary>The closed rectangle with corner (x, y), counter-clockwise.</summary>
-		public static Poly2 CreateShapeRectangular(double x, double y, double width, double height)
+		/// <summary>The closed rectangle between the corners (x1, y1) and (x2, y2).</summary>
+		public static Poly2 CreateShapeRectangular(double x1, double y1, double x2, double y2)
 		{
-			return new Poly2(new[] { new Vector2(x, y), new Vector2(x + width, y), new Vector2(x + width, y + height), new Vector2(x, y + height) }, true);
+			return new Poly2(new[] { new Vector2(x1, y1), new Vector2(x2, y1), new Vector2(x2, y2), new Vector2(x1, y2) }, true);
 		}
 
 		/// <summary>Convex hull (counter-clockwise, closed) of points.</summary>

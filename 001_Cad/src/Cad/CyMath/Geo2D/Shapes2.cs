@@ -117,7 +117,7 @@ namespace Cad.CyMath.Geo2D
 
 		public Rect2(Vector2 leftBottom, double width, double height) { this.leftBottom = new Vector2(leftBottom); Width = width; Height = height; }
 
-		public Poly2 CreatePolygon() { return Poly2.CreateShapeRectangular(leftBottom.x, leftBottom.y, Width, Height); }
+		public Poly2 CreatePolygon() { return Poly2.CreateShapeRectangular(leftBottom.x, leftBottom.y, leftBottom.x + Width, leftBottom.y + Height); }
 		public void Translate(double dx, double dy) { leftBottom.Translate(dx, dy); }
 	}
 }
