@@ -1,3 +1,4 @@
+using System.Linq;
 using System.Windows.Forms;
 using Cad.CyCore;
 using Cad.CyCore.Guides;
@@ -5,11 +6,9 @@ using Cad.CyCore.Measurement;
 using Cad.CyCore.Measuring;
 using Cad.CyCore.Resources;
 using Cad.CyCore.Text;
+using Cad.CyCore.V2D;
 using Cad.CyMath;
-using Cad.CyMath.Geo3D;
-using Cad.CyUtil;
 using Xunit;
-using Application = Cad.CyCore.Application;
 
 namespace Cad.Tests
 {
@@ -49,13 +48,33 @@ namespace Cad.Tests
 		}
 
 		[Fact]
-		public void AreaMeasuringShowsSquareMetres()
+		public void AreaMeasuringClosedOnItsStartCountsEveryCornerAndAnOpenPathAfterShowsNoArea()
 		{
-			(Document doc, BFoil foil) = Doc();
-			Measuring.OnMeasuringHow5Click(GraphicView(doc, foil));
-			Assert.IsType<MeasuringToolPolygon>(doc.ToolStack.Peek());
-			Poly3 square = new Poly3(new[] { new Vector3(0, 0, 0), new Vector3(4, 0, 0), new Vector3(4, 3, 0), new Vector3(0, 3, 0) }, true);
-			Assert.Equal("12.00 m²", Application.Settings.Unit.Units[(int)PhysicalMagnitude.Area].FormatValue(square.Area, true));
+			InView(false, (main, doc, map) =>
+			{
+				// As a user clicks "Flächen", the points, moves back (or not) and presses Enter.
+				string Measure(bool backToStart, params double[] xy)
+				{
+					void Mouse(double x, double y, bool click)
+					{
+						System.Drawing.Point p = map.WCtoDC(new Vector3(x, y, 0));
+						MouseEventArgs e = new MouseEventArgs(MouseButtons.Left, click ? 1 : 0, p.X, p.Y, 0);
+						map.OnMouseMove(map.ViewForm, new MouseEventArgs(MouseButtons.None, 0, p.X, p.Y, 0));
+						if (click) { map.OnMouseDown(map.ViewForm, e); map.OnMouseUp(map.ViewForm, e, null); }
+					}
+					for (int i = 0; i < xy.Length; i += 2)
+						Mouse(xy[i], xy[i + 1], true);
+					if (backToStart)
+						Mouse(xy[0], xy[1], false);
+					map.OnKeyDown(map.ViewForm, new KeyEventArgs(Keys.Enter));
+					BaseObject measuring = doc.FindBaseObjectsByType<BMeasuring>(true, null, false).Single();
+					return string.Join(" | ", ((ViewMap2D)map).ViewMan2D.ObjectV2DDictionary[measuring].OfType<V2DText>().Select(t => t.Text));
+				}
+				Measuring.OnMeasuringHow3Click((IView)map.ViewForm);
+				// The clicks land on whole pixels: the lengths' last digit may differ.
+				Assert.Matches(@"^14\.00\d m \| 12\.00 m²$", Measure(true, 0, 0, 4, 0, 4, 3, 0, 3));
+				Assert.Matches(@"^11\.00\d m$", Measure(false, 0, 0, 5, 0, 5, 6));
+			});
 		}
 
 		[Fact]

@@ -458,7 +458,7 @@ namespace Cad.CyCore.Graphics3D
                         if (string.IsNullOrEmpty(fileName))
                         {
                             string extension = Path.GetExtension(rs.FileName);
-                            rs.FileName = Path.GetDirectoryName(rs.FileName) + newName + extension;
+                            rs.FileName = Path.Combine(Path.GetDirectoryName(rs.FileName), newName + extension);
                         }
                         else if (fileName == oldName)
                         {

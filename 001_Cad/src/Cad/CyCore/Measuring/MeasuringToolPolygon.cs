@@ -169,6 +169,7 @@ namespace Cad.CyCore.Measuring
 
             // Remove the points that are added from the mouse action wc, no need to clone the array
             Poly.Points.Clear();
+            Poly.Closed = false;
         }
 
         /// <summary>
@@ -182,7 +183,7 @@ namespace Cad.CyCore.Measuring
         {
             var result = base.OnKeyDown(sender, e, viewMap);
 
-            // On Return with more than two points, the last point snaps to the start when the
+            // On Return with more than two points, the start is added as the last point when the
             // cursor is within the snap radius, which closes the polygon.
             if (e.KeyCode == Keys.Return && Count > 2)
             {
@@ -191,7 +192,7 @@ namespace Cad.CyCore.Measuring
                 var currDcCursorW = new Vector2(currentPointDc.X, currentPointDc.Y);
 
                 if (currentPixPointW.GetDistanceTo(currDcCursorW) < Application.Settings.Snap.SnapRadius)
-                    Poly.Points[Poly.PointCount - 1].CopyValuesFrom(StartPoint);
+                    Poly.Points.Add(new Vector3(StartPoint));
             }
 
             if (result == Result.Done)
