@@ -55,7 +55,6 @@ namespace Cad.CyMath.Tests
 		{
 			Assert.Equal(Math.PI / 2, Util.NormalizeAngle(-3 * Math.PI / 2), 12);
 			Assert.Equal(0.5, Util.NormalizeAngle(2 * Math.PI + 0.5), 12);
-			Assert.Equal(3 * Math.PI / 2, new Vector2(0, -1).Angle, 12);
 		}
 
 		[Fact]

@@ -36,8 +36,8 @@ namespace Cad.CyMath
 			set { double l = Normalize(); if (l > 0) { x *= value; y *= value; } }
 		}
 		public double LengthSquared => x * x + y * y;
-		/// <summary>Direction angle in radians, 0..2PI.</summary>
-		public double Angle => Util.NormalizeAngle(Math.Atan2(y, x));
+		/// <summary>Direction angle in radians, -PI..PI, as Math.Atan2 gives it: the callers fold negative angles themselves.</summary>
+		public double Angle => Math.Atan2(y, x);
 
 		/// <summary>Makes this vector unit length (a zero vector stays zero); returns its former length.</summary>
 		public double Normalize()

@@ -107,8 +107,8 @@ namespace Cad.CyMath
 		public static Vector3 operator *(double s, Vector3 a) { return a * s; }
 		public static Vector3 operator /(Vector3 a, double s) { return new Vector3(a.x / s, a.y / s, a.z / s); }
 
-		/// <summary>Direction angle of the xy part in radians, 0..2PI.</summary>
-		public double Angle => Util.NormalizeAngle(Math.Atan2(y, x));
+		/// <summary>Direction angle of the xy part in radians, -PI..PI, as Vector2.Angle.</summary>
+		public double Angle => Math.Atan2(y, x);
 
 		/// <summary>The greatest of x, y and z.</summary>
 		public double MaxVal() { return Math.Max(x, Math.Max(y, z)); }

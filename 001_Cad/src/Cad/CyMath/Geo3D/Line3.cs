@@ -28,7 +28,7 @@ namespace Cad.CyMath.Geo3D
 		/// <summary>Unit direction from p1 to p2.</summary>
 		public Vector3 Direction => (p2 - p1).Normalized();
 		public Vector3 MidPoint => (p1 + p2) * 0.5;
-		/// <summary>Direction angle of the xy projection in radians, 0..2PI.</summary>
+		/// <summary>Direction angle of the xy projection in radians, -PI..PI.</summary>
 		public double Angle => (p2 - p1).Angle;
 		/// <summary>dy/dx of the xy projection; infinite for lines along y.</summary>
 		public double Slope => p2.x == p1.x ? double.PositiveInfinity : (p2.y - p1.y) / (p2.x - p1.x);
