@@ -98,7 +98,7 @@ namespace Cad.PlugIns.SolidConstruction.Tools
             Line2 aux = new Line2(cDirection);
 
             // horizontal (o Z events) rotation to zero
-            cDirectionPlanar.Rotate(cDirectionPlanar.p1, aux.Angle);
+            cDirectionPlanar.Rotate(cDirectionPlanar.p1, -aux.Angle);
 
             // Take the 3Dpoint of last one
             Line3 flatPro3D = new Line3(cDirectionPlanar);

@@ -64,10 +64,13 @@ namespace Cad.CyMath
 		/// <summary>Rotates this point by angle (radians) about the origin and returns it.</summary>
 		public Vector2 Rotate(double angle) { return Rotate(zeroVector, angle); }
 
-		/// <summary>Rotates this point clockwise by angle (radians) about center, as Matrix4 turns, and returns it.</summary>
+		/// <summary>
+		/// Rotates this point counter-clockwise by angle (radians) about center, as texts are drawn and Angle counts,
+		/// and returns it: the opposite sense of Matrix4, which callers turning 3D and 2D together (BaseArrow) negate.
+		/// </summary>
 		public Vector2 Rotate(Vector2 center, double angle)
 		{
-			double c = Math.Cos(angle), s = -Math.Sin(angle), dx = x - center.x, dy = y - center.y;
+			double c = Math.Cos(angle), s = Math.Sin(angle), dx = x - center.x, dy = y - center.y;
 			x = center.x + dx * c - dy * s;
 			y = center.y + dx * s + dy * c;
 			return this;

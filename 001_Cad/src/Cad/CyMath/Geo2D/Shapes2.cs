@@ -84,13 +84,13 @@ namespace Cad.CyMath.Geo2D
 
 		double ParameterOf(Vector2 p)
 		{
-			Vector2 d = new Vector2(p - Center).Rotate(Vector2.zeroVector, Angle);
+			Vector2 d = new Vector2(p - Center).Rotate(Vector2.zeroVector, -Angle);
 			return Math.Atan2(d.y / RadiusY, d.x / RadiusX);
 		}
 
 		public Vector2 PointAt(double t)
 		{
-			return new Vector2(RadiusX * Math.Cos(t), RadiusY * Math.Sin(t)).Rotate(Vector2.zeroVector, -Angle) + Center;
+			return new Vector2(RadiusX * Math.Cos(t), RadiusY * Math.Sin(t)).Rotate(Vector2.zeroVector, Angle) + Center;
 		}
 
 		/// <summary>The arc as segments + 1 points; pie adds the centre and closes the outline.</summary>
