@@ -2,6 +2,7 @@ using System.Linq;
 using System.Runtime.Serialization;
 using System.Windows.Forms;
 using Cad.CyCore;
+using Cad.CyCore.Measurement;
 using Cad.CyCore.Settings;
 using Cad.CyCore.Text;
 using Cad.CyGUI.Base;
@@ -67,6 +68,30 @@ namespace Cad.Tests
 				Assert.True(boxFollows);
 				Assert.False(label.TextLabelProps.AutoItemText);
 				Assert.StartsWith("Hallo", label.TextProps.Text);
+			});
+		}
+
+		[Fact]
+		public void DimensionDefaultsEnableTheDecimalPlacesOnceDinIsUnticked()
+		{
+			InView(false, (main, doc, map) =>
+			{
+				bool[] places = new bool[2];
+				MeasureProperties defaults = new MeasureProperties(MeasureType.Single);
+				Application.RegisterBasePropertiesObject(defaults);
+				Answering(() => Measures.OnMeasureRightClick(map.View, "SingleMeasurement"), dialog =>
+				{
+					CyDialogPage page = ((CyPageDialog)dialog).Pages.OfType<MeasurePropertyPage>().Single();
+					CheckBox din = (CheckBox)page.Controls.Find("chkDIN1356", true).Single();
+					Control decimals = page.Controls.Find("cboDecimalPlaces", true).Single();
+					din.Checked = true;
+					places[0] = decimals.Enabled;
+					din.Checked = false;
+					places[1] = decimals.Enabled;
+					dialog.DialogResult = DialogResult.Cancel;
+				});
+				Application.BaseProps.Remove(defaults);
+				Assert.Equal(new[] { false, true }, places);
 			});
 		}
 	}

@@ -93,8 +93,8 @@ namespace Cad.CyGUI.Base
 		/// <summary>Index of the page shown first.</summary>
 		public int StartPageIndex { get; set; }
 
-		/// <summary>How the data events reach the pages: but for None, a page that reports a change is written back to its data at once, so its dependent controls follow.</summary>
-		public PageEventHandlingType DataEventHandling { get; set; }
+		/// <summary>How the data events reach the pages: but for None, a page that reports a change is written back to its data at once, so its dependent controls follow. A dialog that wants none sets None.</summary>
+		public PageEventHandlingType DataEventHandling { get; set; } = PageEventHandlingType.All;
 
 		/// <summary>How the defaults events reach the pages.</summary>
 		public PageEventHandlingType DefaultsEventHandling { get; set; }
