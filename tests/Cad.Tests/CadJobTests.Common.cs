@@ -172,6 +172,15 @@ namespace Cad.Tests
 		}
 
 		[Fact]
+		public void InstallableDownloadsHintNamesTheProgram()
+		{
+			using (CommonInfoDialog dialog = new CommonInfoDialog(CommonInfoDialog.DialogScenario.NewDownloadsInstallable))
+			{
+				Assert.DoesNotContain("{0}", dialog.Controls.Find("lblHint", true).Single().Text);
+			}
+		}
+
+		[Fact]
 		public void TitlesStarFollowsTheModifiedState()
 		{
 			WithMainForm(form =>

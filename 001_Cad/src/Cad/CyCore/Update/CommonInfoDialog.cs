@@ -264,7 +264,7 @@ namespace Cad.CyCore.Update
 					{
 						this.Text = ResourceHelper.GetString("strNewDownloadsInstallableTitle");
 						this.lblDesc.Text = ResourceHelper.GetString("strNewComponentsAvailableText");
-						this.lblHint.Text = ResourceHelper.GetString("strNewDownloadsInstallableHint");
+						this.lblHint.Text = string.Format(ResourceHelper.GetString("strNewDownloadsInstallableHint"), System.Windows.Forms.Application.ProductName);
 						this.infoListBox.ShowCheckBoxes = false;
 					}
 					break;
@@ -440,9 +440,9 @@ namespace Cad.CyCore.Update
 			if (scenario == DialogScenario.NewDownloadsInstallable && info != null)
 			{
 				if (info.ShutDownAppToInstall)
-					this.lblHint.Text = ResourceHelper.GetString("strNewDownloadsInstallableHint");
+					this.lblHint.Text = string.Format(ResourceHelper.GetString("strNewDownloadsInstallableHint"), System.Windows.Forms.Application.ProductName);
 				else
-					this.lblHint.Text = ResourceHelper.GetString("strNewDownloadsInstallableHintNoShutDown");
+					this.lblHint.Text = string.Format(ResourceHelper.GetString("strNewDownloadsInstallableHintNoShutDown"), System.Windows.Forms.Application.ProductName);
 			}
 
 			if (string.IsNullOrEmpty(item.CommonInfo.MoreInfoURL))
