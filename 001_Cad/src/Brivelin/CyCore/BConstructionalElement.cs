@@ -745,6 +745,7 @@ namespace Brivelin.CyCore {
           // The cached scene node no longer matches the cut solids. Dropping it makes the
           // reinsertion build a new one.
           DisposeVisualizationObject(false);
+          solidFacePolys.Clear();
           objectDocument.ViewManInsert(this, false);
         }
 

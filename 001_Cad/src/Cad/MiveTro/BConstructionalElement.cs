@@ -1145,6 +1145,7 @@ namespace Cad.MiveTro
 
 					// remove old
 					DisposeVisualizationObject (false);
+					solidFacePolys.Clear ();
 
 					// update representation
 					objectDocument.ViewManInsert (this, false);
