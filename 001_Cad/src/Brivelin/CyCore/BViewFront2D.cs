@@ -53,6 +53,10 @@ namespace Brivelin.CyCore
         public BViewFront2D(BViewFront2D source)
             : base(source)
         {
+            foreach (IFrontViewRepresentable displayObj in source.m_DisplayObjectsList)
+            {
+                m_DisplayObjectsList.Add(displayObj);
+            }
         }
 
         /// <summary>
