@@ -198,7 +198,7 @@ namespace Brivelin.CyCore.Cursors
                             // MaxWidth, the height is limited to MaxWidth instead of MaxHeight.
                             double newHeight = !sTool.AllowSwap ? sTool.MaxHeight : (poly.FlatWidth > sTool.MaxWidth ? sTool.MaxWidth : sTool.MaxHeight);
                             poly.MoveEdgeParallel(edge, (newHeight - poly.FlatHeight));
-                            poly.Extend(3.5 - poly.FlatHeight, edge);
+                            poly.Extend(newHeight - poly.FlatHeight, edge);
                         }
 
                         if (poly.FlatWidth > sTool.MaxWidth)
@@ -481,7 +481,7 @@ namespace Brivelin.CyCore.Cursors
             }
 
             // This can change poly in place and stores the result in the tool's RestrictedPoly.
-            RestrictPoly(poly, tool as ToolNPoints);
+            RestrictPoly(poly, tool);
             ToolPolygon tPol = tool as ToolPolygon;
             Plane geoPlane = null;
 
@@ -496,7 +496,7 @@ namespace Brivelin.CyCore.Cursors
                 // With exactly two points, lastEdge and actLine are the same object. The
                 // ReferenceEquals test below relies on this to measure the angle against the x
                 // axis instead of against the previous edge.
-                Line3 lastEdge = poly.Points.Count > 2 ? new Line3(poly.Points[poly.Points.Count - 3], poly.Points[poly.Points.Count - 2]) : new Line3(poly.Points[poly.Points.Count - 2], poly.Points[poly.Points.Count - 1]);
+                Line3 lastEdge = poly.Points.Count > 2 ? new Line3(poly.Points[poly.Points.Count - 3], poly.Points[poly.Points.Count - 2]) : poly.Points.Count > 1 ? new Line3(poly.Points[poly.Points.Count - 2], poly.Points[poly.Points.Count - 1]) : null;
 
                 if (poly.Points.Count > 1)
                 {
@@ -1526,6 +1526,7 @@ namespace Brivelin.CyCore.Cursors
                 // must not be used for other GDI+ calls. Each GdiXorDrawing therefore has to be
                 // disposed before another one is created or before graphics is drawn on directly.
                 mintHdc = graphics.GetHdc();
+                SetROP2(mintHdc, R2_NOTXORPEN);
 
                 if (this.mintClipRegion != System.IntPtr.Zero)
                 {

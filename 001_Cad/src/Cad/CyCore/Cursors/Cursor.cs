@@ -1214,7 +1214,7 @@ namespace Cad.CyCore.Cursors
             }
 
             // Restricts the polygon to a definite area.
-            RestrictPoly(poly, tool as ToolNPoints);
+            RestrictPoly(poly, tool);
 
             // If the drawn poly is an instance of ToolPolygon use the ReferencePlane
             ToolPolygon polyTool = tool as ToolPolygon;
@@ -1229,7 +1229,7 @@ namespace Cad.CyCore.Cursors
             // Count − 2 is indexed.
             if (System.Windows.Forms.Control.ModifierKeys == Keys.Control)
             {
-                Line3 lastEdge = poly.Points.Count > 2 ? new Line3(poly.Points[poly.Points.Count - 3], poly.Points[poly.Points.Count - 2]) : new Line3(poly.Points[poly.Points.Count - 2], poly.Points[poly.Points.Count - 1]);
+                Line3 lastEdge = poly.Points.Count > 2 ? new Line3(poly.Points[poly.Points.Count - 3], poly.Points[poly.Points.Count - 2]) : poly.Points.Count > 1 ? new Line3(poly.Points[poly.Points.Count - 2], poly.Points[poly.Points.Count - 1]) : null;
                 if (poly.Points.Count > 1)
                 {
                     Line3 currentEdge;
