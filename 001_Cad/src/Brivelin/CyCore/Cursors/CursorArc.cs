@@ -220,7 +220,7 @@ namespace Brivelin.CyCore.Cursors
                         {
                             var radiusX = (double)(0.5 * tool.Points[0].GetDistanceTo(tool.Points[1]));
                             var radiusY = (double)(0.5 * tool.Points[0].GetDistanceTo(point));
-                            _cursorPoly = new Arc3(tool.Points[0], radiusX, radiusY, point, tool.Points[1], identity.ZAxis).Discretize(false);
+                            _cursorPoly = new Arc3(tool.Points[0].MidPoint(tool.Points[1]), radiusX, radiusY, point, tool.Points[1], identity.ZAxis).Discretize(false);
                             if (graphics == null)
                             {
                                 break;
@@ -252,12 +252,12 @@ namespace Brivelin.CyCore.Cursors
                         else
                         {
                             // Radii come from the midpoint to the cursor in view axes; the ellipse
-                            // itself is placed at the first point.
+                            // itself is placed at the midpoint.
                             Vector3 transformedCenter = tool.Points[0].MidPoint(point).Transformed(identity);
                             Vector3 transformedEnd = point.Transformed(identity);
                             var radiusX2 = Util.Abs(transformedEnd.x - transformedCenter.x);
                             var radiusY2 = Util.Abs(transformedEnd.y - transformedCenter.y);
-                            _cursorPoly = new Ellipse3(tool.Points[0], radiusX2, radiusY2, identity.ZAxis).Discretize();
+                            _cursorPoly = new Ellipse3(tool.Points[0].MidPoint(point), radiusX2, radiusY2, identity.ZAxis).Discretize();
                             if (graphics == null)
                             {
                                 break;
