@@ -88,8 +88,8 @@ namespace Brivelin.CyCore.Cursors
 						{
 							center = tool.Points[0].MidPoint(point);
 
-							Vector2 p0 = new Vector2(tool.Points[0]);
-							Vector2 p1 = new Vector2(point);
+							Vector2 p0 = map2d.WCtoViewManC(tool.Points[0]);
+							Vector2 p1 = map2d.WCtoViewManC(point);
 
 							double vertical = (Util.Abs(p1.y - p0.y)) / 2.0;
 							double horizontal = (Util.Abs(p1.x - p0.x)) / 2.0;

@@ -98,8 +98,8 @@ namespace Cad.CyCore.Cursors
 					case Tools.ToolCircle.CircleType.TwoPointsRectangle :
 						center = toolCircle.Points[0].MidPoint( point );
 						//Calculate Radius;
-						Vector2 _p1 = new Vector2( toolCircle.Points[0] );
-						Vector2 _p2 = new Vector2( point );
+						Vector2 _p1 = vm.WCtoViewManC( toolCircle.Points[0] );
+						Vector2 _p2 = vm.WCtoViewManC( point );
 
 						double yDif = Util.Abs( _p2.y - _p1.y ) / 2;
 						double xDif = Util.Abs( _p2.x - _p1.x ) / 2;
