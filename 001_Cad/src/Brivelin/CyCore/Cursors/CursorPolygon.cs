@@ -93,7 +93,7 @@ namespace Brivelin.CyCore.Cursors
 
 							// A long horizontal line at the clamped y gives the matching x on the
 							// edge.
-							Line3 canditate = new Line3(new Vector3(-100000.0, p.y, p.z), new Vector3(10000.0, p.y, p.z));
+							Line3 canditate = new Line3(new Vector3(-100000.0, p.y, p.z), new Vector3(100000.0, p.y, p.z));
 							IntersectionResult intResult = line3D.Intersection(canditate);
 							if (intResult.IsIntersecting)
 							{

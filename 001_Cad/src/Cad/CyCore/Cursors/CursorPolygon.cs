@@ -86,7 +86,7 @@ namespace Cad.CyCore.Cursors
 							newPoint.y += overlap;
 
 							//We need Vertical Line Cut some dimensions to get in project limits 
-							Line3 vertical = new Line3( new Vector3( - 100000, newPoint.y, newPoint.z ), new Vector3(10000, newPoint.y, newPoint.z ) );
+							Line3 vertical = new Line3( new Vector3( - 100000, newPoint.y, newPoint.z ), new Vector3(100000, newPoint.y, newPoint.z ) );
 							IntersectionResult  res = line.Intersection(vertical);
 							if( res.IsIntersecting)
 								newPoint.x = res.Intersection3.x ;
