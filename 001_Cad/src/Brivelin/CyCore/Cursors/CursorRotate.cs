@@ -191,6 +191,10 @@ namespace Brivelin.CyCore.Cursors
                     gxd.DrawLine(pStart, rp);
 
                     ViewMap2D vm = viewMap as ViewMap2D;
+                    if (vm == null)
+                    {
+                        return;
+                    }
 
                     Circle2 c2 = new Circle2(vm.WCtoViewManC(rotPoint), radius * 0.75);
                     Vector2 c1, c2v;
@@ -272,7 +276,7 @@ namespace Brivelin.CyCore.Cursors
                 Vector3 rotPoint = rot.StartPoint.Clone() as Vector3;
 
                 double angle = rot.CalculateAngle(point);
-                if (rot.StartViewMap.ViewMan is ViewManTopView)
+                if ((rot.StartViewMap.ViewMan is ViewManTopView) || (rot.StartViewMap.ViewMan is ViewManPlan))
                 {
                     angle = -angle;
                 }
