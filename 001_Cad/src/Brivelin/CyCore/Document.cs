@@ -6,6 +6,7 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.Reflection;
 using System.Resources;
+using System.Runtime.CompilerServices;
 using System.Runtime.Serialization;
 using System.Threading;
 using System.Windows.Forms;
@@ -3720,7 +3721,8 @@ namespace Brivelin.CyCore
 
             // Process child-specific hide code - remove viewspecific property for dimensions
             // formerly inserted into sectionviews and now taken away
-            BView2D foilAsView = foil as BView2D;
+            BFoil sourceFoil = baseObject.Foil;
+            BView2D foilAsView = sourceFoil as BView2D;
             BView2D destinationAsView = destinationFoil as BView2D;
 
             // Moving out of a section view into a non-section view removes the view-specific flag.
@@ -3730,12 +3732,12 @@ namespace Brivelin.CyCore
               baseObject.IsViewSpecific = false;
             }
 
-            foil.RemoveBaseObject(baseObject);
+            sourceFoil.RemoveBaseObject(baseObject);
             destinationFoil.AddBaseObject(baseObject);
 
             this.ViewManInsert(baseObject, false);
 
-            baseObject.OnFoilChangedObject(foil, destinationFoil);
+            baseObject.OnFoilChangedObject(sourceFoil, destinationFoil);
           }
         }
 
@@ -4118,11 +4120,12 @@ namespace Brivelin.CyCore
       // disabled.
       involvedFoils.Tag = this.DisableAllViewMans(objects.ViewManUpdateFlags);
 
-      // An undo entry is opened only if none is open; FinalizeUpdate closes whatever entry is
-      // open.
+      // An undo entry is opened only if none is open; FinalizeUpdate closes only an entry opened
+      // here.
       if (this.docUndoManager.CurrentEntry == null)
       {
         this.docUndoManager.OpenEntry(UndoManager.UndoType.Changed, undoText, null, addUndoTypeText);
+        updateUndoEntryOwners.Add(involvedFoils, new object());
       }
 
       foreach (IBaseObject theObject in involvedFoils)
@@ -4158,9 +4161,14 @@ namespace Brivelin.CyCore
         }
       }
 
-      if (this.docUndoManager.CurrentEntry != null)
+      object undoEntryMarker;
+      if (updateUndoEntryOwners.TryGetValue(initializeResult, out undoEntryMarker))
       {
-        this.docUndoManager.CloseEntry();
+        updateUndoEntryOwners.Remove(initializeResult);
+        if (this.docUndoManager.CurrentEntry != null)
+        {
+          this.docUndoManager.CloseEntry();
+        }
       }
 
       // Views are re-enabled only if the matching initialize disabled them.
@@ -5158,6 +5166,12 @@ namespace Brivelin.CyCore
     /// Indicates if the document has already been disposed.
     /// </summary>
     private bool isDisposed;
+
+    /// <summary>
+    /// Results of InitializeUpdate calls that opened their own undo entry.
+    /// </summary>
+    private static readonly ConditionalWeakTable<BaseObjectCollList, object> updateUndoEntryOwners =
+      new ConditionalWeakTable<BaseObjectCollList, object>();
 
     #endregion // PRIVATE_MEMB
 

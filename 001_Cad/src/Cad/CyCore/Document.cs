@@ -4123,8 +4123,7 @@ namespace Cad.CyCore
             bool areEnabled = DisableAllViewMans(objects.ViewManUpdateFlags);
             try
             {
-                // The source foil is taken from the first object and used for every object, so all
-                // objects in the list must share that foil.
+                // The undo entry records the first object's foil; each object leaves its own foil.
                 BFoil sourceFoil = objects[0].Foil;
 
                 // undo
@@ -4160,7 +4159,8 @@ namespace Cad.CyCore
                     ViewManRemove(baseObject, false);
 
                     // Transform viewSpecific object
-                    BView2D sourceView = sourceFoil as BView2D;
+                    BFoil objectSourceFoil = baseObject.objectFoil;
+                    BView2D sourceView = objectSourceFoil as BView2D;
                     BView2D destView = destinationFoil as BView2D;
 
                     // Objects that move from a section view to a view that is not a section view
@@ -4172,14 +4172,14 @@ namespace Cad.CyCore
                     }
 
                     // remove
-                    sourceFoil.RemoveBaseObject(baseObject);
+                    objectSourceFoil.RemoveBaseObject(baseObject);
 
                     // repair
                     destinationFoil.AddBaseObject(baseObject);
 
                     ViewManInsert(baseObject, false);
 
-                    baseObject.OnFoilChangedObject(sourceFoil, destinationFoil);
+                    baseObject.OnFoilChangedObject(objectSourceFoil, destinationFoil);
                 }
 
                 if (createUndoEntry)
