@@ -293,8 +293,8 @@ namespace Brivelin.CyCore.Export
 			a.info = this.info;
 			a.discountable = this.discountable;
 			a.weight = this.weight;
-			// Unlike the copy constructor, this shares the same Paths list with the destination.
-			a.paths = this.paths;
+			// Like the copy constructor, the destination gets its own Paths list.
+			a.paths = this.paths == null ? null : new BaseList<String>(this.paths);
 			a.description = this.description;
 			a.height = this.height;
 			a.depth = this.depth;

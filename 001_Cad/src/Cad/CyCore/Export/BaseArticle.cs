@@ -134,7 +134,7 @@ namespace Cad.CyCore.Export
             weight = a.weight;
 
             description = a.description;
-            // Unlike CopyValuesTo, the copy constructor gives the new article its own list object,
+            // Like CopyValuesTo, the copy constructor gives the new article its own list object,
             // so adding a path to one article does not add it to the other.
             paths = new BaseList<string>(a.paths);
             height = a.height;
@@ -346,9 +346,8 @@ namespace Cad.CyCore.Export
             destination.info = info;
             destination.discountable = discountable;
             destination.weight = weight;
-            // The destination receives the same paths list instance, not a copy, so later changes
-            // to that list show in both articles.
-            destination.paths = paths;
+            // Like the copy constructor, the destination gets its own paths list.
+            destination.paths = paths == null ? null : new BaseList<string>(paths);
             destination.description = description;
             destination.height = height;
             destination.depth = depth;
