@@ -139,7 +139,7 @@ namespace Brivelin.CyCore.Export
 
 		/// <summary>
 		/// Merges into an existing item with the same article number. Otherwise a copy is stored,
-		/// and Position is set on the caller's item, not on the stored copy.
+		/// and Position is set on the stored copy.
 		/// </summary>
 		public void InsertPartsListData(PartsListItem newItem, bool isAdditional) {
 			for (int i = 0; i < itemList.Count; i++) {
@@ -150,8 +150,9 @@ namespace Brivelin.CyCore.Export
 					return;
 				}
 			}
-			itemList.Add(new PartsListItem(newItem));
-			newItem.Position = itemList.Count;
+			PartsListItem storedItem = new PartsListItem(newItem);
+			itemList.Add(storedItem);
+			storedItem.Position = itemList.Count;
 		}
 
 		#endregion methods
