@@ -26,6 +26,7 @@ namespace Brivelin.CyCore.Export
 				this.infoText = info.GetString("InfoText");
 				this.pos = info.GetInt32("Pos");
 				this.amount = info.GetDouble("Amount");
+				this.discount = info.GetDouble("Discount");
 				// AmountNet is read only when the current class version is above 102.
 				if (Util.GetCurrentClassVersion(this.GetType().FullName) > 102) {
 					this.amountNet = info.GetDouble("AmountNet");
