@@ -79,6 +79,8 @@ namespace Brivelin.CyCore.Export
     /// </summary>
     private void pnButton_Click ( object sender, System.EventArgs e )
     {
+      if ( pnRepDat == null )
+        return;
       ReportWriter reportWriter = pnRepDat.Parent as ReportWriter;
       if ( reportWriter != null )
       {

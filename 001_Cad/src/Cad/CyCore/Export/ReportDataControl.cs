@@ -96,7 +96,7 @@ namespace Cad.CyCore.Export
 		/// </summary>
 		private void OnUltraButtonClick(object sender, EventArgs e)
 		{
-			// ReportSettings must be set before this button is used.
+			if(reportSettings == null) return;
 			ReportWriter writer = reportSettings.Parent as ReportWriter;
 			if(writer != null)
 			{
