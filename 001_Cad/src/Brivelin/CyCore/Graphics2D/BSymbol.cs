@@ -360,9 +360,10 @@ namespace Brivelin.CyCore.Graphics2D
 						}
 						// jetzt auch die LineProps alle gleich setzen
 						if (props.LineProps != null) {
-							// Inside this block LineProps is not null-checked, unlike in
+							// Inside this block LineProps is null-checked, as in
 							// OnAppliedData.
-							obj.LineProps.CopyValuesFrom(props.LineProps);
+							if (obj.LineProps != null)
+								obj.LineProps.CopyValuesFrom(props.LineProps);
 						}
 					}
 				}
@@ -418,11 +419,12 @@ namespace Brivelin.CyCore.Graphics2D
 			if (v2dObjects != null)
 				v2dObjects.PromoteOwner(this);
 			// The exception is only thrown when the file is really missing. If the file exists but
-			// the loader returned null, v2dObjects stays null and the methods that use it must
-			// deal with that.
+			// the loader returned null, v2dObjects becomes an empty list.
 			if (v2dObjects == null && (string.IsNullOrEmpty(path) || !File.Exists(path))) {
 				throw new SymbolFileNotFoundException("Symbol file not found during deserialization.", fileName);
 			}
+			if (v2dObjects == null)
+				v2dObjects = new V2DObjectList();
 			
 			// jetzt bei jeder Deserialisierung frisch einlesen, wenn Datei vorhanden
 			SymbolFileInfoProperties fileInfoProps = objectProps.GetTypedObject(typeof(SymbolFileInfoProperties)) as SymbolFileInfoProperties;
@@ -844,6 +846,8 @@ namespace Brivelin.CyCore.Graphics2D
 
 		public override void Mirror(Vector3 center, Vector3 axis, bool createUndoEntry)
 		{
+			if (createUndoEntry)
+				this.Document.DocUndoManager.AddElement(this);
             Matrix4 mat = new Matrix4();
 			mat.InitMirrored(center, axis);
 			// Mirrors add up. Left and right text alignment is swapped so the text stays readable

@@ -433,12 +433,14 @@ namespace Cad.CyCore.Graphics2D
                 v2dObjects.PromoteOwner(this);
             }
             // The load only throws when no list was loaded and the resolved path is empty or does
-            // not exist. If the file exists but its loader returns null, v2dObjects stays null and
-            // deserialization carries on.
+            // not exist. If the file exists but its loader returns null, v2dObjects becomes an
+            // empty list and deserialization carries on.
             if (v2dObjects == null && (string.IsNullOrEmpty(absolutePath) || !File.Exists(absolutePath)))
             {
                 throw new SymbolFileNotFoundException("Symbol file not found during deserialization.", fileName);
             }
+            if (v2dObjects == null)
+                v2dObjects = new V2DObjectList();
             // The file info properties are rebuilt from the freshly reread file and the possibly
             // updated fileName. This step runs after the symbol file has been read from disk.
             SymbolFileInfoProperties fileInfoProperties = objectProps.GetTypedObject(typeof(SymbolFileInfoProperties)) as SymbolFileInfoProperties;
@@ -851,6 +853,8 @@ namespace Cad.CyCore.Graphics2D
 
         public override void Mirror(Vector3 center, Vector3 axis, bool createUndoEntry)
         {
+            if (createUndoEntry)
+                this.Document.DocUndoManager.AddElement(this);
             Matrix4 val = new Matrix4();
             val.InitMirrored(center, axis);
             // The mirror is stored separately from the transformation and combined at use. Text
