@@ -819,6 +819,8 @@ namespace Brivelin.CyCore.Graphics2D
 				}
 				catch (Exception ex) {
 					Logging.Log(this, ex);
+					doc.DocUndoManager.CloseEntry();
+					return;
 				}
 			}
 			doc.DocUndoManager.CloseEntry();

@@ -44,14 +44,13 @@ namespace Brivelin.CyCore.Graphics2D
             ObjectVersion = 1;
 
             this.poly = cloneGeo ? (Poly3)poly.Clone() : poly;
-            // Duplicates are removed from the argument poly, which is the stored poly only when
-            // cloneGeo is false.
-            poly.RemoveDuplicates();
-            transformation.Move(poly.GetCenter());
+            // Duplicates are removed from the stored poly, which is a clone when cloneGeo is true.
+            this.poly.RemoveDuplicates();
+            transformation.Move(this.poly.GetCenter());
             Line2DProperties lineProps = cloneProps ? (Line2DProperties)properties.Clone() : properties;
             // Closed means the first and last points nearly coincide; an empty poly would throw
             // here.
-            isClosed = poly.Points[0].NearEqual(poly.Points[poly.PointCount - 1]);
+            isClosed = this.poly.Points[0].NearEqual(this.poly.Points[this.poly.PointCount - 1]);
             objectProps.Add(lineProps);
 
             // Length is the sum of edge lengths, e.g. edges of 3 and 4 give 7, and is added to the
@@ -457,10 +456,11 @@ namespace Brivelin.CyCore.Graphics2D
 				catch (Exception ex)
 				{
 					Logging.Log(this, ex);
+					doc.DocUndoManager.CloseEntry();
+					return;
 				}
 			}
-			// The entry is closed even when insertion failed; the path is still removed
-			// afterwards.
+			// The entry is closed before the path is removed; the removal is its own undo step.
 			doc.DocUndoManager.CloseEntry();
 			
 			doc.Remove(this);

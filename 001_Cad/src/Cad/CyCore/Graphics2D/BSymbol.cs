@@ -595,8 +595,8 @@ namespace Cad.CyCore.Graphics2D
                     baseObjectCollList.Add(bObj);
                 }
             }
-            // Insert errors are only logged. The symbol is still removed afterwards, even when
-            // nothing was created.
+            // Insert errors are logged and keep the symbol. Otherwise it is removed afterwards,
+            // even when nothing was created.
             if (baseObjectCollList.Count > 0)
             {
                 try
@@ -609,6 +609,8 @@ namespace Cad.CyCore.Graphics2D
                 catch (Exception ex)
                 {
                     Logging.Log((object)this, ex);
+                    objectDocument.DocUndoManager.CloseEntry();
+                    return;
                 }
             }
             objectDocument.DocUndoManager.CloseEntry();

@@ -540,10 +540,12 @@ namespace Cad.CyCore.Graphics2D
 				catch (Exception ex)
 				{
 					Logging.Log(this, ex);
+					doc.DocUndoManager.CloseEntry();
+					return;
 				}
 			}
 			doc.DocUndoManager.CloseEntry();
-			// The path is removed even when no line was inserted.
+			// The path is removed even when no line was built.
 			doc.Remove(this);			
 		}
 

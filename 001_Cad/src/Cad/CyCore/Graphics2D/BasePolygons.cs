@@ -441,11 +441,13 @@ namespace Cad.CyCore.Graphics2D
                 catch (Exception ex)
                 {
                     Logging.Log(this, ex);
+                    doc.DocUndoManager.CloseEntry();
+                    return;
                 }
             }
 
-            // The polygon is removed after the undo entry is closed and whether or not any
-            // segments were inserted.
+            // The polygon is removed after the undo entry is closed, also when no segment was
+            // created.
             doc.DocUndoManager.CloseEntry();
 
             // Remove this object (polygon).

@@ -642,11 +642,13 @@ namespace Cad.CyCore.Graphics2D
 					}
 				} catch (Exception ex) {
 					Logging.Log(this, ex);
+					doc.DocUndoManager.CloseEntry();
+					return;
 				}
 			}
 			doc.DocUndoManager.CloseEntry();
 
-			// The triangle is removed even when no lines were created or insertion failed.
+			// The triangle is removed even when no lines were created.
 			doc.Remove(this);
 		}
 
