@@ -115,6 +115,7 @@ namespace Brivelin.CyCore.Graphics2D
 
 			if (!_viewMap2D.DrawAllToImage(img))
 			{
+				img.Dispose();
 				return false;
 			}
 
@@ -133,11 +134,13 @@ namespace Brivelin.CyCore.Graphics2D
 				// The compression setting is passed as the JPEG quality value.
 				encoderParameters.Param[0] = new EncoderParameter(Encoder.Quality, (long)settings.Compression);
 				img.Save(settings.FileName, jpgEncoder, encoderParameters);
+				img.Dispose();
 				return true;
 			}
 			else
 			{
 				img.Save(settings.FileName, settings.CurrentFileFormat);
+				img.Dispose();
 				return true;
 			}
 		}

@@ -140,7 +140,7 @@ namespace Cad.CyCore.Settings
             }
             else
             {
-                // The image is a 32-bit ARGB bitmap at the requested pixel size. It is not
+                // The image is a 32-bit ARGB bitmap at the requested pixel size. It is
                 // disposed in this method.
                 outImages = new Bitmap(opts.ImageWidth, opts.ImageHeight,
                     PixelFormat.Format32bppArgb);
@@ -148,6 +148,7 @@ namespace Cad.CyCore.Settings
 
             if (!this.viewMap.DrawAllToImage(outImages))
             {
+                outImages.Dispose();
                 return false;
             }
 
@@ -177,6 +178,7 @@ namespace Cad.CyCore.Settings
                 outImages.Save(opts.FileName, opts.CurrentFileFormat);
             }
             #endregion
+            outImages.Dispose();
  
             return true;
         }
