@@ -370,7 +370,7 @@ namespace Brivelin.CyCore.Graphics3D
 
 		 // The base scale is taken only when the stored file name resolves in the model search
 		 // paths. Otherwise this readonly field keeps its default value.
-		 if (IOManager.IORegistry[CyFileType.Model].DefaultPaths.GetAbsolutePath(this.fileName) != null)
+		 if (IOManager.IORegistry[CyFileType.Model].DefaultPaths.GetAbsolutePath(fileName) != null)
 
 		 {
 		     visualizationObjectScale = new Vector3(
@@ -504,9 +504,8 @@ namespace Brivelin.CyCore.Graphics3D
                     if (this.objectFoil != null)
                     {
                         curDropLevel = this.objectFoil.GetDropLevel(pos.x, pos.y, true);
-                        // This call passes pos.z as its second coordinate, while the call above
-                        // passes pos.y.
-                        objectDropLevel = this.objectFoil.GetDropLevel(pos.x, pos.z, false);
+                        // This call passes pos.y as its second coordinate, like the call above.
+                        objectDropLevel = this.objectFoil.GetDropLevel(pos.x, pos.y, false);
                     }
                     double posZ = pos.z;
                     // pos is the center of the object (see HardCenterObject), so each mode adds or
