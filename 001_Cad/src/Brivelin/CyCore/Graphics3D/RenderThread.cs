@@ -226,6 +226,10 @@ namespace Brivelin.CyCore.Graphics3D
 				}
 				renderer.BackgroundMode=viewPoint.RenderProps.BackMode;
 				renderer.Render(sceneGraph,camNode); 
+				if(progressData.Aborted)
+				{
+					break;
+				}
 				// The render target is copied so the renderer can be resized and reused for the
 				// next view.
 				Bitmap bmp=new Bitmap(renderer.Target);

@@ -230,6 +230,9 @@ namespace Cad.CyCore.Graphics3D
 				renderer.BackgroundMode = viewPoint.RenderProps.BackMode;
 
 				renderer.Render(sceneGraph, camera);
+				if (progData.Aborted) {
+					break;
+				}
 
 				// need to clone the image to release from OpenGL Size
 				using (Bitmap bmp = new Bitmap(renderer.Target)) {
