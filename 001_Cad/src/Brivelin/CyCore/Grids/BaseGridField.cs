@@ -369,9 +369,8 @@ namespace Brivelin.CyCore.Grids
         /// <returns>true if equal, false otherwise</returns>
         public override bool Equals(object obj)
         {
-            // The hard cast throws for an object of another type. A null argument leads to a
-            // failure when other's fields are read.
-            return this.Equals((BaseGridField)obj);
+            // Null or an object of another type is never equal to a field.
+            return obj is BaseGridField && this.Equals((BaseGridField)obj);
         }
 
         /// <summary>
@@ -382,7 +381,7 @@ namespace Brivelin.CyCore.Grids
         protected bool Equals(BaseGridField other)
         {
             // Width and height are compared exactly, but the gross sizes use a 0.00001 tolerance.
-            // State is not compared, yet it is part of the hash code.
+            // State is not compared, and it is not part of the hash code.
             if (!this.width.Equals(other.width) || !this.height.Equals(other.height) || !this.fieldCenter.NearEqual(other.fieldCenter) || !(Math.Abs(this.parentWidth - other.parentWidth) < 0.00001) ||
                 !(Math.Abs(this.parentHeight - other.parentHeight) < 0.00001) || !this.fieldCenter.NearEqual(other.fieldCenter) || this.indexX != other.indexX || this.indexY != other.indexY)
             {
@@ -398,16 +397,12 @@ namespace Brivelin.CyCore.Grids
         /// <returns>hashcode of field</returns>
         public override int GetHashCode()
         {
-                // The hash includes the exact doubles and the state, while Equals compares some of
-                // these values with a tolerance.
+                // The hash leaves out the state, the gross sizes and the center, which Equals
+                // ignores or compares with a tolerance.
                 int hashCode = this.width.GetHashCode();
                 hashCode = (hashCode * 397) ^ this.height.GetHashCode();
-                hashCode = (hashCode * 397) ^ (int)this.state;
-                hashCode = (hashCode * 397) ^ ((this.fieldCenter != null) ? this.fieldCenter.GetHashCode() : 0);
                 hashCode = (hashCode * 397) ^ this.indexX;
                 hashCode = (hashCode * 397) ^ this.indexY;
-                hashCode = (hashCode * 397) ^ this.parentWidth.GetHashCode();
-                hashCode = (hashCode * 397) ^ this.parentHeight.GetHashCode();
                 return hashCode;
         }
     }
