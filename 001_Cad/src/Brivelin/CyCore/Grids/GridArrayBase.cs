@@ -84,15 +84,10 @@ namespace Brivelin.CyCore.Grids
         /// <returns>hashcode of the array</returns>
         public override int GetHashCode()
         {
-            // The arrays and lists here are hashed by reference, so two copies with equal content
-            // will usually hash differently.
+            // Only values that Equals compares exactly are hashed, so copies with equal content
+            // hash alike.
             int hashCode = (int) this.directionOfTravel;
-                hashCode = (hashCode * 397) ^ ((this.borderLines != null) ? this.borderLines.GetHashCode() : 0);
-                hashCode = (hashCode * 397) ^ ((this.fieldBorders != null) ? this.fieldBorders.GetHashCode() : 0);
-                hashCode = (hashCode * 397) ^ ((this.arrayBorders != null) ? this.arrayBorders.GetHashCode() : 0);
                 hashCode = (hashCode * 397) ^ this.index;
-                hashCode = (hashCode * 397) ^ ((this.gridFields != null) ? this.gridFields.GetHashCode() : 0);
-                hashCode = (hashCode * 397) ^ ((this.parent != null) ? this.parent.GetHashCode() : 0);
                 return hashCode;
         }
         #endregion
@@ -140,8 +135,7 @@ namespace Brivelin.CyCore.Grids
         protected GridArrayBase(SerializationInfo a, StreamingContext b)
         {
             // Each entry is read in order. The first missing entry ends reading, and the values
-            // after it stay at their defaults. The orientation is written when saving but never
-            // read back here.
+            // after it stay at their defaults. The orientation is read last.
             try
             {
                 this.index = a.GetInt32("index");
@@ -149,6 +143,7 @@ namespace Brivelin.CyCore.Grids
                 this.gridFields = a.GetValue("gridfields", typeof(BaseList<BaseGridField>)) as BaseList<BaseGridField>;
                 this.fieldBorders = a.GetValue("fieldBorders", typeof(Line3List)) as Line3List;
                 this.arrayBorders = (double[])a.GetValue("borders", typeof(double[]));
+                this.directionOfTravel = (GridOrientation)a.GetInt32("orientation");
             }
             catch
             {
@@ -293,8 +288,8 @@ namespace Brivelin.CyCore.Grids
         {
             destination.directionOfTravel = this.directionOfTravel;
 
-            // Fields are appended to the destination as clones. Entries already in the destination
-            // stay, so copying onto a filled array adds to it.
+            // The destination fields are replaced by clones of the source fields.
+            destination.GridFields.Clear();
             foreach (BaseGridField gridField in this.gridFields)
             {
                 destination.GridFields.Add((BaseGridField)gridField.Clone());
@@ -330,8 +325,8 @@ namespace Brivelin.CyCore.Grids
            
             destination.parent = this.parent;
 
-            // Field borders are also appended as new copies, without clearing the destination list
-            // first.
+            // Field borders are also replaced by new copies.
+            destination.fieldBorders.Clear();
             foreach (Line3 fieldsBorder in this.fieldBorders)
             {
                 destination.fieldBorders.Add(new Line3(fieldsBorder));
@@ -389,9 +384,8 @@ namespace Brivelin.CyCore.Grids
                 return false;
             }
 
-            // Here object.Equals compares the lists and arrays by reference. Two separate copies
-            // are therefore unequal, even when their contents match.
-            if (!object.Equals(this.gridFields, other.gridFields) || this.directionOfTravel != other.directionOfTravel || !object.Equals(this.borderLines, other.borderLines) || !object.Equals(this.fieldBorders, other.fieldBorders) || this.index != other.index)
+            // The border lines and field borders are compared line by line.
+            if (this.directionOfTravel != other.directionOfTravel || !LinesNearEqual(this.borderLines, other.borderLines) || !LinesNearEqual(this.fieldBorders, other.fieldBorders) || this.index != other.index)
             {
                 return false;
             }
@@ -411,6 +405,29 @@ namespace Brivelin.CyCore.Grids
 
             // The two main borders are compared with a 0.00001 tolerance.
             return Math.Abs(this.arrayBorders[0] - other.arrayBorders[0]) < 0.00001 && Math.Abs(this.arrayBorders[1] - other.arrayBorders[1]) < 0.00001;
+        }
+
+        private static bool LinesNearEqual(IList<Line3> first, IList<Line3> second)
+        {
+            if (object.ReferenceEquals(first, second))
+            {
+                return true;
+            }
+
+            if (first == null || second == null || first.Count != second.Count)
+            {
+                return false;
+            }
+
+            for (int i = 0; i < first.Count; i++)
+            {
+                if (first[i] == null || second[i] == null ? first[i] != second[i] : !(first[i].p1.NearEqual(second[i].p1) && first[i].p2.NearEqual(second[i].p2)))
+                {
+                    return false;
+                }
+            }
+
+            return true;
         }
     }
 }

@@ -125,8 +125,7 @@ namespace Cad.CyCore.Grids
         /// <param name="context">The streaming context.</param>
         protected GridArrayBase(SerializationInfo info, StreamingContext context)
         {
-            // Orientation is written but not read back, so it keeps its default value after
-            // deserialization.
+            // Orientation is read last; a column, which does not write it, keeps the default.
             try
             {
                 // Keys are read in a fixed order; a failure leaves every later field at its value
@@ -136,6 +135,7 @@ namespace Cad.CyCore.Grids
                 gridFields = info.GetValue("gridfields", typeof(BaseList<BaseGridField>)) as BaseList<BaseGridField>;
                 fieldBorders = info.GetValue("fieldBorders", typeof(Line3List)) as Line3List;
                 borders = (double[])info.GetValue("borders", typeof(double[]));
+                orientation = (GridOrientation)info.GetInt32("orientation");
             }
             catch
             {
