@@ -116,6 +116,7 @@ namespace Brivelin.CyCore.Grids
         private void CreatePoly()
         {
             this.polyLines.Clear();
+            this.fieldPoly.Points.Clear();
 
             // The inner rectangle is the field shrunk by its distances on each side. For example,
             // a center at (0,0) with width 10, height 6 and distances {1,2}/{0.5,0.5} gives x from
@@ -480,9 +481,9 @@ namespace Brivelin.CyCore.Grids
 
         public override bool Equals(object obj)
         {
-            // The hard cast throws for an object of another type. Base values such as size and
+            // An object of another type or null is not equal. Base values such as size and
             // indices are not compared here.
-            return this.Equals((GridField) obj);
+            return obj is GridField && this.Equals((GridField) obj);
         }
 
         protected bool Equals(GridField other)
@@ -527,6 +528,11 @@ namespace Brivelin.CyCore.Grids
             }
 
 
+            if (this.Surfaces.Count == 0)
+            {
+                return true;
+            }
+
             Poly2ExList a = new Poly2ExList();
 
             foreach (var s in this.Surfaces)
@@ -558,17 +564,11 @@ namespace Brivelin.CyCore.Grids
         {
             unchecked
             {
-                var hashCode = DistanceX != null ? DistanceX.GetHashCode() : 0;
-                hashCode = (hashCode * 397) ^ (distanceY != null ? distanceY.GetHashCode() : 0);
-                hashCode = (hashCode * 397) ^ (int) alignmendX;
+                // Only values that Equals compares exactly are hashed, so equal fields hash alike.
+                var hashCode = (int) alignmendX;
                 hashCode = (hashCode * 397) ^ (int) alignmendY;
-                hashCode = (hashCode * 397) ^ (surfaces != null ? surfaces.GetHashCode() : 0);
-                // The scene node adds to the hash through its GUID, but Equals does not compare
-                // it.
-                hashCode = (hashCode * 397) ^ (VisuObject != null ? VisuObject.GUID.GetHashCode() : 0);
                 hashCode = (hashCode * 397) ^ (fieldTexture != null ? fieldTexture.GetHashCode() : 0);
-                hashCode = (hashCode * 397) ^ (polyLines != null ? polyLines.GetHashCode() : 0);
-                hashCode = (hashCode * 397) ^ (fieldPoly != null ? fieldPoly.GetHashCode() : 0);
+                hashCode = (hashCode * 397) ^ (polyLines != null ? polyLines.Count : 0);
                 hashCode = (hashCode * 397) ^ ignoreOpenings.GetHashCode();
                 hashCode = (hashCode * 397) ^ materialId;
                 return hashCode;
@@ -612,11 +612,10 @@ namespace Brivelin.CyCore.Grids
                     solid.IgnoreIntegrity = true;
                     solid.Sweep(poly, sweepVector, 0, 0, 0);
 
-                    // The contour count is taken from the current surface, but the contours
-                    // themselves are read from surfaces[0].
+                    // The contours are taken from the current surface.
                     for (int i = 1; i < poly2Ex.Contours.Count; i++)
                     {
-                        Poly2 poly2 = surfaces[0].Contours[i];
+                        Poly2 poly2 = poly2Ex.Contours[i];
 
                         poly = new Poly3(poly2);
 
@@ -636,7 +635,7 @@ namespace Brivelin.CyCore.Grids
 
                             // A contour inside the outer contour is subtracted as a hole. Any
                             // other contour is added to the solid.
-                            if (poly2.IsInside(surfaces[0].Contours[0]))
+                            if (poly2.IsInside(poly2Ex.Contours[0]))
                             {
                                 solid.Difference(otherSolid);
                             }
