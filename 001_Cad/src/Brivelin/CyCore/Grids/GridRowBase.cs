@@ -240,7 +240,7 @@ namespace Brivelin.CyCore.Grids
                                     i--;
                                     break;
                                 }
-                                else if (this.Index == 0 && line.NearEqual(
+                                else if (line.NearEqual(
                                              new Line2(bottom.p1.x + field.DistanceX[0],
                                                  bottom.p1.y + field.DistanceY[0],
                                                  bottom.p2.x - field.DistanceX[1],

@@ -283,7 +283,7 @@ namespace Cad.CyCore.Grids {
                                 i--;
                                 break;
                             }
-                            else if (Index == 0 && l.NearEqual(new Line2(borderBottom.p1.x + gf.DistanceX[0],
+                            else if (l.NearEqual(new Line2(borderBottom.p1.x + gf.DistanceX[0],
                                 borderBottom.p1.y + gf.DistanceY[0], borderBottom.p2.x - gf.DistanceX[1], borderBottom.p2.y + gf.DistanceY[0])))
                             {
                                 if (Index == 0) FieldBorders.Add(borderBottom);
