@@ -185,6 +185,12 @@ namespace Brivelin.CyCore.Hatchures
                     case "UserTextureRotation":
                         m_userTextureRotation = info.GetDouble("UserTextureRotation");
                         break;
+                    case "autoScaleWidth":
+                        m_autoScaleWidth = info.GetDouble("autoScaleWidth");
+                        break;
+                    case "showSymbolInSectionView":
+                        m_showSymbolInSectionView = info.GetBoolean("showSymbolInSectionView");
+                        break;
                 } // switch
             } // while
         } // HatchFillProperties(..)
@@ -1029,9 +1035,8 @@ namespace Brivelin.CyCore.Hatchures
             DataVersion = 27; // Explicit number because BinaryFormatter does not get the right attribute automatically.
             base.GetObjectData(info, context);
             info.AddValue("TextureDimensions", m_textureDimensions);
-            // Rotation, AutoScaleWidth and ShowSymbolInSectionView are written here, but the
-            // deserialization constructor reads only Rotation; the two lower-case keys are not
-            // read back.
+            // Rotation, AutoScaleWidth and ShowSymbolInSectionView are written here and read back
+            // by the deserialization constructor.
             info.AddValue("Symbol", m_symbolList);
             info.AddValue("SymbolPath", m_symbolPath);
             info.AddValue("Rotation", m_rotation);
