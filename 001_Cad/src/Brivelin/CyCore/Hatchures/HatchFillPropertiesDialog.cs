@@ -505,7 +505,10 @@ namespace Brivelin.CyCore.Hatchures
 		/// <param name="oppositeNumControl"></param>
 		private void UpdateDimension( NumericEditor changedNumControl, NumericEditor oppositeNumControl)
 		{
-			if( !chkKeepAspectRatio.Checked )
+			if( updatingDialogData )
+				return;
+			bool symbolControl = changedNumControl == numSymbolWidth || changedNumControl == numSymbolHeight;
+			if( !( symbolControl ? chkKeepSymbolAspectRatio.Checked : chkKeepAspectRatio.Checked ) )
 				return;
 
 			HatchFillProperties data = Data as HatchFillProperties;
