@@ -212,6 +212,9 @@ namespace Brivelin.CyCore.Hatchures
         {
             // Both the ValueChanging and ValueChanged events of each size editor arrive here. The
             // sender decides which partner editor follows when a keep-ratio box is checked.
+            if (updatingDialogData)
+                return;
+
             bool isTexture = sender == numTextureWidth || sender == numTextureHeight;
             bool isSymbol = (sender == numSymbolHeight || sender == numSymbolWidth);
 
@@ -1073,13 +1076,14 @@ namespace Brivelin.CyCore.Hatchures
                 // is applied.
                 double aspectRatio = optFillStyle.CheckedIndex == 2 ? hfp.GetImageAspectRatio() : hfp.GetSymbolAspectRatio();
 
+                bool wasUpdating = updatingDialogData;
                 updatingDialogData = true;
                 // Editing a height sets width = height * ratio; editing a width sets height =
                 // width / ratio. With ratio 2, a height of 3 gives a width of 6, and a width of 6
                 // gives a height of 3. The flag is raised around the assignment so the page's own
                 // data update stays out while the partner editor changes.
                 nedToChange.Value = (sender == numTextureHeight || sender == numSymbolHeight) ? (sender.Value * aspectRatio) : (sender.Value / aspectRatio);
-                updatingDialogData = false;
+                updatingDialogData = wasUpdating;
             }
         }
 
