@@ -63,11 +63,11 @@ public BMeasureLine(BMeasure measure, IView view, Vector3 pt1, Vector3 pt2, doub
 		props.TextProps.Angle = Math.PI + (props.TextProps.Angle);
 	}
 	
-	// The test is on the cloned props but the write goes through Props, the parent measure's
-	// shared properties, so the parent's text angle is changed, not this line's own copy.
+	// Both the test and the write use the cloned props, so only this line's own copy of the
+	// text angle is changed.
 	if(props.TextProps.Angle > (Math.PI / 2) && props.TextProps.Angle <= Math.PI)
 	{
-		Props.TextProps.Angle += Math.PI;
+		props.TextProps.Angle += Math.PI;
 	}
 		
 	objectViewSpecific = parentMeasure.IsViewSpecific;

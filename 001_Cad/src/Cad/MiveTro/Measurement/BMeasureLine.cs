@@ -93,7 +93,7 @@ namespace Cad.MiveTro.Measurement
             if (measureProps.TextProps.Angle < 0.0)
                 measureProps.TextProps.Angle = Math.PI + measureProps.TextProps.Angle;
             if (measureProps.TextProps.Angle > Math.PI / 2 && measureProps.TextProps.Angle <= Math.PI)
-                Props.TextProps.Angle += Math.PI;
+                measureProps.TextProps.Angle += Math.PI;
             // The segment shares view specificity with its parent. Insert2DRep skips view managers
             // whose preference does not match the parent.
             objectViewSpecific = this.parent.IsViewSpecific;
