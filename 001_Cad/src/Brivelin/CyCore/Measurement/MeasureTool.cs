@@ -233,7 +233,7 @@ namespace Brivelin.CyCore.Measurement
 
 						// This offset maps feedback points, which are drawn at the measurePoints
 						// base, onto the clicked Points base.
-						Vector3 _delta = Points[0] - measurePoints[0];
+						Vector3 _delta = measurePoints.Count > 0 ? Points[0] - measurePoints[0] : Points[0] - Points[0];
 
 						this.textPositionIndex = -1;
 						this.textPosition = null;
@@ -315,8 +315,8 @@ namespace Brivelin.CyCore.Measurement
 							Points.RemoveAt(Points.Count - 1);
 						}
             
-						// This pops the supporting line constraint before the object is inserted.
-						ToolConstraintStack.Pop();		// remove supporting line
+						// This removes any supporting line constraint before the object is inserted.
+						RemoveFeedback();		// remove supporting line, if any
 						InsertMeasurement();						// insert and send to multiline
 
 						// clean up
@@ -642,8 +642,9 @@ namespace Brivelin.CyCore.Measurement
 						lineMoving = false;
 
 						// setup textposition
-						Vector2 pv1C = new Vector2(measurePoints[0]);
-						Vector2 pv2C = new Vector2(measurePoints[measurePoints.Count - 1]);
+						ViewMap2D vm2dKey = this.startViewMap as ViewMap2D;
+						Vector2 pv1C = vm2dKey != null ? vm2dKey.WCtoViewManC(measurePoints[0]) : new Vector2(measurePoints[0]);
+						Vector2 pv2C = vm2dKey != null ? vm2dKey.WCtoViewManC(measurePoints[measurePoints.Count - 1]) : new Vector2(measurePoints[measurePoints.Count - 1]);
 						Vector2 dirV = pv2C.SubtractNormalized(pv1C);
 						mp.TextProps.Angle = dirV.Angle;
 
@@ -916,7 +917,7 @@ namespace Brivelin.CyCore.Measurement
 			int pointPickID = (mt == MeasureType.CumulativeAuto) ? 1 : Points.Count - 1; // we just look at point2
 			// This delta moves the preview from the current click base back onto the first
 			// collected point.
-			Vector3 delta = measurePoints[0] - Points[0];
+			Vector3 delta = measurePoints.Count > 0 ? measurePoints[0] - Points[0] : Points[0] - Points[0];
 			Vector3 p1CurrentBase = new Vector3(Points[0]);
 			Vector3 p2CurrentBase = new Vector3(Points[pointPickID]);
 			p1CurrentBase.Translate(delta);
