@@ -136,10 +136,11 @@ namespace Brivelin.CyCore.Measuring
                 return;
             }
             // The outline is drawn open. The closed flag is read first because it decides the
-            // arrows, vertex squares and area label. The flag stays false on the poly afterwards.
+            // arrows, vertex squares and area label. The flag is restored once the outline is built.
             bool closedNormalBehavior = poly.Closed;
             poly.Closed = false;
             Poly2 poly2 = new Poly2(viewMan.WCtoViewManC(poly), Util.AxisType.Z);
+            poly.Closed = closedNormalBehavior;
             viewMan.InsertPoly2(this, poly2, prop.LineProps, new HatchFillProperties(prop.FillProps),
                 V2DObjectBehaviorFlags.Visible | V2DObjectBehaviorFlags.Selectable);
             List<Line3> lines = new List<Line3>();
