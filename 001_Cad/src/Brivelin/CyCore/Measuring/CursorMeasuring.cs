@@ -258,7 +258,7 @@ namespace Brivelin.CyCore.Measuring
 				// otherwise the value stays in radians though the label shows a degree sign.
 				if (mainLengthUnit != null)
 				{
-					angle = mainLengthUnit.GetPresentationValue(Util.RadiansToDegrees(p2VMC.Angle));
+					angle = Util.RadiansToDegrees(p2VMC.Angle);
 				}
 
 				string angleStr = String.Format("{0:F1} {1}", angle, "°");

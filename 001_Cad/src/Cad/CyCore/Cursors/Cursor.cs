@@ -1031,7 +1031,7 @@ namespace Cad.CyCore.Cursors
 
                 // Without a length unit the angle stays in radians but is still labelled with a
                 // degree sign.
-                dResult = unitLength != null ? unitLength.GetPresentationValue(Util.RadiansToDegrees(delta.Angle)) : delta.Angle;
+                dResult = unitLength != null ? Util.RadiansToDegrees(delta.Angle) : delta.Angle;
                 sResult = string.Format("{0:F1} {1}", dResult, "°");
 
                 dcLength1 = viewMap2D.ViewManCtoDC(dMiddle);
