@@ -220,7 +220,7 @@ namespace Brivelin.CyCore.Measuring
             if (thePolyTool.Poly.PointCount > 2)
             {
                 mid = Start.MidPoint(End);
-                double area = unit != null ? unit.GetPresentationValue(thePolyTool.Poly.Area) : thePolyTool.Poly.Area;
+                double area = thePolyTool.Poly.Area;
                 Poly3 newPoly = new Poly3(thePolyTool.Poly);
                 newPoly.Points.Add(point);
                 text = string.Format("{0:F1} {1}", area, "m²");
