@@ -51,18 +51,17 @@ namespace Brivelin.CyCore.Measuring
 			SerializationInfoEnumerator enumerator = info.GetEnumerator();
 			while (enumerator.MoveNext())
 			{
-				// Only the entry name is checked here, while the values are read under
-				// "FillProps", and GetObjectData writes the fill under "FillStle"; these names
-				// must be kept consistent with stored files.
-				if (enumerator.Name == "FillProperties")
+				// The entry is found and read under "FillStle", the name GetObjectData writes the
+				// fill under; this name must be kept consistent with stored files.
+				if (enumerator.Name == "FillStle")
 				{
 					if (enumerator.ObjectType == typeof(FillProperties))
 					{
-						fillPr = new HatchFillProperties(info.GetValue("FillProps", typeof(FillProperties)) as FillProperties);
+						fillPr = new HatchFillProperties(info.GetValue("FillStle", typeof(FillProperties)) as FillProperties);
 						break;
 					}
 
-					fillPr = info.GetValue("FillProps", typeof(HatchFillProperties)) as HatchFillProperties;
+					fillPr = info.GetValue("FillStle", typeof(HatchFillProperties)) as HatchFillProperties;
 					break;
 				}
 			}
