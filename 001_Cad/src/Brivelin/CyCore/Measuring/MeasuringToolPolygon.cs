@@ -124,7 +124,7 @@ namespace Brivelin.CyCore.Measuring
                 // InsertMeasuring sees it as closed.
                 if (Count > 2)
                 {
-                    var cursorP = viewMap.WCtoDC(currentPoint);
+                    var cursorP = viewMap.WCtoDC(StartPoint);
                     Vector2 v1 = new Vector2(currentPixPoint.X, currentPixPoint.Y);
                     Vector2 v2 = new Vector2(cursorP.X, cursorP.Y);
                     if (v1.GetDistanceTo(v2) < Application.Settings.Snap.SnapRadius)
