@@ -133,8 +133,9 @@ namespace Brivelin.CyCore.Sections
             : base(source)
         {
             // The section data is deep-cloned, so reshaping the copy cannot move the source. The
-            // foil guid is not copied by this constructor.
+            // foil guid is copied as well.
             sectionData = source.sectionData.Clone() as SectionData;
+            m_foilGuid = source.m_foilGuid;
 
             objectViewSpecific = source.objectViewSpecific;
 
@@ -239,9 +240,8 @@ namespace Brivelin.CyCore.Sections
                 // Check if another os the boundary objects has been changed
                 // and adjust accordingly:
                 IView relatedView = FindRelatedSectionView();
-                // relatedView is not checked for null here. This branch assumes a section view
-                // exists when the object is reshaped.
-                var relatedViewMan = relatedView.ViewMap.ViewMan as ViewManSection;
+                // When no section view exists there is nothing to update.
+                var relatedViewMan = relatedView?.ViewMap.ViewMan as ViewManSection;
                 if(relatedViewMan != null)
                 {
                     // The view gets a fresh SectionData made from the reshaped box rather than a
@@ -670,6 +670,10 @@ namespace Brivelin.CyCore.Sections
 
             if (foil != null)
             {
+                char previousIndex;
+                do
+                {
+                    previousIndex = nameIndex;
                 foreach (IBaseObject obj in foil.BaseObjectList)
                 {
                     var section = obj as BSection;
@@ -677,7 +681,8 @@ namespace Brivelin.CyCore.Sections
                     {
                         // For each other section, the candidate moves on while that section's name
                         // matches it. nameIndex lags i by one step, so a single match moves it by
-                        // one. The result depends on the order the foil lists its objects.
+                        // one. The passes repeat until the candidate stops moving, so the order
+                        // the foil lists its objects does not matter.
                         for (int i = nameIndex; i < (char)92; i++)
                         {
                             if (SectionDisplayFormat.Letter == Props.DisplayFormat)
@@ -699,6 +704,7 @@ namespace Brivelin.CyCore.Sections
                         }
                     }
                 }
+                } while (nameIndex != previousIndex);
             }
 
             if (SectionDisplayFormat.Letter == Props.DisplayFormat)
