@@ -142,8 +142,8 @@ namespace Brivelin.CyCore.Sections
         /// <summary>
         /// Plane normals point outward from the box. Index 0 is the cut plane and index 1 the far
         /// plane when depth is limited. With the lateral limit, the side planes follow at 2 and 3.
-        /// If lateral is limited but depth is not, the array has 3 entries and index 3 is out of
-        /// range.
+        /// If lateral is limited but depth is not, the array has 3 entries and the side planes are
+        /// at 1 and 2.
         /// </summary>
         private void ComputeSectionPlanes()
         {
@@ -190,12 +190,12 @@ namespace Brivelin.CyCore.Sections
                 ldir.y *= -1.0;
                 ldir.z *= -1.0;
                 temp = new Plane(ldir, v);
-                m_clippingPlanes[2] = temp;
+                m_clippingPlanes[numberOfPlanes - 2] = temp;
 
                 // Fourth plane 
                 v = new Vector3(m_lineStart + m_lineDirection);
                 temp = new Plane(m_lineDirection.Normalized(), v);
-                m_clippingPlanes[3] = temp;
+                m_clippingPlanes[numberOfPlanes - 1] = temp;
             }
         }
 

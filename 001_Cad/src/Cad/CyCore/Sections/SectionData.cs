@@ -82,8 +82,8 @@ namespace Cad.CyCore.Sections
 
     #region CalculateClippingPlanes()
     /// <summary>
-    /// The plane count is 1, plus 1 for limited depth, plus 2 for lateral limits. If depth were off
-    /// while lateral limits were on, the 4 slots would exceed the size of 2.
+    /// The plane count is 1, plus 1 for limited depth, plus 2 for lateral limits. The lateral planes
+    /// always take the last two slots.
     /// </summary>
     private void CalculateClippingPlanes()
     {
@@ -120,11 +120,11 @@ namespace Cad.CyCore.Sections
         dirVec.y *= -1;
         dirVec.z *= -1;
         plane = new Plane(dirVec, startVec);
-        clippingPlanes[2] = plane;
+        clippingPlanes[planeCount - 2] = plane;
 
         startVec = new Vector3(lineStart + lineDirection);
         plane = new Plane(lineDirection.Normalized(), startVec);
-        clippingPlanes[3] = plane;
+        clippingPlanes[planeCount - 1] = plane;
       }
     }
     #endregion
