@@ -255,7 +255,7 @@ namespace Brivelin.CyCore.Settings
 			}
 
 			m_SelectionColor = cat.GetValue<Color>("SelectionColor", Color.Red);
-			m_Transparency = cat.GetValue<int>("SelectionTransparency", 0);
+			m_Transparency = cat.GetValue<double>("SelectionTransparency", 0.0);
 			m_SelectionTolerance = cat.GetValue<int>("SelectionRadius", 5);
 			m_FrameSelectionType = cat.GetValue<FrameSelectionType>("FrameSelection", FrameSelectionType.CompleteInFrame);
 
