@@ -50,6 +50,7 @@ namespace Brivelin.CyCore.Settings
 			foreach (BaseObjectCategory category in Application.Categories.Items)
 			{
 				BaseObjectCategory snapableCategory = new BaseObjectCategory(category.Parent, category.Name, category.Visible, (null != category.Children), (null != category.BaseObjectSubTypes));
+				bool subTypesAdded = false;
 				for (int typeIndex = 0; typeIndex < category.BaseObjectTypes.Count; typeIndex++)
 				{
 					TypeStringPair typeStringPair = category.BaseObjectTypes[typeIndex];
@@ -60,10 +61,10 @@ namespace Brivelin.CyCore.Settings
 					{
 						snapableCategory.BaseObjectTypes.Add(typeStringPair.Key, typeStringPair.Value);
 						// Subtypes are examined only for categories that contain at least one
-						// snapable base type, and they are added once per snapable base type
-						// found.
-						if (null != category.BaseObjectSubTypes)
+						// snapable base type, and they are added once per category.
+						if (null != category.BaseObjectSubTypes && !subTypesAdded)
 						{
+							subTypesAdded = true;
 							foreach (KeyValuePair<Type, string[]> subTypePair in category.BaseObjectSubTypes)
 							{
 								type = subTypePair.Key.GetInterface(typeof(ISnapable).Name, true);
