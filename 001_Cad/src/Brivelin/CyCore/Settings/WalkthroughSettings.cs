@@ -26,7 +26,7 @@ namespace Brivelin.CyCore.Settings
     public WalkthroughSettings()
       : base(typeof(BView3D), 0)
     {
-      // Instances created here carry data version 10, the same value GetObjectData writes.
+      // Instances created here carry data version 10; GetObjectData writes version 11.
       base.DataVersion = 10;
 
       // copy the default values from the defaults
@@ -371,7 +371,7 @@ namespace Brivelin.CyCore.Settings
     public override void GetObjectData(SerializationInfo info, StreamingContext context)
     {
       // must not be adopted for later versions:
-      base.DataVersion = 10;
+      base.DataVersion = 11;
       
       // from the base
       base.GetObjectData(info, context);
