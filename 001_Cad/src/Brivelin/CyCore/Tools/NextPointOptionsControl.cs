@@ -30,8 +30,11 @@ namespace Brivelin.CyCore.Tools
             this.InitializeComponent();
 
             // Starts from the tool's current distance and angle.
-            this.numDistance.Value = this.NextPointTool.CurrentDistance;
-            this.numAngle.Value = this.NextPointTool.CurrentAngle;
+            if (this.NextPointTool != null)
+            {
+                this.numDistance.Value = this.NextPointTool.CurrentDistance;
+                this.numAngle.Value = this.NextPointTool.CurrentAngle;
+            }
 
             var realTool = parentTool as Tool;
             if (realTool != null)
