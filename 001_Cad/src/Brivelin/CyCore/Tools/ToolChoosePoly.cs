@@ -120,6 +120,10 @@ namespace Brivelin.CyCore.Tools
             if (viewMap2d != null && this.currentObject != null)
             {
                 var poly2D = this.currentObject.GetPoly2D(viewMap2d.ViewMan2D);
+                if (poly2D == null)
+                {
+                    return Result.GoOn;
+                }
                 this.polyResult = viewMap2d.CreatePoly3(poly2D);
                 this.polyResult.Tag = viewMap2d.ViewMan2D.ViewPlane;
                 this.ResultingObject = this.polyResult;

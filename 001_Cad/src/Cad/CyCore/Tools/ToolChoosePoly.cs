@@ -148,6 +148,8 @@ namespace Cad.CyCore.Tools
 				// Fallback that works only in a 2D view map with a current object: the object's 2D
 				// outline is converted to world coordinates, and Tag is set to that view's plane.
 				Poly2 wPoly = currentObject.GetPoly2D(currMap.ViewMan2D);
+				if (wPoly == null)
+					return Result.GoOn;
 				chosenPoly = currMap.ViewMan2D.ViewManCtoWC(wPoly);
 				chosenPoly.Tag = currMap.ViewMan2D.ViewPlane;
 				base.ResultingObject = chosenPoly;
