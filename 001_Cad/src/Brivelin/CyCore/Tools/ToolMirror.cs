@@ -90,10 +90,9 @@ namespace Brivelin.CyCore.Tools
                         {
                             if (item.SnapObject != null)
                             {
-                                // The owner is taken from the first snap entry, not the entry the
-                                // loop is on; the loop only establishes that some snapped object
-                                // exists.
-                                BaseObject owner = snapInfo[0].SnapObject.Owner;
+                                // The owner is taken from the first snap entry that has a
+                                // snapped object.
+                                BaseObject owner = item.SnapObject.Owner;
                                 SnappedPoly = owner.GetPoly2D(base.startViewMap.ViewMan as ViewMan2D);
                                 count++;
                                 CursorMirror cursorMirror = cursor as CursorMirror;
@@ -193,13 +192,14 @@ namespace Brivelin.CyCore.Tools
                         BaseObject item = source.Clone() as BaseObject;
                         baseObjectCollList.Add(item);
                     }
-                    // In centre mode this undo entry is opened but not closed here.
+                    // The undo entry is closed in centre mode as well as in axis mode.
                     base.document.DocUndoManager.OpenEntry(UndoRedo.UndoManager.UndoType.Inserted, ResourceHelper.GetString("strInsertMirroredObject"));
                     if (!atAxis)
                     {
                         base.document.MirrorObjects(baseObjectCollList, center, Axis, updateView: false);
                         Application.CopyBuffer.Clear();
                         Application.CopyBuffer.AddRange(baseObjectCollList);
+                        base.document.DocUndoManager.CloseEntry();
                     }
                     else
                     {
