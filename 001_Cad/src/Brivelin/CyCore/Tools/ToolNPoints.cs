@@ -57,9 +57,8 @@ namespace Brivelin.CyCore.Tools
                 if (this.points.Count > 0)
                 {
                     NextPointOptionsControl optionsControl = this.optionsControl as NextPointOptionsControl;
-                    // The options control is used without a null check. This assumes a panel
-                    // exists once points have been taken.
-                    if (optionsControl.HoldAngle)
+                    // The options control may be absent when the panel is disabled in settings.
+                    if (optionsControl != null && optionsControl.HoldAngle)
                         return optionsControl.CurrentAngle;
 
                     Vector2 v1 = null;
@@ -143,9 +142,9 @@ namespace Brivelin.CyCore.Tools
             base.TransferPoint(point);
             if (this.count == 0)
             {
-                // startPoint shares the currentPoint instance, so it follows later changes to
-                // currentPoint. It is not a copy.
-                this.startPoint = this.currentPoint;
+                // startPoint is a copy of currentPoint, so later changes to currentPoint do not
+                // move it.
+                this.startPoint = new Vector3(this.currentPoint);
                 this.CreateOptionsControl();
             }
             this.points.Add(new Vector3(this.currentPoint));
