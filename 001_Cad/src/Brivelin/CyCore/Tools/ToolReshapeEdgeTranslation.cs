@@ -303,17 +303,17 @@ namespace Brivelin.CyCore.Tools
         public bool EdgeTranslation(double distance, bool inPlane)
         {
 
+            if (inPlane && this.iReshapePlane != null)
+            {
+                distance = this.Distance;
+
+            }
+
             // Seen from the top view, a polygon whose normal points down has mirrored orientation.
             // Flipping the sign keeps the move on the cursor's side.
             if (this.currentViewMap.ViewMan is ViewManTopView && this.iPlane.Normal.NearEqual(Vector3.negativeUnitZ))
             {
                 distance = distance * -1;
-            }
-
-            if (inPlane && this.iReshapePlane != null)
-            {
-                distance = this.Distance;
-
             }
 
             // The polygon is moved into its own plane's coordinate system so it can be edited as a

@@ -343,16 +343,16 @@ namespace Cad.CyCore.Tools
         public bool EdgeTranslation(double distance, bool inPlane, bool undo = true)
         {
             ViewManTopView viewMan = this.currentViewMap.ViewMan as ViewManTopView;
+            // An in-plane request ignores the passed value and uses the current mouse distance.
+            if (inPlane && this.reshapePlane != null)
+            {
+                distance = this.Distance;
+            }
             // In a top view, a polygon whose normal points down has the sign of the distance
             // flipped so that the move stays on the same screen side.
             if (viewMan != null && this.supportPlane.Normal.NearEqual(Vector3.negativeUnitZ))
             {
                 distance *= -1.0;
-            }
-            // An in-plane request ignores the passed value and uses the current mouse distance.
-            if (inPlane && this.reshapePlane != null)
-            {
-                distance = this.Distance;
             }
             Cad.CyMath.Geo3D.Poly3 result;
             // Polygons with two or fewer points have no plane of their own, so the support plane
