@@ -181,7 +181,7 @@ namespace Brivelin.CyCore.Tools {
                     vec1 = plane.Project(hookPoint);
                     vec2 = plane.Project(point);
                 }
-            } else if (actVm2D.ViewPlane.Normal.NearEqual(Vector3.unitZ)) {
+            } else if ((actVm2D != null) && actVm2D.ViewPlane.Normal.NearEqual(Vector3.unitZ)) {
                 //Set z values to zero
                 vec1 = new Vector3(hookPoint.x, hookPoint.y, 0);
                 vec2 = new Vector3(point.x, point.y, 0);
