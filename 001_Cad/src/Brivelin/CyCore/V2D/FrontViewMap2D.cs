@@ -194,7 +194,10 @@ namespace Brivelin.CyCore.V2D
                 // restoring.
                 foreach (var item in this.selectedSubItems)
                 {
-                    this.deletedObjects.Add(item);
+                    if (!this.deletedObjects.Exists(d => d.Index == item.Index))
+                    {
+                        this.deletedObjects.Add(item);
+                    }
                     item.Deleted = true;
                     this.displayList[item.Index].Deleted = true;
                     this.displayList[item.Index].Poly.FillProps = this.deleteObjectHatchProp;

@@ -213,7 +213,10 @@ namespace Cad.CyCore.V2D
             {
                 foreach (DisplayItem item in selectedSubItems)
                 {
-                    deletedItems.Add(item);
+                    if (deletedItems.Find(a => a.Index == item.Index) == null)
+                    {
+                        deletedItems.Add(item);
+                    }
 
                     item.Deleted = true;
                     displayList[item.Index].Deleted = true;
