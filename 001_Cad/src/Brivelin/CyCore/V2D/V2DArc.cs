@@ -80,7 +80,7 @@ namespace Brivelin.CyCore.V2D
 
 					foreach (Poly2 contour in poly.Contours) {
 						// Contours with fewer than 3 points are left out of the fill but are still
-						// outlined below.
+						// outlined below if they have at least 2 points.
 						if (contour.PointCount > 2) {
 							Point[] screenPts = new Point[contour.PointCount];
 							for (int i = 0; i < contour.PointCount; i++) {
@@ -115,7 +115,8 @@ namespace Brivelin.CyCore.V2D
 
 						// DrawLines does not close a contour, so the outline is closed only if the
 						// contour repeats its first point.
-						graphics.DrawLines (pen, screenPts);
+						if (screenPts.Length > 1)
+							graphics.DrawLines (pen, screenPts);
 					}
 				}
 			}

@@ -111,8 +111,8 @@ namespace Cad.CyCore.V2D
                 }
             }
 
-            // The pen is disposed by using even when no brush was made. Contours with fewer than 3
-            // points still get an outline.
+            // The pen is disposed by using even when no brush was made. Contours with 2 points
+            // still get an outline.
             using (Pen pen = viewMap.CreateScaledPen(lineProperties, graphics, lineColor, null))
             {
                 if (pen != null)
@@ -126,7 +126,8 @@ namespace Cad.CyCore.V2D
                             pl[i] = viewMap.ViewManCtoDC(contour.Points[i]);
                         }
 
-                        graphics.DrawLines(pen, pl);
+                        if (pl.Length > 1)
+                            graphics.DrawLines(pen, pl);
                     }
                 }
             }
