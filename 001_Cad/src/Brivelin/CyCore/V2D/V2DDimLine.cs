@@ -142,6 +142,8 @@ namespace Brivelin.CyCore.V2D
 					break;
 				}
 			}
+
+			Init ();
 		}
 
 		#endregion Constructors and Destructor
@@ -423,6 +425,8 @@ namespace Brivelin.CyCore.V2D
 			// is reflected in the lengths below.
 			Vector3 planeXDir = new Vector3 (matrix[0, 0], matrix[0, 1], matrix[0, 2]);
 			double scale = planeXDir.Length;
+
+			lastDrawingRect = null;
 
 			// With a scale of 1 the lengths stay unchanged.
 			if (Util.NearEqual (scale, 1)) {

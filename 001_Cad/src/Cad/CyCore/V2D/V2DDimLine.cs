@@ -79,8 +79,8 @@ namespace Cad.CyCore.V2D
 			extLineSuppressed = true;
 
             // Fields are read by walking the stored entries, so a missing name leaves its field at
-            // the default rather than throwing. Unlike the other constructors, this one never
-            // calls ComputeValues here.
+            // the default rather than throwing. Like the other constructors, this one then calls
+            // ComputeValues.
             foreach (SerializationEntry entry in info)
             {
                 switch (entry.Name)
@@ -120,6 +120,8 @@ namespace Cad.CyCore.V2D
                         break;
                 }
             }
+
+            ComputeValues();
         }
 
         /// <exclude/>
@@ -141,8 +143,7 @@ namespace Cad.CyCore.V2D
 
         public override V2DBoundingBox GetDrawingRect(ViewMan2D viewMan, ViewMap2D viewMap)
         {
-            // The cached rect is built once and reused. Transform clears it only when the scale
-            // changes, so a pure move keeps the old rect.
+            // The cached rect is built once and reused until Transform clears it.
             if (lastDrawingRect == null)
             {
                 lastDrawingRect = GetBoundingBox(viewMan, viewMap);
@@ -379,9 +380,10 @@ namespace Cad.CyCore.V2D
             line2.Transform(matrix);
 
             // The scale is taken from the length of the matrix's first row, which assumes uniform
-            // scaling. With no scale change the lengths and the cached rect are kept.
+            // scaling. With no scale change the lengths are kept.
             Vector3 x = new Vector3(matrix[0, 0], matrix[0, 1], matrix[0, 2]);
             double scale = x.Length;
+            lastDrawingRect = null;
             if (Util.NearEqual(scale, 1))
                 return;
 
