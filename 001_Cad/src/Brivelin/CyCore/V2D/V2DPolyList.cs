@@ -38,8 +38,8 @@ namespace Brivelin.CyCore.V2D
             foreach (Poly2Ex poly in this.polyList)
             {
                 // Only the first contour of each poly feeds the bounding box; the other contours
-                // are assumed to lie inside it. The box is built once here and is not rebuilt when
-                // the points change later.
+                // are assumed to lie inside it. The box is built here and is rebuilt only by
+                // Transform.
                 foreach (Vector2 point in poly.Contours[0].Points)
                 {
                     this.boundingBox.Add(point);
@@ -116,9 +116,9 @@ namespace Brivelin.CyCore.V2D
             // The drawing rect is cached until Transform resets it to null.
             if (this.lastDrawingRect == null)
             {
-                // This is the same instance as the bounding box, so inflating or zeroing the
-                // cached rect also changes the stored bounding box.
-                this.lastDrawingRect = this.GetBoundingBox(viewMan, viewMap);
+                // This is a copy of the bounding box, so inflating or zeroing the cached rect
+                // leaves the stored bounding box alone.
+                this.lastDrawingRect = new V2DBoundingBox(this.GetBoundingBox(viewMan, viewMap));
                 if (this.lastDrawingRect.IsEmpty)
                 {
                     this.lastDrawingRect.min.CopyValuesFrom(Vector2.zeroVector);
@@ -418,11 +418,16 @@ namespace Brivelin.CyCore.V2D
 
         public override void Transform(Matrix4 matrix)
         {
+            this.boundingBox = new V2DBoundingBox();
             foreach (Poly2Ex poly in polyList)
             {
-                // The polys are changed in place. Only the cached drawing rect is reset; the
-                // stored bounding box keeps its old extent.
+                // The polys are changed in place, and the stored bounding box is rebuilt from
+                // the first contour of each poly.
                 poly.Transform(matrix);
+                foreach (Vector2 point in poly.Contours[0].Points)
+                {
+                    this.boundingBox.Add(point);
+                }
             }
             // needs bounding box update
             this.lastDrawingRect = null;
@@ -492,10 +497,10 @@ namespace Brivelin.CyCore.V2D
                             point.X = points[0].X;
                             point.Y = points[0].Y;
                             rect = DrawUtil.ComputeBounds(points.ToArray());
-                            // A fill bound with zero height or width stops the whole draw,
-                            // including the outlines of all polys.
+                            // A fill bound with zero height or width skips the fill of this
+                            // poly only.
                             if (rect.Height == 0 || rect.Width == 0)
-                                return;
+                                continue;
                             foreach (System.Drawing.Point p in points)
                             {
                                 // The brush origin is the leftmost device point, so a pattern
@@ -513,9 +518,7 @@ namespace Brivelin.CyCore.V2D
                         if (tb != null)
                         {
                             graphics.FillPath(tb, gp);
-                            // A texture brush is disposed after each poly, even though the using
-                            // block also owns it.
-                            tb.Dispose();
+                            // The using block owns the texture brush and disposes it.
                         }
                         else
                         {

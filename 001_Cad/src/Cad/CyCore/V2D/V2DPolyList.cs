@@ -111,9 +111,9 @@ namespace Cad.CyCore.V2D
 			// The drawing rect is computed once and cached until Transform clears it.
 			if (this.lastDrawingRect == null)
 			{
-				// This is the same instance as the bounding box, so the zeroing and inflating
-				// below also alter boundingBox itself.
-				this.lastDrawingRect = this.GetBoundingBox(viewMan, viewMap);
+				// This is a copy of the bounding box, so the zeroing and inflating below leave
+				// boundingBox itself alone.
+				this.lastDrawingRect = new V2DBoundingBox(this.GetBoundingBox(viewMan, viewMap));
 				if (this.lastDrawingRect.IsEmpty)
 				{
 					this.lastDrawingRect.min.CopyValuesFrom(CyMath.Vector2.zeroVector);
@@ -460,8 +460,8 @@ namespace Cad.CyCore.V2D
 		{
 			foreach (CyMath.Geo2D.Poly2Ex poly in this.polyList)
 				poly.Transform(matrix);
-			// The bounding box is not rebuilt here, so GetBoundingBox still reports the extents
-			// from before the transform.
+			// The bounding box is rebuilt here, so GetBoundingBox reports the moved extents.
+			this.UpdateBoundingBox();
 			this.lastDrawingRect = null;
 		}
 
@@ -543,9 +543,8 @@ namespace Cad.CyCore.V2D
 							//If there are no valid points do nothing
 							if(rect.Height == 0 || rect.Width == 0)
 							{
-								// A zero-area polygon ends the whole method: later polygons go
-								// unfilled and no contour lines are drawn.
-								return;
+								// A zero-area polygon skips only its own fill.
+								continue;
 							}
 							//Otherwise we want to find the top left-most point in the polygon which represents where the hatch pattern
 							// should start
@@ -614,7 +613,7 @@ namespace Cad.CyCore.V2D
 
 
 		/// <summary>
-		/// Rebuilds the box from the current outer contours; needed after ClipBounds or Transform.
+		/// Rebuilds the box from the current outer contours; needed after ClipBounds. Transform calls it.
 		/// </summary>
 		public void UpdateBoundingBox()
 		{
