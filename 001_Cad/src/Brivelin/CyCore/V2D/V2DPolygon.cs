@@ -676,11 +676,11 @@ namespace Brivelin.CyCore.V2D
 						// Нельзя rect передавать в метод по ссылке
 						// ValidateBounds не работает со структурами в качестве параметров.
 						Rectangle rect = DrawUtil.ComputeBounds( polyPoints.ToArray() );
-						// A zero-width or zero-height bounding box skips the fill, and the outline
-						// too, because this returns from the whole method.
+						// A zero-width or zero-height bounding box skips the fill; the outline is
+						// still drawn.
 						if( ( 0 == rect.Height ) || ( 0 == rect.Width ) )
 						{
-							return;
+							graphicsPath.Reset();
 						}
 
 						// находить верхнюю левую точку
@@ -697,7 +697,7 @@ namespace Brivelin.CyCore.V2D
 							}
 						}
 
-						if( polyPoints.Count > 0 )
+						if( ( polyPoints.Count > 0 ) && ( 0 != rect.Height ) && ( 0 != rect.Width ) )
 						{
 							this.fillProperties.TransformBrush( brush, rect, viewMap, startingPoint );
 						}

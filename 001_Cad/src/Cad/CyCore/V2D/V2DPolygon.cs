@@ -742,9 +742,9 @@ namespace Cad.CyCore.V2D
 						
 						// Compute bounds of poly, rotate brush and scale accordingly
 						Rectangle brushRgn = DrawUtil.ComputeBounds(allPoints.ToArray());
-						// A zero-width or zero-height area has nothing to fill, so the method
-						// returns here and skips the outline as well.
-						if (brushRgn.Height == 0 || brushRgn.Width == 0) return;	// Check
+						// A zero-width or zero-height area has nothing to fill, so the fill is
+						// skipped; the outline is still drawn.
+						if (brushRgn.Height == 0 || brushRgn.Width == 0) path.Reset();	// Check
 						
 						// Compute offset
 						Point pt = new Point();
@@ -755,7 +755,7 @@ namespace Cad.CyCore.V2D
 							if (pt.X > p.X) { pt.X = p.X; pt.Y = p.Y; }
 						
 						// Do it
-						if (allPoints.Count > 0)
+						if (allPoints.Count > 0 && brushRgn.Height != 0 && brushRgn.Width != 0)
 							fillProperties.TransformBrush(brush, brushRgn, viewMap, pt);
 					}
 					
