@@ -828,6 +828,7 @@ namespace Brivelin.CyCore
 
             // Only the first drawable of each object is examined. An object is rebuilt only if
             // that first drawable is a mesh object, so its representation follows the new flags.
+            System.Collections.Generic.List<BaseObject> meshObjects = new System.Collections.Generic.List<BaseObject> ();
             foreach (BaseObjectV2DObjectListPair item in this.baseObjV2dObjListDict)
             {
                 BaseObject baseObj = item.Key;
@@ -835,10 +836,14 @@ namespace Brivelin.CyCore
                 {
                     if (! (v2Dobj is V2DMeshObject))
                         break;
-                    RemoveBaseObject(baseObj, false);
-                    InsertRepresentation(baseObj);
+                    meshObjects.Add(baseObj);
                     break;
                 }
+            }
+            foreach (BaseObject baseObj in meshObjects)
+            {
+                RemoveBaseObject(baseObj, false);
+                InsertRepresentation(baseObj);
             }
 
 			if (wasEnabled)
@@ -955,11 +960,8 @@ namespace Brivelin.CyCore
 			LineProperties lineProps, V2DObjectBehaviorFlags objectBehaviorFlags, int priority)
 		{
 			Line2 line = new Line2 (new Vector2 (this.WCtoViewManC (point1)), new Vector2 (this.WCtoViewManC (point2)));
-			// Infinite is added whenever the flags hold any bit other than UseOriginalPoints. For
-			// example, None or UseOriginalPoints alone stay finite, while UseOriginalPoints
-			// combined with any other bit becomes infinite.
-			if (objectBehaviorFlags != (objectBehaviorFlags & V2DObjectBehaviorFlags.UseOriginalPoints))
-				objectBehaviorFlags |= V2DObjectBehaviorFlags.Infinite;
+			// Infinite is always added to the given flags.
+			objectBehaviorFlags |= V2DObjectBehaviorFlags.Infinite;
 			V2DLine v2DLine = new V2DLine (line, lineProps, objectBehaviorFlags, priority);
 			this.InsertV2DObject(baseObject, v2DLine);
 		}

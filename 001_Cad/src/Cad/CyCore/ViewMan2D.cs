@@ -1248,6 +1248,9 @@ namespace Cad.CyCore
                 Disable(false);
                 reenable = true;
             }
+            // The objects are rebuilt after the walk, so the dictionary is not changed while it
+            // is enumerated.
+            List<BaseObject> meshObjects = new List<BaseObject>();
             foreach (BaseObjectV2DObjectListPair pair in baseObjV2dObjListDict)
             {
                 BaseObject baseObject = pair.Key;
@@ -1264,11 +1267,15 @@ namespace Cad.CyCore
                     }
                     else
                     {
-                        RemoveBaseObject(baseObject, false);
-                        InsertRepresentation(baseObject);
+                        meshObjects.Add(baseObject);
                         break;
                     }
                 }
+            }
+            foreach (BaseObject baseObject in meshObjects)
+            {
+                RemoveBaseObject(baseObject, false);
+                InsertRepresentation(baseObject);
             }
             if (reenable)
             {
