@@ -44,6 +44,8 @@ namespace Brivelin.CyCore
         public ViewMan3D(ViewMan3D source)
             : base(source)
         {
+            this._showWalkthroughPanel = source._showWalkthroughPanel;
+            this.viewAdjustment = source.viewAdjustment;
         } // ctor
 
 #pragma warning disable SA1618

@@ -58,6 +58,8 @@ namespace Cad.CyCore
     public ViewMan3D(ViewMan3D source)
       : base(source)
     {
+      this.showWalkthroughPanel = source.showWalkthroughPanel;
+      this.viewAdjustment = source.viewAdjustment;
     }
 
     /// <summary>
