@@ -93,8 +93,8 @@ namespace Brivelin.CyCore
         /// <returns></returns>
         public override bool IsObjectVisible(BaseObject baseObject)
         {
-            // Outside base-object mode, or without a referenced object, nothing is visible in this
-            // view.
+            // Outside base-object mode, or without a referenced object, the base visibility check
+            // applies.
             if (this.IsBaseObjectView && m_ReferencedObject != null)
             {
                 // Objects on the referenced object's foil, or of exactly its type, defer to the
@@ -107,8 +107,9 @@ namespace Brivelin.CyCore
                 {
                     return base.IsObjectVisible(baseObject);
                 }
+                return false;
             }
-            return false;
+            return base.IsObjectVisible(baseObject);
         }
 
         /// <summary>

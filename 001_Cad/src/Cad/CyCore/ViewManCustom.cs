@@ -73,8 +73,8 @@ namespace Cad.CyCore
 		/// <returns></returns>
 		public override bool IsObjectVisible(BaseObject baseObject)
 		{
-			// Outside a referenced-object view, or while no object is referenced, this manager
-			// shows nothing at all.
+			// Outside a referenced-object view, or while no object is referenced, the base
+			// visibility check applies.
 			if (IsBaseObjectView && this.baseObject != null)
 			{
 				// The referenced object's own foil stays visible so its content has a layer to sit
@@ -96,7 +96,7 @@ namespace Cad.CyCore
 			}
 			else
 			{
-				return false;
+				return base.IsObjectVisible(baseObject);
 			}
 		}
 
