@@ -660,9 +660,10 @@ namespace Brivelin.CyCore
         /// <param name="objectBehaviorFlags">See method InsertPoly3Ex of <c>base class</c> for information.</param>
         public override void InsertPoly3Ex (BaseObject baseObject, Poly3Ex poly, LineProperties lineProps, HatchFillProperties fillProps, V2DObjectBehaviorFlags objectBehaviorFlags)
         {
-            // This overload passes to the base with no foil check, so unlike the other insert
-            // methods it also draws objects from other foils or with no foil.
-            base.InsertPoly3Ex (baseObject, poly, lineProps, fillProps, objectBehaviorFlags, baseObject.DrawingPriority);
+            if (baseObject.Foil != null && baseObject.Foil.Name == ViewMap.ViewFoil.Name)
+            {
+                base.InsertPoly3Ex (baseObject, poly, lineProps, fillProps, objectBehaviorFlags, baseObject.DrawingPriority);
+            }
         }
 
         /// <summary>

@@ -743,9 +743,10 @@ namespace Cad.CyCore
         //====================================================================
         public override void InsertPoly3Ex(BaseObject baseObject, Poly3Ex poly, LineProperties lineProps, Cad.CyCore.Hatchures.HatchFillProperties fillProps, Cad.CyCore.V2D.V2DObjectBehaviorFlags objectBehaviorFlags)
         {
-            // This overload forwards without the layer test, so Poly3Ex drawn without a priority
-            // shows up on every layer; its summary also leaves out the layer condition.
-            base.InsertPoly3Ex(baseObject, poly, lineProps, fillProps, objectBehaviorFlags, baseObject.DrawingPriority);
+            if (baseObject.Foil != null && baseObject.Foil.Name == ViewMap.ViewFoil.Name)
+            {
+                base.InsertPoly3Ex(baseObject, poly, lineProps, fillProps, objectBehaviorFlags, baseObject.DrawingPriority);
+            }
         }
 
         //============================================================
