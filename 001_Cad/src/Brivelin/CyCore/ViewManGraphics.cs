@@ -351,11 +351,12 @@ namespace Brivelin.CyCore
                     {
                         V2DImage image = v2dObject as V2DImage;
                         Poly2Ex poly2ex = image.Poly;
-                        // Only the first contour is used, so a contour list that is present but
-                        // empty throws here. Fewer than 4 points is skipped because the image
+                        // Only the first contour is used, so a missing or empty contour list is
+                        // skipped. Fewer than 4 points is skipped because the image
                         // needs 4 corners.
                         if (poly2ex == null ||
                             poly2ex.Contours == null ||
+                            poly2ex.Contours.Count == 0 ||
                             poly2ex.Contours[0] == null)
                         {
                             continue;
