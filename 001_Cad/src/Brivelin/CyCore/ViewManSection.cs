@@ -858,8 +858,10 @@ namespace Brivelin.CyCore
 			planePts.Add(point3);
 			planePts.Add(point4);
 			Poly3 poly = new Poly3(planePts,true);
-			// poly is closed here, so ClipPoly3 does not return null for it.
+			// ClipPoly3 returns null when the rectangle lies wholly on the discarded side of a plane.
 			Poly3 clippedPoly = this.ClipPoly3(poly, clippingPlanes);
+			if (clippedPoly == null)
+				return null;
 
 			Vector2List insidePts = new Vector2List();
 			foreach (Vector3 pt in clippedPoly.Points) 
@@ -903,7 +905,7 @@ namespace Brivelin.CyCore
 					continue;
 
 				// Each split works on a copy. The kept piece replaces the current solid only if it
-				// is not empty, so a plane leaving nothing is effectively ignored.
+				// is not empty. If only the discarded piece remains, nothing is visible.
 				Solid currentRect = new Solid(clippedRect);
 				Solid discardedRect = new Solid();
 				Solid aRect = new Solid();
@@ -915,6 +917,12 @@ namespace Brivelin.CyCore
 					discardedRect.Dispose();
 					clippedRect = aRect;
 					wasClippedSuccessfully = true;
+				}
+				else if (!discardedRect.IsEmpty)
+				{
+					clippedRect.Dispose();
+					discardedRect.Dispose();
+					return null;
 				}
 			}
 

@@ -699,6 +699,9 @@ namespace Cad.CyCore
             pts3d.Add(point4);
             Poly3 poly3 = new Poly3(pts3d, true);
             Poly3 clippedPoly = ClipPoly3(poly3, clippingPlanes);
+            // ClipPoly3 returns null when the rectangle lies wholly on the discarded side of a plane.
+            if (clippedPoly == null)
+                return null;
 
             // Create a 2d polygon
             Vector2List poly2DPts2 = new Vector2List();
@@ -749,7 +752,7 @@ namespace Cad.CyCore
                 Solid lowHalf = new Solid();
                 // The low half is kept, as in InsertSolid. Each plane cuts the result left by the
                 // previous plane, so after the loop the solid lies on the negative side of every
-                // plane that cut it.
+                // plane that cut it. If only the high half remains, nothing is visible.
                 nSolid.Split(cp, highHalf, lowHalf, -4711);
                 if (!(lowHalf.IsEmpty))
                 {
@@ -757,6 +760,12 @@ namespace Cad.CyCore
                     highHalf.Dispose();
                     newSolid = lowHalf;
                     Sliced = true;
+                }
+                else if (!highHalf.IsEmpty)
+                {
+                    newSolid.Dispose();
+                    highHalf.Dispose();
+                    return null;
                 }
             }
             // Derive the polygon from the faces of the clipped solid:
