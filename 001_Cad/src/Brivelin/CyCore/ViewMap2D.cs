@@ -2059,31 +2059,35 @@ namespace Brivelin.CyCore {
         public override void PanStepY(int panStep, bool immediateUpdate) {
             RenderStop();
             coordTrans.PanStepY(panStep);
-            using (Bitmap clone = new Bitmap(backBuffer)) {
-                if (panStep > 0) {
-                    Rectangle destRect = new Rectangle(0, panStep, clone.Width, clone.Height - panStep);
-                    backGraphics.DrawImage(clone, 0, 0, destRect, GraphicsUnit.Pixel);
-                }
-                else {
-                    Rectangle destRect = new Rectangle(0, 0, clone.Width, clone.Height + panStep);
-                    backGraphics.DrawImage(clone, 0, -panStep, destRect, GraphicsUnit.Pixel);
+            if (backBuffer != null) {
+                using (Bitmap clone = new Bitmap(backBuffer)) {
+                    if (panStep > 0) {
+                        Rectangle destRect = new Rectangle(0, panStep, clone.Width, clone.Height - panStep);
+                        backGraphics.DrawImage(clone, 0, 0, destRect, GraphicsUnit.Pixel);
+                    }
+                    else {
+                        Rectangle destRect = new Rectangle(0, 0, clone.Width, clone.Height + panStep);
+                        backGraphics.DrawImage(clone, 0, -panStep, destRect, GraphicsUnit.Pixel);
+                    }
                 }
             }
 
             Repaint(null);
 
-            Point origin = backGraphics.RenderingOrigin;
-            origin.Y -= panStep;
-            backGraphics.RenderingOrigin = origin;
-            Rectangle invalidateRect;
-            if (panStep < 0) {
-                invalidateRect = new Rectangle(0, 0, viewForm.ClientRectangle.Width, Math.Abs(panStep));
-            }
-            else {
-                invalidateRect = new Rectangle(0, viewForm.ClientRectangle.Height - panStep, viewForm.ClientRectangle.Width, panStep);
-            }
+            if (backGraphics != null) {
+                Point origin = backGraphics.RenderingOrigin;
+                origin.Y -= panStep;
+                backGraphics.RenderingOrigin = origin;
+                Rectangle invalidateRect;
+                if (panStep < 0) {
+                    invalidateRect = new Rectangle(0, 0, viewForm.ClientRectangle.Width, Math.Abs(panStep));
+                }
+                else {
+                    invalidateRect = new Rectangle(0, viewForm.ClientRectangle.Height - panStep, viewForm.ClientRectangle.Width, panStep);
+                }
 
-            viewForm.Invalidate(invalidateRect);
+                viewForm.Invalidate(invalidateRect);
+            }
 
             if (immediateUpdate) {
                 viewForm.Update();
