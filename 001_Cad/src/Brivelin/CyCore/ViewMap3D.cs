@@ -469,6 +469,7 @@ namespace Brivelin.CyCore
 
                         // Hooks are sized in screen pixels when created, so they are rebuilt after
                         // the zoom to keep their on-screen size.
+                        bool hooksHidden = false;
                         foreach (IBaseObject obj in viewMan.ViewManDoc.SelectedObjects)
                         {
                             IReshapeable reshapeObj = (BaseObject)obj as IReshapeable;
@@ -477,7 +478,11 @@ namespace Brivelin.CyCore
                                 BConstructionalElement bConstruct = reshapeObj as BConstructionalElement;
                                 if (bConstruct != null && world.Objects.Contains(bConstruct.GetVisualizationObject()))
                                 {
-                                    HideHooks(reshapeObj);
+                                    if (!hooksHidden)
+                                    {
+                                        HideHooks(reshapeObj);
+                                        hooksHidden = true;
+                                    }
                                     ShowHooks(reshapeObj);
                                 }
                             }
@@ -2376,7 +2381,14 @@ namespace Brivelin.CyCore
             renderImage.CopyBackgroundSettingsFrom(worldView);
 
             BView3D view3d = viewFoil as BView3D;
-            if (view3d == null) return null;
+            if (view3d == null)
+            {
+                renderImage.LostWindow();
+                SceneManager.DisposeRenderer(renderImage);
+                raytracing = false;
+                viewForm.Cursor = oldCursor;
+                return null;
+            }
 
             view3d.RaytraceProps.ApplyToRenderer(renderImage);
 
@@ -2422,7 +2434,14 @@ namespace Brivelin.CyCore
             renderImage.CopyBackgroundSettingsFrom(worldView);
 
             BView3D view3d = viewFoil as BView3D;
-            if (view3d == null) return;
+            if (view3d == null)
+            {
+                renderImage.LostWindow();
+                SceneManager.DisposeRenderer(renderImage);
+                raytracing = false;
+                viewForm.Cursor = oldCursor;
+                return;
+            }
 
             view3d.RaytraceProps.ApplyToRenderer(renderImage);
             renderImage.ProgressAbort += R_ProgressAbort;

@@ -543,6 +543,8 @@ namespace Cad.MiveTro
 					dY = 1.0 + 0.005 * dY;
 					worldView.ZoomFactor(dY, world, camera);
 
+					// HideHooks removes the hooks of every object, so it is called only once.
+					bool hooksHidden = false;
 					foreach (IBaseObject selectedObj in viewMan.ViewManDoc.SelectedObjects)
 					{
 						IReshapeable reshapeObj = (BaseObject)selectedObj as IReshapeable;
@@ -553,7 +555,11 @@ namespace Cad.MiveTro
 							{
 								// Hooks have a fixed screen size, so after a zoom they are rebuilt
 								// at the new scale.
-								HideHooks(reshapeObj);
+								if (!hooksHidden)
+								{
+									HideHooks(reshapeObj);
+									hooksHidden = true;
+								}
 								ShowHooks(reshapeObj);
 							}
 						}
@@ -2447,8 +2453,10 @@ namespace Cad.MiveTro
 			BView3D bView3D = this.viewFoil as BView3D;
 			if (bView3D == null)
 			{
-				// Returning here leaves raytracing set, the wait cursor shown and the renderer not
-				// disposed.
+				rt.LostWindow();
+				SceneManager.DisposeRenderer(rt);
+				this.raytracing = false;
+				this.viewForm.Cursor = cursor;
 				return null;
 			}
 			bView3D.RaytraceProps.ApplyToRenderer(rt);
@@ -2510,8 +2518,10 @@ namespace Cad.MiveTro
             BView3D bView3D = this.viewFoil as BView3D;
             if (bView3D == null)
             {
-                // Returning here leaves raytracing set, the wait cursor shown and the renderer not
-                // disposed.
+                rt.LostWindow();
+                SceneManager.DisposeRenderer(rt);
+                this.raytracing = false;
+                this.viewForm.Cursor = cursor;
                 return;
             }
             bView3D.RaytraceProps.ApplyToRenderer(rt);
