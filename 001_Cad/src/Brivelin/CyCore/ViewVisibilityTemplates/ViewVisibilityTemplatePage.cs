@@ -45,7 +45,7 @@ namespace Brivelin.CyCore.ViewVisibilityTemplates
         protected override void OnInitDialog(object sender, CyInitDialogEventArgs e)
         {
             var dd = this.Data as ViewVisibilityTemplateSettings;
-            if (dd != null)
+            if (dd != null && dd.VisibleCategories != null)
             {
                 var visibleCategories = dd.VisibleCategories;
                 if (visibleCategories != null)

@@ -74,7 +74,7 @@ namespace Cad.CyCore.ViewVisibilityTemplates
             // Data may hold another type or null; then the tree keeps its defaults and no
             // categories are loaded.
             ViewVisibilityTemplateSettings pSettings = Data as ViewVisibilityTemplateSettings;
-            if (pSettings != null)
+            if (pSettings != null && pSettings.VisibleCategories != null)
             {
                 ViewVisibleCategories pTemplate = pSettings.VisibleCategories;
                 if (pTemplate != null)
