@@ -58,7 +58,7 @@ namespace Cad.CyCore
 
 			// The plane is copied so that an undo clone and the live foil never share one
 			// WorkingPlane; OnAppliedData changes its z in place.
-			workingPlane = new WorkingPlane(source.workingPlane);
+			workingPlane = source.workingPlane != null ? new WorkingPlane(source.workingPlane) : null;
 
 			if (source.blackBox != null)
 				blackBox = source.blackBox.Copy();
