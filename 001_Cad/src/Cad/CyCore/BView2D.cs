@@ -431,7 +431,7 @@ namespace Cad.CyCore {
 			base.GetObjectData(info, context);
 
 			// remember the transformation to be setup when deserialized
-			ViewMap2D v2D = view.ViewMap as ViewMap2D;
+			ViewMap2D v2D = view != null ? view.ViewMap as ViewMap2D : null;
 			if(v2D != null) {
 				// When the map is not 2D, the value from the last load or save is written again.
 				persistentCoordTrans = v2D.CurrentCoordTrans;
