@@ -39,7 +39,10 @@ namespace Cad.CyCore
 		public BViewFront2D(IView view, Document doc, string name, WorkingPlane workingPlane) : base(view, doc, name, workingPlane) { }
 		public BViewFront2D(BViewFront2D source)
 			: base(source) 
-		{}
+		{
+			foreach (IFrontViewRepresentable displayObject in source.displayObjects)
+				displayObjects.Add(displayObject);
+		}
 
 		#endregion
 
