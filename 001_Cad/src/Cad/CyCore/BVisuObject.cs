@@ -49,15 +49,20 @@ namespace Cad.CyCore
 		{
                 // The scene node is cloned and given this object's guid, so the copy and its
                 // source do not share a node.
-                this.visualizationObject = source.visualizationObject.Clone(true, false);
+                this.visualizationObject = source.visualizationObject != null ? source.visualizationObject.Clone(true, false) : null;
+			this.fileName=source.fileName;
+			this.serializeMaterials=source.serializeMaterials;
 			if(source.visualizationMaterials!=null)
 			{
 				this.visualizationMaterials=source.visualizationMaterials.Copy();
 			}
-			this.visualizationObject.GUID=this.ObjectGuid;
-			this.visualizationObject.Selectable=true;
-			// Dispose is locked so the scene node stays alive until this object frees it.
-			this.visualizationObject.LockDispose=true;
+			if(this.visualizationObject!=null)
+			{
+				this.visualizationObject.GUID=this.ObjectGuid;
+				this.visualizationObject.Selectable=true;
+				// Dispose is locked so the scene node stays alive until this object frees it.
+				this.visualizationObject.LockDispose=true;
+			}
 		}
 
 		protected BVisuObject(SerializationInfo info, StreamingContext context) : base(info,context)
@@ -226,15 +231,16 @@ namespace Cad.CyCore
 		public override void Insert2DRep(ViewMan2D  viewMan)
 		{
 			ViewManSection viewManSection = viewMan as ViewManSection;
+			ISceneNode node=this.GetVisualizationObject();
 			if(viewManSection!=null)
 			{
-				viewManSection.InsertMeshObject(this,visualizationObject,LineProperties.Default,HatchFillProperties.Empty,V2DObjectBehaviorFlags.Visible|V2DObjectBehaviorFlags.Selectable);
+				viewManSection.InsertMeshObject(this,node,LineProperties.Default,HatchFillProperties.Empty,V2DObjectBehaviorFlags.Visible|V2DObjectBehaviorFlags.Selectable);
 			}
 			else
 			{
 				// The inverse of the view transform maps the world-placed mesh into the 2D view.
 				Matrix4 transInv = viewMan.Transform.Inverse();
-				V2DMeshObject v2dObj=new V2DMeshObject(this.visualizationObject,this.visualizationObject.GetWorldPosition(),transInv,LineProperties.Default,V2DObjectBehaviorFlags.Visible | V2DObjectBehaviorFlags.Selectable | V2DObjectBehaviorFlags.Snapable,viewMan.RepresentationFlags);
+				V2DMeshObject v2dObj=new V2DMeshObject(node,node.GetWorldPosition(),transInv,LineProperties.Default,V2DObjectBehaviorFlags.Visible | V2DObjectBehaviorFlags.Selectable | V2DObjectBehaviorFlags.Snapable,viewMan.RepresentationFlags);
 				viewMan.InsertV2DObject(this,v2dObj);
 			}
 		}
