@@ -72,6 +72,7 @@ namespace Cad.CyCore.BaseObjects
             }
 
             this.mScaleToObject = source.mScaleToObject;
+            this.mLogicalName = source.mLogicalName;
         }
 
         protected PersistentSymbol(SerializationInfo info, StreamingContext context)
