@@ -33,6 +33,7 @@ namespace Cad.CyCore
 		/// <param name="context">The destination of this serialization.</param>
 		public Categories(SerializationInfo info, StreamingContext context)
 		{
+			baseObjectCategories = new List<BaseObjectCategory>(32);
 		}
 
 		//--- public Properities ---
