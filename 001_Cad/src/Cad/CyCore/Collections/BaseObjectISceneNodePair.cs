@@ -120,9 +120,8 @@ namespace Cad.CyCore.Collections
     public bool Equals(
       BaseObjectISceneNodePair pair )
     {
-        // Key is assumed non-null here; a default-constructed pair has a null key and this call
-        // throws NullReferenceException.
-        if( !Key.Equals( pair.Key ) )
+        // A default-constructed pair has a null key, which equals only another null key.
+        if( null == Key ? null != pair.Key : !Key.Equals( pair.Key ) )
         {
             return false;
         }
@@ -186,7 +185,7 @@ namespace Cad.CyCore.Collections
       DictionaryEntry entry )
     {
           // The default struct has a null key, so an entry with a null Key yields a pair whose Key
-          // is null; Equals on such a pair then throws when it calls Key.Equals.
+          // is null; Equals treats such a pair as equal only to another with a null key.
           BaseObjectISceneNodePair result = new BaseObjectISceneNodePair();
           if( null != entry.Key )
           {
