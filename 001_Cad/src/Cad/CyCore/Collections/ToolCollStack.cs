@@ -69,12 +69,12 @@ namespace Cad.CyCore.Collections
 			}
 
 			/// <summary>
-			/// Doubles the capacity, so 10 becomes 20. Only the first Count slots are copied, since
+			/// Doubles the capacity, so 10 becomes 20, with a floor of DefaultCapacity. Only the first Count slots are copied, since
 			/// slots above Count are unused.
 			/// </summary>
 			public void GrowCapacity()
 			{
-				Cad.CyCore.Tools.Tool[] destinationArray = new Cad.CyCore.Tools.Tool[2 * Items.Length];
+				Cad.CyCore.Tools.Tool[] destinationArray = new Cad.CyCore.Tools.Tool[Math.Max(2 * Items.Length, DefaultCapacity)];
 				Array.Copy(Items, 0, destinationArray, 0, Count);
 				Items = destinationArray;
 			}
