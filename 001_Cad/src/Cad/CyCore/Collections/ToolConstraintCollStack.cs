@@ -109,7 +109,7 @@ namespace Cad.CyCore.Collections
 				throw new ArgumentNullException("collection");
 			}
 			_data = new Data();
-			_data.Items = new Cad.CyCore.Tools.ToolConstraint[collection.Count];
+			_data.Items = new Cad.CyCore.Tools.ToolConstraint[Math.Max(collection.Count, Data.DefaultCapacity)];
 			// Values are pushed in the source's enumeration order, so the final value enumerated
 			// becomes the top.
 			foreach (Cad.CyCore.Tools.ToolConstraint value in collection)
@@ -125,7 +125,7 @@ namespace Cad.CyCore.Collections
 				throw new ArgumentNullException("array");
 			}
 			_data = new Data();
-			_data.Items = new Cad.CyCore.Tools.ToolConstraint[array.Length];
+			_data.Items = new Cad.CyCore.Tools.ToolConstraint[Math.Max(array.Length, Data.DefaultCapacity)];
 			foreach (Cad.CyCore.Tools.ToolConstraint value in array)
 			{
 				Push(value);
