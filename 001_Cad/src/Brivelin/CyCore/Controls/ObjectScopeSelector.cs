@@ -109,7 +109,7 @@ namespace Brivelin.CyCore.Controls
 			get => selection;
 			set
 			{
-				if (value != null)
+				if (value != null && !ReferenceEquals(value, selection))
 				{
 					selection.Clear();
 					selection.AddRange(value);

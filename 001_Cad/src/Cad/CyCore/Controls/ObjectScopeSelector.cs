@@ -88,7 +88,7 @@ namespace Cad.CyCore.Controls
       set
       {
         // A null value keeps the current contents and only refreshes the text.
-        if (value != null)
+        if (value != null && !ReferenceEquals(value, selectedObjects))
         {
           selectedObjects.Clear();
           selectedObjects.AddRange(value);
