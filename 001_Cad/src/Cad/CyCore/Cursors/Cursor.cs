@@ -222,6 +222,7 @@ namespace Cad.CyCore.Cursors
                 int orgY = (int)graphics.Transform.OffsetY;
 
                 hDC = graphics.GetHdc();
+                GdiXorDrawing.SetROP2(hDC, R2_NOTXORPEN);
                 if (hRgn != System.IntPtr.Zero)
                 {
                     SelectClipRgn(hDC, hRgn);
@@ -728,7 +729,7 @@ namespace Cad.CyCore.Cursors
                                 diff = poly.FlatWidth > restricted.MaxWidth ? restricted.MaxWidth : restricted.MaxHeight;
                             }
                             poly.MoveEdgeParallel(direction, diff - poly.FlatHeight);
-                            poly.Extend(3.5 - poly.FlatHeight, direction);
+                            poly.Extend(diff - poly.FlatHeight, direction);
                         }
                         if (poly.FlatWidth > restricted.MaxWidth)
                         {
