@@ -194,7 +194,7 @@ namespace Cad.CyCore.Cursors
 								Vector3 p0 = point.Transformed(transform);								
 								double a = Util.Abs(p0.x - center0.x);
 								double b = Util.Abs(p0.y - center0.y);
-								dry = (new Ellipse3(tool.Points[0], a, b, transform.ZAxis)).Discretize();
+								dry = (new Ellipse3(tool.Points[0].MidPoint(point), a, b, transform.ZAxis)).Discretize();
 								if (graphics != null)
 								{									
 									Lines3DAddPoly(dry);
@@ -219,7 +219,7 @@ namespace Cad.CyCore.Cursors
 							{
 								double a = 0.5 * tool.Points[0].GetDistanceTo(tool.Points[1]);
 								double b = 0.5 * tool.Points[0].GetDistanceTo(point);
-								dry = (new Arc3(tool.Points[0], a, b, point, tool.Points[1], transform.ZAxis)).Discretize(false,true);
+								dry = (new Arc3(tool.Points[0].MidPoint(tool.Points[1]), a, b, point, tool.Points[1], transform.ZAxis)).Discretize(false,true);
 								if (graphics != null)
 								{
 									Lines3DAddPoly(dry);
