@@ -366,7 +366,7 @@ namespace Cad.CyCore.Cursors
 												if (group.DisplayPolys == null || group.DisplayPolys.Count == 0)
 												{
 													v2Ds = group.Replacement2D;
-													if (v2Ds != null && !Util.NearZero(angle))
+													if (v2Ds != null)
 													{
 														lines2D = v2Ds.GetLines();
 													}
@@ -391,7 +391,7 @@ namespace Cad.CyCore.Cursors
 													// Section views already get their group lines from
 													// the mesh in view space, so they are not shifted
 													// again.
-													if (!(viewMan is ViewManSection))
+													if (!(viewMan is ViewManSection) && group.DisplayPolys != null && group.DisplayPolys.Count > 0)
 													{
 														lines2D.Transform(translMatrix);
 													}
