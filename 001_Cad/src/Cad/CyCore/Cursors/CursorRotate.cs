@@ -170,6 +170,10 @@ namespace Cad.CyCore.Cursors
           Point pRef = viewMap.WCtoDC(newPos + tool.BaseAxis * radius);
           xorDrawing.DrawLine(pRef, p3d);
           ViewMap2D vm2D = viewMap as ViewMap2D;
+          if (vm2D == null)
+          {
+            return;
+          }
           Circle2 circ = new Circle2(vm2D.WCtoViewManC(newPos), radius * 0.75);
           Vector2 rectMin, rectMax;
           circ.GetCorners(out rectMin, out rectMax);
@@ -242,7 +246,8 @@ namespace Cad.CyCore.Cursors
           Vector3 newPos = (Vector3)tool.StartPoint.Clone();
           double angle = tool.CalculateAngle(point);
 
-          if (tool.StartViewMap.ViewMan is ViewManTopView)
+          if (tool.StartViewMap.ViewMan is ViewManTopView ||
+            tool.StartViewMap.ViewMan is ViewManPlan)
           {
             angle = -angle;
           }
