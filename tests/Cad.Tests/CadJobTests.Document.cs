@@ -11,9 +11,29 @@ using Application = Cad.CyCore.Application;
 
 namespace Cad.Tests
 {
-	/// <summary>The document's jobs: moving a selection to a foil.</summary>
+	/// <summary>The document's jobs: pasting onto another level, moving a selection to a foil, updates inside an undo step.</summary>
 	public partial class CadJobTests
 	{
+		[Fact]
+		public void PastingFromAFoilOnAnotherLevelKeepsTheHeightAboveTheFoil()
+		{
+			InView(false, (main, doc, map) =>
+			{
+				WorkingPlane plane = new WorkingPlane("Upper");
+				plane.PlanePoint.z = 3;
+				BFoil upper = new BFoilShell(doc, plane);
+				doc.AddFoil(upper, true);
+				Assert.IsType<BFoilShell>(map.ActiveFoil);
+				double below = map.ActiveFoil.WorkingPlane.PlanePoint.z;
+				BaseSolidConstructionPath solid = Sweep(doc, upper, new Vector3(0, 0, 4), new Vector3(4, 0, 4));
+				doc.SelectObject(solid, true);
+				doc.CopySelection();
+				doc.Paste((IView)main.ActiveMdiChild, false);
+				BaseSolidConstructionPath pasted = Assert.Single(map.ActiveFoil.BaseObjectList.OfType<BaseSolidConstructionPath>());
+				Assert.Equal(below + 1, PathStart(pasted).z, 9);
+			});
+		}
+
 		[Fact]
 		public void ChangingTheFoilOfObjectsFromTwoFoilsTakesEachOffItsOwn()
 		{
@@ -29,6 +49,20 @@ namespace Cad.Tests
 			Assert.Same(target, b.Foil);
 			Assert.DoesNotContain(b, second.BaseObjectList.Cast<object>());
 			Assert.Equal(new object[] { a, b }, target.BaseObjectList.Cast<object>().Where(o => o == a || o == b));
+		}
+
+		[Fact]
+		public void AnUpdateInsideTheCallersUndoEntryLeavesThatEntryOpen()
+		{
+			(Document doc, BFoil foil) = Doc();
+			BaseLine line = Line(doc, 0, 0, 1, 0);
+			doc.Insert(line, foil, Document.UndoMode.None);
+			doc.DocUndoManager.OpenEntry(UndoManager.UndoType.Changed, "outer");
+			UndoRedoEntry outer = doc.DocUndoManager.CurrentEntry;
+			BaseObjectCollList objects = new BaseObjectCollList { line };
+			doc.FinalizeUpdate(objects, doc.InitializeUpdate(objects, "update", false));
+			Assert.Same(outer, doc.DocUndoManager.CurrentEntry);
+			doc.DocUndoManager.CloseEntry();
 		}
 	}
 }

@@ -601,7 +601,10 @@ namespace Cad.CyCore
 
 				// start a new undo entry if there is currently no current one
 				if (objectDocument.DocUndoManager.CurrentEntry == null)
+				{
 					objectDocument.DocUndoManager.OpenEntry(UndoManager.UndoType.Changed, undoText, null, addUndoTypeText);
+					result.OpenedUndoEntry = true;
+				}
 
 				// objects is not checked for null here and would throw.
 				foreach (IBaseObject ibaseObject in objects)
@@ -636,8 +639,8 @@ namespace Cad.CyCore
 				return;
 
 			// The undo entry is closed before the changes are applied, so it holds only the states
-			// recorded in InitializeUpdate.
-			if (objectDocument.DocUndoManager.CurrentEntry != null)
+			// recorded in InitializeUpdate. An entry that InitializeUpdate did not open is left open.
+			if (initializeResult != null && initializeResult.OpenedUndoEntry && objectDocument.DocUndoManager.CurrentEntry != null)
 				objectDocument.DocUndoManager.CloseEntry();
 
 			foreach (IBaseObject ibaseObject in objects)

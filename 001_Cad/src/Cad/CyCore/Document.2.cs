@@ -1102,6 +1102,12 @@ namespace Cad.CyCore
 			}
 		}
 
+		/// <summary>
+		/// Gets or sets whether the foil's InitializeUpdate opened the undo entry, so that its
+		/// FinalizeUpdate closes it. It is not serialized.
+		/// </summary>
+		public bool OpenedUndoEntry { get; set; }
+
 		#endregion Properties
 
 

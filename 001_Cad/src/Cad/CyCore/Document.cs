@@ -252,6 +252,11 @@ namespace Cad.CyCore
         private BaseSortedDictionary<string, int> savedClassVersions;
         private GuidCollList sortedViewGuids;
 
+        /// <summary>
+        /// For each running InitializeUpdate, whether it opened its own undo entry.
+        /// </summary>
+        private readonly Stack<bool> updateEntryOpened = new Stack<bool>();
+
         public EventHandler CopyToFoil;
         public EventHandler MovingObjects;
         public EventHandler ObjectsMoved;
@@ -1061,10 +1066,9 @@ namespace Cad.CyCore
         {
             try
             {
-                // The early return needs both an empty copy buffer and an empty sourceList; a null
-                // sourceList makes the second test false, so an empty buffer with no sourceList
-                // goes on and copyList[0] below throws, which the catch block reports.
-                if (view == null || (Application.CopyBuffer.Count == 0 && sourceList?.Count==0))
+                // The early return needs both an empty copy buffer and a missing or empty
+                // sourceList.
+                if (view == null || (Application.CopyBuffer.Count == 0 && (sourceList == null || sourceList.Count == 0)))
                 {
                     return;
                 }
@@ -1166,16 +1170,17 @@ namespace Cad.CyCore
                         baseObject.Move(new Vector3(0.0, 0.0, activeFoil.WorkingPlane.PlanePoint.z - baseObject.OldFoil.WorkingPlane.PlanePoint.z), false);
                     }
 
-                    // The level difference is applied as old level minus new level, which is the
-                    // opposite sign of the working-plane correction above. For example, from level
-                    // 3 to level 1 the object moves by +2 in z.
-                    if (baseObject.OldFoil.FoilProps != null &&
+                    // The level difference is applied as new level minus old level, the same sign
+                    // as the working-plane correction above. For example, from level 3 to level 1
+                    // the object moves by -2 in z. A foil's level is its plane's z (BFoil), so it
+                    // is applied only when the planes did not already move the object.
+                    else if (baseObject.OldFoil.FoilProps != null &&
                         Math.Abs(baseObject.OldFoil.FoilProps.Level - activeFoil.FoilProps.Level) > 1e-05)
                     {
                         // move z along with the foil's level in case the foil position has changed
                         baseObject.Move(
                             new Vector3(0.0, 0.0,
-                                baseObject.OldFoil.FoilProps.Level - activeFoil.FoilProps.Level),
+                                activeFoil.FoilProps.Level - baseObject.OldFoil.FoilProps.Level),
                             false);
                     }
                 }
@@ -4555,10 +4560,13 @@ namespace Cad.CyCore
 
             // A new entry is opened only when none is open, so an update that is already inside an
             // outer entry joins it.
-            if (docUndoManager.CurrentEntry == null)
+            bool openedEntry = docUndoManager.CurrentEntry == null;
+            if (openedEntry)
             {
                 docUndoManager.OpenEntry(UndoManager.UndoType.Changed, undoText, null, addUndoTypeText);
             }
+
+            updateEntryOpened.Push(openedEntry);
 
             foreach (IBaseObject obj in involvedFoils)
             {
@@ -4580,6 +4588,14 @@ namespace Cad.CyCore
         /// <param name="initializeResult">Result of the initialize update function.</param>
         public virtual void FinalizeUpdate(BaseObjectCollList objects, BaseObjectCollList initializeResult)
         {
+            // Only an entry that the matching InitializeUpdate opened is closed here, before the
+            // foils apply the changes.
+            bool closeEntry = updateEntryOpened.Count > 0 && updateEntryOpened.Pop();
+            if (closeEntry && docUndoManager.CurrentEntry != null)
+            {
+                docUndoManager.CloseEntry();
+            }
+
             for (int i = initializeResult.Count - 1; i >= 0; i--)
             {
                 BFoil foil = initializeResult[i] as BFoil;
@@ -4591,13 +4607,6 @@ namespace Cad.CyCore
                         foil.FinalizeUpdate(objects, foilResult);
                     }
                 }
-            }
-
-            // This closes whichever entry is current, including an outer one that InitializeUpdate
-            // did not open.
-            if (docUndoManager.CurrentEntry != null)
-            {
-                docUndoManager.CloseEntry();
             }
 
             if (initializeResult.Tag is bool && (bool) initializeResult.Tag)
