@@ -51,6 +51,8 @@ namespace Cad.CyCore
 
             this.updatingDialogData = true;
             UpdateDialogDataResult result;
+            try
+            {
 
             // False fills the controls from the data; true writes control values back into the
             // data.
@@ -61,7 +63,7 @@ namespace Cad.CyCore
                 this.edtName.Text = documentData.Name;
                 this.edtLastEditUser.Text = documentData.LastEditUser;
                 // The picker rejects dates outside its allowed range, so an out-of-range stored
-                // date throws here and the guard flag stays set.
+                // date throws here; the guard flag is still cleared below.
                 this.datePickerLastEdit.Value = documentData.LastEditDate;
 
                 result = UpdateDialogDataResult.DataUpdated;
@@ -77,8 +79,12 @@ namespace Cad.CyCore
                 result = UpdateDialogDataResult.ValueUpdated;
             }
 
-            // Cleared only on normal exit; an exception above leaves later updates blocked.
-            this.updatingDialogData = false;
+            }
+            finally
+            {
+                // Cleared on every exit, including when an exception is thrown above.
+                this.updatingDialogData = false;
+            }
             return result;
         }
 
