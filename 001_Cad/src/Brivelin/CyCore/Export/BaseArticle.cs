@@ -23,36 +23,36 @@ namespace Brivelin.CyCore.Export
 		#region serialization
 
 		/// <summary>
-		/// Reads fields in the same order they are written. If any key is missing, reading stops at
-		/// that field: fields before it keep their loaded values and the rest stay at their
-		/// defaults.
+		/// Reads fields in the same order they are written. A missing key is skipped and its field
+		/// keeps its default; a stored value that cannot be read is passed on.
 		/// </summary>
 		protected BaseArticle(SerializationInfo info, StreamingContext context) {
-			try {
-				this.sceneObjectFile = info.GetString("sceneObjectFile");
-				// The key "ASrticleNumber" must stay exactly as GetObjectData writes it, or stored
-				// article numbers will no longer load.
-				this.articleNumber = info.GetString("ASrticleNumber");
-				this.articleName = info.GetString("ArticleName");
-				this.price = info.GetDouble("Price");
-				this.unitType = (UnitType) info.GetValue("UnitType", typeof (UnitType));
-				this.discountable = info.GetBoolean("Discountable");
-				this.info = info.GetString("Info");
-				this.weight = info.GetDouble("Weight");
-				this.unitAmount = info.GetDouble("UnitAmount");
-				this.paths =
-					info.GetValue("Paths", typeof (BaseList<String>)) as BaseList<String>;
-				this.description = info.GetString("Description");
-				this.height = info.GetDouble("Height");
-				// Depth is stored under the key "Width"; the two methods must stay paired.
-				this.depth = info.GetDouble("Width");
-				this.length = info.GetDouble("Length");
-				this.imageFile = info.GetString("imageFile");
-			} catch {
-				// Only Info is reset on a failed read. The other fields keep whatever was read
-				// before the failure.
-				this.info = string.Empty;
-			}
+			if (HasKey(info, "sceneObjectFile")) this.sceneObjectFile = info.GetString("sceneObjectFile");
+			// The key "ASrticleNumber" must stay exactly as GetObjectData writes it, or stored
+			// article numbers will no longer load.
+			if (HasKey(info, "ASrticleNumber")) this.articleNumber = info.GetString("ASrticleNumber");
+			if (HasKey(info, "ArticleName")) this.articleName = info.GetString("ArticleName");
+			if (HasKey(info, "Price")) this.price = info.GetDouble("Price");
+			if (HasKey(info, "UnitType")) this.unitType = (UnitType) info.GetValue("UnitType", typeof (UnitType));
+			if (HasKey(info, "Discountable")) this.discountable = info.GetBoolean("Discountable");
+			if (HasKey(info, "Info")) this.info = info.GetString("Info");
+			if (HasKey(info, "Weight")) this.weight = info.GetDouble("Weight");
+			if (HasKey(info, "UnitAmount")) this.unitAmount = info.GetDouble("UnitAmount");
+			this.paths = HasKey(info, "Paths") ?
+				info.GetValue("Paths", typeof (BaseList<String>)) as BaseList<String> : new BaseList<String>();
+			if (HasKey(info, "Description")) this.description = info.GetString("Description");
+			if (HasKey(info, "Height")) this.height = info.GetDouble("Height");
+			// Depth is stored under the key "Width"; the two methods must stay paired.
+			if (HasKey(info, "Width")) this.depth = info.GetDouble("Width");
+			if (HasKey(info, "Length")) this.length = info.GetDouble("Length");
+			if (HasKey(info, "imageFile")) this.imageFile = info.GetString("imageFile");
+		}
+
+		private static bool HasKey(SerializationInfo info, string name) {
+			foreach (SerializationEntry entry in info)
+				if (entry.Name == name)
+					return true;
+			return false;
 		}
 
 		#endregion serialization

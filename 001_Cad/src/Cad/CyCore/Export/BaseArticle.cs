@@ -91,31 +91,39 @@ namespace Cad.CyCore.Export
             // reading existing streams.
             try
             {
-                sceneObjectFile = info.GetString("sceneObjectFile");
-                articleNumber = info.GetString("ASrticleNumber");
-                articleName = info.GetString("ArticleName");
-                price = info.GetDouble("Price");
-                unitType = (UnitType)info.GetValue("UnitType", typeof(UnitType));
-                discountable = info.GetBoolean("Discountable");
-                this.info = info.GetString("Info");
-                weight = info.GetDouble("Weight");
-                unitAmount = info.GetDouble("UnitAmount");
+                if (HasKey(info, "sceneObjectFile")) sceneObjectFile = info.GetString("sceneObjectFile");
+                if (HasKey(info, "ASrticleNumber")) articleNumber = info.GetString("ASrticleNumber");
+                if (HasKey(info, "ArticleName")) articleName = info.GetString("ArticleName");
+                if (HasKey(info, "Price")) price = info.GetDouble("Price");
+                if (HasKey(info, "UnitType")) unitType = (UnitType)info.GetValue("UnitType", typeof(UnitType));
+                if (HasKey(info, "Discountable")) discountable = info.GetBoolean("Discountable");
+                if (HasKey(info, "Info")) this.info = info.GetString("Info");
+                if (HasKey(info, "Weight")) weight = info.GetDouble("Weight");
+                if (HasKey(info, "UnitAmount")) unitAmount = info.GetDouble("UnitAmount");
                 // The as cast yields null when the stored value is not a BaseList<string>.
-                paths = info.GetValue("Paths", typeof(BaseList<string>)) as BaseList<string>;
-                description = info.GetString("Description");
-                height = info.GetDouble("Height");
-                depth = info.GetDouble("Width");
-                length = info.GetDouble("Length");
-                imageFile = info.GetString("imageFile");
+                if (HasKey(info, "Paths"))
+                    paths = info.GetValue("Paths", typeof(BaseList<string>)) as BaseList<string>;
+                else
+                    paths = new BaseList<string>();
+                if (HasKey(info, "Description")) description = info.GetString("Description");
+                if (HasKey(info, "Height")) height = info.GetDouble("Height");
+                if (HasKey(info, "Width")) depth = info.GetDouble("Width");
+                if (HasKey(info, "Length")) length = info.GetDouble("Length");
+                if (HasKey(info, "imageFile")) imageFile = info.GetString("imageFile");
             }
             catch
             {
-                // When any read throws, for example on a key missing from the stream, the
-                // remaining reads are skipped. Fields read earlier keep their values. Later ones
-                // keep their initializers (articleNumber empty, unitAmount 1) or their defaults,
-                // and paths can stay null. info is set to empty even if it was already read.
-                this.info = string.Empty;
+                // Keys missing from the stream are skipped above and keep their initializers or
+                // defaults. A value present in the stream that cannot be read is passed on.
+                throw;
             }
+        }
+        private static bool HasKey(SerializationInfo info, string name)
+        {
+            foreach (SerializationEntry entry in info)
+                if (entry.Name == name)
+                    return true;
+            return false;
         }
         /// <summary>
         /// Der Kopierkonstruktor
