@@ -236,8 +236,10 @@ namespace Cad.CyCore.Export
 				}
 
 			}
-			itemList.Add(new PartsListItem(newItem));
+			PartsListItem storedItem = new PartsListItem(newItem);
+			itemList.Add(storedItem);
 			// Positions are 1-based: the first item added gets 1.
+			storedItem.Position = itemList.Count;
 			newItem.Position = itemList.Count;
 		}
 
