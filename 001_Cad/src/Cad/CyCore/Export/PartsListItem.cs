@@ -44,11 +44,13 @@ namespace Cad.CyCore.Export
 
 				amount = info.GetDouble("Amount");
 
+				discount = info.GetDouble("Discount");
+
 				// AmountNet is read only when the version reported for this type is above 102.
 				// Otherwise it stays 0.
 				if (Util.GetCurrentClassVersion(GetType().FullName) > 102)
 				{
-					amountNet =(double)info.GetInt32("AmountNet");
+					amountNet = info.GetDouble("AmountNet");
 				}
 			}
 			catch (Exception exc)
