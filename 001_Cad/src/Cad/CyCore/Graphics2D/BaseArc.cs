@@ -299,9 +299,9 @@ namespace Cad.CyCore.Graphics2D {
 			if(CyMath.Util.NearZero(p2DPr.Width) == false && CyMath.Util.NearEqual(width, p2DPr.Width) == false ||
 			   CyMath.Util.NearZero(p2DPr.Height) == false && CyMath.Util.NearEqual(height, p2DPr.Height) == false) {
 				// Both radii are rewritten when either one changed, so the unchanged one is taken
-				// from its dialog value as well.
-				doh.RadiusX = 0.5 * p2DPr.Width;
-				doh.RadiusY = 0.5 * p2DPr.Height;
+				// from its dialog value as well, unless that value is near zero.
+				doh.RadiusX = CyMath.Util.NearZero(p2DPr.Width) ? doh.RadiusX : 0.5 * p2DPr.Width;
+				doh.RadiusY = CyMath.Util.NearZero(p2DPr.Height) ? doh.RadiusY : 0.5 * p2DPr.Height;
 			}
 		}
 
