@@ -290,6 +290,13 @@ public class BaseArrow : BaseObject, IGrapics2DElement, IToggleOffsetProvider, I
 
 		// Have to update the 2D representation as well.
 		UpdateArrowPoints();
+
+		// A straight arrow reads its start and head tip back from the transformed outline.
+		if (this.poly.PointCount == 7 && this.Props2D is BaseArrowProperties arrProps)
+		{
+			arrProps.StartPoint = new Vector2(this.poly.Points[0].MidPoint(this.poly.Points[6]));
+			arrProps.EndPoint = new Vector2(this.poly.Points[3]);
+		}
 	}
 
     #endregion
@@ -563,10 +570,10 @@ public class BaseArrow : BaseObject, IGrapics2DElement, IToggleOffsetProvider, I
 		
 		// Opposite outline points are averaged. Points 0 and 8 are the shaft corners at the start,
 		// 1 and 7 the two bend corners, and 2 and 6 the shaft corners at the base of the head.
-		// EndPoint therefore becomes the head's base, not its tip.
+		// EndPoint is taken from point 4, the head's tip.
 		arrProps.StartPoint = new Vector2(poly.Points[0].MidPoint(poly.Points[8]));
 		arrProps.AnglePoint = new Vector2(poly.Points[1].MidPoint(poly.Points[7]));
-		arrProps.EndPoint = new Vector2(poly.Points[2].MidPoint(poly.Points[6]));
+		arrProps.EndPoint = new Vector2(poly.Points[4]);
 	}
 
 	/// <summary>
