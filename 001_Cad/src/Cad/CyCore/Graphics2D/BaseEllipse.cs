@@ -278,8 +278,8 @@ namespace Cad.CyCore.Graphics2D
 				{
 					// Each diameter from the properties becomes a radius. A width of 8 gives a
 					// RadiusX of 4.
-					this.ellipseGeo.RadiusX = 0.5 * props.Width;
-					this.ellipseGeo.RadiusY = 0.5 * props.Height;
+					this.ellipseGeo.RadiusX = Util.NearZero(props.Width) ? this.ellipseGeo.RadiusX : 0.5 * props.Width;
+					this.ellipseGeo.RadiusY = Util.NearZero(props.Height) ? this.ellipseGeo.RadiusY : 0.5 * props.Height;
 					Rect3 newRect = this.ellipseGeo.GetBoundingRect();
 					this.ellipseGeo.Center.CopyValuesFrom(newRect.GetCenter());
 					this.transformation.Reset();
