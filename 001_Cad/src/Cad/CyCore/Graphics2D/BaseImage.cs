@@ -35,7 +35,7 @@ namespace Cad.CyCore.Graphics2D
         /// </summary>
         public enum Adjustment { Nothing, ImageToRect, RectToImage }
 		/// <summary>
-		/// This flag is not passed on by the copy or deserialization constructors shown here, so
+		/// This flag is not passed on by the deserialization constructor shown here, so
 		/// those objects start out visible.
 		/// </summary>
 		private bool visible = true;
@@ -74,6 +74,7 @@ namespace Cad.CyCore.Graphics2D
 		public BaseImage(BaseImage source) :
 			base(source)
 		{
+			this.visible = source.visible;
 		}
 
 		/// <summary>
@@ -112,9 +113,10 @@ namespace Cad.CyCore.Graphics2D
 			}
 			else
 			{
-				// When the image is visible, the stored fill style itself is set to solid. This
-				// writes to the shared properties, not to a copy.
-				props.FillProps.FillStyle = FillStyle.Solid;
+				// When the image is visible, a copy of the fill properties with solid fill is drawn,
+				// so the stored style is left alone.
+				fillProps = new HatchFillProperties(props.FillProps);
+				fillProps.FillStyle = FillStyle.Solid;
 			}
 
 			const V2DObjectBehaviorFlags behavior = V2DObjectBehaviorFlags.Visible | V2DObjectBehaviorFlags.Selectable | V2DObjectBehaviorFlags.Snapable;
