@@ -59,13 +59,13 @@ namespace Cad.CyCore.Graphics2D
 			ObjectVersion = 1;
 			// With cloneGeo false, the caller's polygon instance is shared with this object.
 			this.poly = (cloneGeo ? (Poly3)poly.Clone() : poly);
-			poly.RemoveDuplicates();
+			this.poly.RemoveDuplicates();
 			// Places the transformation origin at the polygon centre, the same reference point
 			// AddToggleOffsets uses.
 			transformation.Move(poly.GetCenter());
 			Line2DProperties lprops = cloneProps ? (Line2DProperties)properties.Clone() : properties;
             // Needs at least one point; an empty polygon makes the index lookup throw.
-            stateDoesNotChange = poly.Points[0].NearEqual(poly.Points[poly.PointCount - 1]);
+            stateDoesNotChange = this.poly.Points[0].NearEqual(this.poly.Points[this.poly.PointCount - 1]);
 			objectProps.Add(lprops);
 			// Adds each edge length to the stored length. For example, edges of 3 and 4 give 7
 			// when the property starts at zero.
@@ -217,6 +217,7 @@ namespace Cad.CyCore.Graphics2D
             // per edge.
             ViewManSection vms = viewMan as ViewManSection;
 			Line2List lines = new Line2List(poly.GetEdges());
+			if (vms == null)
 			foreach (Line2 l in lines)
 			{
 				if (vms != null)
@@ -225,7 +226,7 @@ namespace Cad.CyCore.Graphics2D
 				}
 				else
 				{
-					viewMan.InsertLineSegment(this, l.p1, l.p2, LineProps.LineProps, V2DObjectBehaviorFlags.Visible | V2DObjectBehaviorFlags.Selectable | V2DObjectBehaviorFlags.Snapable);
+					viewMan.InsertLineSegment(this, l.p1, l.p2, lineProps, V2DObjectBehaviorFlags.Visible | V2DObjectBehaviorFlags.Selectable | V2DObjectBehaviorFlags.Snapable);
 				}
 			}
 			if (vms != null)
@@ -696,7 +697,7 @@ namespace Cad.CyCore.Graphics2D
                                 section.InsertPoly3NoClip(this, arrow, lineProps, HatchFillProperties.Empty, V2DObjectBehaviorFlags.Visible | V2DObjectBehaviorFlags.Selectable | V2DObjectBehaviorFlags.Snapable);
 							}
 						}
-						if (lprops.ArrowType == LineArrowType.AtEnd || (lprops.ArrowType==LineArrowType.Both && i==lines.Count-1))
+						if ((lprops.ArrowType == LineArrowType.AtEnd && (lprops.ArrowAtAllLines || i==lines.Count-1)) || (lprops.ArrowType==LineArrowType.Both && i==lines.Count-1))
 						{
 							p1 = lLine.PerpendicularPoint(line.p2);
 							p2 = uLine.PerpendicularPoint(line.p2);
@@ -723,7 +724,7 @@ namespace Cad.CyCore.Graphics2D
 						Vector2 rvec = vec.PerpendicularedRight();
 						currLine.Extend(lprops.ClosedArrow ? 0 : (i>0 ? 0 : lprops.ArrowWidth), -lprops.ArrowWidth);
 
-						if (lprops.ArrowType == LineArrowType.AtStart || lprops.ArrowType==LineArrowType.Both)
+						if ((lprops.ArrowType == LineArrowType.AtStart || lprops.ArrowType==LineArrowType.Both) && (lprops.ArrowAtAllLines || i == 0))
 						{
 							p1 = currLine.p1;
 							Vector2 h1 = p1.AddedToPoint(lprops.ArrowHeight, rvec);
