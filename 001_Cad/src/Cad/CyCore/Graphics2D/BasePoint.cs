@@ -661,7 +661,7 @@ namespace Cad.CyCore.Graphics2D
 				BaseObject newObj = null;
 				try
 				{
-					// Each part shares this group's property object instead of a clone; a part
+					// Each part gets its own clone of this group's property object; a part
 					// that fails to build is logged and skipped.
 					newObj = new BasePolyEx(this.objectDocument, this.objectViewSpecific, poly, this.Props2D, false, true);
 				}
@@ -675,6 +675,7 @@ namespace Cad.CyCore.Graphics2D
 					list.Add(newObj);
 				}
 			}
+			bool inserted = false;
 			if (list.Count > 0)
 			{
 				try
@@ -689,6 +690,7 @@ namespace Cad.CyCore.Graphics2D
 					{
 						doc.Insert(list, this.objectFoil, Document.UndoMode.CreateItem, true);
 					}
+					inserted = true;
 				}
 				catch (Exception ex)
 				{
@@ -698,9 +700,12 @@ namespace Cad.CyCore.Graphics2D
 
 			doc.DocUndoManager.CloseEntry();
 
-			// The group is removed after the undo entry is closed, and is removed even if no part
-			// was inserted.
-			doc.Remove(this);
+			// The group is removed after the undo entry is closed, and only if its parts were
+			// inserted.
+			if (inserted)
+			{
+				doc.Remove(this);
+			}
 		}
 
 		#endregion
