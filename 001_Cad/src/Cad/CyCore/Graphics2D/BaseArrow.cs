@@ -263,7 +263,7 @@ public class BaseArrow : BaseObject, IGrapics2DElement, IToggleOffsetProvider, I
 		this.poly.Rotate(center, axis, angle);
 
 		// Update fillprops as well.
-		this.Props2D.FillProps.Rotation = center.Angle;
+		this.Props2D.FillProps.Rotation -= angle;
 
 		// Rotate 2D representation as well.
 		this.Props2D.StartPoint.Rotate(new Vector2(center), -angle);

@@ -98,9 +98,9 @@ namespace Cad.CyCore.Graphics2D
 
             poly.Rotate(center, axis, angle);
 
-            // Hatch fill angle must not be rotated yet.
+            // The hatch rotation is turned against the element's rotation.
             // Uses absolute rotation angle (does not like a rotated coordinate system).
-            Props2D.FillProps.Rotation = center.Angle;
+            Props2D.FillProps.Rotation -= angle;
         }
 
         // Transform.
@@ -308,8 +308,8 @@ namespace Cad.CyCore.Graphics2D
 
                     // Ratio of entered to current size. Example: current width 2.0 and entered 3.0
                     // give scaleX 1.5. A current width of zero makes this infinite.
-                    double scaleX = fillProp.Width/width;
-                    double scaleY = fillProp.Height/height;
+                    double scaleX = Util.NearZero(fillProp.Width) ? 1.0 : fillProp.Width/width;
+                    double scaleY = Util.NearZero(fillProp.Height) ? 1.0 : fillProp.Height/height;
 
                     BView2D b2d = objectFoil as BView2D;
                     if (b2d != null)
@@ -863,8 +863,8 @@ namespace Cad.CyCore.Graphics2D
                 if ((Util.NearZero(fillProp.Width) == false && Util.NearEqual(width, fillProp.Width) == false) ||
                     (Util.NearZero(fillProp.Height) == false && Util.NearEqual(height, fillProp.Height) == false))
                 {
-                    double scaleX = fillProp.Width / width;
-                    double scaleY = fillProp.Height / height;
+                    double scaleX = Util.NearZero(fillProp.Width) ? 1.0 : fillProp.Width / width;
+                    double scaleY = Util.NearZero(fillProp.Height) ? 1.0 : fillProp.Height / height;
                     BView2D b2d = objectFoil as BView2D;
                     if (b2d != null)
                     {

@@ -375,10 +375,11 @@ namespace Cad.CyCore.Graphics2D
 				// geometry; zero values mean properties that were never set.
 				if ((!props.Width.NearZero() && !width.NearEqual(props.Width)) || (!props.Height.NearZero() && !heigth.NearEqual(props.Height))) {
 					// User has changed the dimensions, so scale the triangle accordingly (but only if the properties are not 'new')
-					triangle.SetHeight(Props2D.Height);
+					if (!Props2D.Height.NearZero())
+						triangle.SetHeight(Props2D.Height);
 					// Only an isosceles triangle takes a separate width; an equilateral one is set
 					// by its height alone.
-					if (triangleType == TriangleType.IsoCeles) {
+					if (triangleType == TriangleType.IsoCeles && !Props2D.Width.NearZero()) {
 						triangle.SetWidth(Props2D.Width);
 					}
 				}
