@@ -65,6 +65,7 @@ namespace Cad.CyCore.Graphics2D
 			: base(source)
 		{
 			triangle = (Triangle3)source.triangle.Clone();
+			triangleType = source.triangleType;
 		}
 
 		/// <summary>
@@ -116,7 +117,7 @@ namespace Cad.CyCore.Graphics2D
 			triangle.Rotate(center, axis, angle);
 
 			// Add the rotation into the fill props.
-			Props2D.FillProps.Rotation = center.Angle;
+			Props2D.FillProps.Rotation -= angle;
 		}
 
 		/// <summary>
@@ -205,7 +206,7 @@ namespace Cad.CyCore.Graphics2D
 				// the edge to change length:
 				Line3 newLine = new Line3(v2, v3);
 				newLine.Extend(0, baseLine.Length - newLine.Length);
-				copy.p3 = newLine.p2;
+				copy.SetPoint(index == 0 ? 2 : (index == 1 ? 0 : 1), newLine.p2);
 				baseLine.CreateCollinearPoint(baseLine.Length / 2);
 			}
 
