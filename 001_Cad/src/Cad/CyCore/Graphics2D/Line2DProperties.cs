@@ -999,12 +999,8 @@ namespace Cad.CyCore.Graphics2D
                         this.props.UseSymbol = false;
                         return;
                     }
-                    // An existing symbol is kept instead of being replaced by the source's symbol,
-                    // while the path and dimensions are still taken from the source.
-                    if (this.m_Symbol == null)
-                    {
-                        this.m_Symbol = new V2DObjectList(sourcePropContainer.m_Symbol);
-                    }
+                    // The symbol, its path and its dimensions are all taken from the source.
+                    this.m_Symbol = sourcePropContainer.m_Symbol != null ? new V2DObjectList(sourcePropContainer.m_Symbol) : null;
                     this.m_SymbolPath = sourcePropContainer.m_SymbolPath;
                     this.props.UseSymbol = true;
                     this.m_SymbolDimensions.CopyValuesFrom(sourcePropContainer.m_SymbolDimensions);
