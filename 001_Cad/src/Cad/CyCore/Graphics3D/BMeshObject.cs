@@ -490,16 +490,21 @@ namespace Cad.CyCore.Graphics3D
             {
                 // The whole setup from the constructors is repeated: load, wrap in a group,
                 // center, measure, and rebuild the properties and the plan symbol.
+                string newFilename =
+                   IOManager.IORegistry[CyFileType.Geometry].DefaultPaths.GetAbsolutePath(Props.FileName);
+
+                ISceneNode newNode = SceneManager.LoadSceneNode(newFilename);
+                if (newNode == null)
+                {
+                    fileNameChanged = false;
+                    throw new BaseInvalidOperationException();
+                }
+
                 this.fileName = Props.FileName;
                 // DisposeVisualizationObject has an empty body, so the old node is not released
                 // here.
                 DisposeVisualizationObject(true);
-                string newFilename =
-                   IOManager.IORegistry[CyFileType.Geometry].DefaultPaths.GetAbsolutePath(this.fileName);
-
-                this.visualizationObject = SceneManager.LoadSceneNode(newFilename);
-                if (this.visualizationObject == null)
-                    throw new BaseInvalidOperationException();
+                this.visualizationObject = newNode;
                    
 
                 if (!(this.visualizationObject is IGroupNode))
@@ -1514,6 +1519,14 @@ namespace Cad.CyCore.Graphics3D
             // nur zur Sicherheit noch einmal setzen
             meshProps.ScaleDistorted = false;
 
+            List<LightSourceProperties> oldLights = new List<LightSourceProperties>();
+            foreach (BaseProperties objProps in objectProps)
+            {
+                LightSourceProperties oldLight = objProps as LightSourceProperties;
+                if (oldLight != null)
+                    oldLights.Add(oldLight);
+            }
+
             ISceneNodeList nodeList = new SceneNodeList();
             visualizationObject.ExtractLights(nodeList);
 
@@ -1525,15 +1538,20 @@ namespace Cad.CyCore.Graphics3D
                 foreach(ISceneNode node in nodeList)
                 {
                     ILightNode lightNode = (ILightNode) node;
-                    LightSourceProperties lightProps = new LightSourceProperties(typeof(BMeshObject), 0);
+                    LightSourceProperties lightProps = previewIndex < oldLights.Count ? oldLights[previewIndex] :
+                        new LightSourceProperties(typeof(BMeshObject), 0);
                     lightProps.CopyValuesFrom(lightNode);
 
                     lightProps.PreviewIndex = previewIndex;
-                    objectProps.Add(lightProps);
+                    if (previewIndex >= oldLights.Count)
+                        objectProps.Add(lightProps);
 
                     previewIndex += 1;
                 }
             }
+
+            for (int i = nodeList.Count; i < oldLights.Count; i++)
+                oldLights[i].PreviewIndex = -1;
 
             RecalculateObjectData(); // rekalkulieren von Flaechen
         }
