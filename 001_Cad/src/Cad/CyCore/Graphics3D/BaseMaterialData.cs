@@ -563,6 +563,7 @@ namespace Cad.CyCore.Graphics3D
       if (source.HasTexture)
       {
         // The setter keeps the path only if the texture name resolves to an existing file.
+        this.BaseTextureFile = string.Empty;
         this.BaseTextureFile = source.BaseTexture.Name;
         // When the path stays empty, the texture object itself is kept, together with its name.
         // IsBaseTextureFile is then false, so CopyValuesTo falls back to that object.
@@ -579,6 +580,7 @@ namespace Cad.CyCore.Graphics3D
 
       if (source.HasNormalMap)
       {
+        this.NormalMapFile = string.Empty;
         this.NormalMapFile = source.NormalMap.Name;
         // Same fallback as for the base texture: without a resolvable file, the normal map object
         // is kept directly.
@@ -797,8 +799,18 @@ namespace Cad.CyCore.Graphics3D
       if ((opt != null) && (opt.Value != null)) m_Refraction = (double)opt.Value; else m_Refraction = 1.0;
       opt = cat.Options["BaseTextureFile"];
       if ((opt != null) && (opt.Value != null)) m_BaseTextureFile = (string)opt.Value; else m_BaseTextureFile = string.Empty;
+      if (m_BaseTextureFile.Length > 0)
+      {
+        string absTexPath = IOManager.IORegistry[CyFileType.Texture].DefaultPaths.GetAbsolutePath(m_BaseTextureFile);
+        if (absTexPath != null) m_BaseTextureFile = absTexPath;
+      }
       opt = cat.Options["NormalMapFile"];
       if ((opt != null) && (opt.Value != null)) m_NormalMapFile = (string)opt.Value; else m_NormalMapFile = string.Empty;
+      if (m_NormalMapFile.Length > 0)
+      {
+        string absNormalPath = ResolveNormalFilePath(m_NormalMapFile);
+        if (absNormalPath != null) m_NormalMapFile = absNormalPath;
+      }
       opt = cat.Options["NormalMapGain"];
       if ((opt != null) && (opt.Value != null)) m_NormalMapGain = (double)opt.Value; else m_NormalMapGain = 0.5;
       opt = cat.Options["ReflectionMap"];
