@@ -673,6 +673,10 @@ public class LightSourceProperties : BaseProperties, ICyDialogPageProvider, ICyD
             // axis instead of from negative Z.
             Vector3 vector2 = new Vector3(0.0, 0.0, 1.0);
             Vector3 axis2 = Vector3.CrossProduct(mDirection, vector2);
+            if (Vector3.DotProduct(axis2, axis2) == 0.0)
+            {
+                axis2 = new Vector3(1.0, 0.0, 0.0);
+            }
             double angle2 = -Cad.CyMath.Util.ACos(Vector3.DotProduct(vector2, mDirection));
             Matrix4 matrix2 = new Matrix4();
             matrix2.InitAxisRotated(axis2, angle2);
@@ -755,6 +759,10 @@ public class LightSourceProperties : BaseProperties, ICyDialogPageProvider, ICyD
                 {
                     mPreviewPositionIndicator.Material.EmissiveColor = mPreviewLight.LightColor;
                     mPreviewPositionIndicator.Visible = mPreviewLight.Enabled && mShowLightPreview;
+                }
+                else if (mPreviewLight.Enabled && mShowLightPreview)
+                {
+                    CreatePositionIndicator();
                 }
                 mPreview.Refresh();
             }
