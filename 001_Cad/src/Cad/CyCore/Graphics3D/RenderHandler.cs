@@ -139,7 +139,7 @@ public class RenderHandler : CyDialogObject
         }
         // Ray-traced renders run in a background thread sink with a progress dialog, so this
         // method returns before they finish.
-        if (rtList.Count > 0)
+        if (rtList.Count > 0 && Application.ActiveView.ViewMap is ViewMap3D)
         {
             RenderThread renders = new RenderThread(rtList);
             ThreadSink sink = new ThreadSink(renders);
