@@ -216,7 +216,8 @@ namespace Cad.CyCore.Graphics3D
                     control.UpdateControlValues();
             }
             // save time
-            originalTime = sunAndMoonData.Time;
+            if (sunAndMoonData != null)
+                originalTime = sunAndMoonData.Time;
         }
 
         /// <summary>
