@@ -122,6 +122,10 @@ namespace Cad.CyCore.Graphics3D
 		/// <param name="e">the parameter e.</param>
 		private void OnRadioOption(object sender, EventArgs e)
 		{
+			// Only the button that became checked handles the change.
+			if (!((RadioButton)sender).Checked)
+				return;
+
 			if (sender == optSelectPlane && optSelectPlane.Checked)
 			{
 				numDistance.Enabled = false;
@@ -233,9 +237,10 @@ namespace Cad.CyCore.Graphics3D
 
 			if (InitOptionsControl)
 			{
-				// Puts both sliders back to 150, without changing scale or lastMoveValue.
+				// Puts both sliders back to 150, without changing scale.
 				trackZoom.Value = 150;
 				trackMove.Value = 150;
+				this.lastMoveValue = trackMove.Value;
 			}
 			this.isTextChanging = false;
 		}
