@@ -358,15 +358,14 @@ namespace Cad.CyCore.Grids
 
         public override bool Equals(object obj)
         {
-            // The cast throws when obj is of another type, and a null obj makes the typed Equals
-            // dereference null.
-            return Equals((BaseGridField) obj);
+            // A null obj or an object of another type is never equal to this field.
+            return obj is BaseGridField && Equals((BaseGridField) obj);
         }
 
         protected bool Equals(BaseGridField other)
         {
             // Width and height must match exactly, while gross sizes only need to be within 1e-05.
-            // State is not compared, even though GetHashCode includes it.
+            // State is not compared, and GetHashCode does not include it.
             if (width.Equals(other.width) && height.Equals(other.height) && center.NearEqual(other.center)
                 && Math.Abs(gross_width - other.gross_width) < 1e-05 && Math.Abs(gross_height - other.gross_height) < 1e-05
                 && (center.NearEqual(other.center)) && indexX == other.indexX && indexY == other.indexY)
@@ -384,12 +383,8 @@ namespace Cad.CyCore.Grids
                 // without raising an overflow exception.
                 int hashCode = width.GetHashCode();
                 hashCode = (hashCode * 397) ^ height.GetHashCode();
-                hashCode = (hashCode * 397) ^ (int)state;
-                hashCode = (hashCode * 397) ^ (center != null ? center.GetHashCode() : 0);
                 hashCode = (hashCode * 397) ^ indexX;
                 hashCode = (hashCode * 397) ^ indexY;
-                hashCode = (hashCode * 397) ^ gross_width.GetHashCode();
-                hashCode = (hashCode * 397) ^ gross_height.GetHashCode();
                 return hashCode;
             }
         }
