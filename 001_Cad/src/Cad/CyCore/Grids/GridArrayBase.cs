@@ -45,17 +45,12 @@ namespace Cad.CyCore.Grids
         /// <inheritdoc />
         public override int GetHashCode()
         {
-            // Hashes the references of the arrays and lists, so two copies with the same content
-            // usually give different hash codes.
+            // Hashes only values that Equals compares exactly, so copies with the same content
+            // give the same hash code.
             unchecked
             {
                 int hashCode = (int) orientation;
-                hashCode = (hashCode * 397) ^ (borderLines != null ? borderLines.GetHashCode() : 0);
-                hashCode = (hashCode * 397) ^ (fieldBorders != null ? fieldBorders.GetHashCode() : 0);
-                hashCode = (hashCode * 397) ^ (borders != null ? borders.GetHashCode() : 0);
                 hashCode = (hashCode * 397) ^ indexOfArray;
-                hashCode = (hashCode * 397) ^ (gridFields != null ? gridFields.GetHashCode() : 0);
-                hashCode = (hashCode * 397) ^ (parent != null ? parent.GetHashCode() : 0);
                 return hashCode;
             }
         }
@@ -292,8 +287,9 @@ namespace Cad.CyCore.Grids
         {
             other.orientation = orientation;
 
-            // Fields are cloned so the two arrays never share field objects. They are appended,
-            // not replacing what is there, so copying into a non-empty array keeps its old fields.
+            // Fields are cloned so the two arrays never share field objects. They replace the
+            // fields the destination held before.
+            other.GridFields.Clear();
             foreach (var field in gridFields)
             {
                 other.GridFields.Add((BaseGridField)field.Clone());
@@ -327,7 +323,8 @@ namespace Cad.CyCore.Grids
 
             other.parent = parent;
 
-            // Border lines are appended as new copies; lines the destination already has are kept.
+            // Border lines are copied as new lines and replace the lines the destination had.
+            other.fieldBorders.Clear();
             foreach (var line in fieldBorders)
             {
                 other.fieldBorders.Add(new Line3(line));
@@ -371,10 +368,9 @@ namespace Cad.CyCore.Grids
             {
                 return false;
             }
-            // Compares list and array references through object.Equals, so copies that hold
-            // separate instances count as unequal before any element is compared.
-            if (!Equals(gridFields, other.gridFields) || orientation != other.orientation || !Equals(borderLines, other.borderLines) 
-                || !Equals(fieldBorders, other.fieldBorders) || indexOfArray != other.indexOfArray)
+            // Compares the border lines and field borders element by element.
+            if (orientation != other.orientation || !LinesNearEqual(borderLines, other.borderLines) 
+                || !LinesNearEqual(fieldBorders, other.fieldBorders) || indexOfArray != other.indexOfArray)
             {
                 return false;
             }
@@ -394,6 +390,26 @@ namespace Cad.CyCore.Grids
 
             // The two border positions may differ by at most 1e-05.
             return Math.Abs(borders[0] - other.borders[0]) < 1e-05 && Math.Abs(borders[1] - other.borders[1]) < 1e-05;
+        }
+
+        private static bool LinesNearEqual(IList<Line3> first, IList<Line3> second)
+        {
+            if (ReferenceEquals(first, second))
+            {
+                return true;
+            }
+            if (first == null || second == null || first.Count != second.Count)
+            {
+                return false;
+            }
+            for (int i = 0; i < first.Count; i++)
+            {
+                if (first[i] == null || second[i] == null ? first[i] != second[i] : !first[i].NearEqual(second[i]))
+                {
+                    return false;
+                }
+            }
+            return true;
         }
     }
 }
