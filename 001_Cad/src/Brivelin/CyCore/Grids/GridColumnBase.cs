@@ -364,7 +364,8 @@ namespace Brivelin.CyCore.Grids
 
         public override bool Equals(object obj)
         {
-            return base.Equals(obj);
+            GridColumnBase other = obj as GridColumnBase;
+            return other != null ? this.Equals(other) : base.Equals(obj);
         }
 
         #endregion

@@ -35,8 +35,7 @@ namespace Cad.CyCore.Grids
 
         protected bool Equals(GridColumnBase other)
         {
-            // Only reached when the argument is statically typed as GridColumnBase; Equals(object)
-            // does not compare width.
+            // Also reached from Equals(object) when the argument is a GridColumnBase.
             return base.Equals(other) && width.Equals(other.width);
         }
 
@@ -310,7 +309,8 @@ namespace Cad.CyCore.Grids
 
         public override bool Equals(object obj)
         {
-            return base.Equals(obj);
+            GridColumnBase other = obj as GridColumnBase;
+            return other != null ? Equals(other) : base.Equals(obj);
         }
     }
 }
