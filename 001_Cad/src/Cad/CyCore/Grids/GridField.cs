@@ -418,8 +418,9 @@ namespace Cad.CyCore.Grids
         /// <inheritdoc />
         public override bool Equals(object obj)
         {
-            // The cast throws when obj is of another type.
-            return Equals((GridField) obj);
+            // Null and objects of another type are never equal.
+            var other = obj as GridField;
+            return other != null && Equals(other);
         }
         
         protected bool Equals(GridField other)
@@ -460,6 +461,10 @@ namespace Cad.CyCore.Grids
             {
                 return false;
             }
+            if (Surfaces.Count == 0)
+            {
+                return true;
+            }
             Poly2ExList current = new Poly2ExList();
             foreach (var surface in Surfaces)
             {
@@ -489,17 +494,11 @@ namespace Cad.CyCore.Grids
         {
             unchecked
             {
-                // Hashes array and list references, so copies with the same content usually give
-                // different codes.
-                var hashCode = (DistanceX != null ? DistanceX.GetHashCode() : 0);
-                hashCode = (hashCode * 397) ^ (distanceY != null ? distanceY.GetHashCode() : 0);
-                hashCode = (hashCode * 397) ^ (int)alignmendX;
+                // Uses only values that Equals compares exactly, so equal fields give equal codes.
+                var hashCode = (int)alignmendX;
                 hashCode = (hashCode * 397) ^ (int)alignmendY;
-                hashCode = (hashCode * 397) ^ (surfaces != null ? surfaces.GetHashCode() : 0);
-                hashCode = (hashCode * 397) ^ (VisuObject != null ? VisuObject.GUID.GetHashCode() : 0);
                 hashCode = (hashCode * 397) ^ (fieldTexture != null ? fieldTexture.GetHashCode() : 0);
-                hashCode = (hashCode * 397) ^ (polylines != null ? polylines.GetHashCode() : 0);
-                hashCode = (hashCode * 397) ^ (fieldPoly != null ? fieldPoly.GetHashCode() : 0);
+                hashCode = (hashCode * 397) ^ (polylines != null ? polylines.Count : 0);
                 hashCode = (hashCode * 397) ^ ignoreOpenings.GetHashCode();
                 hashCode = (hashCode * 397) ^ materialId;
                 return hashCode;
