@@ -63,6 +63,10 @@ namespace Cad.CyCore.Groups
 			visualizationObject = source.visualizationObject.Clone (false, false);
 			m_replacement2d = new Graphics3D.Replacement2D (source.m_replacement2d);
 			m_groupFileName = source.m_groupFileName;
+			m_savedGroup = source.m_savedGroup;
+			if (source.m_displayPolys != null) {
+				m_displayPolys = new Poly2List (source.m_displayPolys);
+			}
 		}
 
 		/// <summary>
@@ -440,6 +444,10 @@ namespace Cad.CyCore.Groups
 
 				// Post-processing runs before any child is handed the parent link or inserted.
 				m_savedGroup.PostProcessData.DoPostProcessing (null);
+			}
+			if (m_savedGroup == null) {
+				MessageBox.Show (R.Strings.msgErrorGroupDissolving);
+				return false;
 			}
 
 			if (SavedGroup != null) {
