@@ -103,6 +103,7 @@ namespace Cad.CyCore.Groups
 		void doCloneProps (BaseObjectGroupProperties dest)
 		{
 			dest.ObjectName = objectName;
+			dest.m_imbedFlags = m_imbedFlags;
 
 			foreach (FileChunk chunk in m_additionalInformation) {
 				dest.m_additionalInformation.Add ((FileChunk)chunk.Clone ());
