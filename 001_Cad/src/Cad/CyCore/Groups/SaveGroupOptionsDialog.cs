@@ -121,7 +121,7 @@ namespace Cad.CyCore.Groups
                 this.txtFileName.Text = options.FileName;
                 this.txtLogicalName.Text = options.LogicalName;
                 this.chksaveTextures.Checked = options.ImbedFlags.HasFlag(GroupImbedFlags.Textures);
-                this.chkImbedObjects.Checked = options.ImbedFlags.HasFlag(GroupImbedFlags.MeshsNotFound);
+                this.chkImbedObjects.Checked = options.ImbedFlags.HasFlag(GroupImbedFlags.Meshs) || options.ImbedFlags.HasFlag(GroupImbedFlags.MeshsNotFound);
                 this.chkUserObjects.Checked = options.ImbedFlags.HasFlag(GroupImbedFlags.MeshsNotFound);
 
                 returnValue = UpdateDialogDataResult.DataUpdated;
