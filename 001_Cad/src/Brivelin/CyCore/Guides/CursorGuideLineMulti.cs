@@ -119,8 +119,8 @@ namespace Brivelin.CyCore.Guides
 						// A copy of the last line is shifted through the mouse point, giving a
 						// parallel preview there.
 						parilleLastLine.Translate(-vec);
-						start = new Vector2( parilleLastLine.p1 );
-						end = new Vector2(parilleLastLine.p2);
+						start = view.WCtoPlane(parilleLastLine.p1);
+						end = view.WCtoPlane(parilleLastLine.p2);
 					}
 
 					var dirStartEnd = end.SubtractNormalized(start);

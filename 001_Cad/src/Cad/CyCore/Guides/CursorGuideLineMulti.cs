@@ -111,8 +111,8 @@ namespace Cad.CyCore.Guides
                             var transformedLineZero = new Line3(lineZero);
                             transformedLineZero.Translate(-parimeterPoint);
 
-                            p1View = new Vector2(transformedLineZero.p1);
-                            p2View = new Vector2(transformedLineZero.p2);
+                            p1View = vm2D.WCtoViewManC(transformedLineZero.p1);
+                            p2View = vm2D.WCtoViewManC(transformedLineZero.p2);
                         }
 
                         // determine the direction of the line
