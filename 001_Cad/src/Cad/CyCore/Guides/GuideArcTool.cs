@@ -53,12 +53,13 @@ namespace Cad.CyCore.Guides
 			switch (Type)
 			{
 				case ArcType.ThreePointsDiameter:
-					// Points[0] Mid, Points[1] From, Points[2] To
+					// Points[0] and Points[1] span the diameter, its mid is the center
 
 					// Calculate the diameter (mid -> from/to)
-					double diameter = Points[0].MidPoint(Points[1]).GetDistanceTo(Points[1]);
+					Vector3 diameterMid = Points[0].MidPoint(Points[1]);
+					double diameter = diameterMid.GetDistanceTo(Points[1]);
 
-					BGuide boDiameter = new BGuide(document, isViewSpecific, GuideType.Arc, guideProperties, Points[0], diameter, transform.ZAxis);
+					BGuide boDiameter = new BGuide(document, isViewSpecific, GuideType.Arc, guideProperties, diameterMid, diameter, transform.ZAxis);
 					if (boDiameter.IsViewSpecific)
 					{
 						document.InsertExclusively(boDiameter, startViewMap, undoText);
