@@ -850,7 +850,7 @@ namespace Brivelin.CyCore.Hatchures
                     Vector2 p1 = viewMap.DCtoViewManC(new Point(drawingRect.Bottom, 0));
                     Vector2 p2 = viewMap.DCtoViewManC(new Point(drawingRect.Top, 0));
                     double width = Math.Abs(p1.x - p2.x);
-                    int textureRectangleWidth = (int)(drawingRect.Height / width);
+                    float textureRectangleWidth = (float)(drawingRect.Height / width);
                     // Rotations are stored in radians and converted to degrees here. Negative
                     // values are moved into 0..360; for example -30 becomes 330.
                     float textureRotation = (float)Util.RadiansToDegrees(UserTextureRotation);

@@ -103,8 +103,8 @@ namespace Cad.CyCore.Hatchures
             this.SymbolLineColor = Color.Black;
             this.SymbolFillColor = Color.White;
             this.symbolLineWidth = 0.13f;
-            // The keys "autoScaleWidth" and "showSymbolInSectionView", which GetObjectData writes,
-            // have no case here, so both fields come back at their defaults after a load.
+            // The keys "autoScaleWidth" and "showSymbolInSectionView" are matched by the lower-case
+            // names that GetObjectData writes.
             foreach (SerializationEntry entry in info)
             {
                 switch (entry.Name)
@@ -158,6 +158,12 @@ namespace Cad.CyCore.Hatchures
                         break;
                     case "UserTextureRotation":
                         this.userTextureRotation = info.GetDouble("UserTextureRotation");
+                        break;
+                    case "autoScaleWidth":
+                        this.autoScaleWidth = info.GetDouble("autoScaleWidth");
+                        break;
+                    case "showSymbolInSectionView":
+                        this.showSymbolInSectionView = info.GetBoolean("showSymbolInSectionView");
                         break;
                 }
             }
@@ -733,9 +739,8 @@ namespace Cad.CyCore.Hatchures
                         // taken from the difference in view x.
                         double viewHeight = Math.Abs((double) (vcBottom.x - vc.x));
                         // Pixels per model unit. For example, 200 px over 4 units gives 50. The
-                        // int cast truncates, and a viewHeight of 0 gives infinity before the
-                        // cast.
-                        int pixelsPerUnit = (int) (((double) drawingRect.Height) / viewHeight);
+                        // value keeps its fraction, and a viewHeight of 0 gives infinity.
+                        double pixelsPerUnit = ((double) drawingRect.Height) / viewHeight;
                         Matrix matrix = new Matrix();
                         if (!base.ZoomImage)
                         {
