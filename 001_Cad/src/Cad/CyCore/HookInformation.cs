@@ -305,7 +305,8 @@ namespace Cad.CyCore
 					Vector3 a20 = this.ViewMap.DCtoWC(p10);
 					Vector3 b20 = this.ViewMap.DCtoWC(p20);
 					double adj = a20.GetDistanceTo(b20);
-					reshapeAction = Util.Abs(new Vector2(center.x + adj, center.y).GetDistanceTo(cpos2d)) < tolerance ? ReshapeIndex.Rotate : ReshapeIndex.Inside;
+					reshapeAction = Util.Abs(new Vector2(center.x + adj, center.y).GetDistanceTo(cpos2d)) < tolerance &&
+						this.BaseObject.IsMutableBy(Modifications.RotateInViewPlane) ? ReshapeIndex.Rotate : ReshapeIndex.Inside;
 				}
 			}
 
@@ -402,12 +403,18 @@ namespace Cad.CyCore
 			AngleType type = angle.GetAngleType();
 			if (type == AngleType.Vertical)
 			{
-				vertCursor = new System.Windows.Forms.Cursor(ResourceHelper.LoadBitmap("imgCurResizeVert").GetHicon());
+				using (Bitmap vertBmp = ResourceHelper.LoadBitmap("imgCurResizeVert"))
+				{
+					vertCursor = new System.Windows.Forms.Cursor(vertBmp.GetHicon());
+				}
 				return vertCursor;
 			}
 			if (type == AngleType.Horizontal)
 			{
-				horiCursor = new System.Windows.Forms.Cursor(ResourceHelper.LoadBitmap("imgCurResizeHori").GetHicon());
+				using (Bitmap horiBmp = ResourceHelper.LoadBitmap("imgCurResizeHori"))
+				{
+					horiCursor = new System.Windows.Forms.Cursor(horiBmp.GetHicon());
+				}
 				return horiCursor;
 			}
 
@@ -457,10 +464,12 @@ namespace Cad.CyCore
 				case ReshapeIndex.RightBottom:
 				case ReshapeIndex.RightCenter:
 				case ReshapeIndex.RightTop:
-					return CreateReshapeCursor(currentAngle);
+					reshapeCursor = CreateReshapeCursor(currentAngle);
+					return reshapeCursor;
 				case ReshapeIndex.CenterBottom:
 				case ReshapeIndex.CenterTop:
-					return CreateReshapeCursor(currentAngle);
+					reshapeCursor = CreateReshapeCursor(currentAngle);
+					return reshapeCursor;
 				case ReshapeIndex.Inside:
 				case ReshapeIndex.Center:
 					if (moveCursor == null)
