@@ -717,7 +717,7 @@ namespace Cad.CyCore.Measurement
             // end points instead of the other end of the reference line.
             for (int i = 0; i < referenceAnchors.Count; ++i)
             {
-                if (ReferenceLines.Count < i)
+                if (ReferenceLines.Count <= i)
                     break;
                 var anch = referenceAnchors[i];
                 if (anch[0] != null)
