@@ -219,7 +219,7 @@ namespace Cad.CyCore.Measurement
 
 		public override Vector3 GetAutoPosition(int childTextIndex)
 		{
-			if (_points == null)
+			if (_points == null || _positions == null)
 				CreateLines(null);
 			// Positions can stay null if no 2D view manager is found, so a missing label position
 			// is reported as an exception.
@@ -442,14 +442,14 @@ namespace Cad.CyCore.Measurement
 
 			var p1v2 = new Vector2(viewMan2D.WCtoViewManC(P1));
 			var p2v2 = new Vector2(viewMan2D.WCtoViewManC(P2));
-			// Selection sort by distance from P1. Each pass removes one point, so the loop ends.
-			// Points matching P1 or P2 in view coordinates are dropped, because the ends are added
-			// separately. A point farther from P1 than the whole measure is never chosen and is
-			// left in place; the remove step only runs when a point was chosen.
+			// Selection sort by distance from P1. Each pass removes one point, or ends the loop
+			// when none is chosen. Points matching P1 or P2 in view coordinates are dropped,
+			// because the ends are added separately. A point farther from P1 than the whole
+			// measure is never chosen and is left out; the remove step only runs when a point was chosen.
 			while (pointsToAdd.Count > 0)
 			{
 				var foundUnit = false;
-				var lenToUnit = p1Coplanar.GetDistanceTo(p2Coplanar);
+				var lenToUnit = p1v2.GetDistanceTo(p2v2);
 				var unitWithLowestDistance = -1;
 				for (var ti = 0; ti < pointsToAdd.Count; ti++)
 				{
@@ -476,6 +476,10 @@ namespace Cad.CyCore.Measurement
 						units.Add(pointsToAdd[unitWithLowestDistance]);
 					}
 					pointsToAdd.RemoveAt(unitWithLowestDistance);
+				}
+				else
+				{
+					break;
 				}
 			}
 
