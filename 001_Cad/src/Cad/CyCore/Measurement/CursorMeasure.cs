@@ -333,11 +333,11 @@ namespace Cad.CyCore.Measurement
                                 }
                                 else
                                 {
-                                    // These coordinates are used without conversion to view
-                                    // coordinates, unlike the branches above.
-                                    Vector2 s = new Vector2(measureTool.MeasurePoints[0]);
-                                    Vector2 e = new Vector2(measureTool.MeasurePoints[measureTool.MeasurePoints.Count - 1]);
-                                    Vector2 p = new Vector2(point);
+                                    // These coordinates are converted to view coordinates,
+                                    // like the branches above.
+                                    Vector2 s = viewMap2D.WCtoViewManC(measureTool.MeasurePoints[0]);
+                                    Vector2 e = viewMap2D.WCtoViewManC(measureTool.MeasurePoints[measureTool.MeasurePoints.Count - 1]);
+                                    Vector2 p = viewMap2D.WCtoViewManC(point);
                                     Vector2 dir = (e - s).Normalized();
 
                                     Vector2 cursor1 = p + dir.Multiplied(1);
@@ -361,8 +361,8 @@ namespace Cad.CyCore.Measurement
                                         p = s + offsetDirection.Multiplied(l);
                                         cursor1 = e += offsetDirection.Multiplied(l);
 
-                                        measureTool.P1 = new Vector3(p);
-                                        measureTool.P2 = new Vector3(cursor1);
+                                        measureTool.P1 = viewMap2D.ViewManCtoWC(p);
+                                        measureTool.P2 = viewMap2D.ViewManCtoWC(cursor1);
 
                                         // The results of these conversions are discarded.
                                         viewMap2D.WCtoDC(measureTool.P1);
