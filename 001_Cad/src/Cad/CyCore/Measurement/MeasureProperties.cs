@@ -1177,7 +1177,8 @@ namespace Cad.CyCore.Measurement
 					{
 						if (exchange)
 						{
-							s += PlusMinus;
+							if ((int)presValue == 0) s += PlusMinus;
+							else if (0 < (int)presValue) s += "+";
 						}//if
 						s += string.Format("{0:G}", (int)presValue);
 					}
@@ -1347,7 +1348,7 @@ namespace Cad.CyCore.Measurement
 				{
 					if (this.MeterAndCentimeter) //cm
 					{
-						if (Cad.CyMath.Util.Abs(presValue) < 1) //unit to cent
+						if (Cad.CyMath.Util.Abs(presValue) < 1 && !exchange) //unit to cent
 						{
 							unitToken = "cm";
 						}//if
