@@ -211,7 +211,7 @@ namespace Cad.CyCore.Measurement
 							// Offset from the shifted measure line back to the clicked line;
 							// adding it maps a stored 3D point onto the placed dimension, e.g.
 							// Points[0]=(10,5,0), mMeasurePoints[0]=(10,0,0) gives (0,5,0).
-							Vector3 trans = Points[0] -mMeasurePoints[0] ;
+							Vector3 trans = Points[0] - (mMeasurePoints.Count > 0 ? mMeasurePoints[0] : Points[0]);
 							mHeightMarkIndex = -1;
 							mHeightMark = null;
 							foreach (Vector3 p in mMeasurePoints3D)
@@ -285,9 +285,9 @@ namespace Cad.CyCore.Measurement
 								// built.
 								Points.RemoveAt(Points.Count - 1);
 							}
-							// Removes the line constraint that createMeasureTmp pushed, so later
+							// Removes any line constraint this tool still has on the stack, so later
 							// clicks are no longer held to the guide line.
-							ToolConstraintStack.Pop();
+							removeCurrentlyMeasureTmp();
 							createMeasure();
 							Points.Clear();
 							mMeasurePoints.Clear();
@@ -590,8 +590,9 @@ namespace Cad.CyCore.Measurement
 					else
 					{
 						mLineMoving=false;
-						Vector2 p1 = new Vector2(mMeasurePoints[0]);
-						Vector2 p2 = new Vector2(mMeasurePoints[mMeasurePoints.Count - 1]);
+						ViewMap2D lViewMap = startViewMap as ViewMap2D;
+						Vector2 p1 = lViewMap != null ? lViewMap.WCtoViewManC(mMeasurePoints[0]) : new Vector2(mMeasurePoints[0]);
+						Vector2 p2 = lViewMap != null ? lViewMap.WCtoViewManC(mMeasurePoints[mMeasurePoints.Count - 1]) : new Vector2(mMeasurePoints[mMeasurePoints.Count - 1]);
 						Vector2 dir = p2.SubtractNormalized( p1);
 						mMeasurePropertiesTmp.TextProps.Angle = dir.Angle;
 						createMeasure();
@@ -897,7 +898,7 @@ namespace Cad.CyCore.Measurement
 			// chain.
 			int max = mType==MeasureType.CumulativeAuto ? 1 : Points.Count-1;
 
-			Vector3 trans = mMeasurePoints[0] - Points[0];
+			Vector3 trans = (mMeasurePoints.Count > 0 ? mMeasurePoints[0] : Points[0]) - Points[0];
 			Vector3 p1T = new Vector3(Points[0]);
 			Vector3 p2T = new Vector3(Points[max]);
 			p1T.Translate(trans);
