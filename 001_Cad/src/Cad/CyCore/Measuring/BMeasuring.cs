@@ -167,6 +167,7 @@ namespace Cad.CyCore.Measuring
             // The outline is inserted open; closure is held in wasClosed and used below.
             poly.Closed = false;
             var poly2 = new Poly2(viewMan.WCtoViewManC(poly), CyMath.Util.AxisType.XY);
+            poly.Closed = wasClosed;
 
             viewMan.InsertPoly2(this, poly2, props.LineProps, new HatchFillProperties(props.FillProps), V2DObjectBehaviorFlags.Visible | V2DObjectBehaviorFlags.Selectable);
 
