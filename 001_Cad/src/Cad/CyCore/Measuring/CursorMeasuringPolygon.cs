@@ -229,9 +229,8 @@ namespace Cad.CyCore.Measuring
             if (tool.Poly.PointCount > 2)
             {
                 dreCenter = pcm1.MidPoint(pcm2);
-                // The area is converted with the length unit's presentation value, and then
-                // formatted with the area unit.
-                dist = unitDist != null ? unitDist.GetPresentationValue(tool.Poly.Area) : tool.Poly.Area;
+                // The area is formatted with the area unit.
+                dist = tool.Poly.Area;
 
                 text = string.Format("{0:F1} {1}", dist, "m²");
                 unitDist = Application.Settings.Unit.Units[(int)PhysicalMagnitude.Area];
