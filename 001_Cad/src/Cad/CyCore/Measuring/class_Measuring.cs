@@ -268,19 +268,19 @@ namespace Cad.CyCore.Measuring
             // Migrationsunterstützung, von alten Versionen aus.
             SerializationInfoEnumerator seInfoEnum = info.GetEnumerator();
             // Old data may hold the fill entry as a plain FillProperties object; it is wrapped in
-            // a HatchFillProperties. If no entry named "FillProperties" exists, fillProps stays
-            // null.
+            // a HatchFillProperties. The entry is "FillStle", as GetObjectData writes it, or
+            // "FillProperties" in old data; it is read under the name found.
             while (seInfoEnum.MoveNext())
             {
-                if (seInfoEnum.Name == "FillProperties")
+                if (seInfoEnum.Name == "FillProperties" || seInfoEnum.Name == "FillStle")
                 {
                     if (seInfoEnum.ObjectType == typeof(FillProperties))
                     {
-                        fillProps = new HatchFillProperties(info.GetValue("FillProps", typeof(FillProperties)) as FillProperties);
+                        fillProps = new HatchFillProperties(info.GetValue(seInfoEnum.Name, typeof(FillProperties)) as FillProperties);
                         break;
                     }
 
-                    fillProps = info.GetValue("FillProps", typeof(HatchFillProperties)) as HatchFillProperties;
+                    fillProps = info.GetValue(seInfoEnum.Name, typeof(HatchFillProperties)) as HatchFillProperties;
                     break;
                 }
             };
