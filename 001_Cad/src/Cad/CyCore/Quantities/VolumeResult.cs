@@ -383,13 +383,15 @@ public class VolumeResult
 				}
 			}
 
-			// The separator is written after every shape except the last, even when a later shape
-			// is then skipped. So the formula can end with an operator whenever trailing shapes
-			// fall below the threshold.
-			if (i < this.result.Count - 1)
-			{
-				sb.AppendFormat(" {0} ", settings.Add);
-			}
+			// The separator is written after every written term; the trailing one is removed
+			// after the loop.
+			sb.AppendFormat(" {0} ", settings.Add);
+		}
+
+		string separator = string.Format(" {0} ", settings.Add);
+		if (sb.Length >= separator.Length && sb.ToString().EndsWith(separator, StringComparison.Ordinal))
+		{
+			sb.Length -= separator.Length;
 		}
 
 		this.formula = sb.ToString();
