@@ -76,6 +76,7 @@ namespace Cad.CyCore.Sections
       : base(source)
     {
       sectionData = source.sectionData.Clone() as SectionData;
+      foilObjectGuid = source.foilObjectGuid;
 
       objectViewSpecific = source.objectViewSpecific;
       offsetSectionName = source.offsetSectionName;
@@ -571,6 +572,10 @@ namespace Cad.CyCore.Sections
 
       if (foil != null)
       {
+        char previousName;
+        do
+        {
+          previousName = sectionName;
         foreach (IBaseObject child in foil.BaseObjectList)
         {
           BSection bSection = child as BSection;
@@ -593,6 +598,7 @@ namespace Cad.CyCore.Sections
             sectionName = (char) letter;
           }
         }
+        } while (sectionName != previousName);
       }
 
       if (Props.DisplayFormat == SectionDisplayFormat.Letter)
