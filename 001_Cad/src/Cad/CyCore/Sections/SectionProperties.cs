@@ -188,7 +188,7 @@ namespace Cad.CyCore.Sections
       CyConfigOption option;
 
       // A missing option or null value falls back to the constructor defaults (black, Letter).
-      option = configCategory.Options["symbolColor"];
+      option = configCategory.Options["SymbolColor"];
       if (option != null && option.Value != null)
         symbolColor = (Color)option.Value;
       else
