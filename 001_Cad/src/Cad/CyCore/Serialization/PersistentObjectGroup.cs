@@ -57,6 +57,8 @@ namespace Cad.CyCore.Serialization
 
         private Dictionary<string, ITexture> _loadedTextures;
 
+        private readonly List<KeyValuePair<ISceneNode, ITexture>> _strippedTextures = new List<KeyValuePair<ISceneNode, ITexture>>();
+
         /// <summary>
         /// Initializes a new instance of the PersistentObjectGroup class using the specified collection of groupable
         /// objects and transformation matrix.
@@ -194,8 +196,13 @@ namespace Cad.CyCore.Serialization
 
             if (source._transformation != null)
             {
+                _transformation = new Matrix4();
                 _transformation.CopyValuesFrom(source._transformation);
             }
+
+            _options = source._options;
+            _rootNode = source._rootNode != null ? source._rootNode.Clone(true, true) : null;
+            _textureRemainingPaths = new List<string>();
         }
 
         /// <summary>
@@ -252,8 +259,9 @@ namespace Cad.CyCore.Serialization
 
                 _groupObjects = (List<IGroupableBaseObject>)info.GetValue("V2DObjects", typeof(List<IGroupableBaseObject>));
             }
-            catch
+            catch (Exception e)
             {
+                Logging.Log(this, e);
             }
         }
 
@@ -269,8 +277,8 @@ namespace Cad.CyCore.Serialization
                     }
                     else
                     {
-                        IOManager.IORegistry[CyFileType.Image].DefaultPaths.GetAbsolutePath(_textureRemainingPaths[_textureCounter]);
-                        node.Material.BaseTexture = SceneManager.LoadTexture(_textureRemainingPaths[_textureCounter]);
+                        var absPath = IOManager.IORegistry[CyFileType.Image].DefaultPaths.GetAbsolutePath(_textureRemainingPaths[_textureCounter]);
+                        node.Material.BaseTexture = SceneManager.LoadTexture(string.IsNullOrEmpty(absPath) ? _textureRemainingPaths[_textureCounter] : absPath);
                         _loadedTextures.Add(_textureRemainingPaths[_textureCounter], node.Material.BaseTexture);
                     }
                 }
@@ -439,15 +447,26 @@ namespace Cad.CyCore.Serialization
             _rootNode.WeldMaterials();
             _rootNode.WeldGeometry();
 
+            _textureRemainingPaths.Clear();
+            _strippedTextures.Clear();
             Replace(_rootNode);
 
-            var sceneWriter = IOManager.IORegistry[CyFileType.Scene].FindWriterByExtension("x.cyg") as ISceneNodeWriter;
-            sceneWriter.WriterOptions["WithPreview"] = false;
-            sceneWriter.WriterOptions["IncludeTextures"] = FileEmbeddingType.None;
-            MemoryStream res = new MemoryStream();
-            if (!sceneWriter.Write(_rootNode, res, null))
-                throw new BaseInvalidOperationException("'ISceneNodeWriter.Write' failed.");
-            return res;
+            try
+            {
+                var sceneWriter = IOManager.IORegistry[CyFileType.Scene].FindWriterByExtension("x.cyg") as ISceneNodeWriter;
+                sceneWriter.WriterOptions["WithPreview"] = false;
+                sceneWriter.WriterOptions["IncludeTextures"] = FileEmbeddingType.None;
+                MemoryStream res = new MemoryStream();
+                if (!sceneWriter.Write(_rootNode, res, null))
+                    throw new BaseInvalidOperationException("'ISceneNodeWriter.Write' failed.");
+                return res;
+            }
+            finally
+            {
+                foreach (var stripped in _strippedTextures)
+                    stripped.Key.Material.BaseTexture = stripped.Value;
+                _strippedTextures.Clear();
+            }
         }
 
         internal void Replace(ISceneNode node)
@@ -469,6 +488,7 @@ namespace Cad.CyCore.Serialization
                             if (File.Exists(abs))
                             {
                                 _textureRemainingPaths.Add(node.Material.BaseTexture != null ? node.Material.BaseTexture.Name : string.Empty);
+                                _strippedTextures.Add(new KeyValuePair<ISceneNode, ITexture>(node, node.Material.BaseTexture));
                                 node.Material.BaseTexture = null; // don't save texture
                             }
                         }
