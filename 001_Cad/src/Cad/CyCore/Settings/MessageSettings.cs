@@ -278,6 +278,8 @@ namespace Cad.CyCore.Settings
         // Store value
         this.WriteDefaults(new CyDialogDefaultsEventArgs(this,
            true));
+      } else {
+        UpdateTimer(true);
       };
       
     }
