@@ -274,7 +274,7 @@ namespace Cad.CyCore.Settings
           option = category.Options[string.Format("TexturePathText#{0}", i)];
           if (rootOption.Value != null)
           {
-            this.TexturePaths.AddPath((string)rootOption.Value, PathFlags.None, option.Value as string, PathLocation.System);
+            this.TexturePaths.AddPath((string)rootOption.Value, PathFlags.None, option != null ? option.Value as string : null, PathLocation.System);
           }
           ++i;
         }
@@ -285,7 +285,7 @@ namespace Cad.CyCore.Settings
           option = category.Options[string.Format("Graphics2DPathText#{0}", i)];
           if (rootOption.Value != null)
           {
-            this.graphic2DPath.AddPath((string)rootOption.Value, PathFlags.None, option.Value as string, PathLocation.System);
+            this.graphic2DPath.AddPath((string)rootOption.Value, PathFlags.None, option != null ? option.Value as string : null, PathLocation.System);
           }
           ++i;
         }
@@ -296,7 +296,7 @@ namespace Cad.CyCore.Settings
           option = category.Options[string.Format("ObjectGroupPathText#{0}", i)];
           if (rootOption.Value != null)
           {
-            this.objectGroupPath.AddPath((string)rootOption.Value, PathFlags.None, option.Value as string, PathLocation.System);
+            this.objectGroupPath.AddPath((string)rootOption.Value, PathFlags.None, option != null ? option.Value as string : null, PathLocation.System);
           }
           ++i;
         }
@@ -350,9 +350,9 @@ namespace Cad.CyCore.Settings
           if (!item.IsReadOnly == true)
           {
             var o = category.Options[string.Format("MaterialPath#{0}", i), true];
-            // An item is stored only when both the option and its value are non-null. Otherwise it
+            // An item is stored only when the option is non-null. Otherwise it
             // is skipped and its index is reused by the next item.
-            if (o != null && o.Value != null)
+            if (o != null)
             {
               o.Value = item.Path;
               category.Options[string.Format("MaterialPathText#{0}", i), true].Value = item.UserName;
@@ -367,7 +367,7 @@ namespace Cad.CyCore.Settings
           if (item.IsReadOnly == false)
           {
             var o = category.Options[string.Format("ObjectPath#{0}", i), true];
-            if (o != null && o.Value != null)
+            if (o != null)
             {
               o.Value = item.Path;
               category.Options[string.Format("ObjectPathText#{0}", i), true].Value = item.UserName;
@@ -382,7 +382,7 @@ namespace Cad.CyCore.Settings
           if (!item.IsReadOnly == true)
           {
             var o = category.Options[string.Format("TexturePath#{0}", i), true];
-            if (o != null && o.Value != null)
+            if (o != null)
             {
               o.Value = item.Path;
               category.Options[string.Format("TexturePathText#{0}", i), true].Value = item.UserName;
@@ -397,7 +397,7 @@ namespace Cad.CyCore.Settings
           if (!item.IsReadOnly == true)
           {
             var o = category.Options[string.Format("Graphics2DPath#{0}", i), true];
-            if (o != null && o.Value != null)
+            if (o != null)
             {
               o.Value = item.Path;
               category.Options[string.Format("Graphics2DPathText#{0}", i), true].Value = item.UserName;
@@ -412,7 +412,7 @@ namespace Cad.CyCore.Settings
           if (!item.IsReadOnly == true)
           {
             var o = category.Options[string.Format("ObjectGroupPath#{0}", i), true];
-            if (o != null && o.Value != null)
+            if (o != null)
             {
               o.Value = item.Path;
               category.Options[string.Format("ObjectGroupPathText#{0}", i), true].Value = item.UserName;
@@ -427,7 +427,7 @@ namespace Cad.CyCore.Settings
           if (!item.IsReadOnly == true)
           {
             var o = category.Options[string.Format("PowerSymbolGroupPaths#{0}", i), true];
-            if (o != null && o.Value != null)
+            if (o != null)
             {
               o.Value = item.Path;
               category.Options[string.Format("PowerSymbolGroupPathsText#{0}", i), true].Value = item.UserName;
