@@ -73,7 +73,7 @@ namespace Cad.CyCore.Settings {
             ambientOcclusionSamples = info.Deserialize<int>("ambientOcclusionSamples", 10);
             environmentLighting = info.Deserialize<bool>("environmentLighting", false);
             environmentLightingIntensity = info.Deserialize<double>("environmentLightingIntensity",
-                2.0);
+                1.0);
             environmentLightingSamples = info.Deserialize<int>("environmentLightingSamples", 20);
             environmentLightingShadows = info.Deserialize<bool>("environmentLightingShadows",
                 true);
