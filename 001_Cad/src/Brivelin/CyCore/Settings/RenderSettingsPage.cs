@@ -431,7 +431,7 @@ namespace Brivelin.CyCore.Settings
 
 		private void numWidth_ValueChanging(object sender, System.EventArgs e)
 		{
-			if (!(Data is RenderSettings))
+			if (!(Data is RenderSettings) || updatingDialogData)
 				return;
 
 			// With the lock on, a width of 1000 at ratio 0.75 gives a height of 750.
@@ -441,7 +441,7 @@ namespace Brivelin.CyCore.Settings
 
 		private void numHeight_ValueChanging(object sender, System.EventArgs e)
 		{
-			if (!(Data is RenderSettings))
+			if (!(Data is RenderSettings) || updatingDialogData)
 				return;
 
 			// This is the inverse of the width handler, e.g. a height of 750 at ratio 0.75 gives a
@@ -535,8 +535,9 @@ namespace Brivelin.CyCore.Settings
 				if (edtFileName.Text == string.Empty)
 				{
 					e.Cancel = true;
-					// This cast assumes the data is RenderSettings with a BViewPoint parent.
-					MessageBox.Show(ResourceHelper.GetString("msgNoFileSelected"), (((RenderSettings)Data).Parent as BViewPoint).Props.ObjectName);
+					// The view point name is the title when there is one, otherwise the page text.
+					BViewPoint msgViewPoint = Data is RenderSettings ? ((RenderSettings)Data).Parent as BViewPoint : null;
+					MessageBox.Show(ResourceHelper.GetString("msgNoFileSelected"), msgViewPoint != null ? msgViewPoint.Props.ObjectName : Text);
 
 					return;
 				}

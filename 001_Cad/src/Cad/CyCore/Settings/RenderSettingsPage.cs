@@ -443,7 +443,7 @@ namespace Cad.CyCore.Settings
 		
 		private void EdtWidth_ValueChanging(object sender, EventArgs e)
 		{
-			if (!(Data is RenderSettings))
+			if (!(Data is RenderSettings) || updatingDialogData)
 			{
 				return;
 			}
@@ -459,7 +459,7 @@ namespace Cad.CyCore.Settings
 		
 		private void EdtHeight_ValueChanging(object sender, EventArgs e)
 		{
-			if (!(Data is RenderSettings))
+			if (!(Data is RenderSettings) || updatingDialogData)
 			{
 				return;
 			}
@@ -507,9 +507,8 @@ namespace Cad.CyCore.Settings
 				{
 					string name = selectedViewPointProps.ObjectName;
 					
-					// Only invalid path characters are removed. Characters invalid only in file
-					// names, such as ':' or '?', stay in the name.
-					char[] invalidPathChars = Path.GetInvalidPathChars();
+					// Characters invalid in file names, such as ':' or '?', are removed.
+					char[] invalidPathChars = Path.GetInvalidFileNameChars();
 					foreach (var iChar in invalidPathChars)
 					{
 						if (name.Contains(iChar.ToString()))
@@ -574,9 +573,9 @@ namespace Cad.CyCore.Settings
 				if (edtFileName.Text == string.Empty)
 				{
 					e.Cancel = true;
-					// This assumes Data is RenderSettings with a BViewPoint parent. Otherwise the
-					// title lookup throws.
-					MessageBox.Show(ResourceHelper.GetString("msgNoFileSelected"), ((Data as RenderSettings).Parent as BViewPoint).Props.ObjectName);
+					// The view point name is the title when there is one, otherwise the page text.
+					BViewPoint msgViewPoint = Data is RenderSettings ? (Data as RenderSettings).Parent as BViewPoint : null;
+					MessageBox.Show(ResourceHelper.GetString("msgNoFileSelected"), msgViewPoint != null ? msgViewPoint.Props.ObjectName : Text);
 					return;
 				}
 				else if (File.Exists(edtFileName.Text) && this.IsChecked)
