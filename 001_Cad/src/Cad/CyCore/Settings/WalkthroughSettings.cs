@@ -37,10 +37,10 @@ namespace Cad.CyCore.Settings
 
 		/// <summary>
 		/// Written into DataVersion on every save. The deserializing constructor reads the key
-		/// bindings only when DataVersion is 11 or more, so while this stays at 10, saved key
-		/// bindings are not read back and the arrow-key defaults are used instead.
+		/// bindings only when DataVersion is 11 or more, so this must be at least 11 for saved key
+		/// bindings to be read back.
 		/// </summary>
-		private const int c_dataVersion = 10;
+		private const int c_dataVersion = 11;
 		private const double c_movementSpeed = 2.5;
 		private const double c_rotationSpeed = 0.75;
 		private const double c_shiftSpeedupFactor = 3.0;
