@@ -239,6 +239,11 @@ namespace Cad.CyCore
 				return snapTriangles; // belongs to a body, e.g. a brick
 			}
 
+			// Face normals are read in node cs, so they are compared with the picked face's
+			// normal in node cs.
+			Vector3 vSnapNormal = new Vector3();
+			iDisplayList.GetFaceNormal( snapObject3DTriangleID_, vSnapNormal);
+
 			// grid
 			for ( int faceIndex = 0; faceIndex < iDisplayList.FaceCount; faceIndex++)
 			{
@@ -246,7 +251,7 @@ namespace Cad.CyCore
 				// must be set here, because it is dereferenced without a check.
 				iDisplayList.GetFaceNormal( faceIndex, vNormal);
 
-				if ( vNormal.NearEqual( snapPlane_.Normal))
+				if ( vNormal.NearEqual( vSnapNormal))
 				{
 					iDisplayList.GetFace( faceIndex, ref iVertexID0, ref iVertexID1, ref iVertexID2);
 					iDisplayList.GetVertex( iVertexID0, v0);
