@@ -196,7 +196,10 @@ namespace Cad.CyCore.Text
         public override void ExChangeReference(BaseObject removingObject, BaseObject insertingObject)
         {
             base.ExChangeReference(removingObject, insertingObject);
-            parentBaseObject = insertingObject;
+            if (ReferenceEquals(parentBaseObject, removingObject))
+            {
+                parentBaseObject = insertingObject;
+            }
         }
 
         public override void DetachReferences()
