@@ -453,9 +453,9 @@ namespace Cad.CyCore.Text
       }
       if (labelProps.ShowItemDescription)
       {
-        if (labelProps.AutoItemDescription)
+        if (labelProps.AutoItemDescription && parentObject != null)
         {
-          // There is no null check on the parent here, unlike the item-text branch.
+          // Like the item-text branch, this falls back to the stored text when there is no parent.
           text += parentObject.ItemDescription;
         }
         else
