@@ -256,9 +256,11 @@ namespace Cad.CyCore.Text
 								yOffset = -0.5 * textHeight;
 						}
 					}
-					// Both offsets are in unrotated text axes, so for rotated text the correction
-					// follows the x and y axes and not the text direction.
-					this.transformation.Move(xOffset, yOffset);
+					// Both offsets are in unrotated text axes, so they are rotated by the text
+					// angle and the correction follows the text direction.
+					Vector2	alignOffset	= new Vector2(xOffset, yOffset);
+					alignOffset.Rotate(properties.Angle);
+					this.transformation.Move(alignOffset.x, alignOffset.y);
 				}
 			}
 			
