@@ -73,20 +73,32 @@ namespace Cad.CyCore.Text
         {
             try
             {
-                // Any missing entry makes the constructor stop silently at that point. Fields
-                // after the failing entry keep their defaults: line and fill get their field
-                // initializers, and positionTextProps stays null.
-                DisplayType = (PositionTextLabelFlags)info.GetValue("textType", typeof(PositionTextLabelFlags));
-                itemText = info.GetString("itemText");
-                itemPositionNumber = info.GetString("itemNumber");
-                itemDescription = info.GetString("itemDescription");
-                labelType = (PositionTextLabelType)info.GetValue("LabelType", typeof(PositionTextLabelType));
-                lineProps = (LineProperties)info.GetValue("LineProps", typeof(LineProperties));
-                fillProps = (HatchFillProperties)info.GetValue("FillProps", typeof(HatchFillProperties));
-                positionTextProps = (TextProperties)info.GetValue("TextProps", typeof(TextProperties));
+                // Each entry is read on its own; a missing entry takes its default and the
+                // remaining entries are still read. Without stored text properties,
+                // positionTextProps stays null.
+                DisplayType = GetValueOrDefault(info, "textType", PositionTextLabelFlags.ItemNumber);
+                itemText = GetValueOrDefault(info, "itemText", string.Empty);
+                itemPositionNumber = GetValueOrDefault(info, "itemNumber", string.Empty);
+                itemDescription = GetValueOrDefault(info, "itemDescription", string.Empty);
+                labelType = GetValueOrDefault(info, "LabelType", PositionTextLabelType.Circle);
+                lineProps = GetValueOrDefault(info, "LineProps", lineProps);
+                fillProps = GetValueOrDefault(info, "FillProps", fillProps);
+                positionTextProps = GetValueOrDefault<TextProperties>(info, "TextProps", null);
             }
             catch (Exception)
             {
+            }
+        }
+
+        private static T GetValueOrDefault<T>(SerializationInfo info, string name, T fallback)
+        {
+            try
+            {
+                return (T)info.GetValue(name, typeof(T));
+            }
+            catch (SerializationException)
+            {
+                return fallback;
             }
         }
 
@@ -322,7 +334,8 @@ namespace Cad.CyCore.Text
 
             // The text defaults are read through their own event-args instance built on
             // positionTextProps, not through the caller's eventArgs.
-            positionTextProps.ReadDefaults(new CyDialogDefaultsEventArgs(positionTextProps, false));
+            if (positionTextProps != null)
+                positionTextProps.ReadDefaults(new CyDialogDefaultsEventArgs(positionTextProps, false));
 
             return true;
         }
@@ -340,7 +353,8 @@ namespace Cad.CyCore.Text
             lineProps.WriteDefaults(eventArgs);
             fillProps.WriteDefaults(eventArgs);
 
-            positionTextProps.WriteDefaults(new CyDialogDefaultsEventArgs(positionTextProps, true));
+            if (positionTextProps != null)
+                positionTextProps.WriteDefaults(new CyDialogDefaultsEventArgs(positionTextProps, true));
             // The result reports whether the configuration was saved, not only whether the values
             // were set.
             return category.Configuration.PersistChanges();
@@ -409,6 +423,9 @@ namespace Cad.CyCore.Text
                 props.lineProps = new LineProperties(lineProps);
             else
                 lineProps.CopyValuesTo(props.lineProps);
+
+            if (positionTextProps == null)
+                return;
 
             // If the target has no text properties, one is created from the source, then the
             // values are copied in again either way.
