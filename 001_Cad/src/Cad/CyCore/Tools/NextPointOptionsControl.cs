@@ -40,10 +40,13 @@ namespace Cad.CyCore.Tools
 			this.InitializeComponent();
 
 			// Showinit values
-			this.numDistance.Value = thisNextPointTool.CurrentDistance;
-			// Reads from the parent tool through ParentTool, so a parent that is not an
-			// INextPointTool gives no start values.
-			this.numAngle.Value = thisNextPointTool.CurrentAngle;
+			if (thisNextPointTool != null)
+			{
+				this.numDistance.Value = thisNextPointTool.CurrentDistance;
+				// Reads from the parent tool through ParentTool, so a parent that is not an
+				// INextPointTool gives no start values.
+				this.numAngle.Value = thisNextPointTool.CurrentAngle;
+			}
 			Tool tool = parentTool as Tool;
 			if (tool != null)
 			{
