@@ -93,7 +93,7 @@ namespace Cad.CyCore.Tools.PointConstruction
 		{
 			if (this.count > 1)
 			{ return; }
-			if (viewMap != this.startViewMap)
+			if (this.startViewMap != null && viewMap != this.startViewMap)
 			{ return; }
 			ViewMap2D viewMap2D = viewMap as ViewMap2D;
 			if (viewMap2D == null)
