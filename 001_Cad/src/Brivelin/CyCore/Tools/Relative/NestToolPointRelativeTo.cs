@@ -849,8 +849,8 @@ namespace Brivelin.CyCore.Tools.Relative
 		}
 
 		/// <summary>
-		/// The loop does not stop, so the last line-type entry wins. In 2D without a ViewMan2D it
-		/// returns null even if an earlier line was found.
+		/// The loop stops at the first line-type entry, the nearest one. In 2D without a ViewMan2D
+		/// it returns null.
 		/// </summary>
 		public static Line3 GetSnapEdge(bool doProjectToRefPlane, SnapInfo snapInfo)
 		{
@@ -877,6 +877,8 @@ namespace Brivelin.CyCore.Tools.Relative
 							line = vm2D.ViewManCtoWC(lineWC);
 						}
 					}
+					if (line != null)
+						break;
 				}
 			}
 

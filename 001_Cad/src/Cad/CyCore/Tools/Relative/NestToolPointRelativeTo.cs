@@ -854,6 +854,8 @@ namespace Cad.CyCore.Tools.Relative
               }
             }
           }// if (s.Type == SnapData.SnapType.Line)
+          if (snapLine != null)
+            break;
         }
       }
 
