@@ -1468,11 +1468,11 @@ namespace Cad.CyCore.Tools
         /// </summary>
         public void RemoveAllTemporaryHowButtons()
         {
-            // RemoveTemporaryHowButton removes the guid from this same list while it is being
-            // iterated.
-            foreach (Guid guid in temporaryHowButtonGuidList)
+            // RemoveTemporaryHowButton removes the guid from this same list, so the list is
+            // walked backwards by index.
+            for (int i = temporaryHowButtonGuidList.Count - 1; i >= 0; i--)
             {
-                RemoveTemporaryHowButton(guid);
+                RemoveTemporaryHowButton(temporaryHowButtonGuidList[i]);
             }
         }
 
@@ -2033,19 +2033,19 @@ namespace Cad.CyCore.Tools
                 {
                     menuView = new ToolStripMenuItem(Resources.mnuToolView);
 
-                    menuView.DropDownItems.Add(menu.Items[0]);
                     menuSelection = new ToolStripMenuItem(Resources.mnuToolSelection);
-
-                    if (menu.Items.Count > 0)
-                    {
-                        menuView.DropDownItems.Add(menu.Items[0]);
-                    }
 
                     // This moves the children of the first item into the View submenu until none
                     // are left.
                     while (firstMenu.DropDownItems.Count > 0 && firstMenu.DropDownItems[0] != null)
                     {
+                        int c = firstMenu.DropDownItems.Count;
                         menuView.DropDownItems.Add(firstMenu.DropDownItems[0]);
+                        // As above: an add that leaves the item in place is followed by a removal.
+                        if (c == firstMenu.DropDownItems.Count)
+                        {
+                            firstMenu.DropDownItems.RemoveAt(0);
+                        }
                     }
 
                     menu.Items.Remove(firstMenu);
@@ -2057,7 +2057,12 @@ namespace Cad.CyCore.Tools
 
                     while (menu.Items.Count > 0 && menu.Items[0] != null)
                     {
+                        int c = menu.Items.Count;
                         menuSelection.DropDownItems.Add(menu.Items[0]);
+                        if (c == menu.Items.Count)
+                        {
+                            menu.Items.RemoveAt(0);
+                        }
                     }
                 }
             }

@@ -1,0 +1,58 @@
+using System;
+using System.Linq;
+using System.Windows.Forms;
+using Cad.CyCore;
+using Cad.CyCore.Tools;
+using Cad.CyGUI;
+using Cad.CyMath;
+using Xunit;
+
+namespace Cad.Tests
+{
+	/// <summary>The tools' own jobs: their buttons, and their right-click menu.</summary>
+	public partial class CadJobTests
+	{
+		/// <summary>A plain tool that shows buttons of its own, as tools with extra steps do.</summary>
+		private class ButtonTool : Tool
+		{
+			public ButtonTool(Document doc, BFoil foil) : base(doc, foil, "", null, ExclusiveMode.Exclusive) { }
+			public void AddButton() { AddTemporaryHowButton(new ButtonDescriptor(Guid.NewGuid())); }
+		}
+
+		[Fact]
+		public void ToolRemovesEveryButtonItShowed()
+		{
+			(Document doc, BFoil foil) = Doc();
+			int removed = 0;
+			WithMDIParent(Fake.Of<IMDIParent>(c => { if (c.MethodName == "RemoveTemporaryHowButton") removed++; return null; }), () =>
+			{
+				ButtonTool tool = new ButtonTool(doc, foil);
+				tool.AddButton();
+				tool.AddButton();
+				tool.AddButton();
+				tool.RemoveAllTemporaryHowButtons();
+			});
+			Assert.Equal(3, removed);
+		}
+
+		[Fact]
+		public void ToolsRightClickMenuPutsTheViewEntriesUnderViewAndKeepsEverySelectionEntry()
+		{
+			(Document doc, BFoil foil) = Doc();
+			// As a 2D view hands it over with a selection: its entries in a first item, a separator, the selection's entries.
+			ContextMenuStrip menu = new ContextMenuStrip();
+			ToolStripMenuItem view = new ToolStripMenuItem("First");
+			view.DropDownItems.Add("Zoom");
+			view.DropDownItems.Add("Pan");
+			menu.Items.Add(view);
+			menu.Items.Add(new ToolStripSeparator());
+			menu.Items.Add("Cut");
+			menu.Items.Add("Copy");
+			new ButtonTool(doc, foil).OnMouseUp(null, new MouseEventArgs(MouseButtons.Right, 1, 0, 0, 0), null, menu);
+			string[] Entries(string text) =>
+				menu.Items.OfType<ToolStripMenuItem>().Single(i => i.Text == text).DropDownItems.Cast<ToolStripItem>().Select(i => i.Text).ToArray();
+			Assert.Equal(new[] { "Zoom", "Pan" }, Entries(Cad.CyCore.Resources.Strings.mnuToolView));
+			Assert.Equal(new[] { "Cut", "Copy" }, Entries(Cad.CyCore.Resources.Strings.mnuToolSelection));
+		}
+	}
+}
