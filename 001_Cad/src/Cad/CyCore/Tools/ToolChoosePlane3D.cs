@@ -205,6 +205,11 @@ namespace Cad.CyCore.Tools
                         CyVisu.Public.ISceneNode hitObj = null;
                         int hitFace;
                         extExcludeNode.GetRayIntersection(new Ray(ray), ref hitObj, currentPoint, vv, texVec, out hitFace);
+                        if (hitObj == null)
+                        {
+                            return;
+                        }
+
                         int v1 = 0;
                         int v2 = 0;
                         int v3 = 0;
@@ -223,6 +228,7 @@ namespace Cad.CyCore.Tools
                         // The plane runs through the hit face, so its normal follows that face and
                         // may be sloped.
                         chosenPlane = new Plane(p0, p1, p2);
+                        chosenPlane.Tag = chosenPlane.Project(currentPoint);
                     }
                 }
             }
