@@ -32,13 +32,15 @@ namespace Cad.CyCore.Tools
             : base(doc, foil, undoText)
         {
             // Properties are looked up only when no main properties are given; if the lookup finds
-            // none choosenProps stays null, and any given mainProps is not stored.
+            // none choosenProps stays null. Given main properties are stored as they are.
             if (mainProps == null)
             {
                 BasePropertiesCollList list = Application.BaseProps.FindBasePropertiesList(baseObjectType, 0);
                 if (list.Count > 0)
                     choosenProps = list[0];
             }
+            else
+                choosenProps = mainProps;
 
             parentElements = new List<System.Guid>();
         }
