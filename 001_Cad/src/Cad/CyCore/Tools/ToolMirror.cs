@@ -224,13 +224,13 @@ namespace Cad.CyCore.Tools
                         // document; they are pasted on removal from the tool stack.
                         Application.CopyBuffer.Clear();
                         Application.CopyBuffer.AddRange(tempList);
+                        document.DocUndoManager.CloseEntry();
                     }
                     else
                     {
                         document.Insert(tempList, objects[0].Foil, Document.UndoMode.CreateItem);
                         document.MirrorObjects(tempList, center, mirrorAxis, Axis, true);
-                        // This undo entry is closed only in axis mode; in point mode it is left
-                        // open.
+                        // The undo entry is closed here in axis mode, as it is in point mode.
                         document.DocUndoManager.CloseEntry();
                     }
                 }
