@@ -685,12 +685,11 @@ namespace Brivelin.CyCore.Tools
             {
                 if (modification.ToolConstraintStack != null)
                 {
-                    // An existing axis constraint is only reset while some axis is locked. When
-                    // all locks are off, the old lock state is kept.
+                    // An existing axis constraint is reset to the current locks, also when all
+                    // locks are off.
                     if (modification.ToolConstraintStack.Peek(typeof(ToolConstraintAxis)) is ToolConstraintAxis constraintAxis)
                     {
-                        if (this.disableX || this.disableY || this.disableZ)
-                            constraintAxis.Reset(this.disableX, this.disableY, this.disableZ);
+                        constraintAxis.Reset(this.disableX, this.disableY, this.disableZ);
                     }
                     else
                         modification.ToolConstraintStack.Push(new ToolConstraintAxis(this.disableX, this.disableY, this.disableZ));

@@ -134,6 +134,7 @@ namespace Cad.CyCore.Tools {
 						this.toggleOffsets.Add(this.startPoint - new Vector3(boundingBoxMax.x, boundingBoxMin.y, boundingBoxMax.z));
 						this.toggleOffsets.Add(this.startPoint - new Vector3(boundingBoxMax.x, boundingBoxMax.y, boundingBoxMax.z));
 						this.toggleOffsets.Add(this.startPoint - new Vector3(boundingBoxMin.x, boundingBoxMax.y, boundingBoxMax.z));
+						this.lastStartPoint.CopyValuesFrom(this.startPoint);
 					}
 				}
 			}
@@ -201,6 +202,7 @@ namespace Cad.CyCore.Tools {
 				// The start point is constrained before the constraint is pushed, so that later
 				// points are measured from a valid origin.
 				toolConstraint.ConstrainPoint(this, ref this.startPoint);
+				this.lastStartPoint.CopyValuesFrom(this.startPoint);
 				this.ToolConstraintStack.Push(toolConstraint);
 				this.UpdateAllViews(ViewUpdateReason.DrawCursor);
 				return Result.GoOn;
@@ -435,16 +437,15 @@ namespace Cad.CyCore.Tools {
 		private Vector3 startPoint;
 		private Vector3 lastStartPoint = new Vector3();
 		/// <summary>
-		/// An existing axis constraint is reset only while some axis is locked. Unlocking all axes
-		/// leaves it with its old locks.
+		/// An existing axis constraint is reset to the current locks, including when all axes are
+		/// unlocked.
 		/// </summary>
 		private void UpdateToolConstraintAxis() {
 			foreach (MultiSelectionModification selectionModification in this.transformableObjects) {
 				if (selectionModification.ToolConstraintStack != null) {
 					ToolConstraintAxis toolConstraintAxis = selectionModification.ToolConstraintStack.Peek(typeof(ToolConstraintAxis)) as ToolConstraintAxis;
 					if (toolConstraintAxis != null) {
-						if (this.disableX || this.disableY || this.disableZ)
-							toolConstraintAxis.Reset(this.disableX, this.disableY, this.disableZ);
+						toolConstraintAxis.Reset(this.disableX, this.disableY, this.disableZ);
 					} else
 						selectionModification.ToolConstraintStack.Push(new ToolConstraintAxis(this.disableX, this.disableY, this.disableZ));
 				}
