@@ -44,9 +44,9 @@ namespace Cad.CyCore.Tools {
 			get {
 				if (this.points.Count > 0) {
 					NextPointOptionsControl optionsControl = this.optionsControl as NextPointOptionsControl;
-					// When points exist, an options panel is assumed. If CreateOptionsControl
+					// When points exist, an options panel may still be absent. If CreateOptionsControl
 					// skipped the panel, optionsControl is null here.
-					if (optionsControl.HoldAngle)
+					if (optionsControl != null && optionsControl.HoldAngle)
 						return optionsControl.CurrentAngle;
 					Vector2 p0 = null;
 					Vector2 p = null;
@@ -97,9 +97,9 @@ namespace Cad.CyCore.Tools {
 		protected override Result TransferPoint(Vector3 point) {
 			base.TransferPoint(point);
 			if (this.count == 0) {
-				// The start point shares the same object as currentPoint, so it follows later
-				// changes to currentPoint. The entries in the list are copies.
-				this.startPoint = this.currentPoint;
+				// The start point is a copy of currentPoint, so later changes to currentPoint
+				// do not move it. The entries in the list are copies.
+				this.startPoint = new Vector3(this.currentPoint);
 				this.CreateOptionsControl();
 			}
 
