@@ -37,15 +37,18 @@ namespace Brivelin.CyCore.Tools {
             InitializeComponent();
 
             initializing = true;
-            // The angle handlers do not check initializing, so these lines also pass the angle and
-            // the step on to the tool.
-            numAngle.Value = currentTool.Angle;
-            numAngleStep.Value = currentTool.AngleStep;
+            if (currentTool != null)
+            {
+                // The angle handlers do not check initializing, so these lines also pass the angle and
+                // the step on to the tool.
+                numAngle.Value = currentTool.Angle;
+                numAngleStep.Value = currentTool.AngleStep;
 
-            // The option index is cast directly to and from DropMode, so the order of the option
-            // items must match the DropMode values.
-            optObjectLocation.CheckedIndex = (int)currentTool.CurrentDropMode;
-            numHeightFloor.Value = currentTool.CurrentHeightFloor;
+                // The option index is cast directly to and from DropMode, so the order of the option
+                // items must match the DropMode values.
+                optObjectLocation.CheckedIndex = (int)currentTool.CurrentDropMode;
+                numHeightFloor.Value = currentTool.CurrentHeightFloor;
+            }
 
             initializing = false;
         }

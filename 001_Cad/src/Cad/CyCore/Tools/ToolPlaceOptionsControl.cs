@@ -57,12 +57,15 @@ namespace Cad.CyCore.Tools
 			// While this flag is set, the drop mode and floor height handlers ignore the change
 			// events caused by filling in the values.
 			_fromCode = true;
-			this.numAngle.Value = this.parentPlaceTool.Angle;
-			this.numAngleStep.Value = this.parentPlaceTool.AngleStep;
-			// The option index is cast straight to DropMode, so the item order in
-			// InitializeComponent has to match the enum order.
-			this.optObjectLocation.CheckedIndex = (int)this.parentPlaceTool.CurrentDropMode;
-			this.numHeightFloor.Value = this.parentPlaceTool.CurrentHeightFloor;
+			if (this.parentPlaceTool != null)
+			{
+				this.numAngle.Value = this.parentPlaceTool.Angle;
+				this.numAngleStep.Value = this.parentPlaceTool.AngleStep;
+				// The option index is cast straight to DropMode, so the item order in
+				// InitializeComponent has to match the enum order.
+				this.optObjectLocation.CheckedIndex = (int)this.parentPlaceTool.CurrentDropMode;
+				this.numHeightFloor.Value = this.parentPlaceTool.CurrentHeightFloor;
+			}
 			_fromCode = false;
 		}
 
