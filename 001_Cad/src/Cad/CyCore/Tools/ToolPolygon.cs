@@ -141,6 +141,8 @@ namespace Cad.CyCore.Tools
 			}
 			else if (poly.Points[0].Equals(currentPoint))
 			{
+				if (poly.Closed)
+					poly.Points.RemoveAt(poly.Points.Count - 1);
 				if (ShouldCloseToolOptionsWindow)
 					Application.CloseToolOptionsWindow();
 				return Result.Done;
