@@ -76,7 +76,7 @@ namespace Cad.CyCore.Tools
 			else
 			{
 				document.ReplaceTextureOnBaseObject(
-					bo, vm, visuMaterial.BaseTexture, detection.HitPosition, (System.Windows.Forms.Control.ModifierKeys & System.Windows.Forms.Keys.ControlKey) == 0,
+					bo, vm, visuMaterial.BaseTexture, detection.HitPosition, (System.Windows.Forms.Control.ModifierKeys & System.Windows.Forms.Keys.Control) == 0,
 					(System.Windows.Forms.Control.ModifierKeys & System.Windows.Forms.Keys.Shift) != 0 ? newTransform : null,
 					(System.Windows.Forms.Control.ModifierKeys & System.Windows.Forms.Keys.Shift) != 0 ? transform : null, true, false);
 			}
