@@ -52,8 +52,8 @@ namespace Cad.CyCore.Tools
             {
                 this.suppressSnapping = true;
             }
-            // Only a Poly3 source fills resultingPoly; for a Rect3 or Triangle3 source it stays
-            // null.
+            // A Poly3 source fills resultingPoly here; a Rect3 or Triangle3 source fills it once
+            // its polygon is created.
             this.oldPoly = hookInformation.Geometry as Poly3;
             if (this.oldPoly != null)
             {
@@ -80,6 +80,10 @@ namespace Cad.CyCore.Tools
                 {
                     this.oldPoly = triangle.CreatePolygon();
                 }
+            }
+            if (this.resultingPoly == null && this.oldPoly != null)
+            {
+                this.resultingPoly = new Cad.CyMath.Geo3D.Poly3(this.oldPoly);
             }
             // If the geometry is none of Poly3, Rect3 or Triangle3, oldPoly is null and this line
             // throws.
@@ -381,6 +385,14 @@ namespace Cad.CyCore.Tools
             else if (baseObject.ResizeAtOnce & undo)
             {
                 Cad.CyMath.Geo3D.Poly3 geometricData = baseObject.GeometricData as Poly3;
+                if (geometricData == null)
+                {
+                    Rect3 rect = baseObject.GeometricData as Rect3;
+                    if (rect != null)
+                    {
+                        geometricData = rect.CreatePolygon();
+                    }
+                }
                 if (geometricData == null)
                 {
                     Triangle3 triangle = baseObject.GeometricData as Triangle3;
