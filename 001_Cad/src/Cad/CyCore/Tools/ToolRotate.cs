@@ -147,7 +147,7 @@ namespace Cad.CyCore.Tools
 			// once; in 2D the user picks it.
 			if (startViewMap is ViewMap3D)
 			{
-				if (!withReferencePoint)
+				if (!withReferencePoint && startPoint != null)
 				{
 					// For rotation tool in 3D start view, the second bearing point indicates the rotation axis base
 					endPoint = startPoint + baseAxis;
