@@ -148,8 +148,9 @@ namespace Cad.CyCore.Tools
 			}
 			else
 			{
+				double previousAngle = angle;
 				angle = CalculateAngle(point);
-				PerformRotation(angle);
+				PerformRotation(RotateInstantly ? angle - previousAngle : angle);
 				return Result.Done;
 			}
 		}
