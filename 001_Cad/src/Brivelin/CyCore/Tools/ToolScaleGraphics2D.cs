@@ -43,7 +43,8 @@ namespace Brivelin.CyCore.Tools
                 }
                 dlg.Text = String.Format("{0} {1}", ResourceHelper.GetString("strScaleTitle"), distString);
                 dlg.Description = ResourceHelper.GetString("strScaleDescription");
-                var dialResult = dlg.ShowDialog(Application.MDIWindow);
+                // A zero-length pick gives no factor, so the dialog is not shown.
+                var dialResult = Util.NearZero(dist) ? System.Windows.Forms.DialogResult.Cancel : dlg.ShowDialog(Application.MDIWindow);
 
                 if (dialResult == System.Windows.Forms.DialogResult.OK)
                 {

@@ -44,7 +44,7 @@ namespace Cad.CyCore.Tools
                 }
                 dialog.Text = $"{ResourceHelper.GetString("strScaleTitle")} {str}";
                 dialog.Description = ResourceHelper.GetString("strScaleDescription");
-                if (dialog.ShowDialog(Cad.CyCore.Application.MDIWindow) == DialogResult.OK)
+                if (!Cad.CyMath.Util.NearZero(length) && dialog.ShowDialog(Cad.CyCore.Application.MDIWindow) == DialogResult.OK)
                 {
                     Cad.CyCore.Graphics2D.BaseImage baseObject = this.objectToScale as Cad.CyCore.Graphics2D.BaseImage;
                     if (baseObject != null)
