@@ -156,10 +156,16 @@ namespace Cad.CyCore.Tools
             // call base class
             base.TransferPoint(point);
 
-            // The first two clicks just record the start point; the third finishes, and the count
-            // stops rising at 2.
+            // The first two clicks record the start point and the first two corners; the third
+            // finishes with the last corner the cursor built, and the count stops rising at 2.
             if (pointCount <= 1)
+            {
                 startPoint = CurrentPoint;
+                if (pointCount == 0)
+                    triangle.p1 = CurrentPoint;
+                else
+                    triangle.p2 = CurrentPoint;
+            }
             else if (pointCount == 2)
                 return Result.Done;
 
