@@ -561,6 +561,7 @@ public class UndoManager
 			}
 
 			this.ChangeAffectedObjects(this.currentEntryUndo, affectedObjects);
+			this.ChangeAffectedObjects(this.currentEntryRedo, affectedObjects);
 
 			if (this.doc != null)
 			{
