@@ -77,10 +77,11 @@ namespace Cad.CyCore.UndoRedo
         /// </summary>
         private static void RemoveReferencedEntries(Stack stack, IBaseObject referencedObject, out bool empty)
         {
-            // Copying to an array lists the entries from top to bottom, so pushing them back in
-            // that order turns the surviving entries upside down.
+            // Copying to an array lists the entries from top to bottom, so the array is reversed
+            // before pushing to keep the surviving entries in their original order.
             var stackArray = new Object[stack.Count];
             stack.CopyTo(stackArray, 0);
+            Array.Reverse(stackArray);
             stack.Clear();
             foreach (var undoRedoObj in stackArray)
             {
