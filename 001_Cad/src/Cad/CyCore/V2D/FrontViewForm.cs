@@ -191,7 +191,7 @@ namespace Cad.CyCore.V2D
         #region Keys
         private void ViewKeyDown(object sender, KeyEventArgs e)
         {
-            map.OnKeyDown(sender, e);
+            if (map != null) map.OnKeyDown(sender, e);
         }
         #endregion
         #region Mouse
