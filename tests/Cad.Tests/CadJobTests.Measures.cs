@@ -1,0 +1,64 @@
+using System.Drawing;
+using System.Linq;
+using System.Windows.Forms;
+using Cad.CyCore;
+using Cad.CyCore.Measurement;
+using Cad.CyCore.Measuring;
+using Cad.CyCore.Settings;
+using Cad.CyMath;
+using Xunit;
+
+namespace Cad.Tests
+{
+	/// <summary>Dimensions and measurings as a user places them, and their settings as a saved document keeps them.</summary>
+	public partial class CadJobTests
+	{
+		[Fact]
+		public void MeasuringPropertiesKeepTheirFillWhenSavedAndLoaded()
+		{
+			MeasuringProperties props = new MeasuringProperties();
+			props.FillProps.FillColor = Color.Red;
+			MeasuringProperties loaded = SavedAndLoaded(props);
+			Assert.NotNull(loaded.FillProps);
+			Assert.Equal(Color.Red.ToArgb(), loaded.FillProps.FillColor.ToArgb());
+		}
+
+		[Fact]
+		public void WalkthroughKeysChosenByTheUserComeBackWithTheDocument()
+		{
+			WalkthroughSettings settings = new WalkthroughSettings();
+			settings.MoveLeftKey = (int)Keys.A;
+			settings.MoveRightKey = (int)Keys.D;
+			settings.MoveForwardKey = (int)Keys.W;
+			settings.MoveBackKey = (int)Keys.S;
+			WalkthroughSettings loaded = SavedAndLoaded(settings);
+			Assert.Equal(new[] { (int)Keys.A, (int)Keys.D, (int)Keys.W, (int)Keys.S },
+				new[] { loaded.MoveLeftKey, loaded.MoveRightKey, loaded.MoveForwardKey, loaded.MoveBackKey });
+		}
+
+		[Fact]
+		public void CumulativeDimensionPlacedOnItsSecondEndWithoutAMoveIsBuilt()
+		{
+			InView(false, (main, doc, map) =>
+			{
+				void Click(double x, double y, bool move)
+				{
+					Point p = map.WCtoDC(new Vector3(x, y, 0));
+					MouseEventArgs e = new MouseEventArgs(MouseButtons.Left, 1, p.X, p.Y, 0);
+					if (move)
+						map.OnMouseMove(map.ViewForm, new MouseEventArgs(MouseButtons.None, 0, p.X, p.Y, 0));
+					map.OnMouseDown(map.ViewForm, e);
+					map.OnMouseUp(map.ViewForm, e, null);
+				}
+				// As a user clicks "Kettenmass": both ends, the line's place on the second end
+				// (the mouse not moved), then the height mark.
+				Measures.OnMeasureHow1Click((IView)map.ViewForm, "CumulativeMeasurement");
+				Click(0, 0, true);
+				Click(4, 0, true);
+				Click(4, 0, false);
+				Click(4, 0, true);
+				Assert.Single(doc.FindBaseObjectsByType<BMeasureCumulative>(true, null, false));
+			});
+		}
+	}
+}
