@@ -1,0 +1,65 @@
+using System;
+using Cad.CyCore;
+using Cad.CyCore.Graphics2D;
+using Cad.CyMath;
+using Cad.CyMath.Geo3D;
+using Xunit;
+
+namespace Cad.Tests
+{
+	/// <summary>2D graphics: arrows, triangles and polygons moved, dragged and turned.</summary>
+	public partial class CadJobTests
+	{
+		[Fact]
+		public void MovedAngledArrowKeepsItsTip()
+		{
+			(Document doc, BFoil foil) = Doc();
+			BaseArrowProperties props = new BaseArrowProperties(typeof(BaseArrow), 0)
+			{
+				Width = 0.1,
+				StartPoint = new Vector2(0, 0),
+				AnglePoint = new Vector2(4, 0),
+				EndPoint = new Vector2(4, 3),
+			};
+			BaseArrow arrow = new BaseArrow(doc, false, new Poly3(BaseArrow.GetArrowPoly2D(props, props.StartPoint, props.AnglePoint, props.EndPoint)), props);
+			doc.Insert(arrow, foil, Document.UndoMode.None);
+
+			arrow.Move(new Vector3(1, 1, 0), false);
+
+			Vector2 end = arrow.Props2D.EndPoint;
+			Assert.True(Math.Abs(end.x - 5) < 1e-9 && Math.Abs(end.y - 4) < 1e-9, $"end at ({end.x}, {end.y})");
+		}
+
+		[Fact]
+		public void DraggedCornerOfAnEquilateralTriangleLeavesTheCornerAhead()
+		{
+			(Document doc, BFoil foil) = Doc();
+			Vector3 top = new Vector3(1, Math.Sqrt(3), 0);
+			BaseTriangle triangle = new BaseTriangle(doc, false, new Triangle3(new Vector3(0, 0, 0), new Vector3(2, 0, 0), top),
+				new Filled2DProperties(typeof(BaseTriangle), 0), TriangleType.EquiLateral);
+			doc.Insert(triangle, foil, Document.UndoMode.None);
+
+			// The second corner is dragged away from the top along its edge, to twice the length.
+			Vector3 dragged = new Vector3(3, -Math.Sqrt(3), 0);
+			Triangle3 result = triangle.TransformPoint(dragged, 1);
+
+			Near(dragged, result.p2);
+			Near(top, result.p3);
+			Assert.Equal(4, result.p3.GetDistanceTo(result.p1), 9);
+		}
+
+		[Fact]
+		public void RotatedPolygonTurnsItsHatchByTheAngle()
+		{
+			(Document doc, BFoil foil) = Doc();
+			Poly3 outline = new Poly3(new[] { new Vector3(0, 0, 0), new Vector3(2, 0, 0), new Vector3(2, 1, 0), new Vector3(0, 1, 0) }, true);
+			BasePoly polygon = new BasePoly(doc, false, outline, new Filled2DProperties(typeof(BasePoly), 0), true, true);
+			doc.Insert(polygon, foil, Document.UndoMode.None);
+			polygon.Props2D.FillProps.Rotation = 0.25;
+
+			polygon.Rotate(new Vector3(0, 2, 0), Vector3.unitZ, 0.5, false);
+
+			Assert.Equal(-0.25, polygon.Props2D.FillProps.Rotation, 9);
+		}
+	}
+}
