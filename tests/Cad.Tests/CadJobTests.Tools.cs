@@ -9,7 +9,7 @@ using Xunit;
 
 namespace Cad.Tests
 {
-	/// <summary>The tools' own jobs: their buttons, and their right-click menu.</summary>
+	/// <summary>The tools' own jobs: their buttons, their right-click menu and the closed polygon.</summary>
 	public partial class CadJobTests
 	{
 		/// <summary>A plain tool that shows buttons of its own, as tools with extra steps do.</summary>
@@ -17,6 +17,14 @@ namespace Cad.Tests
 		{
 			public ButtonTool(Document doc, BFoil foil) : base(doc, foil, "", null, ExclusiveMode.Exclusive) { }
 			public void AddButton() { AddTemporaryHowButton(new ButtonDescriptor(Guid.NewGuid())); }
+		}
+
+		/// <summary>A closed polygon tool clicked point by point.</summary>
+		private class ClosedPolygonTool : ToolPolygon
+		{
+			public ClosedPolygonTool(Document doc, BFoil foil) : base(doc, foil, "", null, ExclusiveMode.Exclusive, PolyType.Closed) { }
+			public Result Click(double x, double y) { return TransferPoint(new Vector3(x, y, 0)); }
+			protected override void CreateOptionsControl() { }
 		}
 
 		[Fact]
@@ -53,6 +61,19 @@ namespace Cad.Tests
 				menu.Items.OfType<ToolStripMenuItem>().Single(i => i.Text == text).DropDownItems.Cast<ToolStripItem>().Select(i => i.Text).ToArray();
 			Assert.Equal(new[] { "Zoom", "Pan" }, Entries(Cad.CyCore.Resources.Strings.mnuToolView));
 			Assert.Equal(new[] { "Cut", "Copy" }, Entries(Cad.CyCore.Resources.Strings.mnuToolSelection));
+		}
+
+		[Fact]
+		public void ClosedPolygonFinishedOnItsStartHoldsEachCornerOnceAndIsValid()
+		{
+			(Document doc, BFoil foil) = Doc();
+			ClosedPolygonTool tool = new ClosedPolygonTool(doc, foil);
+			Assert.Equal(Tool.Result.GoOn, tool.Click(0, 0));
+			Assert.Equal(Tool.Result.GoOn, tool.Click(4, 0));
+			Assert.Equal(Tool.Result.GoOn, tool.Click(4, 3));
+			Assert.Equal(Tool.Result.Done, tool.Click(0, 0));
+			Assert.Equal(3, tool.Poly.PointCount);
+			Assert.True(tool.Poly.IsValid);
 		}
 	}
 }
