@@ -185,6 +185,12 @@ namespace Brivelin.CyCore.Hatchures
                     case "UserTextureRotation":
                         m_userTextureRotation = info.GetDouble("UserTextureRotation");
                         break;
+                    case "autoScaleWidth":
+                        m_autoScaleWidth = info.GetDouble("autoScaleWidth");
+                        break;
+                    case "showSymbolInSectionView":
+                        m_showSymbolInSectionView = info.GetBoolean("showSymbolInSectionView");
+                        break;
                 } // switch
             } // while
         } // HatchFillProperties(..)
@@ -844,7 +850,7 @@ namespace Brivelin.CyCore.Hatchures
                     Vector2 p1 = viewMap.DCtoViewManC(new Point(drawingRect.Bottom, 0));
                     Vector2 p2 = viewMap.DCtoViewManC(new Point(drawingRect.Top, 0));
                     double width = Math.Abs(p1.x - p2.x);
-                    int textureRectangleWidth = (int)(drawingRect.Height / width);
+                    float textureRectangleWidth = (float)(drawingRect.Height / width);
                     // Rotations are stored in radians and converted to degrees here. Negative
                     // values are moved into 0..360; for example -30 becomes 330.
                     float textureRotation = (float)Util.RadiansToDegrees(UserTextureRotation);
@@ -1029,9 +1035,8 @@ namespace Brivelin.CyCore.Hatchures
             DataVersion = 27; // Explicit number because BinaryFormatter does not get the right attribute automatically.
             base.GetObjectData(info, context);
             info.AddValue("TextureDimensions", m_textureDimensions);
-            // Rotation, AutoScaleWidth and ShowSymbolInSectionView are written here, but the
-            // deserialization constructor reads only Rotation; the two lower-case keys are not
-            // read back.
+            // Rotation, AutoScaleWidth and ShowSymbolInSectionView are written here and read back
+            // by the deserialization constructor.
             info.AddValue("Symbol", m_symbolList);
             info.AddValue("SymbolPath", m_symbolPath);
             info.AddValue("Rotation", m_rotation);

@@ -222,6 +222,7 @@ namespace Cad.CyCore.Cursors
                 int orgY = (int)graphics.Transform.OffsetY;
 
                 hDC = graphics.GetHdc();
+                GdiXorDrawing.SetROP2(hDC, R2_NOTXORPEN);
                 if (hRgn != System.IntPtr.Zero)
                 {
                     SelectClipRgn(hDC, hRgn);
@@ -728,7 +729,7 @@ namespace Cad.CyCore.Cursors
                                 diff = poly.FlatWidth > restricted.MaxWidth ? restricted.MaxWidth : restricted.MaxHeight;
                             }
                             poly.MoveEdgeParallel(direction, diff - poly.FlatHeight);
-                            poly.Extend(3.5 - poly.FlatHeight, direction);
+                            poly.Extend(diff - poly.FlatHeight, direction);
                         }
                         if (poly.FlatWidth > restricted.MaxWidth)
                         {
@@ -1031,7 +1032,7 @@ namespace Cad.CyCore.Cursors
 
                 // Without a length unit the angle stays in radians but is still labelled with a
                 // degree sign.
-                dResult = unitLength != null ? unitLength.GetPresentationValue(Util.RadiansToDegrees(delta.Angle)) : delta.Angle;
+                dResult = unitLength != null ? Util.RadiansToDegrees(delta.Angle) : delta.Angle;
                 sResult = string.Format("{0:F1} {1}", dResult, "°");
 
                 dcLength1 = viewMap2D.ViewManCtoDC(dMiddle);
@@ -1214,7 +1215,7 @@ namespace Cad.CyCore.Cursors
             }
 
             // Restricts the polygon to a definite area.
-            RestrictPoly(poly, tool as ToolNPoints);
+            RestrictPoly(poly, tool);
 
             // If the drawn poly is an instance of ToolPolygon use the ReferencePlane
             ToolPolygon polyTool = tool as ToolPolygon;
@@ -1229,7 +1230,7 @@ namespace Cad.CyCore.Cursors
             // Count − 2 is indexed.
             if (System.Windows.Forms.Control.ModifierKeys == Keys.Control)
             {
-                Line3 lastEdge = poly.Points.Count > 2 ? new Line3(poly.Points[poly.Points.Count - 3], poly.Points[poly.Points.Count - 2]) : new Line3(poly.Points[poly.Points.Count - 2], poly.Points[poly.Points.Count - 1]);
+                Line3 lastEdge = poly.Points.Count > 2 ? new Line3(poly.Points[poly.Points.Count - 3], poly.Points[poly.Points.Count - 2]) : poly.Points.Count > 1 ? new Line3(poly.Points[poly.Points.Count - 2], poly.Points[poly.Points.Count - 1]) : null;
                 if (poly.Points.Count > 1)
                 {
                     Line3 currentEdge;

@@ -433,12 +433,14 @@ namespace Cad.CyCore.Graphics2D
                 v2dObjects.PromoteOwner(this);
             }
             // The load only throws when no list was loaded and the resolved path is empty or does
-            // not exist. If the file exists but its loader returns null, v2dObjects stays null and
-            // deserialization carries on.
+            // not exist. If the file exists but its loader returns null, v2dObjects becomes an
+            // empty list and deserialization carries on.
             if (v2dObjects == null && (string.IsNullOrEmpty(absolutePath) || !File.Exists(absolutePath)))
             {
                 throw new SymbolFileNotFoundException("Symbol file not found during deserialization.", fileName);
             }
+            if (v2dObjects == null)
+                v2dObjects = new V2DObjectList();
             // The file info properties are rebuilt from the freshly reread file and the possibly
             // updated fileName. This step runs after the symbol file has been read from disk.
             SymbolFileInfoProperties fileInfoProperties = objectProps.GetTypedObject(typeof(SymbolFileInfoProperties)) as SymbolFileInfoProperties;
@@ -593,8 +595,8 @@ namespace Cad.CyCore.Graphics2D
                     baseObjectCollList.Add(bObj);
                 }
             }
-            // Insert errors are only logged. The symbol is still removed afterwards, even when
-            // nothing was created.
+            // Insert errors are logged and keep the symbol. Otherwise it is removed afterwards,
+            // even when nothing was created.
             if (baseObjectCollList.Count > 0)
             {
                 try
@@ -607,6 +609,8 @@ namespace Cad.CyCore.Graphics2D
                 catch (Exception ex)
                 {
                     Logging.Log((object)this, ex);
+                    objectDocument.DocUndoManager.CloseEntry();
+                    return;
                 }
             }
             objectDocument.DocUndoManager.CloseEntry();
@@ -851,6 +855,8 @@ namespace Cad.CyCore.Graphics2D
 
         public override void Mirror(Vector3 center, Vector3 axis, bool createUndoEntry)
         {
+            if (createUndoEntry)
+                this.Document.DocUndoManager.AddElement(this);
             Matrix4 val = new Matrix4();
             val.InitMirrored(center, axis);
             // The mirror is stored separately from the transformation and combined at use. Text

@@ -65,6 +65,7 @@ namespace Cad.CyCore.Graphics2D
 			: base(source)
 		{
 			triangle = (Triangle3)source.triangle.Clone();
+			triangleType = source.triangleType;
 		}
 
 		/// <summary>
@@ -116,7 +117,7 @@ namespace Cad.CyCore.Graphics2D
 			triangle.Rotate(center, axis, angle);
 
 			// Add the rotation into the fill props.
-			Props2D.FillProps.Rotation = center.Angle;
+			Props2D.FillProps.Rotation -= angle;
 		}
 
 		/// <summary>
@@ -205,7 +206,7 @@ namespace Cad.CyCore.Graphics2D
 				// the edge to change length:
 				Line3 newLine = new Line3(v2, v3);
 				newLine.Extend(0, baseLine.Length - newLine.Length);
-				copy.p3 = newLine.p2;
+				copy.SetPoint(index == 0 ? 2 : (index == 1 ? 0 : 1), newLine.p2);
 				baseLine.CreateCollinearPoint(baseLine.Length / 2);
 			}
 
@@ -375,10 +376,11 @@ namespace Cad.CyCore.Graphics2D
 				// geometry; zero values mean properties that were never set.
 				if ((!props.Width.NearZero() && !width.NearEqual(props.Width)) || (!props.Height.NearZero() && !heigth.NearEqual(props.Height))) {
 					// User has changed the dimensions, so scale the triangle accordingly (but only if the properties are not 'new')
-					triangle.SetHeight(Props2D.Height);
+					if (!Props2D.Height.NearZero())
+						triangle.SetHeight(Props2D.Height);
 					// Only an isosceles triangle takes a separate width; an equilateral one is set
 					// by its height alone.
-					if (triangleType == TriangleType.IsoCeles) {
+					if (triangleType == TriangleType.IsoCeles && !Props2D.Width.NearZero()) {
 						triangle.SetWidth(Props2D.Width);
 					}
 				}
@@ -642,11 +644,13 @@ namespace Cad.CyCore.Graphics2D
 					}
 				} catch (Exception ex) {
 					Logging.Log(this, ex);
+					doc.DocUndoManager.CloseEntry();
+					return;
 				}
 			}
 			doc.DocUndoManager.CloseEntry();
 
-			// The triangle is removed even when no lines were created or insertion failed.
+			// The triangle is removed even when no lines were created.
 			doc.Remove(this);
 		}
 

@@ -52,8 +52,8 @@ namespace Cad.CyCore.Tools
             {
                 this.suppressSnapping = true;
             }
-            // Only a Poly3 source fills resultingPoly; for a Rect3 or Triangle3 source it stays
-            // null.
+            // A Poly3 source fills resultingPoly here; a Rect3 or Triangle3 source fills it once
+            // its polygon is created.
             this.oldPoly = hookInformation.Geometry as Poly3;
             if (this.oldPoly != null)
             {
@@ -80,6 +80,10 @@ namespace Cad.CyCore.Tools
                 {
                     this.oldPoly = triangle.CreatePolygon();
                 }
+            }
+            if (this.resultingPoly == null && this.oldPoly != null)
+            {
+                this.resultingPoly = new Cad.CyMath.Geo3D.Poly3(this.oldPoly);
             }
             // If the geometry is none of Poly3, Rect3 or Triangle3, oldPoly is null and this line
             // throws.
@@ -343,16 +347,16 @@ namespace Cad.CyCore.Tools
         public bool EdgeTranslation(double distance, bool inPlane, bool undo = true)
         {
             ViewManTopView viewMan = this.currentViewMap.ViewMan as ViewManTopView;
+            // An in-plane request ignores the passed value and uses the current mouse distance.
+            if (inPlane && this.reshapePlane != null)
+            {
+                distance = this.Distance;
+            }
             // In a top view, a polygon whose normal points down has the sign of the distance
             // flipped so that the move stays on the same screen side.
             if (viewMan != null && this.supportPlane.Normal.NearEqual(Vector3.negativeUnitZ))
             {
                 distance *= -1.0;
-            }
-            // An in-plane request ignores the passed value and uses the current mouse distance.
-            if (inPlane && this.reshapePlane != null)
-            {
-                distance = this.Distance;
             }
             Cad.CyMath.Geo3D.Poly3 result;
             // Polygons with two or fewer points have no plane of their own, so the support plane
@@ -381,6 +385,14 @@ namespace Cad.CyCore.Tools
             else if (baseObject.ResizeAtOnce & undo)
             {
                 Cad.CyMath.Geo3D.Poly3 geometricData = baseObject.GeometricData as Poly3;
+                if (geometricData == null)
+                {
+                    Rect3 rect = baseObject.GeometricData as Rect3;
+                    if (rect != null)
+                    {
+                        geometricData = rect.CreatePolygon();
+                    }
+                }
                 if (geometricData == null)
                 {
                     Triangle3 triangle = baseObject.GeometricData as Triangle3;
