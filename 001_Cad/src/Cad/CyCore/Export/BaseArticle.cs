@@ -4,6 +4,7 @@ using System.Resources;
 using Cad.CyUtil;
 using Cad.CyUtil.Attributes;
 using Cad.CyUtil.Collections;
+using Cad.CyUtil.Serialization;
 
 namespace Cad.CyCore.Export
 {
@@ -89,41 +90,24 @@ namespace Cad.CyCore.Export
             // The keys must match those written in GetObjectData exactly, including
             // "ASrticleNumber" and "Width", which holds depth. Renaming one on either side breaks
             // reading existing streams.
-            try
-            {
-                if (HasKey(info, "sceneObjectFile")) sceneObjectFile = info.GetString("sceneObjectFile");
-                if (HasKey(info, "ASrticleNumber")) articleNumber = info.GetString("ASrticleNumber");
-                if (HasKey(info, "ArticleName")) articleName = info.GetString("ArticleName");
-                if (HasKey(info, "Price")) price = info.GetDouble("Price");
-                if (HasKey(info, "UnitType")) unitType = (UnitType)info.GetValue("UnitType", typeof(UnitType));
-                if (HasKey(info, "Discountable")) discountable = info.GetBoolean("Discountable");
-                if (HasKey(info, "Info")) this.info = info.GetString("Info");
-                if (HasKey(info, "Weight")) weight = info.GetDouble("Weight");
-                if (HasKey(info, "UnitAmount")) unitAmount = info.GetDouble("UnitAmount");
-                // The as cast yields null when the stored value is not a BaseList<string>.
-                if (HasKey(info, "Paths"))
-                    paths = info.GetValue("Paths", typeof(BaseList<string>)) as BaseList<string>;
-                else
-                    paths = new BaseList<string>();
-                if (HasKey(info, "Description")) description = info.GetString("Description");
-                if (HasKey(info, "Height")) height = info.GetDouble("Height");
-                if (HasKey(info, "Width")) depth = info.GetDouble("Width");
-                if (HasKey(info, "Length")) length = info.GetDouble("Length");
-                if (HasKey(info, "imageFile")) imageFile = info.GetString("imageFile");
-            }
-            catch
-            {
-                // Keys missing from the stream are skipped above and keep their initializers or
-                // defaults. A value present in the stream that cannot be read is passed on.
-                throw;
-            }
-        }
-        private static bool HasKey(SerializationInfo info, string name)
-        {
-            foreach (SerializationEntry entry in info)
-                if (entry.Name == name)
-                    return true;
-            return false;
+            // Keys missing from the stream keep their initializers or defaults. A value present in
+            // the stream that cannot be read is passed on.
+            sceneObjectFile = info.Deserialize("sceneObjectFile", sceneObjectFile);
+            articleNumber = info.Deserialize("ASrticleNumber", articleNumber);
+            articleName = info.Deserialize("ArticleName", articleName);
+            price = info.Deserialize("Price", price);
+            unitType = info.Deserialize("UnitType", unitType);
+            discountable = info.Deserialize("Discountable", discountable);
+            this.info = info.Deserialize("Info", this.info);
+            weight = info.Deserialize("Weight", weight);
+            unitAmount = info.Deserialize("UnitAmount", unitAmount);
+            // The as cast yields null when the stored value is not a BaseList<string>.
+            paths = info.Deserialize<object>("Paths", new BaseList<string>()) as BaseList<string>;
+            description = info.Deserialize("Description", description);
+            height = info.Deserialize("Height", height);
+            depth = info.Deserialize("Width", depth);
+            length = info.Deserialize("Length", length);
+            imageFile = info.Deserialize("imageFile", imageFile);
         }
         /// <summary>
         /// Der Kopierkonstruktor

@@ -9,6 +9,7 @@ using System.Runtime.Serialization;
 using Cad.CyUtil;
 using Cad.CyUtil.Configuration;
 using Cad.CyUtil.Attributes;
+using Cad.CyUtil.Serialization;
 using Cad.CyGUI;
 using ResourceHelper = Cad.CyCore.Resources.ResourceHelper;
 using Cad.CyGUI.Controls;
@@ -76,29 +77,17 @@ namespace Cad.CyCore.Text
                 // Each entry is read on its own; a missing entry takes its default and the
                 // remaining entries are still read. Without stored text properties,
                 // positionTextProps stays null.
-                DisplayType = GetValueOrDefault(info, "textType", PositionTextLabelFlags.ItemNumber);
-                itemText = GetValueOrDefault(info, "itemText", string.Empty);
-                itemPositionNumber = GetValueOrDefault(info, "itemNumber", string.Empty);
-                itemDescription = GetValueOrDefault(info, "itemDescription", string.Empty);
-                labelType = GetValueOrDefault(info, "LabelType", PositionTextLabelType.Circle);
-                lineProps = GetValueOrDefault(info, "LineProps", lineProps);
-                fillProps = GetValueOrDefault(info, "FillProps", fillProps);
-                positionTextProps = GetValueOrDefault<TextProperties>(info, "TextProps", null);
+                DisplayType = info.Deserialize("textType", PositionTextLabelFlags.ItemNumber);
+                itemText = info.Deserialize("itemText", string.Empty);
+                itemPositionNumber = info.Deserialize("itemNumber", string.Empty);
+                itemDescription = info.Deserialize("itemDescription", string.Empty);
+                labelType = info.Deserialize("LabelType", PositionTextLabelType.Circle);
+                lineProps = info.Deserialize("LineProps", lineProps);
+                fillProps = info.Deserialize("FillProps", fillProps);
+                positionTextProps = info.Deserialize<TextProperties>("TextProps", null);
             }
             catch (Exception)
             {
-            }
-        }
-
-        private static T GetValueOrDefault<T>(SerializationInfo info, string name, T fallback)
-        {
-            try
-            {
-                return (T)info.GetValue(name, typeof(T));
-            }
-            catch (SerializationException)
-            {
-                return fallback;
             }
         }
 
