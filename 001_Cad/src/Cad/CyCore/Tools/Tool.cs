@@ -2017,17 +2017,7 @@ namespace Cad.CyCore.Tools
                     // shrinks with each add.
                     menuView.DropDownItems.Add(menu.Items[0]);
 
-                    while (menu.Items.Count > 0 && menu.Items[0] != null)
-                    {
-                        int c = menu.Items.Count;
-                        menuView.DropDownItems.Add(menu.Items[0]);
-                        // If the add did not take the item out of the menu, it is removed by hand,
-                        // so the loop always ends.
-                        if (c == menu.Items.Count)
-                        {
-                            menu.Items.RemoveAt(0);
-                        }
-                    }
+                    MoveAllItems(menu.Items, menuView.DropDownItems);
                 }
                 else
                 {
@@ -2037,16 +2027,7 @@ namespace Cad.CyCore.Tools
 
                     // This moves the children of the first item into the View submenu until none
                     // are left.
-                    while (firstMenu.DropDownItems.Count > 0 && firstMenu.DropDownItems[0] != null)
-                    {
-                        int c = firstMenu.DropDownItems.Count;
-                        menuView.DropDownItems.Add(firstMenu.DropDownItems[0]);
-                        // As above: an add that leaves the item in place is followed by a removal.
-                        if (c == firstMenu.DropDownItems.Count)
-                        {
-                            firstMenu.DropDownItems.RemoveAt(0);
-                        }
-                    }
+                    MoveAllItems(firstMenu.DropDownItems, menuView.DropDownItems);
 
                     menu.Items.Remove(firstMenu);
 
@@ -2055,15 +2036,7 @@ namespace Cad.CyCore.Tools
                         menu.Items.Remove(menu.Items[0]);
                     }
 
-                    while (menu.Items.Count > 0 && menu.Items[0] != null)
-                    {
-                        int c = menu.Items.Count;
-                        menuSelection.DropDownItems.Add(menu.Items[0]);
-                        if (c == menu.Items.Count)
-                        {
-                            menu.Items.RemoveAt(0);
-                        }
-                    }
+                    MoveAllItems(menu.Items, menuSelection.DropDownItems);
                 }
             }
 
@@ -2134,6 +2107,24 @@ namespace Cad.CyCore.Tools
 
             // Werkzeug beenden
             ViewMapGeo.ContextMenuAddItem(menu, Resources.mnuToolExit, new EventHandler(Menu_ExitClick), null, null, null, true, -1);
+        }
+
+        /// <summary>
+        /// Moves every item of source into target, in order. Adding an item to another collection
+        /// takes it out of source; if an add leaves it in place, it is removed by hand, so the loop
+        /// always ends.
+        /// </summary>
+        private static void MoveAllItems(ToolStripItemCollection source, ToolStripItemCollection target)
+        {
+            while (source.Count > 0 && source[0] != null)
+            {
+                int c = source.Count;
+                target.Add(source[0]);
+                if (c == source.Count)
+                {
+                    source.RemoveAt(0);
+                }
+            }
         }
 
         /// <summary>
