@@ -2436,6 +2436,12 @@ namespace Cad.MiveTro
             {
                 return null;
             }
+            // Without a 3D view foil there is nothing to capture.
+            BView3D bView3D = this.viewFoil as BView3D;
+            if (bView3D == null)
+            {
+                return null;
+            }
             this.raytracing = true;
 
             // indicate busy
@@ -2450,15 +2456,6 @@ namespace Cad.MiveTro
             // copy background values
             rt.CopyBackgroundSettingsFrom(this.worldView);
 
-			BView3D bView3D = this.viewFoil as BView3D;
-			if (bView3D == null)
-			{
-				rt.LostWindow();
-				SceneManager.DisposeRenderer(rt);
-				this.raytracing = false;
-				this.viewForm.Cursor = cursor;
-				return null;
-			}
 			bView3D.RaytraceProps.ApplyToRenderer(rt);
 			this.raytracing = true;
             rt.Render(world, camera);
@@ -2501,6 +2498,12 @@ namespace Cad.MiveTro
             {
                 return;
             }
+            // Without a 3D view foil there is nothing to raytrace.
+            BView3D bView3D = this.viewFoil as BView3D;
+            if (bView3D == null)
+            {
+                return;
+            }
             this.raytracing = true;
 
             // indicate busy
@@ -2515,15 +2518,6 @@ namespace Cad.MiveTro
             // copy background values
             rt.CopyBackgroundSettingsFrom(this.worldView);
 
-            BView3D bView3D = this.viewFoil as BView3D;
-            if (bView3D == null)
-            {
-                rt.LostWindow();
-                SceneManager.DisposeRenderer(rt);
-                this.raytracing = false;
-                this.viewForm.Cursor = cursor;
-                return;
-            }
             bView3D.RaytraceProps.ApplyToRenderer(rt);
 			rt.ProgressAbort += new ProgressEventFunc(this.OnRenderProgress);
             this.raytracing = true;
