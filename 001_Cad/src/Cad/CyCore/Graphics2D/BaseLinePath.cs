@@ -217,21 +217,16 @@ namespace Cad.CyCore.Graphics2D
             // per edge.
             ViewManSection vms = viewMan as ViewManSection;
 			Line2List lines = new Line2List(poly.GetEdges());
-			if (vms == null)
-			foreach (Line2 l in lines)
-			{
-				if (vms != null)
-				{
-					vms.InsertPoly3NoClip(this, poly, lineProps, HatchFillProperties.Empty, V2DObjectBehaviorFlags.Visible | V2DObjectBehaviorFlags.Selectable | V2DObjectBehaviorFlags.Snapable);
-				}
-				else
-				{
-					viewMan.InsertLineSegment(this, l.p1, l.p2, lineProps, V2DObjectBehaviorFlags.Visible | V2DObjectBehaviorFlags.Selectable | V2DObjectBehaviorFlags.Snapable);
-				}
-			}
 			if (vms != null)
 			{
 				vms.InsertPoly3NoClip(this, poly, lineProps, HatchFillProperties.Empty, V2DObjectBehaviorFlags.Visible | V2DObjectBehaviorFlags.Selectable | V2DObjectBehaviorFlags.Snapable);
+			}
+			else
+			{
+				foreach (Line2 l in lines)
+				{
+					viewMan.InsertLineSegment(this, l.p1, l.p2, lineProps, V2DObjectBehaviorFlags.Visible | V2DObjectBehaviorFlags.Selectable | V2DObjectBehaviorFlags.Snapable);
+				}
 			}
 
 			// Arrowheads are inserted after the path itself, using the same, possibly recoloured,

@@ -85,6 +85,7 @@ public class VolumeResult
 		unit3.SetPresentationDescription(0);
 
 		StringBuilder sb = new StringBuilder();
+		string separator = string.Format(" {0} ", settings.Add);
 
 		for (int i = 0; i < this.result.Count; i++)
 		{
@@ -385,10 +386,9 @@ public class VolumeResult
 
 			// The separator is written after every written term; the trailing one is removed
 			// after the loop.
-			sb.AppendFormat(" {0} ", settings.Add);
+			sb.Append(separator);
 		}
 
-		string separator = string.Format(" {0} ", settings.Add);
 		if (sb.Length >= separator.Length && sb.ToString().EndsWith(separator, StringComparison.Ordinal))
 		{
 			sb.Length -= separator.Length;
