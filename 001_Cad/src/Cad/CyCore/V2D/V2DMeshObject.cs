@@ -135,8 +135,10 @@ namespace Cad.CyCore.V2D {
                 IBounds bounds = meshObject.WorldBounds;
                 // With empty bounds there is nothing to outline, so construction fails rather than
                 // producing an object with no lines.
-                if (bounds.Empty) //mesh object maybe not visible!
+                if (bounds.Empty) { //mesh object maybe not visible!
+                    meshObject.TransformControl.SetTransform(save); //restore mesh object
                     throw new BaseInvalidOperationException("meshObject has empty bounding box");
+                }
 
                 Vector3 min = bounds.BoxMin, max = bounds.BoxMax;
                 // After projection only x and y are used. The box becomes the rectangle
