@@ -234,6 +234,7 @@ namespace Cad.CyCore.V2D {
 					((IDisposable)o).Dispose();
 				}
 			}
+			Clear();
 		}
 
 		// from ICloneable
@@ -292,8 +293,8 @@ namespace Cad.CyCore.V2D {
 			if (v.DrawingPriority > w.DrawingPriority) {
 				return 1;
 			}
-			// Equal priorities return -1, not 0, so Compare(a, b) and Compare(b, a) both give -1.
-			return -1;
+			// Equal priorities return 0.
+			return 0;
 		}
 	}
 }
