@@ -956,8 +956,8 @@ namespace Cad.CyCore
 
 			item.Enabled = enabled;
 
-			// The Shortcut is mapped to Keys through its name text, not through its numeric value.
-			item.ShortcutKeys = (Keys)kc?.ConvertFrom(shortCut.ToString());
+			// The Shortcut is mapped to Keys through its numeric value.
+			item.ShortcutKeys = (Keys)shortCut;
 
 			parentItem.DropDownItems.Add(item);
 
