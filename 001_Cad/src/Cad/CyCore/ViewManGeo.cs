@@ -161,9 +161,9 @@ namespace Cad.CyCore
           {
             if (!group.UnGroup())
             {
-              // This stops at the first group that fails; groups ungrouped before it are then not
+              // This stops at the first group that fails; groups ungrouped before it are still
               // removed from the document.
-              return;
+              break;
             }
 
             ungroupedGroups.Add(group);
