@@ -487,9 +487,9 @@ namespace Cad.CyCore
 
                       if (measurement != null)
                       {
-                        // These changes are made on the measurement's own TextProps object, so the
-                        // text settings of the source measurement are changed as well.
-                        newTextProps = measurement.MeasureProps.TextProps;
+                        // These changes are made on a copy of the measurement's TextProps object, so
+                        // the text settings of the source measurement stay as they are.
+                        newTextProps = (TextProperties)measurement.MeasureProps.TextProps.Clone();
                         newTextProps.Text = txt.Text;
                         newTextProps.Angle = txt.Angle;
                         newTextProps.TextData.HAlign = txt.HAlign;
