@@ -1494,6 +1494,7 @@ namespace Brivelin.CyCore
 				Solid rest = new Solid();
 				Solid eckt = new Solid();
 				currentSol.Split(plane,rest,eckt,-4711);
+				currentSol.Dispose();
 			
 				// As in ClipPoly3, a split whose kept part is empty leaves the solid unchanged.
 				// wasClipped records that at least one plane actually cut it.
@@ -1503,6 +1504,11 @@ namespace Brivelin.CyCore
 					rest.Dispose();
 					splittedSolid = eckt;
 					wasClipped = true;
+				}
+				else
+				{
+					rest.Dispose();
+					eckt.Dispose();
 				}
 			}
 

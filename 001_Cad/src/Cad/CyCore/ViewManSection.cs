@@ -1377,12 +1377,18 @@ namespace Cad.CyCore
                     // GetFacesPolysMaterialSpecific below; that call uses it to tell the faces
                     // created by the cuts apart from the solid's own faces.
                     nSolid.Split(cp, highHalf, lowHalf, -4711);
+                    nSolid.Dispose();
                     if (!(lowHalf.IsEmpty))
                     {
                         newSolid.Dispose();
                         highHalf.Dispose();
                         newSolid = lowHalf;
                         Sliced = true;
+                    }
+                    else
+                    {
+                        highHalf.Dispose();
+                        lowHalf.Dispose();
                     }
                 }
             }
