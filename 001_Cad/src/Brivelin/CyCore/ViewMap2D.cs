@@ -283,14 +283,14 @@ namespace Brivelin.CyCore {
                     return;
                 }
 
-                Region clip = e.Graphics.Clip;
+                Region clip = backGraphics.Clip;
 
                 // Lock until render is finished.
                 lock (backGraphics) {
                     try {
 
                         // The worker only needs to repaint the invalidated rectangle. The clip
-                        // from the paint event is put back in the finally block.
+                        // of the back buffer is put back in the finally block.
                         backGraphics.Clip = new Region(e.ClipRectangle);
                         eventRenderStop.Initialize(backGraphics, e.ClipRectangle);
                         eventRenderThread = new Thread(new ThreadStart(eventRenderStop.Render));

@@ -335,7 +335,7 @@ namespace Cad.CyCore
         if (this.backGraphics == null || this.backBuffer == null)
           return;
 
-        Region clipRegion = e.Graphics.Clip;
+        Region clipRegion = this.backGraphics.Clip;
 
         // The lock keeps the render thread's drawing and this method from overlapping on the
         // shared back buffer Graphics.
@@ -512,11 +512,15 @@ namespace Cad.CyCore
       {
         if (vmb.Rect.IsPointInside(pointWC))
         {
-          vmb.DrawSelected(this.ViewControl.CreateGraphics());
+          using (Graphics g = this.ViewControl.CreateGraphics())
+            vmb.DrawSelected(g);
           return;
         }
         else
-          vmb.DeSelect(this.ViewControl.CreateGraphics());
+        {
+          using (Graphics g = this.ViewControl.CreateGraphics())
+            vmb.DeSelect(g);
+        }
       }
 
       //proceed with OnMouseMove while waiting for timer event
