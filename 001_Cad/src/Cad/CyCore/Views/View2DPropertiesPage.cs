@@ -69,7 +69,7 @@ namespace Cad.CyCore.Views {
 
 				BView2D view2D = data.Parent as BView2D;
 				if (view2D != null) {
-					lblSectionFoilName.Text = view2D.View?.ViewMap.ActiveFoil.NameExtended;
+					lblSectionFoilName.Text = view2D.View?.ViewMap.ActiveFoil?.NameExtended;
 					ViewManSection vms = view2D.View?.ViewMap.ViewMan as ViewManSection;
 					if (vms != null) {
 						string nameFormat = "{0}-{1}";
