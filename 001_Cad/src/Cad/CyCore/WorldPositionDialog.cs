@@ -123,8 +123,8 @@ namespace Cad.CyCore
         protected override void OnInitDialogPage(object sender, CyInitDialogEventArgs e)
         {
             base.OnInitDialogPage(sender, e);
-            // On init, the current combo selection is pushed into the data.
-            this.UpdateDialogData(true);
+            // On init, the dialog is updated from the data.
+            this.UpdateDialogData(false);
         }
 
         #endregion
