@@ -421,6 +421,10 @@ namespace Brivelin.CyCore {
       }
       // Each solid is disposed before the list is cleared, because this element owns them.
       solids.Clear();
+
+      if (solidFacePolys != null) {
+        solidFacePolys.Clear();
+      }
     }
     #endregion
 

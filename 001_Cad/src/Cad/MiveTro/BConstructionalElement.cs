@@ -142,7 +142,8 @@ namespace Cad.MiveTro
 			{
 				// Die Guids der Materalien auch bei einem clonen  Übergeben
 				materialGuids = new GuidCollList();
-				materialGuids.AddRange(element.materialGuids);
+				if (element.materialGuids != null)
+					materialGuids.AddRange(element.materialGuids);
 
 				// auch alle BaseTextures für Vergleichssymbole übernehmen
 				if (element.baseTextures != null)
@@ -678,6 +679,11 @@ namespace Cad.MiveTro
 			}
 
 			solids.Clear();
+
+			if (solidFacePolys != null)
+			{
+				solidFacePolys.Clear();
+			}
 		}
 
 		/// <summary>
@@ -798,6 +804,7 @@ namespace Cad.MiveTro
 			if (SaveAsGroup)
 			{
 				info.AddValue("IsGroupObject", true);
+				info.AddValue("BaseTextures", baseTextures, typeof(List<string>));
 			}
 			else
 			{
