@@ -52,6 +52,10 @@ namespace Cad.MiveTro.Grids
             {
                 // ignored
             }
+
+            // A failed read still leaves rows and columns to loop over.
+            Rows = Rows ?? new BaseList<GridRowBase>();
+            Columns = Columns ?? new BaseList<GridColumnBase>();
         }
 
         public SimpleGrid()
