@@ -261,6 +261,9 @@ namespace Cad.MiveTro.Guides
 
 		private void ParallelEdgePlaneDistance( Vector3 point )
 		{
+			if ( referencePlane == null )
+				return;
+
 			this.GetReferenceLine( point );
 			if ( referenceLine == null )
 				return;
@@ -429,8 +432,7 @@ namespace Cad.MiveTro.Guides
 				this.AddGuide( true );
 				p1 = null;
 				p2 = null;
-				this.Count = 0;
-				referencePlane = null;
+				this.SignalNewCommand();
 			}
 		}
 
