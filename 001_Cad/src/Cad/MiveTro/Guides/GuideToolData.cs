@@ -32,7 +32,7 @@ namespace Cad.MiveTro.Guides
 			source.CopyValuesTo( this );
 		}
 
-        public GuideToolData( SerializationInfo info, StreamingContext context ) : base()
+        public GuideToolData( SerializationInfo info, StreamingContext context ) : base( info, context )
 		{
 			// Version 1
 			this.parallelDist = (double) info.GetValue( "ParallelDistance", typeof( double ) );
