@@ -80,10 +80,12 @@ public BMeasureLine(BMeasure measure, IView view, Vector3 pt1, Vector3 pt2, doub
 public BMeasureLine(BMeasureLine source): base(source)
 {
 	parentMeasure = source.parentMeasure;
-	// Reads parentMeasure from the source, so the source must have a parent or this throws.
-	parentGuid = source.parentMeasure.ObjectGuid;
+	// Without a parent the source's stored parent guid is kept.
+	parentGuid = source.parentMeasure != null ? source.parentMeasure.ObjectGuid : source.parentGuid;
 	point1 = (Vector3)source.point1.Clone();
 	point2 = (Vector3)source.point2.Clone();
+	height = source.height;
+	labelWidth = source.labelWidth;
 	drawingPriority = 12;
 }
 

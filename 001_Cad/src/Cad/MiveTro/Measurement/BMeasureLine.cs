@@ -114,10 +114,12 @@ namespace Cad.MiveTro.Measurement
             this.parent = source.parent;
             // The copy takes the live parent's guid so that it can still resolve its parent after
             // serialization.
-            this.parentGuid = source.parent.ObjectGuid;
+            this.parentGuid = source.parent != null ? source.parent.ObjectGuid : source.parentGuid;
             // Properties
             this.point1 = (Vector3)source.point1.Clone();
             this.point2 = (Vector3)source.point2.Clone();
+            this.height = source.height;
+            this.labelWidth = source.labelWidth;
             drawingPriority = 12;
         }
 
