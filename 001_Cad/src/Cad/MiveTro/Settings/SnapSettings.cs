@@ -181,6 +181,7 @@ namespace Cad.MiveTro.Settings
 				m_SnapHelperObjects = configCategory.GetValue<bool>("SnapHelperObjects", true);
 				m_SnapLineEndpoints = configCategory.GetValue<bool>("SnapLineEndpoints", true);
 				m_SnapLines = configCategory.GetValue<bool>("SnapLines", true);
+				m_ShowHelpLines = configCategory.GetValue<bool>("SnapHelpLines", true);
 				// The fallback radius here is 5, while the constructor uses 10.
 				m_SnapRadius = configCategory.GetValue<int>("SnapRadius", 5);
 				int valueCount = 0;
@@ -230,6 +231,7 @@ namespace Cad.MiveTro.Settings
 				configCategory.SetValue("SnapHelperObjects", m_SnapHelperObjects);
 				configCategory.SetValue("SnapLineEndpoints", m_SnapLineEndpoints);
 				configCategory.SetValue("SnapLines", m_SnapLines);
+				configCategory.SetValue("SnapHelpLines", m_ShowHelpLines);
 				configCategory.SetValue("SnapRadius", m_SnapRadius);
 				int num = 0;
 				foreach (Type type in m_SnapableObjects)
@@ -285,7 +287,7 @@ namespace Cad.MiveTro.Settings
 		}
 
 		/// <summary>
-		/// SnapHelpLines is not copied here, so clones and copied values keep their own help-line
+		/// SnapHelpLines is copied here too, so clones and copied values carry the help-line
 		/// setting.
 		/// </summary>
 		private void CopyTo(SnapSettings destination)
@@ -295,6 +297,7 @@ namespace Cad.MiveTro.Settings
 			destination.m_SnapHelperObjects = m_SnapHelperObjects;
 			destination.m_SnapLineEndpoints = m_SnapLineEndpoints;
 			destination.m_SnapLines = m_SnapLines;
+			destination.m_ShowHelpLines = m_ShowHelpLines;
 			bool flag = destination.m_SnapableObjects == null;
 			if (flag)
 			{
