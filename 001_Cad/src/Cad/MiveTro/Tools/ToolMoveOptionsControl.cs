@@ -33,9 +33,12 @@ public class ToolMoveOptionsControl : ToolOptionsControl
         InitializeComponent();
         // Values are set before the checkboxes, so each ValueChanged handler writes the current
         // translation back to the tool unchanged.
-        numDX.Value = ParentToolMove.Translation.x;
-        numDY.Value = ParentToolMove.Translation.y;
-        numDZ.Value = ParentToolMove.Translation.z;
+        if (ParentToolMove is not null)
+        {
+            numDX.Value = ParentToolMove.Translation.x;
+            numDY.Value = ParentToolMove.Translation.y;
+            numDZ.Value = ParentToolMove.Translation.z;
+        }
 
         numDX.Enabled = !disableX;
         numDY.Enabled = !disableY;
