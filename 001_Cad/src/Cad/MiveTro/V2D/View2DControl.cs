@@ -414,7 +414,14 @@ namespace Cad.MiveTro.V2D {
 			System.Drawing.Image _bm = new Bitmap(viewMap.ViewForm.ClientRectangle.Width,viewMap.ViewForm.ClientRectangle.Height);
 			using (System.Drawing.Graphics _aGraphics = System.Drawing.Graphics.FromImage(_bm)) {
 				_aGraphics.Clear(Color.White);
-				DrawToGraphics(_aGraphics, viewMap.ViewForm.ClientRectangle);
+				bool _drawGraphics = DrawGraphics;
+				DrawGraphics = true;
+				try {
+					DrawToGraphics(_aGraphics, viewMap.ViewForm.ClientRectangle);
+				}
+				finally {
+					DrawGraphics = _drawGraphics;
+				}
 				_aGraphics.Flush();
 			}
 			return _bm;
