@@ -107,7 +107,7 @@ namespace Cad.PlugIns.SolidConstruction.Tools
             flatPro3D.p2.z = cDirection.p2.z;
 
             // Fill PointA and PointB of the 3D Line with Z-Data
-            flatPro3D.p1.z = cDirection.p2.z;
+            flatPro3D.p1.z = cDirection.p1.z;
 
 
             // Calculate The angle on a test-plane perpendicular to the working-plane
@@ -129,7 +129,7 @@ namespace Cad.PlugIns.SolidConstruction.Tools
             RestrictedLine = new Line3(lastPoint, new Vector3(lastPoint.x + 1.0, lastPoint.y, lastPoint.z));
 
             // Rotate around Y- and Z-Axis
-            RestrictedLine.Rotate(RestrictedLine.p1, Vector3.unitY, -angleV);
+            RestrictedLine.Rotate(RestrictedLine.p1, Vector3.unitY, angleV);
             RestrictedLine.Rotate(RestrictedLine.p1, Vector3.unitZ, -angleH);
 
             // A length of zero keeps the unit length; any other value stretches the line so that
@@ -359,7 +359,7 @@ namespace Cad.PlugIns.SolidConstruction.Tools
 
          while (currentLength < line.Length)
          {
-            if (currentLength + SegmentLength > line.Length)
+            if (currentLength + SegmentLength >= line.Length)
             {
                ViewMap3D.GetTopInterSectionPoint(new Vector3(line.p2), visuMap, excluded, null, null);
                // On the final pass the last point is reset to the segment's original end point.
