@@ -235,6 +235,8 @@ namespace Cad.PlugIns.SolidConstruction.Tools
       geoNode.Material.Transparency = 0.5;
       geoNode.AddPolygon(torus);
       geoNode.Material.TwoSided = true;
+      visuObject.AddChild(geoNode);
+      visuObject.AddChild(visuFaces);
       viewMap3d.AddVisuObject(visuObject);
 
       if (solidTool.RestrictedPlane2 != null)
@@ -247,7 +249,6 @@ namespace Cad.PlugIns.SolidConstruction.Tools
         geoNode.Material.TwoSided = true;
         visuObject.AddChild(geoNode);
 
-        visuObject.AddChild(visuFaces);
         viewMap3d.AddVisuObject(visuObject);
       }
     }
