@@ -637,10 +637,10 @@ namespace Brivelin.CyCore.V2D
 			if( null != brush )
 			{
 				using( brush )
+				using( GraphicsPath graphicsPath = new GraphicsPath() )
 				{
 					// http://msdn.microsoft.com/ru-ru/library/system.drawing.drawing2d.graphicspath.aspx
 					// http://msdn.microsoft.com/en-us/library/system.drawing.drawing2d.graphicspath.addlines.aspx
-					GraphicsPath graphicsPath = new GraphicsPath();
 					// http://msdn.microsoft.com/ru-ru/library/system.drawing.point.aspx
 					List<Point> polyPoints = new List<Point>();
 					foreach( Poly2 contour in this.poly.Contours )

@@ -704,9 +704,9 @@ namespace Cad.CyCore.V2D
 			{
 				// Fill with cleaning
 				using (brush)
+				using (GraphicsPath path = new GraphicsPath())
 				{
 					// Create paths
-					GraphicsPath path =new GraphicsPath();
 					List<Point> allPoints = new List<Point>();
 	
 					// Enumerate poly
