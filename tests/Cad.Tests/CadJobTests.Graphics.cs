@@ -1,7 +1,15 @@
 using System;
+using System.IO;
+using System.Linq;
+using Cad.CyAEC.Elements.PathConstruction;
 using Cad.CyCore;
+using Cad.CyCore.Collections;
 using Cad.CyCore.Graphics2D;
+using Cad.CyCore.Groups;
+using Cad.CyCore.Serialization;
+using Cad.CyCore.V2D;
 using Cad.CyMath;
+using Cad.CyMath.Collections;
 using Cad.CyMath.Geo3D;
 using Xunit;
 
@@ -60,6 +68,30 @@ namespace Cad.Tests
 			polygon.Rotate(new Vector3(0, 2, 0), Vector3.unitZ, 0.5, false);
 
 			Assert.Equal(-0.25, polygon.Props2D.FillProps.Rotation, 9);
+		}
+
+		[Fact]
+		public void UngroupWhereALaterGroupFailsStillTakesOutTheGroupsDissolved()
+		{
+			RegisterFileTypes();
+			(Document doc, BFoil foil) = Doc();
+			BaseSolidConstructionPath part = Sweep(doc, foil, new Vector3(0, 0, 0), new Vector3(4, 0, 0));
+			PersistentObjectGroup saved = new PersistentObjectGroup(new System.Collections.Generic.List<IGroupableBaseObject> { part }, new Matrix4(), new Poly2List(), new V2DObjectList(), new SaveGroupOptions { LogicalName = "one" }, new Matrix4());
+			string file = Path.Combine(Dir, "one.cyo"), gone = Path.Combine(Dir, "gone.cyo");
+			Assert.True(new ObjectGroupWriter().Write(saved, file, null));
+			File.Copy(file, gone);
+			BBaseObjectGroup dissolved = new BBaseObjectGroup(doc, new ObjectGroupLoader().Load(file, true), file, new BasePropertiesCollList { new BaseObjectGroupProperties() });
+			BBaseObjectGroup failing = new BBaseObjectGroup(doc, new ObjectGroupLoader().Load(gone, true), gone, new BasePropertiesCollList { new BaseObjectGroupProperties() });
+			doc.Insert(dissolved, foil);
+			doc.Insert(failing, foil);
+			// The second group's file is gone by the time it is dissolved.
+			File.Delete(gone);
+			doc.SelectObjects(new SelectionList { new Selection(dissolved), new Selection(failing) }, true);
+
+			Answering(new ViewManTopView(doc, null).UnGroupObjectGroup, message => message.Close());
+
+			Assert.DoesNotContain(dissolved, foil.BaseObjectList.Cast<object>());
+			Assert.Contains(failing, foil.BaseObjectList.Cast<object>());
 		}
 	}
 }
