@@ -3274,7 +3274,7 @@ namespace Cad.MiveTro
 					// Mutator objects are never excluded from the returned list.
 					if(bco != null && !(bco is IMutatorObject))
 					{
-						if(includedTypes == null || includedTypes.Contains(bco.GetType()))
+						if(includedTypes == null || includedTypes.Exists(t => t.IsAssignableFrom(bco.GetType())))
 						{
 							var vo = bco.VisuObject;
 							if (vo != null)
