@@ -100,5 +100,36 @@ namespace Cad.Tests
 			delete.PerformClick();
 			Assert.Equal(new[] { "A" }, data.ViewPoints.Cast<StringObjectPair>().Select(p => p.Key));
 		}
+
+		[Fact]
+		public void PanAfterAPartialRepaintMovesTheWholePicture()
+		{
+			InView(false, (main, doc, map) =>
+			{
+				ViewMap2D plan = (ViewMap2D)map;
+				doc.Insert(Line(doc, 0, -1000, 0, 1000), map.ActiveFoil);
+				System.Drawing.Rectangle all = plan.ViewForm.ClientRectangle;
+				using (System.Drawing.Bitmap screen = new System.Drawing.Bitmap(all.Width, all.Height))
+				using (System.Drawing.Graphics g = System.Drawing.Graphics.FromImage(screen))
+				{
+					// A paint of the invalidated part, with the screen clipped to it as Windows Forms clips it.
+					void Paint(System.Drawing.Rectangle part)
+					{
+						g.Clip = new System.Drawing.Region(part);
+						plan.OnPaint(plan.ViewForm, new PaintEventArgs(g, part));
+						g.ResetClip();
+					}
+					Paint(all);
+					Paint(new System.Drawing.Rectangle(0, 0, 10, 10));
+					plan.PanStepX(20, false);
+					// A tiny paint draws the whole back buffer onto the unclipped screen.
+					plan.OnPaint(plan.ViewForm, new PaintEventArgs(g, new System.Drawing.Rectangle(0, 0, 1, 1)));
+					// The line is drawn where the panned view puts it, and no longer 20 pixels to the right.
+					int x = plan.WCtoDC(new Vector3(0, 0, 0)).X, y = all.Height / 2;
+					Assert.Equal(System.Drawing.Color.Black.ToArgb(), screen.GetPixel(x, y).ToArgb());
+					Assert.Equal(System.Drawing.Color.White.ToArgb(), screen.GetPixel(x + 20, y).ToArgb());
+				}
+			});
+		}
 	}
 }
