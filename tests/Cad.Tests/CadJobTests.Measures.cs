@@ -2,6 +2,7 @@ using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
 using Cad.CyCore;
+using Cad.CyCore.Guides;
 using Cad.CyCore.Measurement;
 using Cad.CyCore.Measuring;
 using Cad.CyCore.Settings;
@@ -58,6 +59,29 @@ namespace Cad.Tests
 				Click(4, 0, false);
 				Click(4, 0, true);
 				Assert.Single(doc.FindBaseObjectsByType<BMeasureCumulative>(true, null, false));
+			});
+		}
+
+		[Fact]
+		public void VerticalGuideOnAPlaneCanBePlacedAgainAfterTheFirst()
+		{
+			InView(true, (main, doc, map) =>
+			{
+				void Click(double x, double y)
+				{
+					Point p = map.WCtoDC(new Vector3(x, y, 0));
+					MouseEventArgs e = new MouseEventArgs(MouseButtons.Left, 1, p.X, p.Y, 0);
+					map.OnMouseMove(map.ViewForm, new MouseEventArgs(MouseButtons.None, 0, p.X, p.Y, 0));
+					map.OnMouseDown(map.ViewForm, e);
+					map.OnMouseUp(map.ViewForm, e, null);
+				}
+				// As a user takes the vertical guide on a plane: the plane, then the guide, twice.
+				Guides.OnGuideGuide3DHow11Click((IView)map.ViewForm, null);
+				Click(0, 0);
+				Click(1, 1);
+				Click(0, 0);
+				Click(2, 2);
+				Assert.Equal(2, doc.FindBaseObjectsByType<BGuide3D>(true, null, false).Count);
 			});
 		}
 	}
