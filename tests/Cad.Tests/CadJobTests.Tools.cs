@@ -5,6 +5,8 @@ using Cad.CyCore;
 using Cad.CyCore.Tools;
 using Cad.CyGUI;
 using Cad.CyMath;
+using Cad.CyVisu.Public;
+using Cad.PlugIns.SolidConstruction.Tools;
 using Xunit;
 
 namespace Cad.Tests
@@ -25,6 +27,13 @@ namespace Cad.Tests
 			public ClosedPolygonTool(Document doc, BFoil foil) : base(doc, foil, "", null, ExclusiveMode.Exclusive, PolyType.Closed) { }
 			public Result Click(double x, double y) { return TransferPoint(new Vector3(x, y, 0)); }
 			protected override void CreateOptionsControl() { }
+		}
+
+		/// <summary>The plug-in's "Sweep solid" tool, clicked point by point.</summary>
+		private class SweepTool : SolidToolFree
+		{
+			public SweepTool(Document doc, BFoil foil) : base(doc, foil, false, false) { }
+			public Result Click(double x, double y) { return TransferPoint(new Vector3(x, y, 0)); }
 		}
 
 		[Fact]
@@ -74,6 +83,34 @@ namespace Cad.Tests
 			Assert.Equal(Tool.Result.Done, tool.Click(0, 0));
 			Assert.Equal(3, tool.Poly.PointCount);
 			Assert.True(tool.Poly.IsValid);
+		}
+
+		[Fact]
+		public void SweepToolDividesASegmentOfWholeStepsWithoutRepeatingItsEnd()
+		{
+			InView(true, (main, doc, map) =>
+			{
+				SweepTool tool = new SweepTool(doc, map.ActiveFoil);
+				tool.Click(0, 0);
+				// The segment dialog as it opens: divide, by steps of 1.
+				Answering(() => tool.Click(3, 0), dialog => dialog.DialogResult = DialogResult.OK);
+				Assert.Equal(new[] { 0.0, 1, 2, 3 }, tool.Poly.Points.Select(p => p.x));
+			});
+		}
+
+		[Fact]
+		public void SweepToolShowsTheSweptPreviewInThe3DView()
+		{
+			InView(true, (main, doc, map) =>
+			{
+				SweepTool tool = new SweepTool(doc, map.ActiveFoil);
+				tool.Click(0, 0);
+				tool.CurrentPoint.CopyValuesFrom(new Vector3(3, 0, 0));
+				tool.UpdateAllViews(ViewUpdateReason.ReplaceCursor);
+				tool.Cursor.Draw3D((IViewMapGeo)map, tool.CurrentPoint);
+				ISceneNode cursor = tool.Cursor.Cursor3D;
+				Assert.Contains(Enumerable.Range(0, cursor.ChildCount).Select(cursor.GetChild), node => !node.WorldBounds.Empty);
+			});
 		}
 	}
 }
