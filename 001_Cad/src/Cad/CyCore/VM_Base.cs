@@ -952,8 +952,6 @@ namespace Cad.CyCore
 			if (eventHandler != null) item.Click += eventHandler;
 			if (tag != null) item.Tag = tag;
 
-			KeysConverter kc = new KeysConverter();
-
 			item.Enabled = enabled;
 
 			// The Shortcut is mapped to Keys through its numeric value.
