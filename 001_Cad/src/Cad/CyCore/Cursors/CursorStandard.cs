@@ -37,73 +37,72 @@ namespace Cad.CyCore.Cursors
 		{
 			base.Draw(graphics, viewMap, point);
 			Point cursorPoint = viewMap.WCtoDC(point);
-			using (GdiXorDrawing gdixord = new GdiXorDrawing(graphics, lineWidth, lineColor))
+			using (GdiXorDrawing xorDrawing = new GdiXorDrawing(graphics, lineWidth, lineColor))
 			{
-				CursorType csty = this.cursorType;
 				// A crosswire is drawn for every type except None when cursorCrossWireAlways is
 				// set. CrossWire forces it on.
 				bool drawCrossWire = cursorCrossWireAlways;
-				switch (csty)
+				switch (this.cursorType)
 				{
 					case CursorType.RubberLine:
 					case CursorType.RubberArrow:
 					{
 						// The casts are not exclusive, so every matching tool type adds its own
 						// lines.
-						ToolTwoPoints tooltwop = Tool as ToolTwoPoints;
-						if (tooltwop != null && tooltwop.Count > 0)
+						ToolTwoPoints twoPointsTool = Tool as ToolTwoPoints;
+						if (twoPointsTool != null && twoPointsTool.Count > 0)
 						{
-							Point startPoint = viewMap.WCtoDC(tooltwop.StartPoint);
-							gdixord.DrawLine(startPoint, cursorPoint);
+							Point startPoint = viewMap.WCtoDC(twoPointsTool.StartPoint);
+							xorDrawing.DrawLine(startPoint, cursorPoint);
 						}
-						ToolNPoints toolnp = Tool as ToolNPoints;
-						if (toolnp != null && toolnp.Count > 0)
+						ToolNPoints nPointsTool = Tool as ToolNPoints;
+						if (nPointsTool != null && nPointsTool.Count > 0)
 						{
 							// This draws the polyline through the placed points. The last point
 							// connects to the cursor instead of to a following point.
-							for (int i = 0; i < toolnp.Count; i++)
+							for (int i = 0; i < nPointsTool.Count; i++)
 							{
-								if (i == toolnp.Count - 1)
+								if (i == nPointsTool.Count - 1)
 								{
-									Point pointPix = viewMap.WCtoDC(toolnp.Points[i]);
-									gdixord.DrawLine(pointPix, cursorPoint);
+									Point pointPix = viewMap.WCtoDC(nPointsTool.Points[i]);
+									xorDrawing.DrawLine(pointPix, cursorPoint);
 								}
 								else
 								{
-									Point pointPix = viewMap.WCtoDC(toolnp.Points[i]);
-									Point nextPointPix = viewMap.WCtoDC(toolnp.Points[i + 1]);
-									gdixord.DrawLine(pointPix, nextPointPix);
+									Point pointPix = viewMap.WCtoDC(nPointsTool.Points[i]);
+									Point nextPointPix = viewMap.WCtoDC(nPointsTool.Points[i + 1]);
+									xorDrawing.DrawLine(pointPix, nextPointPix);
 								}
 							}
 						}
 
-						ToolRotate toolra = Tool as ToolRotate;
-						if (toolra != null && toolra.StartPoint != null)
+						ToolRotate rotateTool = Tool as ToolRotate;
+						if (rotateTool != null && rotateTool.StartPoint != null)
 						{
-							Point rotateStart = viewMap.WCtoDC(toolra.StartPoint);
-							gdixord.DrawLine(rotateStart, cursorPoint);
+							Point rotateStart = viewMap.WCtoDC(rotateTool.StartPoint);
+							xorDrawing.DrawLine(rotateStart, cursorPoint);
 						}
 
-						ToolRotateInViewPlane torp = Tool as ToolRotateInViewPlane;
-						if (torp != null && torp.StartPoint2D != null)
+						ToolRotateInViewPlane rotateInViewPlaneTool = Tool as ToolRotateInViewPlane;
+						if (rotateInViewPlaneTool != null && rotateInViewPlaneTool.StartPoint2D != null)
 						{
 							ViewMap2D vmap = viewMap as ViewMap2D;
 							if (vmap != null)
 							{
-								Point rotateStart2D = vmap.ViewManCtoDC(torp.StartPoint2D);
-								gdixord.DrawLine(rotateStart2D, cursorPoint);
+								Point rotateStart2D = vmap.ViewManCtoDC(rotateInViewPlaneTool.StartPoint2D);
+								xorDrawing.DrawLine(rotateStart2D, cursorPoint);
 							}
 						}
 						break;
 					}
 					case CursorType.Rectangle:
 					{
-						ToolNPoints toolnp = Tool as ToolNPoints;
+						ToolNPoints nPointsTool = Tool as ToolNPoints;
 						// The rectangle is drawn only while exactly one corner has been placed.
-						if (toolnp != null && toolnp.Count == 1)
+						if (nPointsTool != null && nPointsTool.Count == 1)
 						{
-							Point cornerPoint = viewMap.WCtoDC(toolnp.StartPoint);
-							gdixord.DrawRectangle(cornerPoint, cursorPoint);
+							Point cornerPoint = viewMap.WCtoDC(nPointsTool.StartPoint);
+							xorDrawing.DrawRectangle(cornerPoint, cursorPoint);
 						}
 						break;
 					}
@@ -119,12 +118,12 @@ namespace Cad.CyCore.Cursors
 				{
 					Point crossStart = new Point(cursorPoint.X, cursorPoint.Y - CrossWireSize.Y);
 					Point crossEnd = new Point(cursorPoint.X, cursorPoint.Y + CrossWireSize.Y);
-					gdixord.DrawLine(crossStart, crossEnd);
+					xorDrawing.DrawLine(crossStart, crossEnd);
 					crossStart.X = cursorPoint.X - CrossWireSize.X;
 					crossStart.Y = cursorPoint.Y;
 					crossEnd.X = cursorPoint.X + CrossWireSize.X;
 					crossEnd.Y = cursorPoint.Y;
-					gdixord.DrawLine(crossStart, crossEnd);
+					xorDrawing.DrawLine(crossStart, crossEnd);
 				}
 			}
 		}
