@@ -80,10 +80,10 @@ namespace Cad.CyCore.Cursors.PointConstruction
 					// position, and only once the tool holds at least one point.
 					if (this.intpoint != null)
 					{
-						ToolIntersectionPoint ttc = this.tool as ToolIntersectionPoint;
-						if (ttc != null && ttc.Count > 0)
+						ToolIntersectionPoint intersectionTool = this.tool as ToolIntersectionPoint;
+						if (intersectionTool != null && intersectionTool.Count > 0)
 						{
-							ttc.ParentTool.Cursor.Draw(graphics, viewMap, this.intpoint);
+							intersectionTool.ParentTool.Cursor.Draw(graphics, viewMap, this.intpoint);
 						}
 					}
 				}
@@ -99,10 +99,10 @@ namespace Cad.CyCore.Cursors.PointConstruction
 			base.Draw3D(viewMap, point);
 			if (this.intpoint != null)
 			{
-				ToolIntersectionPoint ttc = this.tool as ToolIntersectionPoint;
-				if (ttc != null && ttc.Count > 0)
+				ToolIntersectionPoint intersectionTool = this.tool as ToolIntersectionPoint;
+				if (intersectionTool != null && intersectionTool.Count > 0)
 				{
-					ttc.ParentTool.Cursor.Draw3D(viewMap, this.intpoint);
+					intersectionTool.ParentTool.Cursor.Draw3D(viewMap, this.intpoint);
 				}
 			}
 		}
@@ -112,10 +112,10 @@ namespace Cad.CyCore.Cursors.PointConstruction
 			base.Clear3D(viewMap);
 			if (this.intpoint != null)
 			{
-				ToolIntersectionPoint ttc = this.tool as ToolIntersectionPoint;
-				if (ttc != null && ttc.Count > 0)
+				ToolIntersectionPoint intersectionTool = this.tool as ToolIntersectionPoint;
+				if (intersectionTool != null && intersectionTool.Count > 0)
 				{
-					ttc.ParentTool.Cursor.Clear3D(viewMap);
+					intersectionTool.ParentTool.Cursor.Clear3D(viewMap);
 				}
 			}
 		}

@@ -19,13 +19,13 @@ namespace Cad.CyCore.Cursors.PointConstruction
 		public override void Draw(Graphics graphics, IViewMapGeo viewMap, Vector3 point)
 		{
 			base.Draw(graphics, viewMap, point);
-			ToolMidPoint ttmp = this.tool as ToolMidPoint;
-			if (ttmp != null && ttmp.Count > 0)
+			ToolMidPoint midPointTool = this.tool as ToolMidPoint;
+			if (midPointTool != null && midPointTool.Count > 0)
 			{
 				// For a start point (0,0,0) and a mouse at (10,4,0), the parent cursor is drawn at
 				// (5,2,0).
-				Vector3 midPoint = ttmp.StartPoint.MidPoint(point);
-				ttmp.ParentTool.Cursor.Draw(graphics, viewMap, midPoint);
+				Vector3 midPoint = midPointTool.StartPoint.MidPoint(point);
+				midPointTool.ParentTool.Cursor.Draw(graphics, viewMap, midPoint);
 			}
 		}
 
@@ -34,20 +34,20 @@ namespace Cad.CyCore.Cursors.PointConstruction
 		/// </summary>
 		public override void Draw3D(IViewMapGeo viewMap, Vector3 point)
 		{
-			ToolMidPoint ttmp = this.tool as ToolMidPoint;
-			if (ttmp != null && ttmp.Count > 0)
+			ToolMidPoint midPointTool = this.tool as ToolMidPoint;
+			if (midPointTool != null && midPointTool.Count > 0)
 			{
-				Vector3 midPoint = ttmp.StartPoint.MidPoint(point);
-				ttmp.ParentTool.Cursor.Draw3D(viewMap, midPoint);
+				Vector3 midPoint = midPointTool.StartPoint.MidPoint(point);
+				midPointTool.ParentTool.Cursor.Draw3D(viewMap, midPoint);
 			}
 		}
 
 		public override void Clear3D(IViewMapGeo viewMap)
 		{
-			ToolMidPoint ttmp = this.tool as ToolMidPoint;
-			if (ttmp != null && ttmp.Count > 0)
+			ToolMidPoint midPointTool = this.tool as ToolMidPoint;
+			if (midPointTool != null && midPointTool.Count > 0)
 			{
-				ttmp.ParentTool.Cursor.Clear3D(viewMap);
+				midPointTool.ParentTool.Cursor.Clear3D(viewMap);
 			}
 		}
 	}
