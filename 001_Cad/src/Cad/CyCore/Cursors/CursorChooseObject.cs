@@ -36,17 +36,17 @@ namespace Cad.CyCore.Cursors
 			lineWidth = 3;
 			lineColor = Application.Settings.Selection.DrawSelectionColor;
 
-			Tools.ToolChooseObject tchoose = tool as Tools.ToolChooseObject;
-			if ( tchoose != null )
+			Tools.ToolChooseObject chooseObjectTool = tool as Tools.ToolChooseObject;
+			if ( chooseObjectTool != null )
 			{
-				if ( tchoose.SimplifiedRepresentation )
+				if ( chooseObjectTool.SimplifiedRepresentation )
 				{
 					// The default 3D cursor is created first so that visuObject exists before it
 					// is handed to the detection settings.
 					this.CreateDefaultCursor3D();
 					// The cursor's own scene node is excluded from hit detection, otherwise
 					// picking could hit the preview instead of the element under it.
-					tchoose.DetectionArgs.IgnoreNode = visuObject;
+					chooseObjectTool.DetectionArgs.IgnoreNode = visuObject;
 				}
 			}
 		}
@@ -59,14 +59,14 @@ namespace Cad.CyCore.Cursors
 
 		public override void Draw( Graphics graphics, IViewMapGeo viewMap, Vector3 point )
 		{
-			Tools.ToolChooseObject tchoose = tool as Tools.ToolChooseObject;
-			if ( tchoose != null && tchoose.ViewMapLines.ContainsKey( viewMap ) )
+			Tools.ToolChooseObject chooseObjectTool = tool as Tools.ToolChooseObject;
+			if ( chooseObjectTool != null && chooseObjectTool.ViewMapLines.ContainsKey( viewMap ) )
 			{
 				// Lines are only replaced when the tool holds lines for this view; otherwise the
 				// previous lines stay and are drawn again.
 				this.Lines3DClear();
 
-				Line3List cursorLines = tchoose.ViewMapLines[viewMap];
+				Line3List cursorLines = chooseObjectTool.ViewMapLines[viewMap];
 				lines3D.AddRange( cursorLines );
 			}
 

@@ -28,8 +28,8 @@ namespace Cad.CyCore.Cursors
 			this.lineColor = System.Drawing.Color.Green;
 			this.lineWidth = 2;
 
-			Tools.ToolChoosePoly tcp = tool as Tools.ToolChoosePoly;
-			if (tcp != null && !tcp.Only2D)
+			Tools.ToolChoosePoly choosePolyTool = tool as Tools.ToolChoosePoly;
+			if (choosePolyTool != null && !choosePolyTool.Only2D)
 			{
 				this.CreateDefaultCursor3D();
 			}
@@ -38,13 +38,13 @@ namespace Cad.CyCore.Cursors
 		public override void Draw(Graphics graphics, IViewMapGeo viewMap, Vector3 point)
 		{
 			// Get Poly
-			Tools.ToolChoosePoly tcp = tool as Tools.ToolChoosePoly;
+			Tools.ToolChoosePoly choosePolyTool = tool as Tools.ToolChoosePoly;
 			// The 3D line list is replaced only when the tool has an entry for this view;
 			// otherwise the previous lines remain.
-			if (tcp != null && tcp.ViewMapPolys.ContainsKey(viewMap))
+			if (choosePolyTool != null && choosePolyTool.ViewMapPolys.ContainsKey(viewMap))
 			{
 				this.Lines3DClear();
-				Poly3 p3 = tcp.ViewMapPolys[viewMap];
+				Poly3 p3 = choosePolyTool.ViewMapPolys[viewMap];
 				if (p3 != null)
 				{
 					this.lines3D.AddRange(p3.GetEdges());
@@ -61,8 +61,8 @@ namespace Cad.CyCore.Cursors
 			if (vmap == null) { return; }
 			if (this.visuObject == null) { return; }
 
-			Tools.ToolChoosePoly tcp = tool as Tools.ToolChoosePoly;
-			if (tcp != null && tcp.Only2D) { return; }
+			Tools.ToolChoosePoly choosePolyTool = tool as Tools.ToolChoosePoly;
+			if (choosePolyTool != null && choosePolyTool.Only2D) { return; }
 
 			this.visuObject.Lines3D.Clear();
 

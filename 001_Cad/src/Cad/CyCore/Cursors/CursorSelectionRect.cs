@@ -19,14 +19,14 @@ namespace Cad.CyCore.Cursors
 		public override void Draw(Graphics graphics, IViewMapGeo viewMap, Vector3 point)
 		{
 			Point cursorPoint = viewMap.WCtoDC(point);
-			using (GdiXorDrawing gdixord = new GdiXorDrawing(graphics, lineWidth, lineColor))
+			using (GdiXorDrawing xorDrawing = new GdiXorDrawing(graphics, lineWidth, lineColor))
 			{
-				Cad.CyCore.Tools.ToolSelect toolselect = this.Tool as Cad.CyCore.Tools.ToolSelect;
+				Cad.CyCore.Tools.ToolSelect selectTool = this.Tool as Cad.CyCore.Tools.ToolSelect;
 				// Only a ToolSelect supplies a first point; with any other tool nothing is drawn.
-				if (toolselect != null)
+				if (selectTool != null)
 				{
-					Point firstPoint = viewMap.WCtoDC(toolselect.FirstPoint);
-					gdixord.DrawRectangle(firstPoint, cursorPoint);
+					Point firstPoint = viewMap.WCtoDC(selectTool.FirstPoint);
+					xorDrawing.DrawRectangle(firstPoint, cursorPoint);
 				}
 			}
 		}
