@@ -51,15 +51,15 @@ namespace Cad.CyCore.Cursors {
       if ( viewMap2D.ViewMan2D == null ) {
         return;
       }
-      ToolAngle tT = tool as ToolAngle;
-      if ( tT != null ) {
-        if ( tT.StartPoint == null ) {
+      ToolAngle angleTool = tool as ToolAngle;
+      if ( angleTool != null ) {
+        if ( angleTool.StartPoint == null ) {
           cursorType = CursorType.CrossWire;
           base.Draw( graphics, viewMap, point );
         }
         // One point draws a rubber line, two points draw the full angle preview, and any other
         // count draws nothing.
-        int pointCount = tT.Points.Count;
+        int pointCount = angleTool.Points.Count;
         switch ( pointCount ) {
           case 1:
             cursorType = CursorType.RubberLine;
@@ -71,22 +71,22 @@ namespace Cad.CyCore.Cursors {
             return;
 
         }
-        Vector2 dcCursorPointWC = viewMap2D.WCtoViewManC( point );
+        Vector2 cursorPointViewManC = viewMap2D.WCtoViewManC( point );
         BView2D b2 = viewMap2D.ViewFoil as BView2D;
         if ( b2 != null ) {
           Line2 line, line2;
           double ang;
-          using ( GdiXorDrawing gxd = new GdiXorDrawing( graphics, lineWidth, lineColor ) ) {
+          using ( GdiXorDrawing xorDrawing = new GdiXorDrawing( graphics, lineWidth, lineColor ) ) {
             // Draws a 20-pixel crosshair centred on the pointer.
             Point d = new Point( dcCursorPoint.X, dcCursorPoint.Y - 10 ), dP2 = new Point( dcCursorPoint.X, dcCursorPoint.Y + 10 );
-            gxd.DrawLine( d, dP2 );
+            xorDrawing.DrawLine( d, dP2 );
             d.X = dcCursorPoint.X - 10;
             d.Y = dcCursorPoint.Y;
             dP2.X = dcCursorPoint.X + 10;
             dP2.Y = dcCursorPoint.Y;
-            gxd.DrawLine( d, dP2 );
-            Vector2 dcPointStandard = viewMap2D.WCtoViewManC( tT.StartPoint );
-            Line3 l3 = new Line3( tT.Points[ 0 ].x, tT.Points[ 0 ].y, tT.Points[ 0 ].z, tT.Points[ 1 ].x, tT.Points[ 1 ].y, tT.Points[ 1 ].z );
+            xorDrawing.DrawLine( d, dP2 );
+            Vector2 startPointViewManC = viewMap2D.WCtoViewManC( angleTool.StartPoint );
+            Line3 l3 = new Line3( angleTool.Points[ 0 ].x, angleTool.Points[ 0 ].y, angleTool.Points[ 0 ].z, angleTool.Points[ 1 ].x, angleTool.Points[ 1 ].y, angleTool.Points[ 1 ].z );
             Line3 l3W = new Line3( l3.p1.x, l3.p1.y, l3.p1.z, point.x, point.y, point.z );
 
             ViewManSection manSection = viewMap.ViewMan as ViewManSection;
@@ -99,10 +99,10 @@ namespace Cad.CyCore.Cursors {
             // Sign is flipped so the angle shown runs from the first leg to the pointer leg.
             ang = -( l3.Angle - l3W.Angle );
 
-            Point dcP1 = viewMap2D.ViewManCtoDC( dcPointStandard );
-            Point dcP2 = viewMap2D.ViewManCtoDC( b2.IsSectionView ? viewMap2D.WCtoViewManC( tT.Points[ 1 ] ) : new Vector2( tT.Points[ 1 ] ) );
+            Point dcP1 = viewMap2D.ViewManCtoDC( startPointViewManC );
+            Point dcP2 = viewMap2D.ViewManCtoDC( b2.IsSectionView ? viewMap2D.WCtoViewManC( angleTool.Points[ 1 ] ) : new Vector2( angleTool.Points[ 1 ] ) );
             line = new Line2( new Vector2( dcP1.X, dcP1.Y ), new Vector2( dcP2.X, dcP2.Y ) );
-            Point dcCursorPointVM = viewMap2D.ViewManCtoDC( dcCursorPointWC );
+            Point dcCursorPointVM = viewMap2D.ViewManCtoDC( cursorPointViewManC );
             line2 = new Line2( new Vector2( dcP1.X, dcP1.Y ), new Vector2( dcCursorPointVM.X, dcCursorPointVM.Y));
             if ( line.Length > 0 ) {
               // Stretches the first leg to the pointer leg's length so both end on the same
@@ -115,21 +115,18 @@ namespace Cad.CyCore.Cursors {
             dcP1 = new Point( ( int ) line.p1.x, ( int ) line.p1.y );
             dcP2 = new Point( ( int ) line.p2.x, ( int ) line.p2.y );
 
-            gxd.DrawLine( dcP1, dcP2 );
-            double radius = dcPointStandard.GetDistanceTo( dcCursorPointWC );
-            gxd.DrawLine( dcP1, dcCursorPointVM );
+            xorDrawing.DrawLine( dcP1, dcP2 );
+            double radius = startPointViewManC.GetDistanceTo( cursorPointViewManC );
+            xorDrawing.DrawLine( dcP1, dcCursorPointVM );
             Vector2 circ1, circ2;
             // The arc is drawn on a circle one quarter of the pointer distance around the start
             // point.
-            Circle2 circle = new Circle2( dcPointStandard, radius * 0.25 );
+            Circle2 circle = new Circle2( startPointViewManC, radius * 0.25 );
             circle.GetCorners( out circ1, out circ2 );
             Point circDc1 = viewMap2D.ViewManCtoDC( circ1 );
             Point circDc2 = viewMap2D.ViewManCtoDC( circ2 );
             
-            Point line2P2 = dcCursorPointVM;
-            Point lineP2 = dcP2;
-            
-            gxd.DrawArc( circDc1, circDc2, lineP2, line2P2);
+            xorDrawing.DrawArc( circDc1, circDc2, dcP2, dcCursorPointVM);
           }
           DrawAngleText( graphics, line, line2, ang );
           Vector2 dc0 = viewMap2D.DCtoViewManC( new Point(0,0));
