@@ -61,8 +61,8 @@ namespace Cad.CyCore.Cursors {
       p2.X = Util.RoundToInt( axisLine.p2.x );
       p2.Y = Util.RoundToInt( axisLine.p2.y );
 
-      using ( GdiXorDrawing gxd= new GdiXorDrawing( graphics, lineWidth, lineColor ) ) {
-        gxd.DrawLine( p1, p2 );
+      using ( GdiXorDrawing xorDrawing= new GdiXorDrawing( graphics, lineWidth, lineColor ) ) {
+        xorDrawing.DrawLine( p1, p2 );
       }
 
     }
