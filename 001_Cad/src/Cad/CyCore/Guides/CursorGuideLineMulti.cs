@@ -28,24 +28,24 @@ namespace Cad.CyCore.Guides
         public override void Draw(Graphics graphics, IViewMapGeo viewMap, Vector3 point)
         {
             base.Draw(graphics, viewMap, point);
-            GuideLineMultiTool glmt = Tool as GuideLineMultiTool; // der Vollständigkeit halber
-            if (glmt != null)
+            GuideLineMultiTool multiTool = Tool as GuideLineMultiTool; // der Vollständigkeit halber
+            if (multiTool != null)
             {
                 // Draws only in the view the tool started in; other views show just the standard
                 // cursor.
-                if (viewMap.ViewMan != glmt.StartViewMap.ViewMan)
+                if (viewMap.ViewMan != multiTool.StartViewMap.ViewMan)
                 {
                     return;
                 }
-                DrawGuide(graphics, viewMap, point, glmt);
+                DrawGuide(graphics, viewMap, point, multiTool);
             }
         }
 
         #region drawings
 
-        private void DrawGuide(Graphics graphics, IViewMapGeo viewMap, Vector3 point, GuideLineMultiTool glmt)
+        private void DrawGuide(Graphics graphics, IViewMapGeo viewMap, Vector3 point, GuideLineMultiTool multiTool)
         {
-            if (viewMap != glmt.StartViewMap)
+            if (viewMap != multiTool.StartViewMap)
                 return;
             ViewMap2D vm2D = viewMap as ViewMap2D;
 
@@ -67,11 +67,11 @@ namespace Cad.CyCore.Guides
                 #region cons line
                 // The construction preview shows only while the mouse is on the step side, and
                 // either no line exists yet or the last guide is selected.
-                if (glmt.XAxis)
+                if (multiTool.XAxis)
                 {
-                    if ((glmt.Count > 0 && glmt.DrGuideMulti.Count == 0) ||
-                        (glmt.DrGuideMulti.Count > 0 &&
-                         glmt.CurrentDrGuide == glmt.DrGuideMulti.Count - 1))
+                    if ((multiTool.Count > 0 && multiTool.DrGuideMulti.Count == 0) ||
+                        (multiTool.DrGuideMulti.Count > 0 &&
+                         multiTool.CurrentDrGuide == multiTool.DrGuideMulti.Count - 1))
                     {
                         // asked for the construction line
                         Vector2 p1View;
@@ -79,11 +79,11 @@ namespace Cad.CyCore.Guides
                         // Before the construction line exists it is built from the start point and
                         // the mouse rotated 90 degrees about it, matching the rotation used in
                         // TransferPoint.
-                        if (glmt.DrGuideMulti.Count == 0) // wenn die Konstruktionslinie noch nicht existiert, wir zweite Koordinate wird berechnet, um die Konstruktionslinie herauszufinden
+                        if (multiTool.DrGuideMulti.Count == 0) // wenn die Konstruktionslinie noch nicht existiert, wir zweite Koordinate wird berechnet, um die Konstruktionslinie herauszufinden
                         {
                             // compute the other startpoint out of the direction to the mouse
                             // compute pair of points to define the line
-                            Vector2 cl0 = vm2D.WCtoViewManC(glmt.StartPoint);
+                            Vector2 cl0 = vm2D.WCtoViewManC(multiTool.StartPoint);
                             Vector2 cl1 = vm2D.WCtoViewManC(point);
 
                             Vector2 cl1Comp = new Vector2(cl1);
@@ -94,7 +94,7 @@ namespace Cad.CyCore.Guides
                             Point dc0 = vm2D.WCtoDC(vm2D.ViewManCtoWC(cl0));
                             Point dc1 = vm2D.WCtoDC(vm2D.ViewManCtoWC(cl1));
 
-                            using (GdiXorDrawing xor = new GdiXorDrawing(graphics, lineWidth, glmt.Data.LineProps.LineColor))
+                            using (GdiXorDrawing xor = new GdiXorDrawing(graphics, lineWidth, multiTool.Data.LineProps.LineColor))
                             {
                                 // as a line only
                                 xor.DrawLine(dc0, dc1);
@@ -104,23 +104,23 @@ namespace Cad.CyCore.Guides
                         }
                         else // wenn sie bereits existiert, wird die schon existierende gezeichnet
                         {
-                            Line3 lineZero = glmt.DrGuideMulti[glmt.DrGuideMulti.Count - 1].Line;
+                            Line3 lineZero = multiTool.DrGuideMulti[multiTool.DrGuideMulti.Count - 1].Line;
                             // Moves a copy of the last guide through the mouse point, so the
                             // preview shows where the next parallel would go.
-                            Vector3 parimeterPoint = lineZero.PerpendicularPoint(point) - point;
+                            Vector3 offsetToLine = lineZero.PerpendicularPoint(point) - point;
                             var transformedLineZero = new Line3(lineZero);
-                            transformedLineZero.Translate(-parimeterPoint);
+                            transformedLineZero.Translate(-offsetToLine);
 
                             p1View = vm2D.WCtoViewManC(transformedLineZero.p1);
                             p2View = vm2D.WCtoViewManC(transformedLineZero.p2);
                         }
 
                         // determine the direction of the line
-                        Vector2 crossProduct = p2View.SubtractNormalized(p1View);
+                        Vector2 direction = p2View.SubtractNormalized(p1View);
 
                         // compute the begin and end point
-                        Vector2 v0 = p1View.AddedToPoint(diag, crossProduct.Inverted());
-                        Vector2 v1 = p2View.AddedToPoint(diag, crossProduct);
+                        Vector2 v0 = p1View.AddedToPoint(diag, direction.Inverted());
+                        Vector2 v1 = p2View.AddedToPoint(diag, direction);
 
                         Point devP0 = vm2D.WCtoDC(vm2D.ViewManCtoWC(v0));
                         Point devP1 = vm2D.WCtoDC(vm2D.ViewManCtoWC(v1));
@@ -128,7 +128,7 @@ namespace Cad.CyCore.Guides
                         // Stores the preview angle; the tool reads it for the status bar until the
                         // first guide exists.
                         Angle = l2.Angle;
-                        using (GdiXorDrawing xor = new GdiXorDrawing(graphics, lineWidth, glmt.Data.LineProps.LineColor))
+                        using (GdiXorDrawing xor = new GdiXorDrawing(graphics, lineWidth, multiTool.Data.LineProps.LineColor))
                         {
                             // as a line only
                             xor.DrawLine(devP0, devP1);
@@ -137,24 +137,24 @@ namespace Cad.CyCore.Guides
                 }
                 #endregion
                 // Draws every stored guide; the selected one uses the selection color.
-                if (glmt.Count > 1)
+                if (multiTool.Count > 1)
                 {
-                    for (int i = 0; i < glmt.DrGuideMulti.Count; i++)
+                    for (int i = 0; i < multiTool.DrGuideMulti.Count; i++)
                     {
-                        GuideLineItem guide = glmt.DrGuideMulti[i];
+                        GuideLineItem guide = multiTool.DrGuideMulti[i];
                         Line3 l3 = guide.Line;
                         Vector2 p1View = vm2D.WCtoViewManC(l3.p1);
                         Vector2 p2View = vm2D.WCtoViewManC(l3.p2);
 
-                        Vector2 crossProduct = p2View.SubtractNormalized(p1View);
+                        Vector2 direction = p2View.SubtractNormalized(p1View);
 
-                        Vector2 v0 = p1View.AddedToPoint(diag, crossProduct.Inverted());
-                        Vector2 v1 = p2View.AddedToPoint(diag, crossProduct);
+                        Vector2 v0 = p1View.AddedToPoint(diag, direction.Inverted());
+                        Vector2 v1 = p2View.AddedToPoint(diag, direction);
 
                         Point devP0 = vm2D.WCtoDC(vm2D.ViewManCtoWC(v0));
                         Point devP1 = vm2D.WCtoDC(vm2D.ViewManCtoWC(v1));
 
-                        using (GdiXorDrawing xor = new GdiXorDrawing(graphics, lineWidth, glmt.CurrentDrGuide == i ? Application.Settings.Selection.SelectionColor : glmt.Data.LineProps.LineColor))
+                        using (GdiXorDrawing xor = new GdiXorDrawing(graphics, lineWidth, multiTool.CurrentDrGuide == i ? Application.Settings.Selection.SelectionColor : multiTool.Data.LineProps.LineColor))
                         {
                             // as a line only
                             xor.DrawLine(devP0, devP1);
