@@ -151,13 +151,11 @@ namespace Cad.CyCore.Guides
                 return Result.GoOn;
             }
             base.TransferPoint(point);
-            int num;
             // Undoes the point count the base class added, so a click outside a 2D view does not
             // advance the tool.
             if (!(CurrentViewMap is ViewMap2D))
             {
-                num = Count;
-                Count = num - 1;
+                Count = Count - 1;
                 return Result.GoOn;
             }
             if (Count == 1)
@@ -178,12 +176,11 @@ namespace Cad.CyCore.Guides
                 // the tool waits for the second point again.
                 if (line3.Length == 0.0)
                 {
-                    num = Count;
-                    Count = num - 1;
+                    Count = Count - 1;
                     return Result.GoOn;
                 }
-                Line3 gl2 = new Line3(_constructionLineStart, point);
-                _direction = gl2.GetDirection(true);
+                Line3 stepLine = new Line3(_constructionLineStart, point);
+                _direction = stepLine.GetDirection(true);
                 _drGuideMulti.Add(new GuideLineItem(line3, 0.0));
                 optionsControl = new GuideMultiControl(this);
                 optionsControl.Focus();
@@ -268,13 +265,13 @@ namespace Cad.CyCore.Guides
                 return;
             }
             _props.LineProps.CopyValuesFrom(_data.LineProps);
-            bool flag = viewMan2D.PrefersViewSpecific;
+            bool viewSpecific = viewMan2D.PrefersViewSpecific;
             foreach (GuideLineItem current in _drGuideMulti)
             {
-                BGuide guide = new BGuide(document, flag, GuideType.Line, GuideLineExtensionType.Infinite, GuideLineType.UserDefined, _props, current.Line.p1, current.Line.p2);
+                BGuide guide = new BGuide(document, viewSpecific, GuideType.Line, GuideLineExtensionType.Infinite, GuideLineType.UserDefined, _props, current.Line.p1, current.Line.p2);
                 bocBaseObjects.Add(guide);
             }
-            if (flag)
+            if (viewSpecific)
             {
                 document.InsertExclusively(bocBaseObjects, startViewMap, undoText);
                 return;
@@ -343,10 +340,10 @@ namespace Cad.CyCore.Guides
         internal void AbortByStack()
         {
 
-            ToolStack od = Document.ToolStack;
-            if (od != null && od.Peek() is GuideLineMultiTool)
+            ToolStack toolStack = Document.ToolStack;
+            if (toolStack != null && toolStack.Peek() is GuideLineMultiTool)
             {
-                od.Pop(Tool.Result.Done);
+                toolStack.Pop(Tool.Result.Done);
             }
         }
 
@@ -364,31 +361,31 @@ namespace Cad.CyCore.Guides
         /// angle; only x and y are overwritten, z stays. The step direction is then recomputed
         /// perpendicular to the first guide.
         /// </summary>
-        internal void Angel(double angel)
+        internal void Angel(double angle)
         {
             for (int i = 0; i < _drGuideMulti.Count; i++)
             {
                 Line3 line = _drGuideMulti[i].Line;
-                Line2 gl2 = new Line2(line);
-                gl2.Rotate(-gl2.Angle);
-                gl2.Rotate(angel);
-                line.p1.x = gl2.p1.x;
-                line.p1.y = gl2.p1.y;
-                line.p2.x = gl2.p2.x;
-                line.p2.y = gl2.p2.y;
+                Line2 line2D = new Line2(line);
+                line2D.Rotate(-line2D.Angle);
+                line2D.Rotate(angle);
+                line.p1.x = line2D.p1.x;
+                line.p1.y = line2D.p1.y;
+                line.p2.x = line2D.p2.x;
+                line.p2.y = line2D.p2.y;
             }
             Vector3 vx = new Vector3(_drGuideMulti[0].Line.p2);
             vx.Rotate(_drGuideMulti[0].Line.p1, Vector3.unitZ, -(Math.PI / 2));
-            Line3 gl1 = new Line3(_drGuideMulti[0].Line.p1, vx);
-            _direction = gl1.GetDirection(true);
+            Line3 stepLine = new Line3(_drGuideMulti[0].Line.p1, vx);
+            _direction = stepLine.GetDirection(true);
         }
          
         internal void AbortTool()
         {
-            ToolStack od = Document.ToolStack;
-            if (od != null && od.Peek() is GuideLineMultiTool)
+            ToolStack toolStack = Document.ToolStack;
+            if (toolStack != null && toolStack.Peek() is GuideLineMultiTool)
             {
-                od.Pop(Result.Abort);
+                toolStack.Pop(Result.Abort);
             }
         }
 
