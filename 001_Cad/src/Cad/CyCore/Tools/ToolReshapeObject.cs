@@ -56,10 +56,10 @@ namespace Cad.CyCore.Tools
 			this.hookInformation = hookInformation;
 			this.hookIndex = index;
 
-			IReshapeable rei = hookInformation.BaseObject as IReshapeable;
+			IReshapeable reshapeable = hookInformation.BaseObject as IReshapeable;
 			// Objects that resize at once are reshaped live in OnMouseMove, so they get no reshape
 			// cursor.
-			if (rei == null || !rei.ResizeAtOnce)
+			if (reshapeable == null || !reshapeable.ResizeAtOnce)
 			{
 				cursor = new CursorReshapeObject(this, hookInformation, hookIndex);
 			}
@@ -70,9 +70,9 @@ namespace Cad.CyCore.Tools
 
 			// A copy of the starting geometry, used to restore the object on abort or Escape. It
 			// is made only for IReshapeable objects, so for others it stays null.
-			if (rei != null)
+			if (reshapeable != null)
 			{
-				origGeometry = (IGeo3D) ((ICloneable)rei.GeometricData).Clone();
+				origGeometry = (IGeo3D) ((ICloneable)reshapeable.GeometricData).Clone();
 			}
 		}
 
@@ -198,12 +198,12 @@ namespace Cad.CyCore.Tools
 				return null;
 			}
 
-			IReshapeable ir = hookInformation.BaseObject as IReshapeable;
+			IReshapeable reshapeable = hookInformation.BaseObject as IReshapeable;
 
 			Plane geoPlane = null;
-			if (ir != null)
+			if (reshapeable != null)
 			{
-				geoPlane = ir.ReshapePlane;
+				geoPlane = reshapeable.ReshapePlane;
 			}
 
 			IGeo3D transformedGeo;
@@ -289,14 +289,14 @@ namespace Cad.CyCore.Tools
 			if (geoPlane != null)
 			{
 				// Is2DInformation implies startViewMan2D is non-null, because of the check above.
-				// ir is non-null because geoPlane came from it.
-				if (hookInformation.Is2DInformation && ir.IsModifiableBy(ReshapeModifications.CompatiblePlane) && startViewMan2D.ViewPlane.Normal.NearEqual(Vector3.unitZ))
+				// reshapeable is non-null because geoPlane came from it.
+				if (hookInformation.Is2DInformation && reshapeable.IsModifiableBy(ReshapeModifications.CompatiblePlane) && startViewMan2D.ViewPlane.Normal.NearEqual(Vector3.unitZ))
 				{
 					origPointWS = new Vector3(origPoint);
 					mousePointWS = new Vector3(pt);
 					// Flat reshaping drops both points to z = 0. With AlwaysReshape3D, each point
 					// instead takes the plane's height at its own x and y.
-					if (!ir.AlwaysReshape3D)
+					if (!reshapeable.AlwaysReshape3D)
 					{
 						origPointWS.z = 0;
 						mousePointWS.z = 0;
@@ -347,7 +347,7 @@ namespace Cad.CyCore.Tools
 
 			// transPoint belongs to the copy, so translating it reshapes transformedGeo.
 			transPoint.Translate(moveByPtWS);
-			BaseTriangle bt = ir as BaseTriangle;
+			BaseTriangle bt = reshapeable as BaseTriangle;
 			if (bt != null)
 			{
 				// Triangles replace the whole copy with their own transform of the mouse point,
@@ -360,10 +360,10 @@ namespace Cad.CyCore.Tools
 			{
 				// Doubled points and non-polygon shapes are rejected; coplanarity is added only
 				// while checkCoplanar is set.
-				Poly3.UserValidationFlags puv = Poly3.UserValidationFlags.NoDoubledPoints | Poly3.UserValidationFlags.Polygon;
+				Poly3.UserValidationFlags validationFlags = Poly3.UserValidationFlags.NoDoubledPoints | Poly3.UserValidationFlags.Polygon;
 				if (checkCoplanar)
-					puv |= Poly3.UserValidationFlags.Coplanar;
-				if (!p3.UserValidation(puv, false))
+					validationFlags |= Poly3.UserValidationFlags.Coplanar;
+				if (!p3.UserValidation(validationFlags, false))
 				{
 					return null;
 				}
@@ -398,12 +398,12 @@ namespace Cad.CyCore.Tools
 				return null;
 			}
 
-			IReshapeable ir = hookInformation.BaseObject as IReshapeable;
+			IReshapeable reshapeable = hookInformation.BaseObject as IReshapeable;
 
 			Plane geoPlane = null;
-			if (ir != null)
+			if (reshapeable != null)
 			{
-				geoPlane = ir.ReshapePlane;
+				geoPlane = reshapeable.ReshapePlane;
 			}
 
 			Vector3 transformed;
@@ -514,7 +514,7 @@ namespace Cad.CyCore.Tools
 
 				// Only objects that resize at once are updated during the drag; others show the
 				// change through the cursor until TransferPoint.
-				if (hookInformation.BaseObject is IReshapeable ir && ir.ResizeAtOnce)
+				if (hookInformation.BaseObject is IReshapeable reshapeable && reshapeable.ResizeAtOnce)
 				{
 					BaseObjectEventDataReshaped e2 = new BaseObjectEventDataReshaped(hookInformation.Geometry, transformed);
 					document.ReshapeObject(hookInformation.BaseObject, e2, false);
