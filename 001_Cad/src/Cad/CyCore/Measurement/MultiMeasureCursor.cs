@@ -48,7 +48,7 @@ namespace Cad.CyCore.Measurement {
 				Line2 lV1 = null, lV2 = null;
 				double angle = 0.0;
 
-				using (GdiXorDrawing gd = new GdiXorDrawing(graphics, lineWidth, lineColor)) {
+				using (GdiXorDrawing xorDrawing = new GdiXorDrawing(graphics, lineWidth, lineColor)) {
 					BView2D v = vMap.ViewFoil as BView2D;
 
 					if (v != null) {
@@ -97,25 +97,25 @@ namespace Cad.CyCore.Measurement {
 						Point ptV0 = vMap.ViewManCtoDC(
 							v.IsSectionView ? vMap.WCtoViewManC(l2.p1) : new Vector2(l2.p1));
 
-						Size sT0VCl = new Size(ptV1.X - ptV2.X, ptV1.Y - ptV2.Y);
+						Size legOffset = new Size(ptV1.X - ptV2.X, ptV1.Y - ptV2.Y);
 						// Pixel shift that moves the drawn legs so they follow the cursor.
-						Size sT0Can = (Size)(new Point(ptText.X - ptV2.X, ptText.Y - ptV2.Y) - sT0VCl);
+						Size cursorShift = (Size)(new Point(ptText.X - ptV2.X, ptText.Y - ptV2.Y) - legOffset);
 
-						gd.DrawLine(
-							new Point(ptV1.X + sT0Can.Width, ptV1.Y + sT0Can.Height),
-							new Point(ptV2.X + sT0Can.Width, ptV2.Y + sT0Can.Height));
+						xorDrawing.DrawLine(
+							new Point(ptV1.X + cursorShift.Width, ptV1.Y + cursorShift.Height),
+							new Point(ptV2.X + cursorShift.Width, ptV2.Y + cursorShift.Height));
 
-						gd.DrawLine(
-							new Point(ptV1.X + sT0Can.Width, ptV1.Y + sT0Can.Height),
-							new Point(ptV0.X + sT0Can.Width, ptV0.Y + sT0Can.Height));
+						xorDrawing.DrawLine(
+							new Point(ptV1.X + cursorShift.Width, ptV1.Y + cursorShift.Height),
+							new Point(ptV0.X + cursorShift.Width, ptV0.Y + cursorShift.Height));
 
 						lV1 = new Line2(
-							new Vector2(ptV1.X + sT0Can.Width, ptV1.Y + sT0Can.Height),
-							new Vector2(ptV2.X + sT0Can.Width, ptV2.Y + sT0Can.Height));
+							new Vector2(ptV1.X + cursorShift.Width, ptV1.Y + cursorShift.Height),
+							new Vector2(ptV2.X + cursorShift.Width, ptV2.Y + cursorShift.Height));
 
 						lV2 = new Line2(
-							new Vector2(ptV1.X + sT0Can.Width, ptV1.Y + sT0Can.Height),
-							new Vector2(ptV0.X + sT0Can.Width, ptV0.Y + sT0Can.Height));
+							new Vector2(ptV1.X + cursorShift.Width, ptV1.Y + cursorShift.Height),
+							new Vector2(ptV0.X + cursorShift.Width, ptV0.Y + cursorShift.Height));
 					}
 				}
 
