@@ -237,17 +237,17 @@ namespace Cad.CyCore.Tools.Relative
         Vector2 pvP5 = pvP3.AddedToPoint(deltaY, dirV2.PerpendicularedRight());
 
         Point tP2 = viewMap.ViewManCtoDC(pvP2);
-        Point tP3 = viewMap.ViewManCtoDC(pvP4);
+        Point tP4 = viewMap.ViewManCtoDC(pvP4);
         Point tP5 = viewMap.ViewManCtoDC(pvP5);
 
         graphics.FillPolygon (
             Brushes.Red ,
-            new[] { tP2, tP3, tP5 }
+            new[] { tP2, tP4, tP5 }
         );
 
         Vector2 pv1_tmp = viewMap.WCtoViewManC(p1);
         Vector2 pv2_tmp = viewMap.WCtoViewManC(p2);
-        Vector2 mid_tp = pv1_tmp.MidPoint(pv2_tmp);
+        Vector2 midViewManC = pv1_tmp.MidPoint(pv2_tmp);
 
         StringFormat sformat = new StringFormat(StringFormat.GenericTypographic);
         sformat.Alignment = StringAlignment.Center;
@@ -263,10 +263,10 @@ namespace Cad.CyCore.Tools.Relative
           scaleDistance = unitDef.FormatValue(distance, true);
         }
 
-        Point mid_td = viewMap.ViewManCtoDC(mid_tp);
+        Point midDC = viewMap.ViewManCtoDC(midViewManC);
 
         tmpMatrix = new Matrix();
-        PointF midPos = new PointF(mid_td.X, mid_td.Y);
+        PointF midPos = new PointF(midDC.X, midDC.Y);
 
         // The text is rotated along the line. The two cases differ by pi, so the label never ends
         // up upside down when the line points left.
@@ -286,7 +286,7 @@ namespace Cad.CyCore.Tools.Relative
 
         // Far alignment puts the total distance above the line's midpoint.
         sformat.LineAlignment = StringAlignment.Far;
-        graphics.DrawString(scaleDistance, this.mArrialFont, Brushes.Black, mid_td.X, mid_td.Y, sformat);
+        graphics.DrawString(scaleDistance, this.mArrialFont, Brushes.Black, midDC.X, midDC.Y, sformat);
 
         // es gab noch eien distanz über z, also dieses schaffen 
         if (Math.Abs(p2.z - p1.z) > 0.001)
@@ -304,7 +304,7 @@ namespace Cad.CyCore.Tools.Relative
           }
 
           sformat.LineAlignment = StringAlignment.Near;
-          graphics.DrawString(scaleDistance, this.mArrialFont, Brushes.Black, mid_td.X, mid_td.Y, sformat);
+          graphics.DrawString(scaleDistance, this.mArrialFont, Brushes.Black, midDC.X, midDC.Y, sformat);
         }
       }
       finally
