@@ -138,10 +138,10 @@ namespace Cad.CyCore.Tools.Relative
         {
           for (int ii = 0; ii < poly3D.Points.Count; ii++)
           {
-            int iii = (ii + 1) % poly3D.Points.Count;
+            int nextIndex = (ii + 1) % poly3D.Points.Count;
             Line3 line = new Line3();
             line.p1.CopyValuesFrom(poly3D.Points[ii]);
-            line.p2.CopyValuesFrom(poly3D.Points[iii]);
+            line.p2.CopyValuesFrom(poly3D.Points[nextIndex]);
             borderLines.Add(line);
           }
         }
@@ -670,10 +670,10 @@ namespace Cad.CyCore.Tools.Relative
       //           point_result = T * point_input;
 
       Matrix34 tMap = Matrix34.Translation(-pln.Point.x, -pln.Point.y, -pln.Point.z);
-      double sqrLength = Util.Sqrt(pln.Normal.x * pln.Normal.x + pln.Normal.y * pln.Normal.y);
-      if (sqrLength > 1e-08)
+      double xyLength = Util.Sqrt(pln.Normal.x * pln.Normal.x + pln.Normal.y * pln.Normal.y);
+      if (xyLength > 1e-08)
       {
-        double u = Util.Atan2(pln.Normal.z, sqrLength) - Util.PIhalf;
+        double u = Util.Atan2(pln.Normal.z, xyLength) - Util.PIhalf;
         double v = Util.Atan2(pln.Normal.y, pln.Normal.x) - Util.PIhalf;
         double su = Util.Sin(u);
         double cu = Util.Cos(u);
