@@ -218,9 +218,9 @@ namespace Cad.CyCore.Grids {
         {
 
             FieldBorders.Clear();
-            for (var gefIndex = 0; gefIndex < GridFields.Count; gefIndex++)
+            for (var fieldIndex = 0; fieldIndex < GridFields.Count; fieldIndex++)
             {
-                var gf = GridFields[gefIndex] as GridField;
+                var gf = GridFields[fieldIndex] as GridField;
                 if (gf == null || gf.State != FieldState.Valid)
                 {
                     continue;
