@@ -121,22 +121,22 @@ namespace Cad.CyCore.Tools
                         bool enabledVm=document.DisableAllViewMans(ViewManEnableToggleFlags.WaitCursor);
                         try
                         {
-                            BConstructionalElement kon=this.currentObject as BConstructionalElement;
-                            if (kon!=null)
+                            BConstructionalElement constructionalElement=this.currentObject as BConstructionalElement;
+                            if (constructionalElement!=null)
                             {
                                 // The previous object is restored to opaque before the reference
                                 // is replaced; doing it afterwards would leave it transparent.
-                                kon.Document.ViewManRemove(kon, false, entityType);
-                                kon.TransparentVisualization=false;
-                                kon.Document.ViewManInsert(kon, false, entityType);
+                                constructionalElement.Document.ViewManRemove(constructionalElement, false, entityType);
+                                constructionalElement.TransparentVisualization=false;
+                                constructionalElement.Document.ViewManInsert(constructionalElement, false, entityType);
                             }
                             this.currentObject=value;
-                            kon=this.currentObject as BConstructionalElement;
-                            if (kon!=null)
+                            constructionalElement=this.currentObject as BConstructionalElement;
+                            if (constructionalElement!=null)
                             {
-                                kon.Document.ViewManRemove(kon, false, entityType);
-                                kon.TransparentVisualization=true;
-                                kon.Document.ViewManInsert(kon, false, entityType);
+                                constructionalElement.Document.ViewManRemove(constructionalElement, false, entityType);
+                                constructionalElement.TransparentVisualization=true;
+                                constructionalElement.Document.ViewManInsert(constructionalElement, false, entityType);
                             }
                         }
                         finally
