@@ -48,19 +48,19 @@ namespace Cad.CyCore.Tools
 			beingClosed = true;
 			foreach (object item in this.Controls)
 			{
-				ToolOptionsControl toc = item as ToolOptionsControl;
-				if (toc != null && toc.ParentTool != null)
+				ToolOptionsControl optionsControl = item as ToolOptionsControl;
+				if (optionsControl != null && optionsControl.ParentTool != null)
 				{
-					ToolStack ts = toc.ParentTool.Document.ToolStack;
+					ToolStack ts = optionsControl.ParentTool.Document.ToolStack;
 					if (ts != null)
 					{
-						if (!toc.OptionalControl)
+						if (!optionsControl.OptionalControl)
 						{
 							// Only a user-driven close finishes the owning tool as aborted; a
 							// close started by code leaves the tool running.
 							if (userClosed)
 							{
-								Tool.Result ret = toc.ParentTool.Finish(true);
+								Tool.Result ret = optionsControl.ParentTool.Finish(true);
 								// The tool is popped from the stack only when Finish reports
 								// something other than GoOn.
 								if (ret != Tool.Result.GoOn)
@@ -72,10 +72,10 @@ namespace Cad.CyCore.Tools
 							// A user close of an optional control also unchecks it in the
 							// settings, so it stays hidden for that tool type.
 							if (userClosed)
-								Application.Settings.Tool.ToolsWithOptionsControl.SetCheckedState(toc.ParentTool.GetType(), false);
+								Application.Settings.Tool.ToolsWithOptionsControl.SetCheckedState(optionsControl.ParentTool.GetType(), false);
 							// The tool's reference is cleared so it no longer points at a closed
 							// window.
-							toc.ParentTool.ToolOptionsControl = null;
+							optionsControl.ParentTool.ToolOptionsControl = null;
 						}
 					}
 				}
