@@ -202,10 +202,10 @@ namespace Cad.CyCore.Tools
 		/// </summary>
 		private Vector3 CalcPointFromDistanceAndAngle(double distance, double angle)
 		{
-			INextPointTool nptool = this.ParentTool as INextPointTool;
-			if (nptool != null)
+			INextPointTool nextPointTool = this.ParentTool as INextPointTool;
+			if (nextPointTool != null)
 			{
-				Vector3 prevPoint = nptool.PreviousPoint;
+				Vector3 prevPoint = nextPointTool.PreviousPoint;
 				// Nothing defined for movement
 				if (prevPoint == null) 
 				{

@@ -241,11 +241,11 @@ namespace Cad.CyCore.Tools
 
             // Keeps the options panel's distance and angle in step with the cursor when the panel
             // exists.
-            NextPointOptionsControl capc = optionsControl as NextPointOptionsControl;
-            if (capc != null)
+            NextPointOptionsControl nextPointControl = optionsControl as NextPointOptionsControl;
+            if (nextPointControl != null)
             {
-                capc.CurrentDistance = CurrentDistance;
-                capc.CurrentAngle = CurrentAngle;
+                nextPointControl.CurrentDistance = CurrentDistance;
+                nextPointControl.CurrentAngle = CurrentAngle;
             }
 
             return res;
