@@ -137,9 +137,9 @@ namespace Cad.CyCore.Tools
 
 			// Pushes plane picking again, so the next picked plane comes back through
 			// OnDataReceived.
-			Tool plt = new ToolChoosePlane(activeView.ViewMan.ViewManDoc, activeView.ActiveFoil, "");
+			Tool choosePlaneTool = new ToolChoosePlane(activeView.ViewMan.ViewManDoc, activeView.ActiveFoil, "");
 
-			activeView.ViewMan.ViewManDoc.ToolStack.Push(plt, true);
+			activeView.ViewMan.ViewManDoc.ToolStack.Push(choosePlaneTool, true);
 
 			// True also resets the zoom and move sliders in the options control.
 			SetDistance(activeView, true);
