@@ -977,8 +977,8 @@ namespace Cad.CyCore.Cursors
             Vector3 p2 = line.p2;
             Vector3 origin = viewMap2D.ViewMan2D.WCtoViewManC(p1);
             Vector3 delta = viewMap2D.ViewMan2D.WCtoViewManC(p2) - origin;
-            Vector2 temp = viewMap2D.WCtoViewManC(p1);
-            Vector2 horizon1 = viewMap2D.WCtoViewManC(p2).SubtractNormalized(temp);
+            Vector2 p1ViewMan = viewMap2D.WCtoViewManC(p1);
+            Vector2 lineDirection = viewMap2D.WCtoViewManC(p2).SubtractNormalized(p1ViewMan);
 
             Vector2 svp1 = viewMap2D.WCtoViewManC(p1);
             Vector2 svp2 = viewMap2D.WCtoViewManC(p2);
@@ -996,17 +996,17 @@ namespace Cad.CyCore.Cursors
             }
 
 
-            Point dcLength1 = viewMap2D.ViewManCtoDC(dMiddle);
+            Point dcMiddle = viewMap2D.ViewManCtoDC(dMiddle);
 
             System.Drawing.Drawing2D.Matrix matrix = new System.Drawing.Drawing2D.Matrix();
 
             int iOffsetX = (int)graphics.Transform.OffsetX;
             int iOffsetY = (int)graphics.Transform.OffsetY;
 
-            PointF ptf = new PointF(dcLength1.X, dcLength1.Y);
+            PointF ptf = new PointF(dcMiddle.X, dcMiddle.Y);
             // Text is rotated to follow the line. Using π − angle when the line points left
             // instead of 2π − angle keeps the text from appearing upside down.
-            if (horizon1.x < 0)
+            if (lineDirection.x < 0)
             {
                 matrix.RotateAt((float)Util.RadiansToDegrees(Math.PI - delta.Angle), ptf);
             }
@@ -1022,7 +1022,7 @@ namespace Cad.CyCore.Cursors
             matrix.Translate(iOffsetX, iOffsetY, MatrixOrder.Append);
             graphics.Transform = matrix;
 
-            graphics.DrawString(sResult, font, textColor, dcLength1.X, dcLength1.Y, centerStringFormat);
+            graphics.DrawString(sResult, font, textColor, dcMiddle.X, dcMiddle.Y, centerStringFormat);
 
             if (showAngle)
             {
@@ -1035,9 +1035,9 @@ namespace Cad.CyCore.Cursors
                 dResult = unitLength != null ? Util.RadiansToDegrees(delta.Angle) : delta.Angle;
                 sResult = string.Format("{0:F1} {1}", dResult, "°");
 
-                dcLength1 = viewMap2D.ViewManCtoDC(dMiddle);
+                dcMiddle = viewMap2D.ViewManCtoDC(dMiddle);
                 centerStringFormat.LineAlignment = below ? StringAlignment.Far : StringAlignment.Near;
-                graphics.DrawString(sResult, font, textColor, dcLength1.X, dcLength1.Y, centerStringFormat);
+                graphics.DrawString(sResult, font, textColor, dcMiddle.X, dcMiddle.Y, centerStringFormat);
             }
             graphics.Restore(originalState);
         }
