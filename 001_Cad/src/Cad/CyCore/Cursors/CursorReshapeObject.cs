@@ -172,13 +172,13 @@ namespace Cad.CyCore.Cursors
         this.poly = testRect.CreatePolygon();
 
         Point lefttop = viewMap.WCtoDC(testRect.leftTop);
-        Point lettop = viewMap.WCtoDC(testRect.leftBottom);
-        Point leftbottom = viewMap.WCtoDC(testRect.RightBottom);
+        Point leftbottom = viewMap.WCtoDC(testRect.leftBottom);
+        Point rightbottom = viewMap.WCtoDC(testRect.RightBottom);
         Point righttop = viewMap.WCtoDC(testRect.rightTop);
 
-        graphics.DrawLine(Pens.Black, lefttop, lettop);
-        graphics.DrawLine(Pens.Black, lettop, leftbottom);
-        graphics.DrawLine(Pens.Black, leftbottom, righttop);
+        graphics.DrawLine(Pens.Black, lefttop, leftbottom);
+        graphics.DrawLine(Pens.Black, leftbottom, rightbottom);
+        graphics.DrawLine(Pens.Black, rightbottom, righttop);
         graphics.DrawLine(Pens.Black, righttop, lefttop);
       }
       else if (geometry is Poly3)
