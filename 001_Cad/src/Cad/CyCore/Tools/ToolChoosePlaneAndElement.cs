@@ -55,7 +55,7 @@ namespace Cad.CyCore.Tools
             base.TransferPoint(point);
 
             SnapInfo info = SnapInfo;
-            BaseObject cad = null;
+            BaseObject element = null;
             if (info != null && info.Count > 0)
             {
 
@@ -65,16 +65,16 @@ namespace Cad.CyCore.Tools
                     // loop does not stop at a match.
                     if (info[index].SnapObject3D != null)
                     {
-                        cad = document.FindBaseObjectByGuid(info[index].SnapObject3D.GUID) as BaseObject;
+                        element = document.FindBaseObjectByGuid(info[index].SnapObject3D.GUID) as BaseObject;
                         // When the scene node itself is not a document object, its ancestors are
                         // searched upward and the nearest one that is becomes the element.
-                        if (cad == null)
+                        if (element == null)
                         {
                             ISceneNode node = info[index].SnapObject3D.Parent;
                             for (; node != null; node = node.Parent)
                             {
-                                cad = document.FindBaseObjectByGuid(node.GUID) as BaseObject;
-                                if (cad != null)
+                                element = document.FindBaseObjectByGuid(node.GUID) as BaseObject;
+                                if (element != null)
                                     break;
                             }
                         }
@@ -83,12 +83,12 @@ namespace Cad.CyCore.Tools
 
                 // Any snap data yields a result, even with no element found; Plane is null unless
                 // the base tool produced one.
-                ResultingObject = new ResultingObjects(ResultingObject as Plane, cad, new Poly3ExList());
+                ResultingObject = new ResultingObjects(ResultingObject as Plane, element, new Poly3ExList());
                 return Result.Object;
             }
             else if (ChosenPlane != null)
             {
-                ResultingObject = new ResultingObjects(ResultingObject as Plane, cad, new Poly3ExList());
+                ResultingObject = new ResultingObjects(ResultingObject as Plane, element, new Poly3ExList());
                 return Result.Object;
             }
             
