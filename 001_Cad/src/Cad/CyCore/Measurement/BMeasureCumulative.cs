@@ -177,12 +177,12 @@ namespace Cad.CyCore.Measurement
 				// chosen side, so guides and end markers centre on that line.
 				objCpLocv2.AddToPoint(Distance, OnLeftSide ? normLeft : normRight);
 
-				var gi1 = viewMan.ViewManCtoWC(objCpLocv2.AddedToPoint(Props.GuideLength / 2, normRight));
-				var gi2 = viewMan.ViewManCtoWC(objCpLocv2.AddedToPoint(Props.GuideLength / 2, normLeft));
+				var guideStart = viewMan.ViewManCtoWC(objCpLocv2.AddedToPoint(Props.GuideLength / 2, normRight));
+				var guideEnd = viewMan.ViewManCtoWC(objCpLocv2.AddedToPoint(Props.GuideLength / 2, normLeft));
 				if (viewManSection != null)
-					viewManSection.InsertLineSegmentNoClip(this, gi1, gi2, Props.GuideLineProps, V2DObjectBehaviorFlags.Visible | V2DObjectBehaviorFlags.Selectable);
+					viewManSection.InsertLineSegmentNoClip(this, guideStart, guideEnd, Props.GuideLineProps, V2DObjectBehaviorFlags.Visible | V2DObjectBehaviorFlags.Selectable);
 				else
-					viewMan.InsertLineSegment(this, gi1, gi2, Props.GuideLineProps, V2DObjectBehaviorFlags.Visible | V2DObjectBehaviorFlags.Selectable);
+					viewMan.InsertLineSegment(this, guideStart, guideEnd, Props.GuideLineProps, V2DObjectBehaviorFlags.Visible | V2DObjectBehaviorFlags.Selectable);
 
 				switch (Props.MarginStyle)
 				{
