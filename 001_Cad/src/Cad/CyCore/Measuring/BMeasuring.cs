@@ -242,17 +242,17 @@ namespace Cad.CyCore.Measuring
             var lcsEnd = pcm2.SubtractNormalized(pcm1);
             var lcsEndNeg = lcsEnd.Inverted();
             var lcsEndPerp = lcsEnd.Perpendiculared();
-            Vector2 dreCenter;
+            Vector2 textCenter;
 
             if (poly.PointCount == 2)
             {
-                dreCenter = pcm1.MidPoint(pcm2);
+                textCenter = pcm1.MidPoint(pcm2);
             }
             else
             {
                 // Paths with more than two points place the label at the polygon center; a single
                 // segment uses its midpoint.
-                dreCenter = new Vector2(viewMan.WCtoViewManC(poly.GetCenter()));
+                textCenter = new Vector2(viewMan.WCtoViewManC(poly.GetCenter()));
             }
 
             // insert text
@@ -303,22 +303,22 @@ namespace Cad.CyCore.Measuring
                         // The offset of half the text height along the segment and one text width
                         // across it is scaled by the view scale, so it stays a fixed distance on
                         // screen.
-                        dreCenter = dreCenter.AddedToPoint(scale * (-0.5 * height), lcsEndNeg);
+                        textCenter = textCenter.AddedToPoint(scale * (-0.5 * height), lcsEndNeg);
 
-                        dreCenter = dreCenter.AddedToPoint(scale * -width, lcsEndPerp);
+                        textCenter = textCenter.AddedToPoint(scale * -width, lcsEndPerp);
                     }
                     else if (type == MeasuringType.Polygon)
                     {
-                        dreCenter.x -= scale * (0.5 * height);
-                        dreCenter.y += scale * width;
+                        textCenter.x -= scale * (0.5 * height);
+                        textCenter.y += scale * width;
                     }
                     else
                     {
-                        dreCenter = dreCenter.AddedToPoint(scale * (0.5 * height), lcsEndNeg);
-                        dreCenter = dreCenter.AddedToPoint(scale * width, lcsEndPerp);
+                        textCenter = textCenter.AddedToPoint(scale * (0.5 * height), lcsEndNeg);
+                        textCenter = textCenter.AddedToPoint(scale * width, lcsEndPerp);
                     }
 
-                    var wc = viewMan.ViewManCtoWC(dreCenter);
+                    var wc = viewMan.ViewManCtoWC(textCenter);
 
                     viewMan.InsertText(this, wc, textProps.Text, textProps.Font, width, height, textProps.Angle, textProps.Color, textProps.LineCount, V2DObjectBehaviorFlags.Visible | V2DObjectBehaviorFlags.Selectable);
 
@@ -326,8 +326,8 @@ namespace Cad.CyCore.Measuring
                     if ((type == MeasuringType.Polygon) && wasClosed)
                     {
                         // The area label sits one text width below the length label.
-                        dreCenter.y -= scale * width;
-                        wc = viewMan.ViewManCtoWC(dreCenter);
+                        textCenter.y -= scale * width;
+                        wc = viewMan.ViewManCtoWC(textCenter);
 
                         unitDist = Application.Settings.Unit.Units[(int)PhysicalMagnitude.Area];
 
@@ -350,7 +350,7 @@ namespace Cad.CyCore.Measuring
                         // then bound the arc and place the angle label.
                         line.Extend(0.0, -line.Length * 0.25);
                         line1.Extend(0.0, -line.Length * 0.25);
-                        dreCenter = new Vector2(viewMan.WCtoViewManC(line.p2).MidPoint(viewMan.WCtoViewManC(line1.p2)));
+                        textCenter = new Vector2(viewMan.WCtoViewManC(line.p2).MidPoint(viewMan.WCtoViewManC(line1.p2)));
                         double r = (poly2.Points[1].GetDistanceTo(poly2.Points[0])) * 0.25;
                         var arc1 = new Arc3(
                             poly.Points[1],
@@ -375,7 +375,7 @@ namespace Cad.CyCore.Measuring
                     }
                     else
                     {
-                        dreCenter = pcm1.MidPoint(pcm2);
+                        textCenter = pcm1.MidPoint(pcm2);
                         // A non-angle label here shows the direction of the segment in degrees.
                         textProps.Text = string.Format("{0:F1} {1}", CyMath.Util.RadiansToDegrees(textProps.Angle), "°");
                     }
@@ -388,14 +388,14 @@ namespace Cad.CyCore.Measuring
                         var scale = viewMan.Scale;
                         if (mirrored)
                         {
-                            dreCenter = dreCenter.AddedToPoint(scale * (-0.5 * height), lcsEndNeg);
+                            textCenter = textCenter.AddedToPoint(scale * (-0.5 * height), lcsEndNeg);
                         }
                         else
                         {
-                            dreCenter = dreCenter.AddedToPoint(scale * (0.5 * height), lcsEndNeg);
+                            textCenter = textCenter.AddedToPoint(scale * (0.5 * height), lcsEndNeg);
                         }
 
-                        var wc = viewMan.ViewManCtoWC(dreCenter);
+                        var wc = viewMan.ViewManCtoWC(textCenter);
 
                         viewMan.InsertText(this, wc, textProps.Text, textProps.Font, width, height, textProps.Angle, textProps.Color, textProps.LineCount, V2DObjectBehaviorFlags.Visible | V2DObjectBehaviorFlags.Selectable);
                     }

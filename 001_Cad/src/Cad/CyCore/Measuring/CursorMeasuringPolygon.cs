@@ -186,20 +186,20 @@ namespace Cad.CyCore.Measuring
             line = lines3D[lines3D.Count - 1]; // the last line represents the measured distance
             var pcm1 = viewMap2D.WCtoViewManC(line.p1);
             var pcm2 = viewMap2D.WCtoViewManC(line.p2);
-            var dreCenter = pcm1.MidPoint(pcm2);
+            var textCenter = pcm1.MidPoint(pcm2);
 
             var sf = new StringFormat(StringFormat.GenericTypographic) { Alignment = StringAlignment.Center };
 
             var dist = 0.0;
             // The label shows the total path length summed over every segment, not only the last
             // one.
-            Lines3D.ForEach(poly => dist += poly.p1.GetDistanceTo(poly.p2));
+            Lines3D.ForEach(segment => dist += segment.p1.GetDistanceTo(segment.p2));
             var text = string.Format("{0:F3} {1}", dist, "m");
             var unitDist = Application.Settings.Unit.Units[(int)PhysicalMagnitude.Length];
             if (unitDist != null)
                 text = unitDist.FormatValue(dist, true);
 
-            var pdcCenter = viewMap2D.ViewManCtoDC(dreCenter);
+            var pdcCenter = viewMap2D.ViewManCtoDC(textCenter);
             var matrix = new Matrix();
             var center = new PointF(pdcCenter.X, pdcCenter.Y);
             var pcmFirst = viewMan2D.WCtoViewManC(line.p1);
@@ -228,7 +228,7 @@ namespace Cad.CyCore.Measuring
             // Find the area if it is a polygon
             if (tool.Poly.PointCount > 2)
             {
-                dreCenter = pcm1.MidPoint(pcm2);
+                textCenter = pcm1.MidPoint(pcm2);
                 // The area is formatted with the area unit.
                 dist = tool.Poly.Area;
 
@@ -237,7 +237,7 @@ namespace Cad.CyCore.Measuring
                 if (unitDist != null)
                     text = unitDist.FormatValue(dist, true);
 
-                pdcCenter = viewMap2D.ViewManCtoDC(dreCenter);
+                pdcCenter = viewMap2D.ViewManCtoDC(textCenter);
                 sf.LineAlignment = StringAlignment.Near;
                 graphics.DrawString(text, font, Brushes.Black, pdcCenter.X, pdcCenter.Y, sf);
             }
