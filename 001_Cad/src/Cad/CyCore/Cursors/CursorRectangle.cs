@@ -95,7 +95,7 @@ namespace Cad.CyCore.Cursors
                             // edges stay parallel to the screen axes. Example: start (0,0) and end
                             // (4,3) give corners (4,0) and (0,3).
                             Vector2 startCPoint = viewMap2D.WCtoViewManC(toolrect.Points[0]);
-                            Vector2 endCPoint = viewMap2D.WCtoViewManC((Vector3)point);
+                            Vector2 endCPoint = viewMap2D.WCtoViewManC(point);
                             Vector2 p2Point = new Vector2(endCPoint.x, startCPoint.y);
                             Vector2 p4Point = new Vector2(startCPoint.x, endCPoint.y);
 
@@ -127,7 +127,7 @@ namespace Cad.CyCore.Cursors
                             // sets the width. Example: base (0,0)-(5,0) and mouse (2,3) give an
                             // offset of (0,3), so the corners are (5,3) and (0,3).
                             Vector3 perp = new Line3(toolrect.Points[0], toolrect.Points[1]).PerpendicularPoint(point);
-                            Vector3 diff = (Vector3)point - perp;
+                            Vector3 diff = point - perp;
 
                             Vector3 p3 = toolrect.Points[1] + diff;
                             Vector3 p4 = toolrect.Points[0] + diff;
@@ -253,7 +253,7 @@ namespace Cad.CyCore.Cursors
                             poly = new Poly3();
 
                             Vector2 startCPoint = viewMap2D.WCtoViewManC(toolrect.Points[0]);
-                            Vector2 endCPoint = viewMap2D.WCtoViewManC((Vector3)point);
+                            Vector2 endCPoint = viewMap2D.WCtoViewManC(point);
                             Vector2 p2Point = new Vector2(endCPoint.x, startCPoint.y);
                             Vector2 p4Point = new Vector2(startCPoint.x, endCPoint.y);
 
@@ -281,7 +281,7 @@ namespace Cad.CyCore.Cursors
                         {
                             Line3List lines = new Line3List();
                             Vector3 perp = new Line3(toolrect.Points[0], toolrect.Points[1]).PerpendicularPoint(point);
-                            Vector3 diff = (Vector3)point - perp;
+                            Vector3 diff = point - perp;
 
                             Vector3 p3 = toolrect.Points[1] + diff;
                             Vector3 p4 = toolrect.Points[0] + diff;
