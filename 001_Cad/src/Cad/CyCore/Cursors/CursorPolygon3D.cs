@@ -43,19 +43,19 @@ namespace Cad.CyCore.Cursors
         poly3.Points.AddRange((IEnumerable<Vector3>) ViewMap3D.CreateSegments(viewMap3D, new Line3(poly3.Points[tool.Poly.Points.Count - 1], point), tool.Document, this.m_scanSegLength = 0.02, new SceneNodeList(), true, (SceneNodeList) null, true, true, true).Points);
         // Left open so the preview does not join the mouse position back to the first point.
         poly3.Closed = false;
-        Vector3 point1_1 = (Vector3) null;
+        Vector3 normal = null;
         if (poly3.PointCount >= 3)
         {
           Plane polygonPlane = poly3.GetPolygonPlane();
           if (polygonPlane != (Plane) null)
           {
-            point1_1 = polygonPlane.Normal;
+            normal = polygonPlane.Normal;
             // The normal is turned toward the viewer so the face is drawn from the visible side.
-            if (viewMap3D.Camera.Direction.DotProduct(point1_1) > 0.0)
-              point1_1.Invert();
+            if (viewMap3D.Camera.Direction.DotProduct(normal) > 0.0)
+              normal.Invert();
           }
         }
-        this.DrawPolygon3D(poly3, point1_1 ?? Vector3.unitZ, (Color4) null);
+        this.DrawPolygon3D(poly3, normal ?? Vector3.unitZ, (Color4) null);
       }
       viewMap3D.AddVisuObject(this.visuObject);
       this.DrawCrosswire3D(point, (Color4) null);
