@@ -82,7 +82,7 @@ namespace Cad.CyCore.Tools
 			{
 				// Unlike CurrentHeightFloor, this setter does not set _fromCode, so the change
 				// event writes the value back to the tool.
-				numAngle.Value = (double)value;
+				numAngle.Value = value;
 			}
 		}
 		/// <summary>
@@ -92,7 +92,7 @@ namespace Cad.CyCore.Tools
 		{
 			set
 			{
-				numAngleStep.Value = (double)value;
+				numAngleStep.Value = value;
 			}
 		}
 		/// <summary>
