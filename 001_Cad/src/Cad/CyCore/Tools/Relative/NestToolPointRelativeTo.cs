@@ -272,18 +272,18 @@ namespace Cad.CyCore.Tools.Relative
         }
         if (listSnapPointsWC.Count > 0)
         {
-          double abstand = double.MaxValue;
+          double minDistance = double.MaxValue;
           Vector3 pSelected = new Vector3();
           foreach (Vector3 pin in listSnapPointsWC)
           {
-            double tabstand = pin.GetDistanceTo(pWC);
-            if (tabstand < abstand)
+            double distance = pin.GetDistanceTo(pWC);
+            if (distance < minDistance)
             {
-              abstand = tabstand;
+              minDistance = distance;
               pSelected.CopyValuesFrom(pin);
             }
           }
-          if (abstand < double.MaxValue)
+          if (minDistance < double.MaxValue)
           {
             point3D.CopyValuesFrom(pSelected);
             SnapType = eSnapType.intersectionWithEdge;
@@ -325,13 +325,13 @@ namespace Cad.CyCore.Tools.Relative
                   Vector3 pSel = null;
                   foreach (Vector3 p in pv)
                   {
-                    Vector3 p7 = Vector3.PlumbPoint(p, ray3D_cursor_unten.origin, p1, ref s);
-                    if (p7 != null)
+                    Vector3 plumbPoint = Vector3.PlumbPoint(p, ray3D_cursor_unten.origin, p1, ref s);
+                    if (plumbPoint != null)
                     {
-                      double ct = p7.GetDistanceTo(p);
-                      if (ct < snapRadiusWC && ct < mindist)
+                      double distance = plumbPoint.GetDistanceTo(p);
+                      if (distance < snapRadiusWC && distance < mindist)
                       {
-                        mindist = ct;
+                        mindist = distance;
                         pSel = new Vector3(p);
                       }
                     }
