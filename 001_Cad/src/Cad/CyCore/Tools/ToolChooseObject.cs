@@ -176,30 +176,30 @@ namespace Cad.CyCore.Tools
                 return;
 
             // some constructional elements can provide its own polys
-            BConstructionalElement konstruction=currentObject as BConstructionalElement;
+            BConstructionalElement constructionalElement=currentObject as BConstructionalElement;
 
-            if (konstruction!=null)
+            if (constructionalElement!=null)
             {
                 // Face polygons are computed once from the solids and cached on the element; later
                 // calls reuse them.
-                if (konstruction.FacesPolys.Count==0)
+                if (constructionalElement.FacesPolys.Count==0)
                 {
-                    foreach (Solid solid in konstruction.Solids)
-                        konstruction.FacesPolys.AddRange(solid.FacesPolys());
+                    foreach (Solid solid in constructionalElement.Solids)
+                        constructionalElement.FacesPolys.AddRange(solid.FacesPolys());
                 }
-                ISolidCursorProvider solidProvider=konstruction as ISolidCursorProvider;
+                ISolidCursorProvider solidProvider=constructionalElement as ISolidCursorProvider;
                 if (this.simplifiedRepresentation&&solidProvider!=null)
                 {
                     Solid solid=solidProvider.CreateSolid();
                     cursor.Lines3DAddPolys(solid.FacesPolys());
                     solid.Dispose();
                 }
-                else if (this.simplifiedRepresentation && konstruction.FacesPolys.Count>0)
+                else if (this.simplifiedRepresentation && constructionalElement.FacesPolys.Count>0)
                 {
                     // Simplified mode draws the element's bounding box instead of its faces: a box
                     // of the extents is built at the origin corner and moved so its center lands
                     // on the bbox center.
-                    BBox3 bbox=konstruction.FacesPolys.GetBBox();
+                    BBox3 bbox=constructionalElement.FacesPolys.GetBBox();
                     Vector3 pos=bbox.GetCenter();
                     Solid solid=new Solid();
                     solid.Box(bbox.max-bbox.min);
@@ -208,7 +208,7 @@ namespace Cad.CyCore.Tools
                     solid.Dispose();
                 }
                 else
-                    cursor.Lines3DAddPolys(konstruction.FacesPolys);
+                    cursor.Lines3DAddPolys(constructionalElement.FacesPolys);
             }
 
             // check wether we have a valid VisualizationCursorLines2D
