@@ -150,9 +150,9 @@ namespace Cad.CyCore.Cursors {
       Point dc1 = viewMap.WCtoDC( cursorPolygon.Points[ 0 ] );
       Point dc4 = viewMap.WCtoDC( cursorPolygon.Points[ 1 ] );
       Point dc3 = viewMap.WCtoDC( cursorPolygon.Points[ 2 ] );
-      var ba = new SolidBrush(Color.Green);
+      var brush = new SolidBrush(Color.Green);
 
-      graphics.FillPolygon(ba, new Point[] {dc1, dc4, dc3 } );
+      graphics.FillPolygon(brush, new Point[] {dc1, dc4, dc3 } );
       if ( cursorPoly1 != null ) {
         double distAtoMiddle = perpendicularPoint.GetDistanceTo(t.ReshapeLine.p1);
        // The second arrow is mirrored across the middle of the edge.
@@ -161,7 +161,7 @@ namespace Cad.CyCore.Cursors {
         Point dcE1 = viewMap.WCtoDC( cursorPoly1.Points[ 0 ] );
         Point dcE4 = viewMap.WCtoDC( cursorPoly1.Points[ 1 ] );
         Point dcE3 = viewMap.WCtoDC( cursorPoly1.Points[ 2 ] );
-        graphics.FillPolygon( ba, new Point[]{dcE1, dcE4, dcE3} );
+        graphics.FillPolygon( brush, new Point[]{dcE1, dcE4, dcE3} );
 
 
       }
