@@ -290,11 +290,11 @@ namespace Cad.CyCore.Cursors
             /// A GDI object that is still selected into a DC cannot be deleted. ReleaseHdc comes
             /// last, after the DC has its original objects again.
             /// </summary>
-            private void Dispose(bool bConcise)
+            private void Dispose(bool disposing)
             {
                 if (pen != null)
                 {
-                    if (bConcise)
+                    if (disposing)
                     {
                         pen.Dispose();
                         font.Dispose();
