@@ -526,7 +526,7 @@ namespace Cad.CyCore.Measurement
             // were called with foil set to null. Look for an object contained in both lists
             // first. If foundPoint2Types is null and special object type of object that
             // was created found at point 1 don't look for the object at point 2.
-            // New lines created by division must be treated that way. (Bug 31264)
+            // New lines created by division must be treated that way.
             if (foundPoint2Types != null)
             {
                 foreach (BaseObject obj1 in foundPoint1Types)
@@ -791,7 +791,7 @@ namespace Cad.CyCore.Measurement
                 bool skip = false;
                 if (i < pointList.Count)
                 {
-                    //Check to make sure the created measurement lines are actually found on the reference line. Github #9993.  If not, it's an invalid measurement line.
+                    //Check to make sure the created measurement lines are actually found on the reference line. If not, it's an invalid measurement line.
                     if (this.ReferenceLines?.Count > 0)
                     {
                         var l2 = new Line3(l);
@@ -1945,7 +1945,7 @@ namespace Cad.CyCore.Measurement
 
         //===========================================================================
         /// <summary>
-        /// This method was overriden cause of distance Offset bug 11555(#30). Hopefully it does not have any
+        /// This method was overriden because of a distance offset bug. Hopefully it does not have any
         /// side effect on the objects hit polygon calculation.
         /// </summary>
         /// <param name="viewMan">The ViewMan2D instance.</param>
