@@ -104,19 +104,19 @@ namespace Cad.CyCore.Tools
                 // ... and show the dialog.
 				if (povSetupData.ShowDialog() == DialogResult.OK)
 				{
-					Vector3 cp = new Vector3(this.startPoint);
+					Vector3 eye = new Vector3(this.startPoint);
 					// The eye is lifted by Height above the first click, and the target is put at
 					// the same height, so the view is level before tilting.
-					cp.z += povSetupData.Height;
-					Vector3 pp = new Vector3(point);
-					pp.z = cp.z;
+					eye.z += povSetupData.Height;
+					Vector3 target = new Vector3(point);
+					target.z = eye.z;
 					// Tilts the view only for a non-zero angle. The tilt rotates the direction
 					// around the horizontal axis perpendicular to it, keeping the distance to the
 					// target.
 					if (!Util.NearZero(povSetupData.Angle, 1e-05))
 					{
 						// Define current view direction
-						Vector3 viewDir = pp - cp;
+						Vector3 viewDir = target - eye;
 						double length = viewDir.Normalize();
 
 						// If both clicks share x and y, the view direction is vertical and this
@@ -124,12 +124,12 @@ namespace Cad.CyCore.Tools
 						Vector3 xAxis = Vector3.CrossProduct(viewDir, Vector3.unitZ);
 						viewDir.Rotate(Vector3.zeroVector, xAxis, povSetupData.Angle);
 
-						pp = cp + viewDir * length;
+						target = eye + viewDir * length;
 					}
 
 					BViewPoint viewpoint = new BViewPoint((Document)null);
-					viewpoint.Position = cp;
-					viewpoint.Target = pp;
+					viewpoint.Position = eye;
+					viewpoint.Target = target;
 					viewpoint.Up = Vector3.unitZ;
 					viewpoint.Ortho = povSetupData.Ortho;
 					viewpoint.FieldOfView = povSetupData.FieldOfView;
