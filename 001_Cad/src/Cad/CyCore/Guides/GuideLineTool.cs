@@ -419,7 +419,7 @@ namespace Cad.CyCore.Guides
 
       DialogResult dr = DialogResult.OK;
 
-      bool rd = guideToolData.RememberDistance;
+      bool rememberedBefore = guideToolData.RememberDistance;
       // Unless a remembered distance is used, the default offset is the click's distance from the
       // reference line.
       if (!guideToolData.RememberDistance) {
@@ -438,7 +438,7 @@ namespace Cad.CyCore.Guides
         double dis = guideToolData.ParallelDistance;
         // Switching off the remembered distance in the dialog sends input back to the second point
         // instead of placing the line.
-        if (rd && !guideToolData.RememberDistance) {
+        if (rememberedBefore && !guideToolData.RememberDistance) {
           count = 1;
           return true;
         }
