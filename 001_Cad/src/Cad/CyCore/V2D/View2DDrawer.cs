@@ -24,7 +24,7 @@ namespace Cad.CyCore.V2D
 		/// This is a hidden form that serves as the host IView for the off-screen view map. It has
 		/// no persisted form properties and no timer.
 		/// </summary>
-		private class dv : Form, IView
+		private class HiddenViewForm : Form, IView
 		{
 
 			private readonly Guid viewGuid = Guid.NewGuid() ;
@@ -72,7 +72,7 @@ namespace Cad.CyCore.V2D
 				get{return null;}
 			}//end prop::FormProps
 
-			public dv(Rectangle clientRectangle)
+			public HiddenViewForm(Rectangle clientRectangle)
 			{
 				this.Location = clientRectangle.Location;
 				this.ClientSize = clientRectangle.Size;
@@ -321,7 +321,7 @@ namespace Cad.CyCore.V2D
 		{
 			try
 			{
-				viewForm = new dv(this.clientR);				
+				viewForm = new HiddenViewForm(this.clientR);				
 				
 				document = new Document(true);
 				viewForm.Document = document;
@@ -370,7 +370,7 @@ namespace Cad.CyCore.V2D
 
 		#region private member variables
 
-		private dv viewForm;
+		private HiddenViewForm viewForm;
 		private Document document;		
 		private BFoil activeFoil;
 		private ViewMap2D viewMap2D;
