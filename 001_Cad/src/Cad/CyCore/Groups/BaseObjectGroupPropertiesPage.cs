@@ -249,8 +249,8 @@ namespace Cad.CyCore.Groups
 
 				// The file is shown relative to the group folders when possible; a missing parent
 				// or an empty file name shows an empty label.
-				var bogo = properties.Parent as BBaseObjectGroup;
-				string path = bogo?.FileName;
+				var group = properties.Parent as BBaseObjectGroup;
+				string path = group?.FileName;
 				if (!string.IsNullOrEmpty (path)) {
 					path = ObjectGroupLoader.GetRelativeGroupPath (path, true);
 				} else {
@@ -281,21 +281,21 @@ namespace Cad.CyCore.Groups
 				return UpdateDialogDataResult.WrongData;
 			}
 
-			UpdateDialogDataResult udr;
+			UpdateDialogDataResult result;
 			// update instance
 			if (updateDialogData) {
 				properties.ObjectName = m_txtName.Text;
-				udr = UpdateDialogDataResult.Updated;
+				result = UpdateDialogDataResult.Updated;
 			}
 			// update dialog
 			else {
 				m_txtName.Text = properties.ObjectName;
-				udr = UpdateDialogDataResult.NotChanged;
+				result = UpdateDialogDataResult.NotChanged;
 			}
 
 			updatingDialogData = false;
 
-			return udr;
+			return result;
 		}
 
 		/// <summary>
