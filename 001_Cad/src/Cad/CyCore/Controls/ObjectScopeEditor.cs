@@ -98,7 +98,7 @@ namespace Cad.CyCore.Controls
       }
 
       doc = document;
-      ownOne = ownerFoil;
+      this.ownerFoil = ownerFoil;
 
       // OwnerFoil is the default scope until a selection says otherwise.
       initialScopeType = ObjectScopeType.OwnerFoil;
@@ -173,7 +173,7 @@ namespace Cad.CyCore.Controls
       {
         // Determine the type by using the contained baseobjects.
         int selCount = selectedFoils.SelectionCount;
-        BFoil ownerFoil = null;
+        BFoil selectedFoil = null;
         // Only a single selected entry can stand for the owner foil.
         if (selCount == 1)
         {
@@ -182,7 +182,7 @@ namespace Cad.CyCore.Controls
           {
             if (selectedFoils.IsSelected(i))
             {
-              ownerFoil = selectedFoils.GetFoil(i);
+              selectedFoil = selectedFoils.GetFoil(i);
               break;
             }
           }
@@ -191,7 +191,7 @@ namespace Cad.CyCore.Controls
         // The deduction works like this. For a document with 3 foils: only the owner selected
         // gives OwnerFoil, all 3 selected gives AllFoils, and 2 selected gives ChosenFoils. With
         // no foils at all, 0 equals 0 and AllFoils results.
-        if (selCount == 1 && ownOne == ownerFoil)
+        if (selCount == 1 && ownerFoil == selectedFoil)
         {
           initialScopeType = ObjectScopeType.OwnerFoil;
         }
@@ -226,8 +226,8 @@ namespace Cad.CyCore.Controls
         case ObjectScopeType.OwnerFoil:
           // Under OwnerFoil the check boxes are reset to show only the owner foil.
           selectedFoils.SetSelected(-1, false);
-          selectedFoils.SetSelected(ownOne, true);
-          baseObjectChoser.Add(ownOne);
+          selectedFoils.SetSelected(ownerFoil, true);
+          baseObjectChoser.Add(ownerFoil);
           break;
         case ObjectScopeType.AllFoils:
           // Under AllFoils every entry is marked, and every foil is added in list order.
@@ -359,7 +359,7 @@ namespace Cad.CyCore.Controls
     /// <summary>
     /// The foil, the AddIns's strategie created this object.
     /// </summary>
-    private BFoil ownOne;
+    private BFoil ownerFoil;
 
     /// <summary>
     /// The choosen scope type.
