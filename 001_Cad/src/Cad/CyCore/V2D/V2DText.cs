@@ -548,10 +548,10 @@ namespace Cad.CyCore.V2D
 			
 			// The device origin and a point oHeight below it are mapped to find how many pixels
 			// the text height covers at this zoom.
-			Vector2 orgin = viewMap.DCtoViewManC(new Point(0,0)); // org in WC
+			Vector2 origin = viewMap.DCtoViewManC(new Point(0,0)); // org in WC
 			
-			Point org = viewMap.ViewManCtoDC(orgin); // org in DC
-			Point org1 = viewMap.ViewManCtoDC(new Vector2(orgin.x, orgin.y-oHeight)); // org in DC
+			Point org = viewMap.ViewManCtoDC(origin); // org in DC
+			Point org1 = viewMap.ViewManCtoDC(new Vector2(origin.x, origin.y-oHeight)); // org in DC
 			
 			if (lineCount < 1)
 				lineCount = 1;
@@ -636,18 +636,18 @@ namespace Cad.CyCore.V2D
 				g.Translate(ul.X + originalX, ul.Y + originalY, MatrixOrder.Append);
 				graphics.Transform = g;
 				graphics.TextRenderingHint = TextRenderingHint.AntiAliasGridFit;
-				IView iv = tag as IView;
-				if(iv== null)iv = viewMap.View;
+				IView view = tag as IView;
+				if(view== null)view = viewMap.View;
 				if (TextModifier==null) 
 				{
 					try 
 					{
-						graphics.DrawString(GetOutputText(text,viewMap.View.Document, iv), theFont, textBrush, 0.0f, 0.0f, stringFormat);
+						graphics.DrawString(GetOutputText(text,viewMap.View.Document, view), theFont, textBrush, 0.0f, 0.0f, stringFormat);
 					}
 					catch 
 					{
 						theFont = new Font(theFont,theFont.Style);
-						graphics.DrawString(GetOutputText(text,viewMap.View.Document, iv), theFont, textBrush, 0.0f, 0.0f, stringFormat);
+						graphics.DrawString(GetOutputText(text,viewMap.View.Document, view), theFont, textBrush, 0.0f, 0.0f, stringFormat);
 					}
 					// The return still runs the finally block, so the graphics state is restored.
 					return;
@@ -686,8 +686,8 @@ namespace Cad.CyCore.V2D
 						// We need a size independent indication, whether this is the case:
 						// the proportion from font height to gdi+ FontHeight differs from correct valiues.
 						float theFontHeight = scaledFont.GetHeight();
-						Measurement.BMeasureText cc = Owner as Measurement.BMeasureText;
-						if (cc != null && cc.ChildTextIndex == 1 && type == V2DTextModificationType.Superscript)
+						Measurement.BMeasureText measureText = Owner as Measurement.BMeasureText;
+						if (measureText != null && measureText.ChildTextIndex == 1 && type == V2DTextModificationType.Superscript)
 							heightB = ((float)graphics.DpiY*(theFontHeight*0.25f/72f));
 						graphics.DrawString(string1, theFont, textBrush, 0.0f, heightB, stringFormat);
 						if (string2!=null) 
@@ -726,9 +726,9 @@ namespace Cad.CyCore.V2D
 						}
 					}
 					else
-						graphics.DrawString(GetOutputText(text,viewMap.View.Document, iv), theFont, textBrush, 0.0f, 0.0f, stringFormat);
+						graphics.DrawString(GetOutputText(text,viewMap.View.Document, view), theFont, textBrush, 0.0f, 0.0f, stringFormat);
 				else
-					graphics.DrawString(GetOutputText(text,viewMap.View.Document, iv), theFont, textBrush, 0.0f, 0.0f, stringFormat);
+					graphics.DrawString(GetOutputText(text,viewMap.View.Document, view), theFont, textBrush, 0.0f, 0.0f, stringFormat);
 
 			}
 			finally 
@@ -824,30 +824,30 @@ namespace Cad.CyCore.V2D
 			int count = trsfRect.PointCount;
 			for (int i=1; i<count; i++)
 			{
-				Line2 linetest = new Line2 (trsfRect.Points[i-1], trsfRect.Points[i]);
+				Line2 edge = new Line2 (trsfRect.Points[i-1], trsfRect.Points[i]);
 				// Edges shorter than 0.00001 are skipped because they have no usable direction for
 				// a perpendicular.
-				if (linetest.Length < 0.00001)
+				if (edge.Length < 0.00001)
 					continue;	
-				Vector2 test = linetest.PerpendicularPoint(point);
-				if (linetest.OnLineSegment(test))
+				Vector2 perpendicularPoint = edge.PerpendicularPoint(point);
+				if (edge.OnLineSegment(perpendicularPoint))
 				{
-					double dist = point.GetDistanceTo(test);
+					double dist = point.GetDistanceTo(perpendicularPoint);
 
 					if (distance >= dist)
 					{
 						if (!found)
 						{
 							snapDist = dist;
-							snapPnt = test;
-							snapLne = linetest;
+							snapPnt = perpendicularPoint;
+							snapLne = edge;
 							found = true;
 						}
 						else if (snapDist > dist)
 						{
 							snapDist = dist;
-							snapPnt = test;
-							snapLne = linetest;
+							snapPnt = perpendicularPoint;
+							snapLne = edge;
 						}
 					}			
 				}
@@ -855,26 +855,26 @@ namespace Cad.CyCore.V2D
 			// The closing edge is only tested when its end points differ.
 			if (trsfRect.Closed && !Vector2.NearEqual(trsfRect.Points[count-1],trsfRect.Points[0]))
 			{
-				Line2 linetest = new Line2 (trsfRect.Points[count-1], trsfRect.Points[0]);
-				Vector2 test2 = linetest.PerpendicularPoint(point);
-				if (linetest.OnLineSegment(test2))
+				Line2 edge = new Line2 (trsfRect.Points[count-1], trsfRect.Points[0]);
+				Vector2 perpendicularPoint = edge.PerpendicularPoint(point);
+				if (edge.OnLineSegment(perpendicularPoint))
 				{
-					double dist = point.GetDistanceTo(test2);
+					double dist = point.GetDistanceTo(perpendicularPoint);
 
 					if (distance >= dist)
 					{
 						if (!found)
 						{
 							snapDist = dist;
-							snapPnt = test2;
-							snapLne = linetest;
+							snapPnt = perpendicularPoint;
+							snapLne = edge;
 							found = true;
 						}
 						else if (snapDist > dist)
 						{
 							snapDist = dist;
-							snapPnt = test2;
-							snapLne = linetest;
+							snapPnt = perpendicularPoint;
+							snapLne = edge;
 						}
 					}			
 				}
