@@ -155,25 +155,25 @@ namespace Cad.CyCore.V2D
 
 
                 var measureDList = representation.MeasureDisplayList;
-                var mcl = new BaseObjectCollList();
+                var measures = new BaseObjectCollList();
                 if (measureDList != null && viewMan.ViewManDoc.IsEmbedded)
                 {
 
 
-                    foreach (MeasureDisplayItem itemM in measureDList)
+                    foreach (MeasureDisplayItem measureItem in measureDList)
                     {
                         // Each stacked dimension moves out by 2.5 text heights per index: distance
                         // 100, text height 2, index 3 gives 85.
-                        var distance = itemM.Distance -
-                                       itemM.MeasureProps.TextProps.TextData.WorldHeight
-                                       * itemM.Index * 2.5;
+                        var distance = measureItem.Distance -
+                                       measureItem.MeasureProps.TextProps.TextData.WorldHeight
+                                       * measureItem.Index * 2.5;
                         var m = new BMeasure(ViewFoil.Document, View, true,
-                                  itemM.P1, itemM.P2, distance,
-                                  false, MeasureType.Single, itemM.MeasureProps)
+                                  measureItem.P1, measureItem.P2, distance,
+                                  false, MeasureType.Single, measureItem.MeasureProps)
                                   { IsViewSpecific = false };
                         m.Props.TextProps.TextData.Scaled = true;
 
-                        mcl.Add(m);
+                        measures.Add(m);
                     }
 
 
@@ -183,7 +183,7 @@ namespace Cad.CyCore.V2D
 
                 }
 
-                ViewFoil.Document.Insert(mcl, (BFoil)ViewFoil, Document.UndoMode.None);
+                ViewFoil.Document.Insert(measures, (BFoil)ViewFoil, Document.UndoMode.None);
 
             }
 
