@@ -411,7 +411,7 @@ namespace Cad.CyCore.PlugIn
         public int IndexOf(ToolsData value)
         {
             int count = _data.Count;
-            ToolsData[] az = _data.Items;
+            ToolsData[] items = _data.Items;
 
             // Null is scanned for separately because calling Equals on a null value would throw.
             // Stored nulls are allowed and are found here.
@@ -419,7 +419,7 @@ namespace Cad.CyCore.PlugIn
             {
                 for (int i = 0; i < count; i++)
                 {
-                    if (az[i] == null)
+                    if (items[i] == null)
                     {
                         return i;
                     }
@@ -432,7 +432,7 @@ namespace Cad.CyCore.PlugIn
             {
                 // Matching goes through the element's Equals, so an override there decides what
                 // counts as equal, and therefore what counts as a duplicate.
-                if (value.Equals(az[i]))
+                if (value.Equals(items[i]))
                 {
                     return i;
                 }
@@ -448,14 +448,14 @@ namespace Cad.CyCore.PlugIn
         public int IndexOfKey(Guid key)
         {
             int count = _data.Count;
-            ToolsData[] aa = _data.Items;
+            ToolsData[] items = _data.Items;
 
             for (int i = 0; i < count; i++)
             {
                 // Null entries are skipped, and only the first element with the ToolID is
                 // returned. IsUnique compares with Equals, not ToolID, so two entries with the
                 // same ToolID can both be stored if Equals tells them apart.
-                if (aa[i] != null && key == aa[i].ToolID)
+                if (items[i] != null && key == items[i].ToolID)
                 { return i; }
             }
 
@@ -864,11 +864,11 @@ namespace Cad.CyCore.PlugIn
                 }
 
                 // Allocate new array:
-                ToolsData[] az = new ToolsData[capacity];
+                ToolsData[] newItems = new ToolsData[capacity];
 
                 // Copy elements to new array:
-                Array.Copy(Items, az, Count);
-                Items = az;
+                Array.Copy(Items, newItems, Count);
+                Items = newItems;
             }
         }
         #endregion  // Data
