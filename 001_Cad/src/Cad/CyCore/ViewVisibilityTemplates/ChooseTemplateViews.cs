@@ -163,18 +163,18 @@ namespace Cad.CyCore.ViewVisibilityTemplates
 
             UltraTreeNode viewsNode = treeView.Nodes.Add(activeDocument.DocumentGuid.ToString() + ", Views", ResourceHelper.GetString("strViewPlural"));
 
-            List<Guid> guiddList = new List<Guid>();
+            List<Guid> categorizedViewGuids = new List<Guid>();
 
             foreach (ViewCategory viewCategory in activeDocument.ViewCategories)
             {
-                viewCategory.ViewGuidList.ForEach(guiddList.Add);
+                viewCategory.ViewGuidList.ForEach(categorizedViewGuids.Add);
                 // Nodes are added for the active application document, which may differ from the
                 // activeDocument argument.
                 InsertViewCategoryNode(Application.ActiveDocument, viewsNode, viewCategory);
             }
             foreach (IView view in activeDocument.Views)
             {
-                if (!(guiddList.Contains(view.ViewGuid)))
+                if (!(categorizedViewGuids.Contains(view.ViewGuid)))
                 {
                     InsertViewNode(Application.ActiveDocument, viewsNode, view);
                 }

@@ -54,13 +54,13 @@ namespace Cad.CyCore.Views
       if (destination == this)
         return;
 
-      ChooseViewsData conv_destination = destination as ChooseViewsData;
+      ChooseViewsData destinationData = destination as ChooseViewsData;
 
       // The cast above yields null for other types; this check throws before the null is used.
       if (!(destination is ChooseViewsData))
         throw new Cad.CyUtil.BaseArgumentException("Parameter has not type 'ChooseViewsData'.", "destination");
 
-      conv_destination.viewSelection.CopyValuesFrom(viewSelection);
+      destinationData.viewSelection.CopyValuesFrom(viewSelection);
     }
 
     #endregion
