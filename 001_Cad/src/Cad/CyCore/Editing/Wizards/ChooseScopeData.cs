@@ -131,10 +131,10 @@ namespace Cad.CyCore.Editing.Wizards
 						break;
 					foreach (IBaseObject baseObject in this.document.DocumentGroup.BaseObjectList)
 					{
-						BaseObject ibaseObject = baseObject as BaseObject;
-						if (ibaseObject != null)
+						BaseObject obj = baseObject as BaseObject;
+						if (obj != null)
 						{
-							BFoil foil = ibaseObject as BFoil;
+							BFoil foil = obj as BFoil;
 							if (foil != null)
 							{
 								// Only selectable foils are used here, except that views are
@@ -284,17 +284,17 @@ namespace Cad.CyCore.Editing.Wizards
 		{
 			foreach (IBaseObject baseObject in foil.BaseObjectList)
 			{
-				BaseObject ibaseObject = baseObject as BaseObject;
+				BaseObject obj = baseObject as BaseObject;
 				if (filter != null)
 				{
-					if (filter.Matches(ibaseObject))
+					if (filter.Matches(obj))
 					{
-						resultList.Add(ibaseObject);
+						resultList.Add(obj);
 					}
 				}
 				else
 				{
-					resultList.Add(ibaseObject);
+					resultList.Add(obj);
 				}
 			}
 		}
