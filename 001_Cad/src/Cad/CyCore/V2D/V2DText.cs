@@ -688,7 +688,7 @@ namespace Cad.CyCore.V2D
 						float theFontHeight = scaledFont.GetHeight();
 						Measurement.BMeasureText measureText = Owner as Measurement.BMeasureText;
 						if (measureText != null && measureText.ChildTextIndex == 1 && type == V2DTextModificationType.Superscript)
-							heightB = ((float)graphics.DpiY*(theFontHeight*0.25f/72f));
+							heightB = (graphics.DpiY*(theFontHeight*0.25f/72f));
 						graphics.DrawString(string1, theFont, textBrush, 0.0f, heightB, stringFormat);
 						if (string2!=null) 
 						{
@@ -699,14 +699,14 @@ namespace Cad.CyCore.V2D
 							{
 								// A subscript drops by one full scaled font height. For example, 6
 								// pt at 96 dpi gives 8 px.
-								heightOffset = (float)graphics.DpiY*(theFontHeight/72f);
+								heightOffset = graphics.DpiY*(theFontHeight/72f);
 							} 
 							else if (type==V2DTextModificationType.Superscript) 
 							{
 								if (vAlign == VAlignment.Top)
-									heightOffset += -((float)graphics.DpiY*(theFontHeight*0.5f/72f));
+									heightOffset += -(graphics.DpiY*(theFontHeight*0.5f/72f));
 								else
-									heightOffset += -((float)graphics.DpiY*(theFontHeight*0.25f/72f));
+									heightOffset += -(graphics.DpiY*(theFontHeight*0.25f/72f));
                             }
 							else if (type==V2DTextModificationType.ReScale)
 							{
@@ -962,7 +962,7 @@ namespace Cad.CyCore.V2D
 			info.AddValue("HAlign", hAlign);
 			info.AddValue("VAlign", vAlign);
 			info.AddValue("TextModifier", textModifier);
-			info.AddValue("currentScaleFactor",(double) currentScaleFactor);
+			info.AddValue("currentScaleFactor",currentScaleFactor);
 			info.AddValue("oldTextMeasure", oldTextMeasure);
 		}
 		/// <summary>
@@ -1150,22 +1150,22 @@ namespace Cad.CyCore.V2D
 			// we need to know how much we need to change the properties as they already have changed.
 			// Note: The scaleFactor can only differ due to changes in the hardware settings
 			// print preview with the same printer, but an other paper size does not recalculate the distance to page border
-			double oldScaleFactor;
+			double scaleRatio;
 			// This is the ratio to the previous factor, so repeated calls do not compound. For
 			// example, going from 50 to 100 gives 2.
-			oldScaleFactor = scaleFactor / currentScaleFactor;
+			scaleRatio = scaleFactor / currentScaleFactor;
 			currentScaleFactor = scaleFactor;
-			IView iv;
-			iv = Application.ActiveView;
+			IView view;
+			view = Application.ActiveView;
 			TextData data;
 			data = new TextData(theFont, fontColor, scaled, rectHeightWC, hAlign, vAlign);
 
 
 			// adapt
-			data.Height *= (float)oldScaleFactor;
+			data.Height *= (float)scaleRatio;
 			if (Scaled)
 				data.WorldHeight = Util.Round(TheFont.Size*0.05f);
-			data.WorldHeight *= oldScaleFactor;
+			data.WorldHeight *= scaleRatio;
 			// The old font is disposed, so references taken earlier through TheFont become
 			// invalid.
 			theFont.Dispose();
@@ -1173,8 +1173,8 @@ namespace Cad.CyCore.V2D
 			fontHeightPx = theFont.GetHeight();
 
 			ContainerControl p;
-			if ((iv != null))
-				p = iv.ViewMap.ViewForm;
+			if ((view != null))
+				p = view.ViewMap.ViewForm;
 			else
 				p = Application.MDIForm as ContainerControl;
 			if (p!=null)
@@ -1191,12 +1191,12 @@ namespace Cad.CyCore.V2D
 					string[] texts;
                     texts = text.Split(new string[] { "\n" }, StringSplitOptions.None);
 					lineCount = texts.Length;
-					double oldFactor;
+					double aspectRatio;
 					// The measured aspect ratio is kept while the height is set from the font, so
 					// the width follows the new height.
-					oldFactor = rectHeightWC/rectWidthWC;
+					aspectRatio = rectHeightWC/rectWidthWC;
 					rectHeightWC = param*data.WorldHeight*lineCount;
-					rectWidthWC = rectHeightWC/oldFactor;
+					rectWidthWC = rectHeightWC/aspectRatio;
 					// Note: the font has not the correct size - however the Textbox does have the correct
 					//	proportion (boxwidth/boxheight) - if we now maintain this proportion, we shrink
 					//	the text when we resize it so that it fits into the box
@@ -1204,7 +1204,7 @@ namespace Cad.CyCore.V2D
 				}
 			}
 			else
-				rectWidthWC *= oldScaleFactor;
+				rectWidthWC *= scaleRatio;
 			CreateRect();
 		}
 		#endregion
