@@ -989,8 +989,8 @@ namespace Cad.CyCore.V2D
                     Matrix scaleMatrix = new Matrix();
                     // Max(1, …) keeps a degenerate edge from giving a zero scale, which would make
                     // the matrix singular.
-                    float scaleY = (float)Util.Max(1, length) / (float)((System.Drawing.Image)textureBrush.Image).Height;
-                    float scaleX = (float)Util.Max(1, length2) / (float)((System.Drawing.Image)textureBrush.Image).Width;
+                    float scaleY = (float)Util.Max(1, length) / (float)textureBrush.Image.Height;
+                    float scaleX = (float)Util.Max(1, length2) / (float)textureBrush.Image.Width;
                     // Scale, rotate and translate are appended in this order. The texture is sized
                     // first, then turned about its own origin, then moved to vertex 0. A different
                     // order would place it wrongly.

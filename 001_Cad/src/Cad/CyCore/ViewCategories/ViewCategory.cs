@@ -100,7 +100,7 @@ namespace Cad.CyCore.ViewCategories
                             break;
 
                         case "viewCategoryName":
-                            this.viewCategoryName = (string)info.GetString("viewCategoryName");
+                            this.viewCategoryName = info.GetString("viewCategoryName");
                             break;
 
                         case "viewGuidList":
