@@ -229,10 +229,10 @@ public class VolumeResult
 					Poly3Ex faceB = null;
 					// The face opposite face0 is the first other face whose normal is near the
 					// inverse of face0's normal.
-					Cad.CyMath.Vector3 invn = face0.Contours[0].GetPolygonPlane().Normal.Inverted();
+					Cad.CyMath.Vector3 invertedNormal = face0.Contours[0].GetPolygonPlane().Normal.Inverted();
 					for (int j = 1; j < polys.Count; j++)
 					{
-						if (polys[j].GetPolygonPlane().Normal.NearEqual(invn))
+						if (polys[j].GetPolygonPlane().Normal.NearEqual(invertedNormal))
 						{
 							faceB = polys[j];
 							break;
