@@ -396,22 +396,22 @@ namespace Cad.CyCore.Groups
 			if (viewMan == null)
 				return null;
 
-			Vector3 translation = new Vector3 ();
-			Vector3 ez = new Vector3 ();
-			Vector3 rotation = new Vector3 ();
 			Vector3 scale = new Vector3 ();
+			Vector3 translation = new Vector3 ();
+			Vector3 rotation = new Vector3 ();
+			Vector3 shear = new Vector3 ();
 
-			Matrix4.Decompose (transformation.Matrix, translation, ez, rotation, scale);
+			Matrix4.Decompose (transformation.Matrix, scale, translation, rotation, shear);
 
 			Vector3 position = new Vector3 ();
-			position.Translate (ez);
+			position.Translate (translation);
 			Vector3 viewManPos = viewMan.WCtoViewManC (position);
 
 			Matrix4 viewTransform;
 			if (coordinateReferenceUse)
 				viewTransform = new Matrix4 ();
 			else
-				viewTransform = Matrix4.Scaling (translation.x, translation.y, translation.z);
+				viewTransform = Matrix4.Scaling (scale.x, scale.y, scale.z);
 			Matrix4 rotationMatrix = new Matrix4 ();
 			rotationMatrix.InitZRotated (rotation.z);
 
