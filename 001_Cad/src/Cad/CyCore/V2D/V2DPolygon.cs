@@ -262,29 +262,29 @@ namespace Cad.CyCore.V2D
 				if (poly.Contours.Count == 1)
 				{
 					// Check points
-					Poly2	temp	= poly.Contours[0];
+					Poly2	contour	= poly.Contours[0];
 					
 					// Remove colinear and duplicate points
-					temp.Points.RemoveDuplicates();
+					contour.Points.RemoveDuplicates();
 					// This cleans the stored contour in place, so turning the shape into a drawing
 					// object also changes this polygon's own points.
-					temp.Points.RemoveColinearPoints(temp.Closed);
+					contour.Points.RemoveColinearPoints(contour.Closed);
 					
 					// Valid points?
-					if (temp.Points.Count == 2)
+					if (contour.Points.Count == 2)
 					{
 						// Create line poly?
 						Line2DProperties lprops = new Line2DProperties(typeof(BaseLine), 0, props.LineProps);
 						// Points are converted from view coordinates to world coordinates before
 						// the drawing object is built.
 						result = new BaseLine(viewMan2D.ViewManDoc, true,
-							viewMan2D.ViewManCtoWC(temp.Points[0]), viewMan2D.ViewManCtoWC(temp.Points[1]),
+							viewMan2D.ViewManCtoWC(contour.Points[0]), viewMan2D.ViewManCtoWC(contour.Points[1]),
 							lprops, false);
 					}
-					else if (temp.Points.Count > 2)
+					else if (contour.Points.Count > 2)
 					{
 						// Create poly object
-						Poly3 p = new Poly3(temp);
+						Poly3 p = new Poly3(contour);
 						p.RemoveDuplicates();
 						result = new BasePoly(viewMan2D.ViewManDoc, true,
 							viewMan2D.ViewManCtoWC(p), props, false, false);
