@@ -194,11 +194,11 @@ namespace Cad.CyCore.ViewVisibilityTemplates
             // With no saved templates one placeholder entry is still created in each menu.
             if (viewTemplates.Count == 0)
             {
-                var temp = new ViewVisibilityTemplate() { ViewName = "stick" };
+                var placeholder = new ViewVisibilityTemplate() { ViewName = "stick" };
 
-                CreatePopupTool(temp, temp.EditTemplateGuid, editTool);
-                CreatePopupTool(temp, temp.DeleteTemplateGuid, deleteTool);
-                CreatePopupTool(temp, temp.AssignTemplateGuid, assignTool);
+                CreatePopupTool(placeholder, placeholder.EditTemplateGuid, editTool);
+                CreatePopupTool(placeholder, placeholder.DeleteTemplateGuid, deleteTool);
+                CreatePopupTool(placeholder, placeholder.AssignTemplateGuid, assignTool);
             }
             else
             {
@@ -252,23 +252,23 @@ namespace Cad.CyCore.ViewVisibilityTemplates
                         {
                             if (category.ItemName == allSubCategories[i].BaseObjectType.Name)
                             {
-                                VisibilitySubType tmp = new VisibilitySubType(allSubCategories[i].BaseObjectType, category.Options.Count);
+                                VisibilitySubType subType = new VisibilitySubType(allSubCategories[i].BaseObjectType, category.Options.Count);
                                 for (int j = 0; j < category.Options.Count; j++)
 	                            {
                                     // Each option value must be a boxed bool; any other value
                                     // makes the cast throw.
-                                    tmp.Flags[j] = (bool)category.Options[j].Value;
+                                    subType.Flags[j] = (bool)category.Options[j].Value;
 	                            }
-                                templateSubCategories.Add(tmp);
+                                templateSubCategories.Add(subType);
                             }
                         }
                     }
                 }
-                ViewVisibilityTemplate temp = new ViewVisibilityTemplate();
-                temp.ViewName = nameOfView;
-                temp.VisibleCategories = new ViewVisibleCategories(null, templateCategories, templateSubCategories);
+                ViewVisibilityTemplate template = new ViewVisibilityTemplate();
+                template.ViewName = nameOfView;
+                template.VisibleCategories = new ViewVisibleCategories(null, templateCategories, templateSubCategories);
                 
-                viewTemplates.Add(temp);
+                viewTemplates.Add(template);
             }
         }
 
@@ -284,11 +284,11 @@ namespace Cad.CyCore.ViewVisibilityTemplates
             {
                 ClearPopupTool(edit);
 
-                foreach (var newTool in Application.ViewVisibilityTemplateSettings.ViewTemplates)
+                foreach (var template in Application.ViewVisibilityTemplateSettings.ViewTemplates)
                 {
-                    var temp = new ToolsData(newTool.EditTemplateGuid);
-                    CreateAndCopyStandardValues(temp, newTool);
-                    Application.MDIParent.PopupToolAddSubTool(editGuid.ToString(), temp);
+                    var subTool = new ToolsData(template.EditTemplateGuid);
+                    CreateAndCopyStandardValues(subTool, template);
+                    Application.MDIParent.PopupToolAddSubTool(editGuid.ToString(), subTool);
                 }
             }
             PopupMenuTool delete = Application.MDIParent.FindMainToolbarToolById(deleteGuid.ToString()) as PopupMenuTool;
@@ -296,11 +296,11 @@ namespace Cad.CyCore.ViewVisibilityTemplates
             {
                 ClearPopupTool(delete);
 
-                foreach (var newTool in Application.ViewVisibilityTemplateSettings.ViewTemplates)
+                foreach (var template in Application.ViewVisibilityTemplateSettings.ViewTemplates)
                 {
-                    var temp = new ToolsData(newTool.DeleteTemplateGuid);
-                    CreateAndCopyStandardValues(temp, newTool);
-                    Application.MDIParent.PopupToolAddSubTool(deleteGuid.ToString(), temp);
+                    var subTool = new ToolsData(template.DeleteTemplateGuid);
+                    CreateAndCopyStandardValues(subTool, template);
+                    Application.MDIParent.PopupToolAddSubTool(deleteGuid.ToString(), subTool);
                 }
             }
             PopupMenuTool choose = Application.MDIParent.FindMainToolbarToolById(chooseEntriesGuid.ToString()) as PopupMenuTool;
@@ -315,11 +315,11 @@ namespace Cad.CyCore.ViewVisibilityTemplates
                 choosePage.ToolImageIndex = 0;
                 Application.MDIParent.PopupToolAddSubTool(chooseEntriesGuid.ToString(), choosePage);
 
-                foreach (var newTool in Application.ViewVisibilityTemplateSettings.ViewTemplates)
+                foreach (var template in Application.ViewVisibilityTemplateSettings.ViewTemplates)
                 {
-                    var temp = new ToolsData(newTool.AssignTemplateGuid);
-                    CreateAndCopyStandardValues(temp, newTool);
-                    Application.MDIParent.PopupToolAddSubTool(chooseEntriesGuid.ToString(), temp);
+                    var subTool = new ToolsData(template.AssignTemplateGuid);
+                    CreateAndCopyStandardValues(subTool, template);
+                    Application.MDIParent.PopupToolAddSubTool(chooseEntriesGuid.ToString(), subTool);
                 }
             }
         }
@@ -440,10 +440,10 @@ namespace Cad.CyCore.ViewVisibilityTemplates
             else
             {
                 GlobalConfig.ViewVisibilityTemplates.Categories.Add(viewName);
-                ViewVisibilityTemplate temp = new ViewVisibilityTemplate();
-                temp.ViewName = viewName;
-                temp.VisibleCategories = new ViewVisibleCategories(visibleCategories);
-                viewTemplates.Add(temp);
+                ViewVisibilityTemplate template = new ViewVisibilityTemplate();
+                template.ViewName = viewName;
+                template.VisibleCategories = new ViewVisibleCategories(visibleCategories);
+                viewTemplates.Add(template);
             }
 
             // Types are stored as option-less children named by type, the same form
@@ -462,11 +462,11 @@ namespace Cad.CyCore.ViewVisibilityTemplates
                 int i = 0;
                 foreach (bool flag in item.Flags)
                 {
-                    CyConfigOption tmp = new CyConfigOption();
-                    tmp.ItemName = "Flag" + i.ToString();
-                    tmp.ValueType = CyConfigValueType.Boolean;
-                    tmp.Value = flag;
-                    GlobalConfig.ViewVisibilityTemplates.Categories[viewName].Categories[item.BaseObjectType.Name].Options.Add(tmp);
+                    CyConfigOption option = new CyConfigOption();
+                    option.ItemName = "Flag" + i.ToString();
+                    option.ValueType = CyConfigValueType.Boolean;
+                    option.Value = flag;
+                    GlobalConfig.ViewVisibilityTemplates.Categories[viewName].Categories[item.BaseObjectType.Name].Options.Add(option);
                     i++;
                 }
             }
@@ -479,20 +479,20 @@ namespace Cad.CyCore.ViewVisibilityTemplates
 
         private static void CreatePopupTool(ViewVisibilityTemplate item, Guid toolId, ToolsData tool)
         {
-            var temp = new ToolsData(toolId);
-            temp.ToolType = ToolsData.TypeOfTool.PushButton;
-            temp.ToolName = item.ViewName;
-            temp.ToolTipText = temp.ToolName;
-            temp.ToolImageIndex = 0;
-            tool.SubOrHowTools.Add(temp);
+            var subTool = new ToolsData(toolId);
+            subTool.ToolType = ToolsData.TypeOfTool.PushButton;
+            subTool.ToolName = item.ViewName;
+            subTool.ToolTipText = subTool.ToolName;
+            subTool.ToolImageIndex = 0;
+            tool.SubOrHowTools.Add(subTool);
         }
 
-        private static void CreateAndCopyStandardValues(ToolsData temp, ViewVisibilityTemplate newTool)
+        private static void CreateAndCopyStandardValues(ToolsData subTool, ViewVisibilityTemplate template)
         {
-            temp.ToolType = ToolsData.TypeOfTool.PushButton;
-            temp.ToolName = newTool.ViewName;
-            temp.ToolTipText = temp.ToolName;
-            temp.ToolImageIndex = 0;
+            subTool.ToolType = ToolsData.TypeOfTool.PushButton;
+            subTool.ToolName = template.ViewName;
+            subTool.ToolTipText = subTool.ToolName;
+            subTool.ToolImageIndex = 0;
         }
 
         /// <summary>
