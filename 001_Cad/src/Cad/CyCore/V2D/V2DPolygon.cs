@@ -160,8 +160,7 @@ namespace Cad.CyCore.V2D
 		public override V2DBoundingBox GetBoundingBox(ViewMan2D viewMan, ViewMap2D viewMap)
 		{
 			// Bounding box is rectangle including polygon
-			V2DBoundingBox bbox = new V2DBoundingBox(poly.GetBBox());	
-			return bbox;
+			return new V2DBoundingBox(poly.GetBBox());
 		}
 
 		/// <summary>
