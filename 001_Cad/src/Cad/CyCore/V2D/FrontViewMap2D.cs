@@ -236,17 +236,17 @@ namespace Cad.CyCore.V2D
             if (e.KeyCode == System.Windows.Forms.Keys.Insert)
             {
                 List<int> deletedIndexes = new List<int>();
-                foreach (DisplayItem htItem in deletedItems)
+                foreach (DisplayItem deletedItem in deletedItems)
                 {
-                    foreach (DisplayItem dItem in selectedSubItems)
+                    foreach (DisplayItem selectedItem in selectedSubItems)
                     {
-                        if (dItem.Index == htItem.Index)
+                        if (selectedItem.Index == deletedItem.Index)
                         {
-                            deletedIndexes.Add(htItem.Index);
-                            displayList[htItem.Index].Deleted = false;
-                            displayList[htItem.Index].Poly.FillProps = htItem.FillProps;
-                            displayList[htItem.Index].Poly.LineProps = htItem.LineProps;
-                            dItem.Deleted = false;
+                            deletedIndexes.Add(deletedItem.Index);
+                            displayList[deletedItem.Index].Deleted = false;
+                            displayList[deletedItem.Index].Poly.FillProps = deletedItem.FillProps;
+                            displayList[deletedItem.Index].Poly.LineProps = deletedItem.LineProps;
+                            selectedItem.Deleted = false;
                         }
                     }
 
