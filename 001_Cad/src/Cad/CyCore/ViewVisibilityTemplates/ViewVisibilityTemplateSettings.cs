@@ -398,25 +398,25 @@ namespace Cad.CyCore.ViewVisibilityTemplates
                 {
                     // Deletion finds the entry by name; if the configuration has no such name,
                     // neither the list nor the menus change.
-                    var oldTemp = GlobalConfig.ViewVisibilityTemplates.Categories.FindCategory(delete.ViewName);
-                    if (oldTemp != null)
+                    var templateEntry = GlobalConfig.ViewVisibilityTemplates.Categories.FindCategory(delete.ViewName);
+                    if (templateEntry != null)
                     {
-                        GlobalConfig.ViewVisibilityTemplates.Categories.Remove(oldTemp);
+                        GlobalConfig.ViewVisibilityTemplates.Categories.Remove(templateEntry);
                         GlobalConfig.ViewVisibilityTemplates.PersistChanges();
 
                         Application.ViewVisibilityTemplateSettings.ViewTemplates.Remove(delete);
 
-                        PopupMenuTool edit2 = Application.MDIParent.FindMainToolbarToolById(editGuid.ToString()) as PopupMenuTool;
-                        if (edit2 != null)
-                            Application.MDIParent.PopupToolRemoveSubTool(edit2.Key, delete.EditTemplateGuid.ToString());
+                        PopupMenuTool editMenu = Application.MDIParent.FindMainToolbarToolById(editGuid.ToString()) as PopupMenuTool;
+                        if (editMenu != null)
+                            Application.MDIParent.PopupToolRemoveSubTool(editMenu.Key, delete.EditTemplateGuid.ToString());
 
-                        PopupMenuTool delete2 = Application.MDIParent.FindMainToolbarToolById(deleteGuid.ToString()) as PopupMenuTool;
-                        if (delete2 != null)
-                            Application.MDIParent.PopupToolRemoveSubTool(delete2.Key, delete.DeleteTemplateGuid.ToString());
+                        PopupMenuTool deleteMenu = Application.MDIParent.FindMainToolbarToolById(deleteGuid.ToString()) as PopupMenuTool;
+                        if (deleteMenu != null)
+                            Application.MDIParent.PopupToolRemoveSubTool(deleteMenu.Key, delete.DeleteTemplateGuid.ToString());
 
-                        PopupMenuTool assign2 = Application.MDIParent.FindMainToolbarToolById(chooseEntriesGuid.ToString()) as PopupMenuTool;
-                        if (assign2 != null)
-                            Application.MDIParent.PopupToolRemoveSubTool(assign2.Key, delete.AssignTemplateGuid.ToString());
+                        PopupMenuTool assignMenu = Application.MDIParent.FindMainToolbarToolById(chooseEntriesGuid.ToString()) as PopupMenuTool;
+                        if (assignMenu != null)
+                            Application.MDIParent.PopupToolRemoveSubTool(assignMenu.Key, delete.AssignTemplateGuid.ToString());
                     }
                 }
             }
