@@ -84,7 +84,7 @@ namespace Cad.CyCore.Collections
 		public ToolCollStack()
 		{
 			_data = new Data();
-			_data.Items = new Cad.CyCore.Tools.Tool[10];
+			_data.Items = new Cad.CyCore.Tools.Tool[Data.DefaultCapacity];
 		}
 
 		public ToolCollStack(int capacity)
@@ -95,9 +95,9 @@ namespace Cad.CyCore.Collections
 			}
 			// Requests below the default are raised to 10, so a capacity of 3 still allocates 10
 			// slots.
-			if (capacity < 10)
+			if (capacity < Data.DefaultCapacity)
 			{
-				capacity = 10;
+				capacity = Data.DefaultCapacity;
 			}
 			_data = new Data();
 			_data.Items = new Cad.CyCore.Tools.Tool[capacity];

@@ -84,7 +84,7 @@ namespace Cad.CyCore.Collections
 		public ToolConstraintCollStack()
 		{
 			_data = new Data();
-			_data.Items = new Cad.CyCore.Tools.ToolConstraint[10];
+			_data.Items = new Cad.CyCore.Tools.ToolConstraint[Data.DefaultCapacity];
 		}
 
 		public ToolConstraintCollStack(int capacity)
@@ -94,9 +94,9 @@ namespace Cad.CyCore.Collections
 				throw new ArgumentOutOfRangeException("capacity", capacity, "Argument cannot be negative.");
 			}
 			// Capacities below 10 are raised to 10, so 0 or 5 both give 10 slots.
-			if (capacity < 10)
+			if (capacity < Data.DefaultCapacity)
 			{
-				capacity = 10;
+				capacity = Data.DefaultCapacity;
 			}
 			_data = new Data();
 			_data.Items = new Cad.CyCore.Tools.ToolConstraint[capacity];
