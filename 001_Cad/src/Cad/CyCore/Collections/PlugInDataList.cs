@@ -714,12 +714,12 @@ public class PlugInDataList : IPlugInDataList, IList
 		{
 			// Growth doubles the array, or starts at 16 when it is empty; a larger minimum wins.
 			// 16 grows to 32, but AddRange needing 40 from 16 gets 40.
-			var num = Items.Length == 0 ? DefaultCapacity : Items.Length * 2;
-			if (num < minimum)
+			var newCapacity = Items.Length == 0 ? DefaultCapacity : Items.Length * 2;
+			if (newCapacity < minimum)
 			{
-				num = minimum;
+				newCapacity = minimum;
 			}
-			SetCapacity(num);
+			SetCapacity(newCapacity);
 		}
 
 		public void SetCapacity(int capacity)
