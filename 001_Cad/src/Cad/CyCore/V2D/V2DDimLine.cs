@@ -444,17 +444,17 @@ namespace Cad.CyCore.V2D
             // perpendicular.
             dimLineDistance = Util.Abs(line2.GetDistanceTo(pos));
 
-            Vector2 l = p2.SubtractNormalized(p1);
+            Vector2 normal = p2.SubtractNormalized(p1);
             if (dimLineAbove)
-                l.Perpendicular();
+                normal.Perpendicular();
             else
-                l.PerpendicularRight();
+                normal.PerpendicularRight();
 
             // Both ends shift by the same offset, so the placed line stays parallel to p1→p2. For
             // example, with p1(0,0), p2(10,0) and pos(5,3), the line runs at height 3 if (0,1) is
             // the chosen normal.
-            line2.p1.AddToPoint(dimLineDistance, l);
-            line2.p2.AddToPoint(dimLineDistance, l);
+            line2.p1.AddToPoint(dimLineDistance, normal);
+            line2.p2.AddToPoint(dimLineDistance, normal);
         }
 
         void DrawNormaly(ViewMap2D viewMap, Graphics graphics, Color drawColor)
