@@ -25,12 +25,12 @@ namespace Cad.CyCore.V2D {
 				throw new BaseArgumentException("The objects to compare must be of type 'V2DObject'.", "obj2");
 			}
 
-			BaseObject v = (obj1 as V2DObject).Owner;
-			BaseObject w = (obj2 as V2DObject).Owner;
-			if (v.DrawingPriority < w.DrawingPriority) {
+			BaseObject owner1 = (obj1 as V2DObject).Owner;
+			BaseObject owner2 = (obj2 as V2DObject).Owner;
+			if (owner1.DrawingPriority < owner2.DrawingPriority) {
 				return -1;
 			}
-			if (v.DrawingPriority > w.DrawingPriority) {
+			if (owner1.DrawingPriority > owner2.DrawingPriority) {
 				return 1;
 			}
 			return 0;
@@ -204,14 +204,14 @@ namespace Cad.CyCore.V2D {
 					pts.Add(l.p1);
 					pts.Add(l.p2);
 				}
-				Poly2 ch = Poly2.ConvexHull(pts);
+				Poly2 hull = Poly2.ConvexHull(pts);
 				lines.Clear();
-				for (int i = 1; i < ch.PointCount; i++) {
-					lines.Add(new Line2(ch.Points[i - 1], ch.Points[i]));
+				for (int i = 1; i < hull.PointCount; i++) {
+					lines.Add(new Line2(hull.Points[i - 1], hull.Points[i]));
 				}
 				// A closed hull also gets the edge from its last point back to its first.
-				if (ch.Closed) {
-					lines.Add(new Line2(ch.Points[ch.PointCount - 1], ch.Points[0]));
+				if (hull.Closed) {
+					lines.Add(new Line2(hull.Points[hull.PointCount - 1], hull.Points[0]));
 				}
 			}
 			return lines;
@@ -285,12 +285,12 @@ namespace Cad.CyCore.V2D {
 
 			V2DObject v1 = (obj1 as V2DObjectList)[0];
 			V2DObject v2 = (obj2 as V2DObjectList)[0];
-			BaseObject v = v1.Owner;
-			BaseObject w = v2.Owner;
-			if (v.DrawingPriority < w.DrawingPriority) {
+			BaseObject owner1 = v1.Owner;
+			BaseObject owner2 = v2.Owner;
+			if (owner1.DrawingPriority < owner2.DrawingPriority) {
 				return -1;
 			}
-			if (v.DrawingPriority > w.DrawingPriority) {
+			if (owner1.DrawingPriority > owner2.DrawingPriority) {
 				return 1;
 			}
 			// Equal priorities return 0.
