@@ -126,11 +126,11 @@ namespace Cad.CyCore.Quantities
 
 			// Units[1] is cloned so that changing its presentation description does not alter the
 			// global unit; if it is not a Unit, the formula stays empty.
-			Unit areaUnit = GlobalConfig.Units[1].Clone() as Unit;
-			if (areaUnit == null)
+			Unit lengthUnit = GlobalConfig.Units[1].Clone() as Unit;
+			if (lengthUnit == null)
 				return;
 
-			areaUnit.SetPresentationDescription(0);
+			lengthUnit.SetPresentationDescription(0);
 
 			// Angle Unit
 			Unit angleUnit = GlobalConfig.Units[2].Clone() as Unit;
@@ -172,7 +172,7 @@ namespace Cad.CyCore.Quantities
 				{
 					for (int i = 0; i < dissectionResult.Rectangles.Count; i++)
 					{
-						formula.AppendFormat("{0} {1} {2}", areaUnit.FormatValue(dissectionResult.Rectangles[i].Width, false), settings.Multiply, areaUnit.FormatValue(dissectionResult.Rectangles[i].Height, false));
+						formula.AppendFormat("{0} {1} {2}", lengthUnit.FormatValue(dissectionResult.Rectangles[i].Width, false), settings.Multiply, lengthUnit.FormatValue(dissectionResult.Rectangles[i].Height, false));
 
 						// A separator is written only when another piece follows in this
 						// dissection, which keeps the sequence free of a trailing operator.
@@ -194,8 +194,8 @@ namespace Cad.CyCore.Quantities
 						double height = edge1.GetDistanceTo(edge2.p1);
 
 						formula.AppendFormat("{0} {1} ({2} {3} {4}) {1} {5}", settings.Half, settings.Multiply,
-							areaUnit.FormatValue(edge1.Length, false), settings.Add, areaUnit.FormatValue(edge2.Length, false),
-							areaUnit.FormatValue(height, false));
+							lengthUnit.FormatValue(edge1.Length, false), settings.Add, lengthUnit.FormatValue(edge2.Length, false),
+							lengthUnit.FormatValue(height, false));
 
 						if (i < dissectionResult.Trapezoids.Count - 1 || dissectionResult.Triangles.Count > 0)
 							formula.AppendFormat(" {0} ", settings.Add);
@@ -219,7 +219,7 @@ namespace Cad.CyCore.Quantities
 							double angle = vec1.GetAngleTo(vec2);
 
 							formula.AppendFormat("{0} {1} {2} {1} {3} {1} {4}({5})", settings.Half, settings.Multiply,
-								areaUnit.FormatValue(vec1.Length, false), areaUnit.FormatValue(vec2.Length, false),
+								lengthUnit.FormatValue(vec1.Length, false), lengthUnit.FormatValue(vec2.Length, false),
 								settings.Sin, angleUnit.FormatValue(angle, false));
 						}
 						else
@@ -255,7 +255,7 @@ namespace Cad.CyCore.Quantities
 							}
 
 							formula.AppendFormat("{0} {1} {2} {1} {3}", settings.Half, settings.Multiply,
-								areaUnit.FormatValue(vec1.Length, false), areaUnit.FormatValue(vec2.Length, false));
+								lengthUnit.FormatValue(vec1.Length, false), lengthUnit.FormatValue(vec2.Length, false));
 						}
 
 						if (i < dissectionResult.Triangles.Count - 1)
