@@ -69,20 +69,20 @@ public class VolumeResult
 
 		// Each early return below leaves the formula empty whenever a required unit cannot be
 		// cloned as a Unit.
-		Unit unit = GlobalConfig.Units[1].Clone() as Unit;
-		if (unit == null)
+		Unit lengthUnit = GlobalConfig.Units[1].Clone() as Unit;
+		if (lengthUnit == null)
 		{ return; }
-		unit.SetPresentationDescription(0);
+		lengthUnit.SetPresentationDescription(0);
 
-		Unit unit2 = GlobalConfig.Units[2].Clone() as Unit;
-		if (unit2 == null)
+		Unit angleUnit = GlobalConfig.Units[2].Clone() as Unit;
+		if (angleUnit == null)
 		{ return; }
-		unit2.SetPresentationDescription(1);
+		angleUnit.SetPresentationDescription(1);
 
-		Unit unit3 = GlobalConfig.Units[11].Clone() as Unit;
-		if (unit3 == null)
+		Unit volumeUnit = GlobalConfig.Units[11].Clone() as Unit;
+		if (volumeUnit == null)
 		{ return; }
-		unit3.SetPresentationDescription(0);
+		volumeUnit.SetPresentationDescription(0);
 
 		StringBuilder sb = new StringBuilder();
 		string separator = string.Format(" {0} ", settings.Add);
@@ -99,7 +99,7 @@ public class VolumeResult
 			// product of its dimensions.
 			if (!solid.IsPrimitve)
 			{
-				sb.Append(unit3.FormatValue(volume, false));
+				sb.Append(volumeUnit.FormatValue(volume, false));
 			}
 			else
 			{
@@ -157,7 +157,7 @@ public class VolumeResult
 						double height = polys.GetBBox().Height;
 
 						sb.AppendFormat("{0} {1} {2} {1} {3} {1} {4}", settings.Third, settings.Multiply,
-							unit.FormatValue(length, false), unit.FormatValue(width, false), unit.FormatValue(height, false));
+							lengthUnit.FormatValue(length, false), lengthUnit.FormatValue(width, false), lengthUnit.FormatValue(height, false));
 					}
 					else if (faceTriangle1 != null && faceTriangle2 != null)
 					{
@@ -179,8 +179,8 @@ public class VolumeResult
 							double angle = p2mp1.GetAngleTo(p3mp1);
 
 							sb.AppendFormat("{0} {1} {2} {1} {3} {1} {4}({5}) {1} {6}", settings.Half, settings.Multiply,
-								unit.FormatValue(p2mp1.Length, false), unit.FormatValue(p3mp1.Length, false), settings.Sin,
-								unit2.FormatValue(angle, false), unit.FormatValue(height, false));
+								lengthUnit.FormatValue(p2mp1.Length, false), lengthUnit.FormatValue(p3mp1.Length, false), settings.Sin,
+								angleUnit.FormatValue(angle, false), lengthUnit.FormatValue(height, false));
 						}
 						else
 						{
@@ -211,7 +211,7 @@ public class VolumeResult
 							}
 
 							sb.AppendFormat("{0} {1} {2} {1} {3} {1} {4}", settings.Half, settings.Multiply,
-								unit.FormatValue(p1mp2.Length, false), unit.FormatValue(p3mp2.Length, false), unit.FormatValue(height, false));
+								lengthUnit.FormatValue(p1mp2.Length, false), lengthUnit.FormatValue(p3mp2.Length, false), lengthUnit.FormatValue(height, false));
 						}
 					}
 					else
@@ -256,8 +256,8 @@ public class VolumeResult
 					double height = p1.GetDistanceTo(p2);
 
 					// With 2, 3 and 4 this renders as "2 × 3 × 4".
-					sb.AppendFormat("{0} {1} {2} {1} {3}", unit.FormatValue(length, false), settings.Multiply,
-						unit.FormatValue(width, false), unit.FormatValue(height, false));
+					sb.AppendFormat("{0} {1} {2} {1} {3}", lengthUnit.FormatValue(length, false), settings.Multiply,
+						lengthUnit.FormatValue(width, false), lengthUnit.FormatValue(height, false));
 				}
 				else if (polys.Count == 7)
 				{
@@ -299,7 +299,7 @@ public class VolumeResult
 						// This case uses two thirds times the base area times the bounding-box
 						// height.
 						sb.AppendFormat("{0} {1} {2} {1} {3} {1} {4}", settings.TwoThird, settings.Multiply,
-							unit.FormatValue(length, false), unit.FormatValue(width, false), unit.FormatValue(height, false));
+							lengthUnit.FormatValue(length, false), lengthUnit.FormatValue(width, false), lengthUnit.FormatValue(height, false));
 					}
 					else
 					{
@@ -341,8 +341,8 @@ public class VolumeResult
 							double angle = p2mp1.GetAngleTo(p3mp1);
 
 							sb.AppendFormat("{0} {1} ({2} {1} {3} {1} {4} {1} {5}({6})) {1} {7}", settings.Third, settings.Multiply,
-								settings.Half, unit.FormatValue(p2mp1.Length, false), unit.FormatValue(p3mp1.Length, false), settings.Sin,
-								unit2.FormatValue(angle, false), unit.FormatValue(height, false));
+								settings.Half, lengthUnit.FormatValue(p2mp1.Length, false), lengthUnit.FormatValue(p3mp1.Length, false), settings.Sin,
+								angleUnit.FormatValue(angle, false), lengthUnit.FormatValue(height, false));
 						}
 						else
 						{
@@ -372,8 +372,8 @@ public class VolumeResult
 
 							sb.AppendFormat("{0} {1} ({2} {1} {3} {1} {4}) {1} {5}",
 								settings.Third, settings.Multiply, settings.Half,
-								unit.FormatValue(p1mp2.Length, false), unit.FormatValue(p3mp2.Length, false),
-								unit.FormatValue(height, false));
+								lengthUnit.FormatValue(p1mp2.Length, false), lengthUnit.FormatValue(p3mp2.Length, false),
+								lengthUnit.FormatValue(height, false));
 						}
 					}
 					else
