@@ -168,30 +168,30 @@ namespace Cad.CyCore.Editing.AssignProperties
 		private static void CollectAssignableProperties(Type objectType, AssignablePropertyInfo assignablePropertyInfo)
 		{
 			// Get all properties of the type.
-			PropertyInfo[] pi = objectType.GetProperties();
+			PropertyInfo[] properties = objectType.GetProperties();
 			// GetProperties() with no binding flags returns only public properties.
 			// GetCustomAttributes(true) also finds attributes declared on inherited base
 			// properties.
-			foreach (PropertyInfo i in pi)
+			foreach (PropertyInfo property in properties)
 			{
 				// Get all custom attributes of the member.
-				object[] attributes = i.GetCustomAttributes(true);
+				object[] attributes = property.GetCustomAttributes(true);
 				foreach (object o in attributes)
 				{
-					AssignablePropertyAttribute a = o as AssignablePropertyAttribute;
-					if (a != null)
+					AssignablePropertyAttribute attribute = o as AssignablePropertyAttribute;
+					if (attribute != null)
 					{
 						// Each AssignablePropertyAttribute on a property yields one node, so a
 						// property that carries the attribute twice appears twice.
-						AssignablePropertyInfo info = new AssignablePropertyInfo(assignablePropertyInfo, i, a.Description, a.PropertyType);
-						if (a.OptionsControlType != null)
+						AssignablePropertyInfo info = new AssignablePropertyInfo(assignablePropertyInfo, property, attribute.Description, attribute.PropertyType);
+						if (attribute.OptionsControlType != null)
 						{
 							try
 							{
 								// A type that is not a UserControl yields null through "as"
 								// without any log entry. A constructor that throws is logged and
 								// swallowed, so one bad attribute does not stop building the tree.
-								info.OptionsControl = Activator.CreateInstance(a.OptionsControlType) as System.Windows.Forms.UserControl;
+								info.OptionsControl = Activator.CreateInstance(attribute.OptionsControlType) as System.Windows.Forms.UserControl;
 							}
 							catch (Exception e)
 							{
@@ -202,8 +202,8 @@ namespace Cad.CyCore.Editing.AssignProperties
 						assignablePropertyInfo.Children.Add(info);
 						// Only Default properties are descended into, using the declared property
 						// type rather than a runtime value. Every other kind is a leaf.
-						if (a.PropertyType == AssignablePropertyType.Default)
-							CollectAssignableProperties(i.PropertyType, info);
+						if (attribute.PropertyType == AssignablePropertyType.Default)
+							CollectAssignableProperties(property.PropertyType, info);
 					}
 				}
 			}
