@@ -550,9 +550,8 @@ namespace Cad.CyCore.PlugIn
                 throw new ArgumentOutOfRangeException("index", index, "Argument must be less than Count.");
             }
 
-            var d = this._data;
             // Count is lowered first, so it then names the last used slot.
-            int count = --d.Count;
+            int count = --_data.Count;
             ToolsData[] items = _data.Items;
 
             if (index < count)
