@@ -128,7 +128,7 @@ namespace Cad.CyCore.V2D {
             if(meshLines.Count == 0) { //Fallback - try another approach
                 // The world transform is saved and then reset, so the bounds below are measured in
                 // the mesh's own frame. It is restored further down.
-                Transform3D save = (Transform3D)meshObject.WorldTransform.Clone();
+                Transform3D savedTransform = (Transform3D)meshObject.WorldTransform.Clone();
                 meshObject.TransformControl.Reset();  meshObject.InvalidateBounds(true);   meshObject.InvalidateTransform(true); 
 
                 boundingBox = new V2DBoundingBox();
@@ -136,7 +136,7 @@ namespace Cad.CyCore.V2D {
                 // With empty bounds there is nothing to outline, so construction fails rather than
                 // producing an object with no lines.
                 if (bounds.Empty) { //mesh object maybe not visible!
-                    meshObject.TransformControl.SetTransform(save); //restore mesh object
+                    meshObject.TransformControl.SetTransform(savedTransform); //restore mesh object
                     throw new BaseInvalidOperationException("meshObject has empty bounding box");
                 }
 
@@ -173,12 +173,12 @@ namespace Cad.CyCore.V2D {
 
                 // The saved transform must be restored before returning, or the scene node stays
                 // reset.
-                meshObject.TransformControl.SetTransform(save); //restore mesh object
+                meshObject.TransformControl.SetTransform(savedTransform); //restore mesh object
 
                 // The outline was built without the node's world transform, so the saved matrix is
                 // applied to the 2D lines afterwards. The bounding box is then taken from the
                 // transformed lines.
-                meshLines.Transform(save.Matrix);  //Transform all lines
+                meshLines.Transform(savedTransform.Matrix);  //Transform all lines
                 foreach(Line2 l in meshLines) {
                     boundingBox.Add(l.p1);  boundingBox.Add(l.p2);
                 }
