@@ -142,33 +142,33 @@ namespace Cad.CyCore.V2D
 			// left unchanged.
 			if (text == null || text == String.Empty || g == null)
 				return false;
-			SizeF c;
+			SizeF size;
 			try
 			{
-				c = g.MeasureString(text, font);
+				size = g.MeasureString(text, font);
 			}
 			catch
 			{
 				font = new Font(font, font.Style);
-				c = g.MeasureString(text, font);
+				size = g.MeasureString(text, font);
 			}
 			// Pixels divided by dpi give inches, and mmPerInch turns those into millimetres. For
 			// example, 96 px at 96 dpi gives 25.41 mm. This first height comes from the string as
 			// given and is the one old measuring keeps.
-			height = c.Height / g.DpiY * mmPerInch; 
+			height = size.Height / g.DpiY * mmPerInch; 
 			//issue in DrawString - final \n ignored
 			if (text.EndsWith("\n"))
 			{ 
-				string b;
-				b = text + " ";
-				c = g.MeasureString(b, font);
+				string paddedText;
+				paddedText = text + " ";
+				size = g.MeasureString(paddedText, font);
 			}
 			// With old measuring the height without the trailing line is kept, so old drawings
 			// keep their box size. The width always uses the latest measurement.
 			if (!oldTextMeasure)
-				height = c.Height / g.DpiY * mmPerInch; 
+				height = size.Height / g.DpiY * mmPerInch; 
 
-			width = c.Width / g.DpiX* mmPerInch; 
+			width = size.Width / g.DpiX* mmPerInch; 
 			//inch to mm
 
 			fontFactorDIN = GetFontFactor(font);
@@ -501,10 +501,10 @@ namespace Cad.CyCore.V2D
             if (viewMan2D[0].View == null)
 				return null;
 			TextProperties props;
-			BText b = owner as BText;
-			if (b != null) 
+			BText ownerText = owner as BText;
+			if (ownerText != null) 
 			{
-				props = new TextProperties(b.TextProps);
+				props = new TextProperties(ownerText.TextProps);
 			}
 			else 
 			{ // old format - we use Category 0:
