@@ -531,13 +531,13 @@ namespace Cad.CyCore
             // The categories are written as a BaseList, and the loader reads them back as
             // List<ViewCategory> through an "as" cast; if that cast gives null, the loader falls
             // back to an empty list.
-            BaseList<ViewCategory> newL = new BaseList<ViewCategory>();
+            BaseList<ViewCategory> categoryList = new BaseList<ViewCategory>();
             foreach (ViewCategory category in docViewCategoryList)
             {
-                newL.Add(category);
+                categoryList.Add(category);
             }
 
-            info.AddValue("docViewCategoryList", newL);
+            info.AddValue("docViewCategoryList", categoryList);
 
             // The current order of docViewList is saved as a list of view GUIDs, and
             // RestoreViewOrder rebuilds the order from it after loading.
@@ -941,7 +941,7 @@ namespace Cad.CyCore
         ///<remarks>If you are really searingn in a large assembly (that has maybe several subtypes objects) then you might re-implement that method  nicely with LINQ.</remarks>
         public List<T> FindBaseObjectsByType<T>(bool addSubTypes = false, BFoil targetFoil = null, bool onlySubTypes = true)
         {
-            List<T> myList = new List<T>();
+            List<T> foundObjects = new List<T>();
             // NOTE: number of iterations: the structure depth is limited to 3 (foil-group-object)/2 (foil-object)
             foreach (IBaseObject foil in docGroup.BaseObjectList)
             {
@@ -955,7 +955,7 @@ namespace Cad.CyCore
                             // Subclasses of T are collected only when addSubTypes is set.
                             if (addSubTypes && baseObject.GetType().IsSubclassOf(typeof(T)))
                             {
-                                myList.Add((T)baseObject);
+                                foundObjects.Add((T)baseObject);
                             }
 
                             // Exact matches of type T are added unless both addSubTypes and
@@ -965,7 +965,7 @@ namespace Cad.CyCore
                             {
                                 if (baseObject.GetType() == typeof(T))
                                 {
-                                    myList.Add((T)baseObject);
+                                    foundObjects.Add((T)baseObject);
                                 }                                
                             }
 
@@ -973,14 +973,14 @@ namespace Cad.CyCore
                             // the flags say.
                             if (baseObject.GetType().GetInterfaces().Contains(typeof(T)))
                             {
-                                myList.Add((T)baseObject);
+                                foundObjects.Add((T)baseObject);
                             }
                         }
                     }
                 }
             }
 
-            return myList;
+            return foundObjects;
         }
 
         /// <summary>
@@ -1662,20 +1662,20 @@ namespace Cad.CyCore
                     selectEventArgs = new SelectObjectEventArgs(null, null);
                 }
 
-                ViewManEnableToggleFlags vmetf = ViewMan.DefaultViewManUpdateFlags;
+                ViewManEnableToggleFlags toggleFlags = ViewMan.DefaultViewManUpdateFlags;
                 // When exactly one object is selected or deselected, the view managers are
                 // disabled with that object's own flags; for larger changes the defaults are used.
                 if (toSelect.Count == 1 && toDeselect.Count == 0)
                 {
-                    vmetf = toSelect[0].ViewManUpdateFlags;
+                    toggleFlags = toSelect[0].ViewManUpdateFlags;
                 }
 
                 if (toSelect.Count == 0 && toDeselect.Count == 1)
                 {
-                    vmetf = toDeselect[0].ViewManUpdateFlags;
+                    toggleFlags = toDeselect[0].ViewManUpdateFlags;
                 }
 
-                bool areEnabled = DisableAllViewMans(vmetf);
+                bool areEnabled = DisableAllViewMans(toggleFlags);
                 try
                 {
                     foreach (IBaseObject bo in toDeselect)
@@ -4806,10 +4806,10 @@ namespace Cad.CyCore
                         BoundingBox bounds = new BoundingBox();
                         bool useGeo2D = false;
 
-                        BConstructionalElement discret = clone as BConstructionalElement;
-                        if (discret != null)
+                        BConstructionalElement constructionalElement = clone as BConstructionalElement;
+                        if (constructionalElement != null)
                         {
-                            ISceneNode node = discret.GetVisualizationObject();
+                            ISceneNode node = constructionalElement.GetVisualizationObject();
                             if (node != null)
                             {
                                 IBounds nodeBounds = node.WorldBounds;
@@ -5059,18 +5059,18 @@ namespace Cad.CyCore
         /// <returns></returns>
         public ViewMan2D GetViewManTopView()
         {
-            ViewMan2D viewX = null;
+            ViewMan2D topViewMan = null;
 
             foreach (ViewMan viewMan in viewManContainer)
             {
                 if (viewMan is ViewManTopView)
                 {
-                    viewX = viewMan as ViewManTopView;
+                    topViewMan = viewMan as ViewManTopView;
                     break;
                 }
             }
 
-            return viewX;
+            return topViewMan;
         }
 
         /// <summary>
