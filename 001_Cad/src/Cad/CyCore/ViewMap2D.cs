@@ -290,15 +290,15 @@ namespace Cad.CyCore
       }
 
       // Hundredths of an inch to millimetres: /100*2.54*10. Example: 800 gives 203.2 mm.
-      double thriceGraphicHeight = pra.Height / 100.0 * 2.54 * 10.0;
-      double thriceGraphicWidth = pra.Width / 100.0 * 2.54 * 10.0;
+      double printAreaHeightMm = pra.Height / 100.0 * 2.54 * 10.0;
+      double printAreaWidthMm = pra.Width / 100.0 * 2.54 * 10.0;
 
       //if overallrect exceeds pra : enable query for whether to zoom to a printarea
-      if (oRectHeight - thriceGraphicHeight > 0.5 /* 0.5 mm tolerance*/ || oRectWidth - thriceGraphicWidth > 0.5 /* 0.5 mm tolerance*/)
+      if (oRectHeight - printAreaHeightMm > 0.5 /* 0.5 mm tolerance*/ || oRectWidth - printAreaWidthMm > 0.5 /* 0.5 mm tolerance*/)
       {
         //calculate pra on canvas
-        double realWorldPraWidth = (thriceGraphicWidth) / 1000.0 * ((ViewMan2D)this.ViewMan).Scale,
-          realWorldPraHeight = (thriceGraphicHeight) / 1000.0 * ((ViewMan2D)this.ViewMan).Scale;
+        double realWorldPraWidth = (printAreaWidthMm) / 1000.0 * ((ViewMan2D)this.ViewMan).Scale,
+          realWorldPraHeight = (printAreaHeightMm) / 1000.0 * ((ViewMan2D)this.ViewMan).Scale;
 
         Vector2 min = new Vector2(), max = new Vector2();
         min.x = -(realWorldPraWidth / 2.0);
@@ -553,14 +553,14 @@ namespace Cad.CyCore
         if (ts.IsEmpty && ts.Document != null && selSuccession && this.View.ActiveFoil.Name != "View2DControl" && this.ViewForm.Visible)
         {
           int countMutable = 0;
-          BaseObject bo1 = null;
+          BaseObject firstMutable = null;
           foreach (IBaseObject curBo in ts.Document.SelectedObjects)
           {
             if (curBo.IsMutableBy(Modifications.MoveX) || curBo.IsMutableBy(Modifications.MoveY) || curBo.IsMutableBy(Modifications.MoveZ))
             {
               ++countMutable;
-              if (bo1 == null)
-                bo1 = curBo as BaseObject;
+              if (firstMutable == null)
+                firstMutable = curBo as BaseObject;
             }
           }
           if (countMutable > 0)
@@ -568,11 +568,11 @@ namespace Cad.CyCore
             Tool toolMove = null;
             // A single movable object may supply its own move tool; several objects, or no object
             // tool, fall back to ToolMove that finishes on mouse up.
-            if (countMutable == 1 && bo1 != null)
+            if (countMutable == 1 && firstMutable != null)
             {
-              toolMove = bo1.GetMutationTool(Modifications.MoveX | Modifications.MoveY | Modifications.MoveZ, ToolMove.ToolMoveFlags.None);
+              toolMove = firstMutable.GetMutationTool(Modifications.MoveX | Modifications.MoveY | Modifications.MoveZ, ToolMove.ToolMoveFlags.None);
               if (toolMove == null)
-                toolMove = bo1.GetMutationTool(Modifications.MoveX | Modifications.MoveY | Modifications.MoveZ);
+                toolMove = firstMutable.GetMutationTool(Modifications.MoveX | Modifications.MoveY | Modifications.MoveZ);
             }
             if (toolMove == null)
               toolMove = new ToolMove(ts.Document, this.activeFoil, ToolMove.ToolMoveFlags.FinishOnMouseUp);
@@ -1536,7 +1536,7 @@ namespace Cad.CyCore
       if (objsUnderCursor != null)
       {
         bool somethingInTheBag = false;
-        Line2 snapLineTolerance4 = new Line2();
+        Line2 snappedLine = new Line2();
         SnapDataList lsiSPs = new SnapDataList();
         SnapDataList lsiSLs = new SnapDataList(); //line snaps
         SnapDataList lsiSIs = new SnapDataList(); //intersect snaps
@@ -1560,12 +1560,12 @@ namespace Cad.CyCore
             }
           }
 
-          if (snapSettings.Enabled && snapSettings.SnapLines && vob.SnapToLine(this, snapInfo.Point2D, snapLineTolerance4, minDC2D, snapRadiusOnCoordPlane))
+          if (snapSettings.Enabled && snapSettings.SnapLines && vob.SnapToLine(this, snapInfo.Point2D, snappedLine, minDC2D, snapRadiusOnCoordPlane))
           {
             somethingInTheBag = true;
             //create snapinfo:
             SnapData snap = new SnapData(snapInfo.Point2D.GetDistanceTo(minDC2D), minDC2D, SnapData.SnapType.Line);
-            snap.SnapLine = new Line2(snapLineTolerance4);
+            snap.SnapLine = new Line2(snappedLine);
             snap.SnapPointWC = ViewManCtoWC(minDC2D);
             snap.SnapObject = vob;
             lsiSLs.Add(snap);
@@ -1578,22 +1578,22 @@ namespace Cad.CyCore
           if (lsiSLs.Count > 1 && snapSettings.SnapLineEndpoints)
           {
             bool good = false;
-            Vector2 point5 = new Vector2();
+            Vector2 nearestIntersection = new Vector2();
             Vector2 lineInter = new Vector2();
             double nearestDistance = 1e99;
             foreach (SnapData s in lsiSLs)
             {
-              Line2 s1 = s.SnapLine;
-              if (s1 == null)
+              Line2 firstLine = s.SnapLine;
+              if (firstLine == null)
                 continue;
               foreach (SnapData s2 in lsiSLs)
               {
-                Line2 s3 = s2.SnapLine;
-                if (s3 == null)
+                Line2 secondLine = s2.SnapLine;
+                if (secondLine == null)
                   continue;
-                if (s3 == s1)
+                if (secondLine == firstLine)
                   continue;
-                Line2.IntersectLineResult irl = s1.IntersectLine(s3, lineInter);
+                Line2.IntersectLineResult irl = firstLine.IntersectLine(secondLine, lineInter);
 
                 if (irl == Line2.IntersectLineResult.NoIntersection)
                   continue;
@@ -1622,7 +1622,7 @@ namespace Cad.CyCore
                     if (distance < nearestDistance)
                     {
                       nearestDistance = distance;
-                      point5.CopyValuesFrom(lineInter);
+                      nearestIntersection.CopyValuesFrom(lineInter);
                     }
                   }
                 }
@@ -1632,8 +1632,8 @@ namespace Cad.CyCore
 
             if (good)
             {
-              SnapData snap = new SnapData(nearestDistance, point5, SnapData.SnapType.Intersection);
-              snap.SnapPointWC = this.ViewManCtoWC(point5);
+              SnapData snap = new SnapData(nearestDistance, nearestIntersection, SnapData.SnapType.Intersection);
+              snap.SnapPointWC = this.ViewManCtoWC(nearestIntersection);
               lsiSIs.Add(snap);
             }
           }
@@ -1699,8 +1699,8 @@ namespace Cad.CyCore
           Matrix4 objTransformation = new Matrix4();
           objTransformation.InitTranslated(relPt.x, relPt.y, relPt.z);
 
-          V2DGridRadial ojectInViewPlane = new V2DGridRadial(Application.RadialGrid);
-          ojectInViewPlane.Transform(objTransformation);
+          V2DGridRadial radialGrid = new V2DGridRadial(Application.RadialGrid);
+          radialGrid.Transform(objTransformation);
 
           Vector2 ptWC = this.WCtoViewManC(point);
 
@@ -1712,7 +1712,7 @@ namespace Cad.CyCore
           Vector2 centPoint;
           Line2 l2;
 
-          ojectInViewPlane.SnapToClosestLine(this, ptWC, out centPoint, out l2, out double lineWidthTolerance7);
+          radialGrid.SnapToClosestLine(this, ptWC, out centPoint, out l2, out double gridDistance);
 
           if (centPoint != null && l2 != null)
           {
@@ -1722,20 +1722,20 @@ namespace Cad.CyCore
             {
               // An existing snap that is closer than the radial line is kept first unless
               // RadialProjectPoint is set; otherwise the radial snap is inserted at the front.
-              if (!gridSettings.RadialProjectPoint && snapInfo[0].Distance < lineWidthTolerance7)
+              if (!gridSettings.RadialProjectPoint && snapInfo[0].Distance < gridDistance)
                 return ok;
-              SnapData sd = new SnapData(lineWidthTolerance7, centPoint, SnapData.SnapType.Line);
+              SnapData sd = new SnapData(gridDistance, centPoint, SnapData.SnapType.Line);
               sd.SnapLine = l2;
-              sd.SnapObject = ojectInViewPlane;
+              sd.SnapObject = radialGrid;
               sd.SnapPointWC = ViewManCtoWC(centPoint);
               snapInfo.Insert(0, sd);
               return ok;
             }
             else
             {
-              SnapData sd = new SnapData(lineWidthTolerance7, centPoint, SnapData.SnapType.Line);
+              SnapData sd = new SnapData(gridDistance, centPoint, SnapData.SnapType.Line);
               sd.SnapLine = l2;
-              sd.SnapObject = ojectInViewPlane;
+              sd.SnapObject = radialGrid;
               sd.SnapPointWC = ViewManCtoWC(centPoint);
               snapInfo.Add(sd);
             }
@@ -2574,9 +2574,9 @@ namespace Cad.CyCore
       bool hairline = true;
       if (Application.Settings.Common.ShowLineWidth)
       {
-        View2DControl.ViewHostForm du = this.ViewForm as View2DControl.ViewHostForm;
-        View2DControl c = du != null ? du.HostingControl as View2DControl : null;
-        hairline = c != null && c.HideLineWidth;
+        View2DControl.ViewHostForm hostForm = this.ViewForm as View2DControl.ViewHostForm;
+        View2DControl hostingControl = hostForm != null ? hostForm.HostingControl as View2DControl : null;
+        hairline = hostingControl != null && hostingControl.HideLineWidth;
       }
 
       if (hairline)
@@ -3250,65 +3250,65 @@ namespace Cad.CyCore
         return null;
 
       Vector3 relPoint;
-      // relPoint is the end of the chosen edge nearer to intPoint; tmp8 is the first other edge
+      // relPoint is the end of the chosen edge nearer to intPoint; adjacentEdge is the first other edge
       // sharing that end and may stay null.
       if (intPoint.GetDistanceTo(lines[pos].p1) > intPoint.GetDistanceTo(lines[pos].p2))
         relPoint = lines[pos].p2;
       else
         relPoint = lines[pos].p1;
 
-      Line3 tmp8 = null;
-      for (int pos74a = 0; pos74a < lines.Count; pos74a++)
-        if (pos74a != pos && (relPoint.NearEqual(lines[pos74a].p1) || relPoint.NearEqual(lines[pos74a].p2)))
+      Line3 adjacentEdge = null;
+      for (int j = 0; j < lines.Count; j++)
+        if (j != pos && (relPoint.NearEqual(lines[j].p1) || relPoint.NearEqual(lines[j].p2)))
         {
-          tmp8 = lines[pos74a];
+          adjacentEdge = lines[j];
           break;
         }
 
-      Line3 tmp3;
+      Line3 helpLine;
       switch (dirPrim)
       {
         case SnapDirection.Left:
-          tmp3 = new Line3(new Vector3(lines[pos].p1.x, wcMaxY.y, 0.0), new Vector3(lines[pos].p1.x, intPoint.y, 0.0));
-          if (tmp3.Length < tolerance)
+          helpLine = new Line3(new Vector3(lines[pos].p1.x, wcMaxY.y, 0.0), new Vector3(lines[pos].p1.x, intPoint.y, 0.0));
+          if (helpLine.Length < tolerance)
             return null;
-          tmp3.Extend(0.0, lines.GetBBox().Width);
+          helpLine.Extend(0.0, lines.GetBBox().Width);
           break;
 
         case SnapDirection.Right:
-          tmp3 = new Line3(new Vector3(lines[pos].p1.x, wcMaxY.y, 0.0), new Vector3(lines[pos].p1.x, intPoint.y, 0.0));
-          if (tmp3.Length < tolerance)
+          helpLine = new Line3(new Vector3(lines[pos].p1.x, wcMaxY.y, 0.0), new Vector3(lines[pos].p1.x, intPoint.y, 0.0));
+          if (helpLine.Length < tolerance)
             return null;
-          tmp3.Extend(0.0, lines.GetBBox().Width);
+          helpLine.Extend(0.0, lines.GetBBox().Width);
           break;
 
         case SnapDirection.Top:
-          tmp3 = new Line3(new Vector3(wcMaxX.x, lines[pos].p1.y, 0.0), new Vector3(intPoint.x, lines[pos].p1.y, 0.0));
-          if (tmp3.Length < tolerance)
+          helpLine = new Line3(new Vector3(wcMaxX.x, lines[pos].p1.y, 0.0), new Vector3(intPoint.x, lines[pos].p1.y, 0.0));
+          if (helpLine.Length < tolerance)
             return null;
-          tmp3.Extend(0.0, lines.GetBBox().Depth);
+          helpLine.Extend(0.0, lines.GetBBox().Depth);
           break;
 
         case SnapDirection.Bottom:
-          tmp3 = new Line3(new Vector3(wcMaxX.x, lines[pos].p1.y, 0.0), new Vector3(intPoint.x, lines[pos].p1.y, 0.0));
-          if (tmp3.Length < tolerance)
+          helpLine = new Line3(new Vector3(wcMaxX.x, lines[pos].p1.y, 0.0), new Vector3(intPoint.x, lines[pos].p1.y, 0.0));
+          if (helpLine.Length < tolerance)
             return null;
-          tmp3.Extend(0.0, lines.GetBBox().Depth);
+          helpLine.Extend(0.0, lines.GetBBox().Depth);
           break;
 
         default:
-          tmp3 = new Line3(new Vector3(wcMaxX.x, lines[pos].p1.y, 0.0), new Vector3(intPoint.x, lines[pos].p1.y, 0.0));
-          if (tmp3.Length < tolerance)
+          helpLine = new Line3(new Vector3(wcMaxX.x, lines[pos].p1.y, 0.0), new Vector3(intPoint.x, lines[pos].p1.y, 0.0));
+          if (helpLine.Length < tolerance)
             return null;
-          tmp3.Extend(0.0, lines.GetBBox().Depth);
+          helpLine.Extend(0.0, lines.GetBBox().Depth);
           break;
       }
 
-      Line3List lines8 = new Line3List();
-      lines8.Add(tmp3);
-      lines8.Add(tmp8);
+      Line3List helpLines = new Line3List();
+      helpLines.Add(helpLine);
+      helpLines.Add(adjacentEdge);
 
-      return lines8;
+      return helpLines;
     }
 
     private void CropToBoundingBox(Vector3 bbMin, Line3 line)
