@@ -2359,12 +2359,12 @@ namespace Cad.CyCore
                                 // The quad runs p1, p2 along one parallel and then p2, p1 along
                                 // the other, so its corners go around in order and it does not
                                 // cross itself.
-                                Poly2 smth = new Poly2();
-                                smth.Points.Add(line2DParallel1.p1);
-                                smth.Points.Add(line2DParallel1.p2);
-                                smth.Points.Add(line2DParallel2.p2);
-                                smth.Points.Add(line2DParallel2.p1);
-                                if (smth.IsPointInside(p, true, true))
+                                Poly2 band = new Poly2();
+                                band.Points.Add(line2DParallel1.p1);
+                                band.Points.Add(line2DParallel1.p2);
+                                band.Points.Add(line2DParallel2.p2);
+                                band.Points.Add(line2DParallel2.p1);
+                                if (band.IsPointInside(p, true, true))
                                 {
                                     coll.Add(baseObject);
                                 }
@@ -2383,12 +2383,12 @@ namespace Cad.CyCore
                                         posViewManC2.y -= posViewManC.y;
                                         Line2 line2DParallel1 = line2D.CreateParallel(posViewManC2.y / 2.0);
                                         Line2 line2DParallel2 = line2D.CreateParallel(-posViewManC2.y / 2.0);
-                                        Poly2 smth = new Poly2();
-                                        smth.Points.Add(line2DParallel1.p1);
-                                        smth.Points.Add(line2DParallel1.p2);
-                                        smth.Points.Add(line2DParallel2.p2);
-                                        smth.Points.Add(line2DParallel2.p1);
-                                        if (smth.IsPointInside(p, true, true))
+                                        Poly2 band = new Poly2();
+                                        band.Points.Add(line2DParallel1.p1);
+                                        band.Points.Add(line2DParallel1.p2);
+                                        band.Points.Add(line2DParallel2.p2);
+                                        band.Points.Add(line2DParallel2.p1);
+                                        if (band.IsPointInside(p, true, true))
                                         {
                                             coll.Add(baseObject);
                                             break;
