@@ -94,15 +94,15 @@ namespace Cad.CyCore
 
             // Diese Methoden ist speziell für DefaultFrontViewObject. Die AnchorPoints sind im Weltkoordinatensystem angegeben.
             // Also müssen sie vorher ins lokale Koordinatensystem transformiert werden.
-            DefaultFrontViewObject dfvo = provider as DefaultFrontViewObject;
+            DefaultFrontViewObject frontViewObject = provider as DefaultFrontViewObject;
             BConstructionalElement bConstructionalElement = null;
             // Only a DefaultFrontViewObject whose ParentObject is a BConstructionalElement has a
             // transformation to work with; every other provider returns -1.
-            if (dfvo != null)
+            if (frontViewObject != null)
             {
-                bConstructionalElement = dfvo.ParentObject as BConstructionalElement;
+                bConstructionalElement = frontViewObject.ParentObject as BConstructionalElement;
             }
-            if (dfvo == null || bConstructionalElement == null)
+            if (frontViewObject == null || bConstructionalElement == null)
             {
                 return -1;
             }
@@ -156,15 +156,15 @@ namespace Cad.CyCore
                 return null;
             }
 
-            DefaultFrontViewObject dfvo = provider as DefaultFrontViewObject;
+            DefaultFrontViewObject frontViewObject = provider as DefaultFrontViewObject;
             BConstructionalElement element = null;
-            if (dfvo != null)
+            if (frontViewObject != null)
             {
-                element = dfvo.ParentObject as BConstructionalElement;
+                element = frontViewObject.ParentObject as BConstructionalElement;
             }
             // Like GetAnchorPointIndex, crossings are only searched for a DefaultFrontViewObject
             // whose parent is a BConstructionalElement.
-            if (dfvo == null || element == null)
+            if (frontViewObject == null || element == null)
             {
                 return null;
             }
@@ -262,11 +262,11 @@ namespace Cad.CyCore
             }
 
             // Suchen über die DefaultFrontViewObjects
-            DefaultFrontViewObject davo = null;
+            DefaultFrontViewObject frontViewObject = null;
             foreach (Cad.MiveTro.Collections.BaseObjectV2DObjectListPair pair in ObjectV2DDictionary)
             {
-                davo = pair.Key as DefaultFrontViewObject;
-                if (davo != null)
+                frontViewObject = pair.Key as DefaultFrontViewObject;
+                if (frontViewObject != null)
                 {
                     // The search stops at the first DefaultFrontViewObject; any later ones are
                     // never tested.
@@ -276,7 +276,7 @@ namespace Cad.CyCore
 
             // hier einzelnen Objekte werden nur fallweise vom DefaultFrontViewObject gefunden, deshalb
             // abfangen falls es nix ist und nichts zurückgeben
-            if (davo == null)
+            if (frontViewObject == null)
             {
                 // Views without a DefaultFrontViewObject never report hits, even if other objects
                 // lie on the line.
@@ -285,13 +285,13 @@ namespace Cad.CyCore
 
             Cad.CyCore.Collections.BaseObjectCollList result = null;
             Line3List measureLines = new Line3List();
-            foreach (Line3 line3 in davo.MeasureIntersectionLines)
+            foreach (Line3 line3 in frontViewObject.MeasureIntersectionLines)
             {
                 // Transformieren in Weltkoordinaten
                 Line3 l3 = new Line3(line3);
                 // Copies of the lines are transformed with the inverse matrix, so the object's own
                 // measuring lines stay untouched.
-                l3.Transform(davo.Transformation.InverseMatrix);
+                l3.Transform(frontViewObject.Transformation.InverseMatrix);
                 measureLines.Add(l3);
             }
 
@@ -299,8 +299,8 @@ namespace Cad.CyCore
             {
                 // The z part of each line is dropped, so the test runs on the projection of the
                 // lines.
-                Intersection2.LineIntersectionResult result1 = Intersection2.IntersectionTwoLines(line2D, new Line2(l3));
-                if (result1.Hit && result1.Type == Intersection2.LineIntersectionType.LineCrossing)
+                Intersection2.LineIntersectionResult intersection = Intersection2.IntersectionTwoLines(line2D, new Line2(l3));
+                if (intersection.Hit && intersection.Type == Intersection2.LineIntersectionType.LineCrossing)
                 {
                     if (result == null)
                     {
@@ -308,7 +308,7 @@ namespace Cad.CyCore
                     }
                     // The object is added once at most, because the loop stops at its first
                     // crossing.
-                    result.Add(davo);
+                    result.Add(frontViewObject);
                     break;
                 }
             }
