@@ -145,8 +145,7 @@ namespace Cad.CyCore
 		public override object Clone()
 		{
 			// The copy gets a fresh guid so it is not confused with its source.
-			ViewManCustom result = new ViewManCustom(this) { viewManGuid = Guid.NewGuid() };
-			return result;
+			return new ViewManCustom(this) { viewManGuid = Guid.NewGuid() };
 		}
 
 		#region Properties
