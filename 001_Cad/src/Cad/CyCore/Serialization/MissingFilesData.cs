@@ -87,8 +87,7 @@ namespace Cad.CyCore.Serialization
         public override string DialogTitle
         {
             get {
-                string dialogTitle = ResourceHelper.GetString("strMissingFilesTitle");
-                return dialogTitle;
+                return ResourceHelper.GetString("strMissingFilesTitle");
             }
         }
         
