@@ -237,7 +237,7 @@ namespace Cad.CyCore
                 // check special drawing mode (only when selected)
                 if (!v2dObject.DrawSelectedOnly || v2dObject.Owner.IsSelected)
                 {
-                  BaseObject newbo = null;
+                  BaseObject newObject = null;
 
                   if (v2dObject is Cad.CyCore.V2D.V2DPoint)
                   {
@@ -246,7 +246,7 @@ namespace Cad.CyCore
                     Point2DProperties pp = new Point2DProperties(typeof(BasePoint),
                       0, p.MarkerProps);
 
-                    newbo = new BasePoint(document, true, new Vector3(p.Point), pp, false);
+                    newObject = new BasePoint(document, true, new Vector3(p.Point), pp, false);
                   }
 
                   // This is a separate if and not an else if, so a point falls through to the
@@ -258,7 +258,7 @@ namespace Cad.CyCore
 
                     Line2DProperties lp = new Line2DProperties(typeof(BaseLine), 0, l.LineProps);
 
-                    newbo = new BaseLine(document, true, new Vector3(l.Line.p1), new Vector3(l.Line.p2), lp, false);
+                    newObject = new BaseLine(document, true, new Vector3(l.Line.p1), new Vector3(l.Line.p2), lp, false);
                   }
                   else if (v2dObject is Cad.CyCore.V2D.V2DPolygon)
                   {
@@ -290,14 +290,14 @@ namespace Cad.CyCore
                           Line2DProperties l2DProps = new Line2DProperties(typeof(BaseLine),
                             0, fp.LineProps);
 
-                          newbo = new BaseLine(document, true,
+                          newObject = new BaseLine(document, true,
                             new Vector3(poly.Points[0]), new Vector3(poly.Points[1]), l2DProps, false);
                         }
                         else if (poly.Points.Count > 2)
                         {
                           Poly3 p3d = new Poly3(poly);
 
-                          newbo = new BasePoly(document, true, p3d, fp, false, false);
+                          newObject = new BasePoly(document, true, p3d, fp, false, false);
                         }
                       }
                       else if (v2dpoly.Poly.Contours.Count > 1)
@@ -313,16 +313,16 @@ namespace Cad.CyCore
                           {
                             if (poly2.Points.Count == 2)
                             {
-                              BaseLine btl = new BaseLine(document, true,
+                              BaseLine separateLine = new BaseLine(document, true,
                                new Vector3(poly2.Points[0]), new Vector3(poly2.Points[1]),
                                 new Line2DProperties(typeof(BaseLine), 0, fp.LineProps),
                                 false);
                               // Lines taken out of multi-contour polygons are inserted right away
                               // and skip the later DrawingPriority step, so they get the priority
                               // here.
-                              btl.DrawingPriority = v2dObject.DrawingPriority;
+                              separateLine.DrawingPriority = v2dObject.DrawingPriority;
 
-                              this.document.InsertExclusively(btl, this.Count > 0 ? this[0] : null, Document.UndoMode.None);
+                              this.document.InsertExclusively(separateLine, this.Count > 0 ? this[0] : null, Document.UndoMode.None);
                             }
                             else if (poly2.Points.Count > 2)
                             {
@@ -336,7 +336,7 @@ namespace Cad.CyCore
                         // polygon object is made.
                         if (poly3ex.Contours.Count > 0)
                         {
-                          newbo = new BasePolyEx(document, true, poly3ex, fp, false, false);
+                          newObject = new BasePolyEx(document, true, poly3ex, fp, false, false);
                         }
                       }
                     }
@@ -363,12 +363,12 @@ namespace Cad.CyCore
 
                       foreach (Line2 l2 in lineList)
                       {
-                        BaseLine btl = new BaseLine(document, true,
+                        BaseLine separateLine = new BaseLine(document, true,
                           new Vector3(l2.p1), new Vector3(l2.p2), l2DProps, false);
 
-                        btl.DrawingPriority = v2dObject.DrawingPriority;
+                        separateLine.DrawingPriority = v2dObject.DrawingPriority;
 
-                        this.document.InsertExclusively(btl, this.Count > 0 ? this[0] : null,
+                        this.document.InsertExclusively(separateLine, this.Count > 0 ? this[0] : null,
                           Document.UndoMode.None);
                       }
                       // The lines are already inserted, so the shared insert step below is
@@ -389,7 +389,7 @@ namespace Cad.CyCore
                         lineList3.Add(l3);
                       }
 
-                      newbo = new BaseMultiLines(document, true, lineList3, l2DPropsM, false);
+                      newObject = new BaseMultiLines(document, true, lineList3, l2DPropsM, false);
                     }
                   }
                   else if (v2dObject is Cad.CyCore.V2D.V2DPolyList)
@@ -423,7 +423,7 @@ namespace Cad.CyCore
                       // negative signed area.
                       if (System.Math.Abs(allContours.Area) > 0.0)
                       {
-                        newbo = new BasePolyExList(document, true, allContours, fp, false);
+                        newObject = new BasePolyExList(document, true, allContours, fp, false);
                       }
                     }
                   }
@@ -443,7 +443,7 @@ namespace Cad.CyCore
                       lineList3.Add(l3);
                     }
 
-                    newbo = new BaseMultiLines(document, true, lineList3, l2DProps, false);
+                    newObject = new BaseMultiLines(document, true, lineList3, l2DProps, false);
                   }
                   else if (v2dObject is Cad.CyCore.V2D.V2DImage)
                   {
@@ -468,7 +468,7 @@ namespace Cad.CyCore
                     im2DProps.LineProps.CopyValuesFrom(img.LineProps);
 
                     // important: calculates cornerPoints:
-                    newbo = new BaseImage(document, true, new Vector3(p2l[0]),
+                    newObject = new BaseImage(document, true, new Vector3(p2l[0]),
                       new Vector3(p2l[1]), new Vector3(p2l[2]), new Vector3(p2l[3]),
                       im2DProps, false);
                   }
@@ -505,28 +505,28 @@ namespace Cad.CyCore
 
                     Vector3 newPoint = new Vector3(txt.Position);
 
-                    newbo = new Cad.CyCore.Text.BText(this.document,
+                    newObject = new Cad.CyCore.Text.BText(this.document,
                       this.Count > 0 ? this[0].View : null, // the view in which to create the text
                       true, newPoint, bt != null ? bt.TextProps : newTextProps, false);
                   }
 
-                  if (newbo != null)
+                  if (newObject != null)
                   {
-                    newbo.DrawingPriority = v2dObject.DrawingPriority;
-                    baseObjList.Add(newbo);
+                    newObject.DrawingPriority = v2dObject.DrawingPriority;
+                    baseObjList.Add(newObject);
                   }
                 }
               }
             }
 
             // insert baseObjects
-            IViewMap rbo = (this.Count > 0) ? this[0] : null;
+            IViewMap targetViewMap = (this.Count > 0) ? this[0] : null;
             // Objects are inserted after the loop, so a V2D list is turned into objects completely
             // before any insert.
             foreach (IBaseObject bObj in baseObjList)
             {
               BaseObject baseObject = (BaseObject)bObj;
-              this.document.InsertExclusively(baseObject, rbo, Document.UndoMode.None);
+              this.document.InsertExclusively(baseObject, targetViewMap, Document.UndoMode.None);
             }
           }
         }
