@@ -290,12 +290,12 @@ namespace Cad.CyCore
             {
                 throw new BaseArgumentNullException("bBox");
             }
-            Plane[] iClp = null;
+            Plane[] clippingPlanes = null;
             if (this.sectionData != null)
             {
-                iClp = this.sectionData.GetClippingPlanes();
+                clippingPlanes = this.sectionData.GetClippingPlanes();
             }
-            if (iClp == null)
+            if (clippingPlanes == null)
             {
                 // An array of clipping planes is required. Without one, the method throws rather
                 // than treating the box as inside.
@@ -316,7 +316,7 @@ namespace Cad.CyCore
 
             // Null entries are skipped. If any corner is on the plane or on its negative side, the
             // next plane is tested.
-            foreach (Plane cp in iClp)
+            foreach (Plane cp in clippingPlanes)
             {
                 if (cp == null)
                     continue;
@@ -437,8 +437,8 @@ namespace Cad.CyCore
             }
             foreach (IBaseObject iBo in document.DocumentGroup.BaseObjectList)
             {
-                BaseObject iBo_ = (BaseObject)iBo;
-                InsertRepresentation(iBo_);
+                BaseObject baseObject = (BaseObject)iBo;
+                InsertRepresentation(baseObject);
             }
             if (iViewManWasEnabled)
             {
@@ -733,9 +733,9 @@ namespace Cad.CyCore
             // The thin solid is built from the polygon plus a copy with its points in reverse
             // order. This gives two faces with opposite orientation that Solid.Construct can
             // close. The copy keeps the caller's point list from being reversed in place.
-            Vector3List iReversePts = poly.Points.Copy();
-            iReversePts.Reverse();
-            Poly3 poly2 = new Poly3(iReversePts, true);
+            Vector3List reversedPoints = poly.Points.Copy();
+            reversedPoints.Reverse();
+            Poly3 poly2 = new Poly3(reversedPoints, true);
             Poly3List polyList = new Poly3List();
             polyList.Add(poly);
             polyList.Add(poly2);
@@ -1312,12 +1312,12 @@ namespace Cad.CyCore
             HatchFillProperties clippedFillProps, V2DObjectBehaviorFlags objectBehaviorFlags, int priority)
         {
             bool clip = false;
-            Plane[] iCP = GetClippingPlanes();
+            Plane[] clippingPlanes = GetClippingPlanes();
             Poly3ExList p3exs = new Poly3ExList();
             p3exs.AddRange(solid.FacesPolys());
 
             // skip outside Poly3List
-            foreach (Plane cp in iCP)
+            foreach (Plane cp in clippingPlanes)
             {
                 clip = false;
                 if (cp != null)
@@ -1353,7 +1353,7 @@ namespace Cad.CyCore
                     if (!clip)
                         return; // Nothing to cut
                 }
-            } // foreach iCP
+            } // foreach clippingPlanes
 
             // We're going to need to cut this object.
             bool Sliced = false;
@@ -1364,7 +1364,7 @@ namespace Cad.CyCore
             HatchFillProperties fillProps = mClipDefaultFillProps;
             if (!ApplyClipFillPropsGenerally && clippedFillProps != null)
                 fillProps = new HatchFillProperties(clippedFillProps);
-            foreach (Plane cp in iCP)
+            foreach (Plane cp in clippingPlanes)
             {
                 if (cp != null)
                 {
