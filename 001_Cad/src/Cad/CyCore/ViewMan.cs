@@ -356,17 +356,16 @@ namespace Cad.CyCore
 
 			if ( lastVisibilities != null && viewVisibilities != null)
 			{
-				// The names are swapped: include holds foils newly excluded, whose representations
-				// are removed, and exclude holds foils no longer excluded, which are inserted
-				// again.
-				BaseObjectCollList include = new BaseObjectCollList();
-				BaseObjectCollList exclude = new BaseObjectCollList();
+				// foilsToRemove holds foils newly excluded, whose representations are removed, and
+				// foilsToInsert holds foils no longer excluded, which are inserted again.
+				BaseObjectCollList foilsToRemove = new BaseObjectCollList();
+				BaseObjectCollList foilsToInsert = new BaseObjectCollList();
 				
 				foreach ( IBaseObject iFoil in viewVisibilities.ExcludedFoils)
 				{
 					BaseObject baseObject = ( BaseObject) iFoil;
 					if ( !lastVisibilities.ExcludedFoils.Contains ( baseObject) )
-						include.Add( baseObject);
+						foilsToRemove.Add( baseObject);
 				}
 
 				foreach ( IBaseObject iFoil in lastVisibilities.ExcludedFoils)
@@ -375,31 +374,31 @@ namespace Cad.CyCore
 					// Foils deleted from the document since the last change are skipped so no
 					// representation is created for them.
 					if ( !viewVisibilities.ExcludedFoils.Contains ( baseObject) && document.FindBaseObjectByGuid( baseObject.ObjectGuid) != null ) 
-						exclude.Add( baseObject);
+						foilsToInsert.Add( baseObject);
 				}
-				foreach ( IBaseObject baseObject in include)
+				foreach ( IBaseObject baseObject in foilsToRemove)
 					((BaseObject)baseObject).RemoveRepresentation( this, true);
-				foreach ( IBaseObject baseObject in exclude )
+				foreach ( IBaseObject baseObject in foilsToInsert )
 				{
-					BaseObject baseObject2 = ( BaseObject)baseObject;
-					if ( document.FindBaseObjectByGuid ( baseObject2.ObjectGuid) != null)
-						InsertRepresentation ( baseObject2);
+					BaseObject foil = ( BaseObject)baseObject;
+					if ( document.FindBaseObjectByGuid ( foil.ObjectGuid) != null)
+						InsertRepresentation ( foil);
 				}
 				
-				TypeList include2 = new TypeList();
-				TypeList exclude2 = new TypeList();
+				TypeList typesToRemove = new TypeList();
+				TypeList typesToInsert = new TypeList();
 				TypeList neutral2 = new TypeList();
 				TypeList neutral3 = new TypeList();
 
 				foreach ( Type type in viewVisibilities.ExcludedBaseObjectTypes)
 				{
 					if ( !lastVisibilities.ExcludedBaseObjectTypes.Contains( type))
-						include2.Add( type);
+						typesToRemove.Add( type);
 				}
 				foreach ( Type type in lastVisibilities.ExcludedBaseObjectTypes)
 				{
 					if ( !viewVisibilities.ExcludedBaseObjectTypes.Contains( type))
-						exclude2.Add( type);
+						typesToInsert.Add( type);
 				}
 
 				// Help collects types whose subtype flags differ between last and current state;
@@ -410,7 +409,6 @@ namespace Cad.CyCore
 					VisibilitySubType visTypeLast = lastVisibilities.ExcludedSubTypes.GetVisibilitySubType ( visType.BaseObjectType);
 					if ( visTypeLast == null || !visTypeLast.HasEqualFlags( visType))
 					{
-						// #CR0135#
 						if ( visType.BaseObjectType.HasElementType || visType.BaseObjectType.IsSubclassOf ( typeof( VisibilityHelperObject)))
 						{
 							help.Add ( visType.BaseObjectType);
@@ -427,28 +425,28 @@ namespace Cad.CyCore
 					}
 				}
 
-				include2.AddRange( help.GetRange( 0, help.Count));
-				include2.AddRange( neutral2.GetRange( 0, neutral2.Count));
-				exclude2.AddRange( help.GetRange( 0, help.Count));
-				exclude2.AddRange( neutral3.GetRange( 0, neutral3.Count));
+				typesToRemove.AddRange( help.GetRange( 0, help.Count));
+				typesToRemove.AddRange( neutral2.GetRange( 0, neutral2.Count));
+				typesToInsert.AddRange( help.GetRange( 0, help.Count));
+				typesToInsert.AddRange( neutral3.GetRange( 0, neutral3.Count));
 				
-				if ( include2.Count > 0 || exclude2.Count > 0)
+				if ( typesToRemove.Count > 0 || typesToInsert.Count > 0)
 				{
 					// Per object the order matters: remove (neutral types, then newly hidden
 					// ones), refresh subtypes, then insert, with neutral text types always
 					// rebuilt.
 					foreach ( IBaseObject baseObject in document.DocumentGroup.BaseObjectList)
 					{
-						BaseObject baseObject2 = ( BaseObject) baseObject;
-						AdjustVisibility2 ( neutralTypes, baseObject2);
-						AdjustVisibility2 ( include2, baseObject2);
-						AdjustVisibilityInSubTypes ( help, baseObject2);
-						AdjustVisibility3 ( exclude2, baseObject2);
-						AdjustVisibility3 ( neutralTypes, baseObject2);
+						BaseObject foil = ( BaseObject) baseObject;
+						RemoveRepresentationsOfTypes ( neutralTypes, foil);
+						RemoveRepresentationsOfTypes ( typesToRemove, foil);
+						AdjustVisibilityInSubTypes ( help, foil);
+						InsertRepresentationsOfTypes ( typesToInsert, foil);
+						InsertRepresentationsOfTypes ( neutralTypes, foil);
 					}
 				}
 			}
-			else	// #0133#
+			else
 			{
 				// Without both visibility states there is no diff to work from, so every
 				// representation is rebuilt.
@@ -474,7 +472,7 @@ namespace Cad.CyCore
 		/// </summary>
 		/// <param name="types">The types.</param>
 		/// <param name="baseObject">Base object.</param>
-		private void AdjustVisibility2 ( TypeList types, BaseObject baseObject)
+		private void RemoveRepresentationsOfTypes ( TypeList types, BaseObject baseObject)
 		{
 			if ( baseObject == null || types == null)
 				return;
@@ -490,10 +488,10 @@ namespace Cad.CyCore
 			BFoil foil = baseObject as BFoil;
 			if ( foil != null )
 			{
-				foreach ( IBaseObject baseObject2 in foil.BaseObjectList)
+				foreach ( IBaseObject child in foil.BaseObjectList)
 				{
-					BaseObject baseObject3 = ( BaseObject) baseObject2;
-					AdjustVisibility2 ( types, baseObject3);
+					BaseObject childObject = ( BaseObject) child;
+					RemoveRepresentationsOfTypes ( types, childObject);
 				}
 			}
 			else
@@ -518,10 +516,10 @@ namespace Cad.CyCore
 			BFoil foil = baseObject as BFoil;
 			if ( foil != null)
 			{
-				foreach ( IBaseObject baseObject2 in foil.BaseObjectList)
+				foreach ( IBaseObject child in foil.BaseObjectList)
 				{
-					BaseObject baseObject3 = ( BaseObject) baseObject2;
-					AdjustVisibilityInSubTypes ( types, baseObject3);
+					BaseObject childObject = ( BaseObject) child;
+					AdjustVisibilityInSubTypes ( types, childObject);
 				}
 			}
 			else
@@ -537,7 +535,7 @@ namespace Cad.CyCore
 		/// </summary>
 		/// <param name="types">The types.</param>
 		/// <param name="baseObject">Base object.</param>
-		private void AdjustVisibility3 ( TypeList types, BaseObject baseObject)
+		private void InsertRepresentationsOfTypes ( TypeList types, BaseObject baseObject)
 		{
 			if ( baseObject == null|| types == null || !( IsObjectVisible( baseObject)))
 				return;
@@ -551,10 +549,10 @@ namespace Cad.CyCore
 			BFoil foil = baseObject as BFoil;
 			if ( foil != null)
 			{
-				foreach ( IBaseObject baseObject2 in foil.BaseObjectList)
+				foreach ( IBaseObject child in foil.BaseObjectList)
 				{
-					BaseObject baseObject3 = ( BaseObject) baseObject2;
-					AdjustVisibility3 ( types, baseObject3);
+					BaseObject childObject = ( BaseObject) child;
+					InsertRepresentationsOfTypes ( types, childObject);
 				}
 			}
 			else
