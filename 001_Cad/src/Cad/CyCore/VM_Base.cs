@@ -744,7 +744,7 @@ namespace Cad.CyCore
 
 					// A selected object that is not a BaseObject ends the menu here. The separator
 					// has already been added and the clipboard commands are not added.
-					if (selectedObject == null) return; // MantisID 11128: added check
+					if (selectedObject == null) return;
 
 					// <ASSIGN PROPERTIES>
 					ContextMenuAddItem(contextMenu, Strings.mnuToolAssignProperties,
@@ -992,9 +992,9 @@ namespace Cad.CyCore
 			doc.GetSelectableFoils();
 
 			bool assignable = false;
-			foreach (IBaseObject t in doc.SelectedObjects)
+			foreach (IBaseObject selectedObject in doc.SelectedObjects)
 			{
-				if (t.IsViewSpecific == false && t.IsFoilSpecific == false)
+				if (selectedObject.IsViewSpecific == false && selectedObject.IsFoilSpecific == false)
 				{
 					assignable = true;
 					break;
@@ -1423,12 +1423,12 @@ namespace Cad.CyCore
 					// below.
 					Type toolType = typeof(ToolPlaceObject);
 
-					ISceneNode m = null;
+					ISceneNode sceneNode = null;
 
 					if (fileType == CyFileType.CgfList)
 					{
-						m = SceneManager.LoadSceneNode(fileName);
-						if (m == null)
+						sceneNode = SceneManager.LoadSceneNode(fileName);
+						if (sceneNode == null)
 						{
 							// A load failure is thrown so the catch below logs it and no tool is
 							// pushed.
@@ -1437,7 +1437,7 @@ namespace Cad.CyCore
 
 						// The info chunk's object type selects the specialized tool category. An
 						// unlisted type keeps the Unspecified category.
-						foreach (FileChunk fc in m.NonVisualChunks)
+						foreach (FileChunk fc in sceneNode.NonVisualChunks)
 						{
 							if (fc.ChunkID == CadChunkIDs.CYG_CHUNK_ID_INFO)
 							{
@@ -1511,10 +1511,10 @@ namespace Cad.CyCore
 					if ((toolType == typeof(ToolPlaceObject) || ((Form.ModifierKeys & Keys.Control) != 0))
 						&& fileType != CyFileType.GrpFile)
 					{
-						BMeshObject bmo = new BMeshObject(View.Document, m, fileName);
+						BMeshObject bmo = new BMeshObject(View.Document, sceneNode, fileName);
 						error = bmo == null;
-						Tool ptp = new ToolPlaceObject(bmo, view.Document, view.ActiveFoil, ResourceHelper.GetString("strMeshObjectSingular"), Tool.ExclusiveMode.Exclusive);
-						this.ToolStack.Push(ptp, true);
+						Tool placeTool = new ToolPlaceObject(bmo, view.Document, view.ActiveFoil, ResourceHelper.GetString("strMeshObjectSingular"), Tool.ExclusiveMode.Exclusive);
+						this.ToolStack.Push(placeTool, true);
 					}
 					else if (fileType == CyFileType.GrpFile)
 					{
@@ -1534,10 +1534,10 @@ namespace Cad.CyCore
 							if (baseProps.Count == 0)
 								baseProps.Add(new BaseObjectGroupProperties());
 
-							Tool ptp = new ToolPlaceObjectGroup(
+							Tool placeTool = new ToolPlaceObjectGroup(
 								new BBaseObjectGroup(this.ViewMan.ViewManDoc, group, fileName, baseProps),
 								view.Document, view.ActiveFoil, Strings.strObjectGroupSingular, Tool.ExclusiveMode.Exclusive);
-							this.ToolStack.Push(ptp, true);
+							this.ToolStack.Push(placeTool, true);
 						}
 					}
 					else
@@ -1546,18 +1546,18 @@ namespace Cad.CyCore
 						// the active foil. File-based tools then get the file name through
 						// Initialize.
 						Tool tempTool = Activator.CreateInstance(toolType, new object[] { view.Document, view.ActiveFoil }) as Tool;
-						IFileBasedTool fbt = tempTool as IFileBasedTool;
-						error = tempTool == null && fbt == null;
-						if (fbt != null)
-							fbt.Initialize(fileName);
+						IFileBasedTool fileBasedTool = tempTool as IFileBasedTool;
+						error = tempTool == null && fileBasedTool == null;
+						if (fileBasedTool != null)
+							fileBasedTool.Initialize(fileName);
 						if (tempTool != null)
 							this.ToolStack.Push(tempTool, true);
 					}
 
 					// The loaded scene node is disposed once the tool has been created.
-					if (m != null)
+					if (sceneNode != null)
 					{
-						SceneManager.DisposeSceneNode(m);
+						SceneManager.DisposeSceneNode(sceneNode);
 					}
 				}
 				catch (Exception e)
@@ -1824,8 +1824,8 @@ namespace Cad.CyCore
 			MenuItem mi = sender as MenuItem;
 			if (mi == null) return;
 
-			BFoil f = mi.Tag as BFoil;
-			if (f == null)
+			BFoil targetFoil = mi.Tag as BFoil;
+			if (targetFoil == null)
 				return;
 
 			Document doc = activeFoil.Document;
@@ -1833,7 +1833,7 @@ namespace Cad.CyCore
 			if (doc == null) return;
 			if (doc.SelectedObjects.Count < 1) return;
 
-			doc.ChangeObjectFoil(doc.SelectedObjects, f, true);
+			doc.ChangeObjectFoil(doc.SelectedObjects, targetFoil, true);
 		}//OnChangeV2DBaseObjectFoil()
 
 		/// <summary>
