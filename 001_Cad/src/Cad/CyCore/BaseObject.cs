@@ -1031,9 +1031,9 @@ namespace Cad.CyCore
 		public virtual void DetachReferenceTo(BaseObject baseObject)
 		{
 			baseObject.BaseObjectModified -= OnBaseObjectNotification;
-			BaseObjectEventArgs argList = new BaseObjectEventArgs(this,
+			BaseObjectEventArgs notificationArgs = new BaseObjectEventArgs(this,
 				BaseObjectEventDescription.ObjectReferenceDetached, null);
-			baseObject.OnBaseObjectNotification(argList);
+			baseObject.OnBaseObjectNotification(notificationArgs);
 		}
 
 
@@ -1066,9 +1066,9 @@ namespace Cad.CyCore
 		public virtual void ReAttachReferenceTo(BaseObject baseObject)
 		{
 			baseObject.BaseObjectModified += OnBaseObjectNotification;
-			BaseObjectEventArgs argList = new BaseObjectEventArgs(this,
+			BaseObjectEventArgs notificationArgs = new BaseObjectEventArgs(this,
 				BaseObjectEventDescription.ObjectReferenceReAttached, null);
-			baseObject.OnBaseObjectNotification(argList);
+			baseObject.OnBaseObjectNotification(notificationArgs);
 		}
 
 
@@ -1156,7 +1156,7 @@ namespace Cad.CyCore
 		public virtual bool PrepareForCopying(bool notifyDereferencedObjects,
 			Cad.CyCore.Collections.BaseObjectCollList origs, Cad.CyCore.Collections.BaseObjectCollList copies)
 		{
-			Cad.CyCore.Collections.GuidCollList myNewGuids = new Cad.CyCore.Collections.GuidCollList();
+			Cad.CyCore.Collections.GuidCollList copiedTargetGuids = new Cad.CyCore.Collections.GuidCollList();
 
 			foreach (System.Guid guid in referencedGuids)
 			{
@@ -1172,9 +1172,9 @@ namespace Cad.CyCore
 
 					if (notifyDereferencedObjects)
 					{
-						BaseObjectEventArgs argList = new BaseObjectEventArgs(this,
+						BaseObjectEventArgs notificationArgs = new BaseObjectEventArgs(this,
 							BaseObjectEventDescription.ObjectReferenceRemoved, null);
-						bObj.OnBaseObjectNotification(argList);
+						bObj.OnBaseObjectNotification(notificationArgs);
 					}
 
 					// origs and copies are parallel. A target being copied along is replaced by
@@ -1184,7 +1184,7 @@ namespace Cad.CyCore
 
 					if (index >= 0)
 					{
-						myNewGuids.Add(copies[index].ObjectGuid);
+						copiedTargetGuids.Add(copies[index].ObjectGuid);
 					}
 				}
 			}
@@ -1195,9 +1195,9 @@ namespace Cad.CyCore
 			BaseObjectModified = null;
 			referencedGuids.Clear();
 
-			if (myNewGuids.Count > 0)
+			if (copiedTargetGuids.Count > 0)
 			{
-				referencedGuids.AddRange(myNewGuids);
+				referencedGuids.AddRange(copiedTargetGuids);
 			}
 
 			return true;
@@ -1242,15 +1242,15 @@ namespace Cad.CyCore
 						{
 							bFound = true;
 
-							BaseObject toObj = pasteObjects[j] as BaseObject;
+							BaseObject pastedObject = pasteObjects[j] as BaseObject;
 
-							if (toObj != null)
+							if (pastedObject != null)
 							{
-								referencedGuids[i] = toObj.ObjectGuid;
-								toObj.BaseObjectModified += OnBaseObjectNotification;
-								BaseObjectEventArgs argList = new BaseObjectEventArgs(
+								referencedGuids[i] = pastedObject.ObjectGuid;
+								pastedObject.BaseObjectModified += OnBaseObjectNotification;
+								BaseObjectEventArgs notificationArgs = new BaseObjectEventArgs(
 									this, BaseObjectEventDescription.ObjectReferenceReAttached, null);
-								toObj.OnBaseObjectNotification(argList);
+								pastedObject.OnBaseObjectNotification(notificationArgs);
 								// Only a match whose pasted counterpart is a BaseObject ends the
 								// search. Otherwise later entries are still tried.
 								break;
@@ -1264,14 +1264,14 @@ namespace Cad.CyCore
 						{
 							if (guid == pasteObjects[j].ObjectGuid)
 							{
-								BaseObject toObj = pasteObjects[j] as BaseObject;
+								BaseObject pastedObject = pasteObjects[j] as BaseObject;
 
-								if (toObj != null)
+								if (pastedObject != null)
 								{
-									toObj.BaseObjectModified += OnBaseObjectNotification;
-									BaseObjectEventArgs argList = new BaseObjectEventArgs(
+									pastedObject.BaseObjectModified += OnBaseObjectNotification;
+									BaseObjectEventArgs notificationArgs = new BaseObjectEventArgs(
 										this, BaseObjectEventDescription.ObjectReferenceReAttached, null);
-									toObj.OnBaseObjectNotification(argList);
+									pastedObject.OnBaseObjectNotification(notificationArgs);
 									break;
 								}
 							}
@@ -2111,9 +2111,9 @@ namespace Cad.CyCore
 				referencedGuids.Add(guid);
 
 				baseObject.BaseObjectModified += OnBaseObjectNotification;
-				BaseObjectEventArgs argList = new BaseObjectEventArgs(
+				BaseObjectEventArgs notificationArgs = new BaseObjectEventArgs(
 					this, BaseObjectEventDescription.ObjectReferenceAdded, null);
-				baseObject.OnBaseObjectNotification(argList);
+				baseObject.OnBaseObjectNotification(notificationArgs);
 			}
 			catch (NotSupportedException n)
 			{
@@ -2156,9 +2156,9 @@ namespace Cad.CyCore
 				{
 					return;
 				}
-				BaseObjectEventArgs argList = new BaseObjectEventArgs(
+				BaseObjectEventArgs notificationArgs = new BaseObjectEventArgs(
 					this, BaseObjectEventDescription.ObjectReferenceRemoved, null);
-				baseObject.OnBaseObjectNotification(argList);
+				baseObject.OnBaseObjectNotification(notificationArgs);
 			}
 		}
 
@@ -2245,9 +2245,9 @@ namespace Cad.CyCore
 				if (bObj != null)
 				{
 					bObj.BaseObjectModified += OnBaseObjectNotification;
-					BaseObjectEventArgs argList = new BaseObjectEventArgs(
+					BaseObjectEventArgs notificationArgs = new BaseObjectEventArgs(
 						this, BaseObjectEventDescription.ObjectReferenceReAttached, null);
-					bObj.OnBaseObjectNotification(argList);
+					bObj.OnBaseObjectNotification(notificationArgs);
 				}
 			}
 		}
