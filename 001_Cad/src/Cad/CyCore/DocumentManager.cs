@@ -218,8 +218,8 @@ namespace Cad.CyCore
         {
             Document doc = CreateDocument();
 
-            BFoil botFoil = CreateFoil(doc, typeof(BFoilInternal), "Internal");
-            doc.AddFoil(botFoil, true);
+            BFoil internalFoil = CreateFoil(doc, typeof(BFoilInternal), "Internal");
+            doc.AddFoil(internalFoil, true);
 
             // The configured grid size is rounded and used for both axes of the rectangular grid.
             double roundGridSize = Util.Round(Application.Settings.Grid.GridSize);
