@@ -572,14 +572,14 @@ namespace Cad.CyCore
 
             // The category is looked up by name, with false passed as the second argument. A new
             // category is created and added only when none is found.
-            BaseObjectCategory category1 = g_Categories.FindCategoryByName(category, false);
-            if (category1 == null)
+            BaseObjectCategory baseObjectCategory = g_Categories.FindCategoryByName(category, false);
+            if (baseObjectCategory == null)
             {
-                category1 = new BaseObjectCategory(category);
-                g_Categories.AddCategory(category1);
+                baseObjectCategory = new BaseObjectCategory(category);
+                g_Categories.AddCategory(baseObjectCategory);
             }
 
-            category1.BaseObjectTypes.Add(baseObjectType, baseObjectName);
+            baseObjectCategory.BaseObjectTypes.Add(baseObjectType, baseObjectName);
             if (!isVisible)
                 g_InvisibleTypes.Add(baseObjectType);
         }
