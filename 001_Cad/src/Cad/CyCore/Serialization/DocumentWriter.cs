@@ -189,11 +189,11 @@ ctx.CachedImages.Clear();
 }
 #endregion
 #region Document chunk
-FileChunk c = this.CreateDocumentChunk(doc);
-if(c == null)
+FileChunk chunk = this.CreateDocumentChunk(doc);
+if(chunk == null)
 throw new BaseNullReferenceException("Creating the document chunk failed.");
 else
-file.Chunks.Add(c);
+file.Chunks.Add(chunk);
 if(showProgress)
 this.StepProgress(progress, "strDocWriteProgressChunk");
 #endregion
@@ -203,10 +203,10 @@ CyUtil.Globalization.DictionaryEntryList strings = new CyUtil.Globalization.Dict
 #region Children of document
 foreach(IBaseObject obj in doc.DocumentGroup.BaseObjectList)
 {
-BaseObject obj2 = (BaseObject)obj;
+BaseObject baseObject = (BaseObject)obj;
 #region BFoil
-BFoil foil = obj2 as BFoil;
-if(foil != null && !(obj2 is BSubFoil))
+BFoil foil = baseObject as BFoil;
+if(foil != null && !(baseObject is BSubFoil))
 {
 #region View foil validity check
 var vf = foil as BView;
@@ -219,11 +219,11 @@ continue;
 // If the BFoil is a BSubFoil, do not handle it here!
 if(!(foil is BSubFoil))
 {
-c = this.CreateFoilChunk(foil);
-if(c == null)
+chunk = this.CreateFoilChunk(foil);
+if(chunk == null)
 throw new BaseNullReferenceException("Creating a foil chunk failed.");
 else
-file.Chunks.Add(c);
+file.Chunks.Add(chunk);
 }
 if(showProgress)
 this.StepProgress(progress, "strDocWriteProgressChunk");
@@ -234,10 +234,10 @@ BaseObject bObjChild = (BaseObject)foilChild;
 // BGroup
 if(bObjChild is BGroup)
 {
-c = CreateGroupChunk(bObjChild as BGroup);
-if(c != null)
+chunk = CreateGroupChunk(bObjChild as BGroup);
+if(chunk != null)
 {
-file.Chunks.Add(c);
+file.Chunks.Add(chunk);
 if(showProgress)
 this.StepProgress(progress, "strDocWriteProgressChunk");
 }
@@ -250,10 +250,10 @@ if(subFoil != null)
 foreach(IBaseObject subFoilChild in subFoil.BaseObjectList)
 {
 BaseObject bObjSubFoilChild = (BaseObject)subFoilChild;
-c = this.CreateBaseObjectChunk(bObjSubFoilChild);
-if(c != null)
+chunk = this.CreateBaseObjectChunk(bObjSubFoilChild);
+if(chunk != null)
 {
-file.Chunks.Add(c);
+file.Chunks.Add(chunk);
 if(showProgress)
 this.StepProgress(progress, "strDocWriteProgressChunk");
 CollectMaterials(bObjSubFoilChild, materials, textures, strings);
@@ -264,10 +264,10 @@ CollectMaterials(bObjSubFoilChild, materials, textures, strings);
 }
 else // Other Child
 {
-c = this.CreateBaseObjectChunk(bObjChild);
-if(c != null)
+chunk = this.CreateBaseObjectChunk(bObjChild);
+if(chunk != null)
 {
-file.Chunks.Add(c);
+file.Chunks.Add(chunk);
 if(showProgress)
 this.StepProgress(progress, "strDocWriteProgressChunk");
 CollectMaterials(bObjChild, materials, textures, strings);
@@ -300,9 +300,9 @@ for(int i = 0; i < materials.Count; i++)
 {
 if(showProgress)
 this.StepProgress(progress, "strDocWriteProgressMaterial");
-c = CyVisu.Files.CygFile.CreateMaterialChunk(materials[i]);
-if(c != null)
-file.Chunks.Add(c);
+chunk = CyVisu.Files.CygFile.CreateMaterialChunk(materials[i]);
+if(chunk != null)
+file.Chunks.Add(chunk);
 }
 #endregion
 #region Textures
@@ -312,21 +312,21 @@ for(int i = 0; i < textures.Count; i++)
 {
 if(showProgress)
 this.StepProgress(progress, "strDocWriteProgressTextures");
-c = CyVisu.Files.CygFile.CreateTextureChunk(textures[i], (FileEmbeddingType)this.WriterOptions["IncludeTextures"]);
-if(c != null)
-file.Chunks.Add(c);
+chunk = CyVisu.Files.CygFile.CreateTextureChunk(textures[i], (FileEmbeddingType)this.WriterOptions["IncludeTextures"]);
+if(chunk != null)
+file.Chunks.Add(chunk);
 }
 #endregion
 #region Strings
-DictionaryEntryList[] sl = Dictionary.SplitListByLocale(strings);
-if(sl != null)
+DictionaryEntryList[] stringListsByLocale = Dictionary.SplitListByLocale(strings);
+if(stringListsByLocale != null)
 {
-for(int i = 0; i < sl.Length; i++)
+for(int i = 0; i < stringListsByLocale.Length; i++)
 {
-var sleList = sl[i];
-c = CadFile.CreateStringChunk(sleList[0].EntryCultureLCID, sleList);
-if(c != null)
-file.Chunks.Add(c);
+var localeStrings = stringListsByLocale[i];
+chunk = CadFile.CreateStringChunk(localeStrings[0].EntryCultureLCID, localeStrings);
+if(chunk != null)
+file.Chunks.Add(chunk);
 }
 }
 #endregion
@@ -357,9 +357,9 @@ break;
 }
 if(bmp != null)
 {
-c = CadFile.CreatePreviewChunk(bmp, doc.DocumentName);
-if(c != null)
-file.Chunks.Add(c);
+chunk = CadFile.CreatePreviewChunk(bmp, doc.DocumentName);
+if(chunk != null)
+file.Chunks.Add(chunk);
 bmp.Dispose();
 }
 }
@@ -378,9 +378,9 @@ if(showProgress)
 this.SetProgressRange(progress, ctx.CachedImages.Count, ctx.CachedImages.Count);
 this.StepProgress(progress, "strDocWriteProgressImages");
 }
-c = CyUtil.Drawing.ImageCache.CreateImageCacheChunk(ctx.CachedImages);
-if(c != null)
-file.Chunks.Insert(0, c);
+chunk = CyUtil.Drawing.ImageCache.CreateImageCacheChunk(ctx.CachedImages);
+if(chunk != null)
+file.Chunks.Insert(0, chunk);
 }
 #endregion
 if(showProgress)
