@@ -22,8 +22,8 @@ namespace Cad.CyCore.Serialization
         /// </summary>
         public PostProcessData()
         {
-            cea = new List<MaterialCreationData>();
-            ceb = null;
+            materials = new List<MaterialCreationData>();
+            stringTable = null;
         }
 
         #region Properties
@@ -32,7 +32,7 @@ namespace Cad.CyCore.Serialization
         /// </summary>
         public List<MaterialCreationData> Materials
         {
-            get { return cea; }
+            get { return materials; }
         }
 
         /// <summary>
@@ -40,17 +40,17 @@ namespace Cad.CyCore.Serialization
         /// </summary>
         public DictionaryEntryList StringTable
         {
-            get { return ceb; }
-            set { ceb = value; }
+            get { return stringTable; }
+            set { stringTable = value; }
         }
         #endregion
 
         #region PostProcessData Members
         public void Clear()
         {
-            cea.Clear();
-            if (ceb != null)
-                ceb.Clear();
+            materials.Clear();
+            if (stringTable != null)
+                stringTable.Clear();
             Util.CurrentGuidFixUps = null;
         }
         #endregion
@@ -59,57 +59,57 @@ namespace Cad.CyCore.Serialization
         {
             int materialCounter = 1;
             if (docLoader != null) {
-                docLoader.ProgressDialog.OverallMaximum = cea.Count;
+                docLoader.ProgressDialog.OverallMaximum = materials.Count;
                 docLoader.Update();
             }
-            foreach (MaterialCreationData materialCreationData1 in cea)
+            foreach (MaterialCreationData materialData in materials)
             {
                 if (docLoader != null) {
                     docLoader.ProgressDialog.OverallText = string.Format("{0} ({1}/{2})",
                                                               ResourceHelper.GetString("strDocLoadProgressMaterial"),
-                                                              materialCounter, cea.Count);
+                                                              materialCounter, materials.Count);
                     docLoader.Update();
                     docLoader.ProgressDialog.OverallValue = materialCounter;
                     docLoader.Update();
                 }
-                if (materialCreationData1 != null)
+                if (materialData != null)
                 {
-                    if (materialCreationData1.Material != null)
+                    if (materialData.Material != null)
                     {
-                        if (materialCreationData1.AlreadyLoaded)
+                        if (materialData.AlreadyLoaded)
                         {
-                            Guid guid1 = materialCreationData1.Material.GUID;
-                            materialCreationData1.Material = materialCreationData1.Material.Clone(false);
-                            Util.AddGuidFixUp(guid1, materialCreationData1.Material.GUID);
+                            Guid oldGuid = materialData.Material.GUID;
+                            materialData.Material = materialData.Material.Clone(false);
+                            Util.AddGuidFixUp(oldGuid, materialData.Material.GUID);
                         }
-                        if (materialCreationData1.TextureGuid != Guid.Empty)
+                        if (materialData.TextureGuid != Guid.Empty)
                         {
-                            ITexture texture1 = SceneManager.FindTexture(materialCreationData1.TextureGuid);
-                            if (texture1 != null)
+                            ITexture baseTexture = SceneManager.FindTexture(materialData.TextureGuid);
+                            if (baseTexture != null)
                             {
-                                materialCreationData1.Material.BaseTexture = texture1;
+                                materialData.Material.BaseTexture = baseTexture;
                             }
                         }
-                        if (materialCreationData1.NormalGuid != Guid.Empty)
+                        if (materialData.NormalGuid != Guid.Empty)
                         {
-                            ITexture texture2 = SceneManager.FindTexture(materialCreationData1.NormalGuid);
-                            if (texture2 != null)
+                            ITexture normalMap = SceneManager.FindTexture(materialData.NormalGuid);
+                            if (normalMap != null)
                             {
-                                materialCreationData1.Material.NormalMap = texture2;
+                                materialData.Material.NormalMap = normalMap;
                             }
                         }
-                        if (ceb != null)
+                        if (stringTable != null)
                         {
-                            foreach (DictionaryEntry entry1 in ceb)
+                            foreach (DictionaryEntry entry in stringTable)
                             {
-                                if (entry1.EntryGuid == materialCreationData1.NameGuid)
+                                if (entry.EntryGuid == materialData.NameGuid)
                                 {
-                                    Dictionary.AddEntry(materialCreationData1.Material.NameGUID, entry1.EntryValue,
-                                                        entry1.EntryCultureLCID);
+                                    Dictionary.AddEntry(materialData.Material.NameGUID, entry.EntryValue,
+                                                        entry.EntryCultureLCID);
                                 }
                             }
                         }
-                        SceneManager.AddMaterial(materialCreationData1.Material);
+                        SceneManager.AddMaterial(materialData.Material);
                     }
                 }
                 materialCounter++;
@@ -143,8 +143,8 @@ namespace Cad.CyCore.Serialization
         }
 
         #region Members
-        private readonly List<MaterialCreationData> cea;
-        private DictionaryEntryList ceb;
+        private readonly List<MaterialCreationData> materials;
+        private DictionaryEntryList stringTable;
         #endregion
     }
 }
