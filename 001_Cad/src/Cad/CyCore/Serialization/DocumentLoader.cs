@@ -175,13 +175,13 @@ namespace Cad.CyCore.Serialization
           StreamingContext deserContext = Util.DefaultFormatter.Context;
           if (deserContext.Context is SerializationContext)
           {
-            SerializationContext deserContext2 = deserContext.Context as SerializationContext;
-            deserContext2.CurrentLoader = this;
-            deserContext2.CurrentWriter = null;
-            deserContext2.CurrentBugStack = m_bugStack;
-            deserContext2.FileVersionHigh = cgFile.Header.VersionHigh;
-            deserContext2.FileVersionLow = cgFile.Header.VersionLow;
-            deserContext2.CachedImages.Clear();
+            SerializationContext serializationContext = deserContext.Context as SerializationContext;
+            serializationContext.CurrentLoader = this;
+            serializationContext.CurrentWriter = null;
+            serializationContext.CurrentBugStack = m_bugStack;
+            serializationContext.FileVersionHigh = cgFile.Header.VersionHigh;
+            serializationContext.FileVersionLow = cgFile.Header.VersionLow;
+            serializationContext.CachedImages.Clear();
           }
 
           int fileChunkCounter = 1;
@@ -212,11 +212,11 @@ namespace Cad.CyCore.Serialization
                 }
 
                 DocumentCancelEventArgs docArgs = new DocumentCancelEventArgs(doc, this.m_bugStack);
-                DocumentCancelEventHandler lEvent =
+                DocumentCancelEventHandler loadingHandler =
                   documentDelegates["DocumentLoading"] as DocumentCancelEventHandler;
-                if (lEvent != null)
+                if (loadingHandler != null)
                 {
-                  lEvent(docArgs);
+                  loadingHandler(docArgs);
                 }
 
                 if (docArgs.Cancel)
@@ -372,19 +372,19 @@ namespace Cad.CyCore.Serialization
           // Post processing
           m_postProcessData.DoPostProcessing(this);
 
-          BFoilInternal tmpFoil = null;
+          BFoilInternal internalFoil = null;
           foreach (BaseObject bObj in doc.DocumentGroup.BaseObjectList)
           {
-            tmpFoil = bObj as BFoilInternal;
-            if (tmpFoil != null)
+            internalFoil = bObj as BFoilInternal;
+            if (internalFoil != null)
             {
               break;
             }
           }
-          if (tmpFoil == null)
+          if (internalFoil == null)
           {
-            tmpFoil = new BFoilInternal(doc, "Internal", new WorkingPlane("Internal"));
-            doc.AddFoil(tmpFoil, true);
+            internalFoil = new BFoilInternal(doc, "Internal", new WorkingPlane("Internal"));
+            doc.AddFoil(internalFoil, true);
             ++numFoils;
           }
 
@@ -611,10 +611,10 @@ namespace Cad.CyCore.Serialization
           // finished (e.g. GUI updates).
           try
           {
-            DocumentEventHandler lEvent = documentDelegates["DocumentDeserialized"] as DocumentEventHandler;
-            if (lEvent != null)
+            DocumentEventHandler deserializedHandler = documentDelegates["DocumentDeserialized"] as DocumentEventHandler;
+            if (deserializedHandler != null)
             {
-              lEvent(new DocumentEventArgs(doc));
+              deserializedHandler(new DocumentEventArgs(doc));
             }
           }
           catch (Exception ex)
