@@ -355,14 +355,14 @@ public class UndoManager
 				type = UndoType.Inserted;
 			}
 
-			UndoRedoEntry newUndo = new UndoRedoEntry(this, type, this.currentEntry.Description, this.currentEntry.Data);
-			Stack cloned = newUndo.ClonedObjStack;
-			Stack real = newUndo.ObjStack;
+			UndoRedoEntry inverseEntry = new UndoRedoEntry(this, type, this.currentEntry.Description, this.currentEntry.Data);
+			Stack cloned = inverseEntry.ClonedObjStack;
+			Stack real = inverseEntry.ObjStack;
 			if (this.currentEntry.TheType == UndoType.Deleted ||
 				this.currentEntry.TheType == UndoType.Inserted)
 			{
-				cloned = newUndo.ObjStack;
-				real = newUndo.ClonedObjStack;
+				cloned = inverseEntry.ObjStack;
+				real = inverseEntry.ClonedObjStack;
 			}
 
 			if (this.currentEntry.TheType == UndoType.MaterialDropped ||
@@ -376,7 +376,7 @@ public class UndoManager
 					if (obj != null)
 					{
 						obj.DetachReferences();
-						newUndo.AddOneElement(obj, cloned);
+						inverseEntry.AddOneElement(obj, cloned);
 					}
 				}
 
@@ -385,7 +385,7 @@ public class UndoManager
 				for (int i = clonedObjs.GetLength(0) - 1; i >= 0; i--)
 				{
 					BaseObject obj = clonedObjs.GetValue(i) as BaseObject;
-					newUndo.AddOneElement(obj, real);
+					inverseEntry.AddOneElement(obj, real);
 				}
 			}
 			else if (this.currentEntry.TheType < UndoType.Moved)
@@ -395,7 +395,7 @@ public class UndoManager
 				for (int i = realObjs.GetLength(0) - 1; i >= 0; i--)
 				{
 					BaseObject obj = realObjs.GetValue(i) as BaseObject;
-					newUndo.AddOneElement(obj, cloned);
+					inverseEntry.AddOneElement(obj, cloned);
 				}
 
 				Array clonedObjs = Array.CreateInstance(typeof(object), this.currentEntry.ClonedObjStack.Count);
@@ -403,7 +403,7 @@ public class UndoManager
 				for (int i = clonedObjs.GetLength(0) - 1; i >= 0; i--)
 				{
 					BaseObject obj = clonedObjs.GetValue(i) as BaseObject;
-					newUndo.AddOneElement(obj, real);
+					inverseEntry.AddOneElement(obj, real);
 				}
 			}
 			else
@@ -417,8 +417,8 @@ public class UndoManager
 					// Transform-style entries store Guids in the cloned stack, and each id goes
 					// into both stacks of the inverse entry.
 					Guid id = (Guid)clonedObjs.GetValue(i);
-					newUndo.AddOneElement(id, cloned);
-					newUndo.AddOneElement(id, real);
+					inverseEntry.AddOneElement(id, cloned);
+					inverseEntry.AddOneElement(id, real);
 				}
 			}
 
@@ -427,10 +427,10 @@ public class UndoManager
 				RemoveFirstEntry(this.currentEntryRedo, false);
 			}
 
-			this.currentEntryRedo.Push(newUndo);
+			this.currentEntryRedo.Push(inverseEntry);
 			if (!this.doc.IsEmbedded)
 			{
-				Application.AddToRedoListBox(newUndo.Description);
+				Application.AddToRedoListBox(inverseEntry.Description);
 			}
 
 			// The inverse entry is pushed to redo before the undo is applied, and entries still on
@@ -475,14 +475,14 @@ public class UndoManager
 				type = UndoType.Inserted;
 			}
 
-			UndoRedoEntry newUndo = new UndoRedoEntry(this, type, this.currentEntry.Description, this.currentEntry.Data);
-			Stack cloned = newUndo.ClonedObjStack;
-			Stack real = newUndo.ObjStack;
+			UndoRedoEntry inverseEntry = new UndoRedoEntry(this, type, this.currentEntry.Description, this.currentEntry.Data);
+			Stack cloned = inverseEntry.ClonedObjStack;
+			Stack real = inverseEntry.ObjStack;
 			if (this.currentEntry.TheType == UndoType.Deleted ||
 				this.currentEntry.TheType == UndoType.Inserted)
 			{
-				cloned = newUndo.ObjStack;
-				real = newUndo.ClonedObjStack;
+				cloned = inverseEntry.ObjStack;
+				real = inverseEntry.ClonedObjStack;
 			}
 
 			if (this.currentEntry.TheType == UndoType.MaterialDropped ||
@@ -496,7 +496,7 @@ public class UndoManager
 					if (obj != null)
 					{
 						obj.ReAttachReferences();
-						newUndo.AddOneElement(obj, cloned);
+						inverseEntry.AddOneElement(obj, cloned);
 					}
 				}
 
@@ -505,7 +505,7 @@ public class UndoManager
 				for (int i = clonedObjs.GetLength(0) - 1; i >= 0; i--)
 				{
 					BaseObject obj = clonedObjs.GetValue(i) as BaseObject;
-					newUndo.AddOneElement(obj, real);
+					inverseEntry.AddOneElement(obj, real);
 				}
 			}
 			else if (this.currentEntry.TheType < UndoType.Moved)
@@ -515,7 +515,7 @@ public class UndoManager
 				for (int i = realObjs.GetLength(0) - 1; i >= 0; i--)
 				{
 					BaseObject obj = realObjs.GetValue(i) as BaseObject;
-					newUndo.AddOneElement(obj, cloned);
+					inverseEntry.AddOneElement(obj, cloned);
 				}
 
 				Array clonedObjs = Array.CreateInstance(typeof(object), this.currentEntry.ClonedObjStack.Count);
@@ -523,7 +523,7 @@ public class UndoManager
 				for (int i = clonedObjs.GetLength(0) - 1; i >= 0; i--)
 				{
 					BaseObject obj = clonedObjs.GetValue(i) as BaseObject;
-					newUndo.AddOneElement(obj, real);
+					inverseEntry.AddOneElement(obj, real);
 				}
 			}
 			else
@@ -535,8 +535,8 @@ public class UndoManager
 				for (int i = realObjs.GetLength(0) - 1; i >= 0; i--)
 				{
 					Guid id = (Guid)clonedObjs.GetValue(i);
-					newUndo.AddOneElement(id, cloned);
-					newUndo.AddOneElement(id, real);
+					inverseEntry.AddOneElement(id, cloned);
+					inverseEntry.AddOneElement(id, real);
 				}
 			}
 
@@ -545,10 +545,10 @@ public class UndoManager
 				RemoveFirstEntry(this.currentEntryUndo, true);
 			}
 
-			this.currentEntryUndo.Push(newUndo);
+			this.currentEntryUndo.Push(inverseEntry);
 			if (this.doc != null && !this.doc.IsEmbedded)
 			{
-				Application.AddToUndoListBox(newUndo.Description);
+				Application.AddToUndoListBox(inverseEntry.Description);
 			}
 
 			BaseObjectCollList affectedObjects = this.currentEntry.UndoRedo(false);
