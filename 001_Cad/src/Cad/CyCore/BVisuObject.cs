@@ -266,10 +266,10 @@ namespace Cad.CyCore
 			{
                 foreach (Guid guid in this.visuMaterialGuids)
 				{
-                    Cad.CyVisu.Public.IMaterial tmp = SceneManager.FindMaterial(Cad.CyUtil.Serialization.Util.GetFixedUpGuid(guid));
-					if(tmp!=null)
+                    Cad.CyVisu.Public.IMaterial material = SceneManager.FindMaterial(Cad.CyUtil.Serialization.Util.GetFixedUpGuid(guid));
+					if(material!=null)
 					{
-						this.visualizationMaterials.Add(tmp);
+						this.visualizationMaterials.Add(material);
 					}
 				}
 			}
