@@ -39,12 +39,12 @@ namespace Cad.CyCore {
 			// zero.
 			// Without its geometry file the arrow has no node to scale, as in the other members.
 			if (visualizationObject != null) {
-			Vector3 mdExtends = visualizationObject.GetWorldExtends();
+			Vector3 modelExtents = visualizationObject.GetWorldExtends();
 			Vector3 napSize = nap.Size;
 			// Only x and y are stored as the property scale; CalcTransformation and
 			// SetVisuObjectTransformation then always use 1 for z.
-			nap.Scale = new Vector2(napSize.x / mdExtends.x, napSize.y / mdExtends.y);
-			visualizationObject.TransformControl.ScaleBy(napSize.x / mdExtends.x, napSize.y / mdExtends.y, napSize.z / mdExtends.z);
+			nap.Scale = new Vector2(napSize.x / modelExtents.x, napSize.y / modelExtents.y);
+			visualizationObject.TransformControl.ScaleBy(napSize.x / modelExtents.x, napSize.y / modelExtents.y, napSize.z / modelExtents.z);
 			}
 
 			// Must run before CalcTransformation, because it sets zPosition, which the
