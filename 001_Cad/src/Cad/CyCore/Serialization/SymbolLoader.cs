@@ -169,25 +169,25 @@ public static PersistentSymbol ReadSymbolChunk(FileChunk theChunk)
 {
 try
 {
-PersistentSymbol resultReader = null;
+PersistentSymbol symbol = null;
 BinaryReader br = theChunk.OpenRead();
 int size = br.ReadInt32();
 if(size == -87098674)
 {
 size = br.ReadInt32();
 MemoryStream ms = new MemoryStream(br.ReadBytes(size));
-resultReader = (PersistentSymbol)CyUtil.Serialization.Util.DefaultFormatter.Deserialize(ms);
+symbol = (PersistentSymbol)CyUtil.Serialization.Util.DefaultFormatter.Deserialize(ms);
 ms.Close();
 }
 else
 {
 // V1 Compatibility Mode!
 MemoryStream ms = new MemoryStream(br.ReadBytes(size));
-resultReader = new PersistentSymbol((V2D.V2DObjectList)CyUtil.Serialization.Util.DefaultFormatter.Deserialize(ms), null);
+symbol = new PersistentSymbol((V2D.V2DObjectList)CyUtil.Serialization.Util.DefaultFormatter.Deserialize(ms), null);
 ms.Close();
 }
 theChunk.Close();
-return resultReader;
+return symbol;
 }
 catch(SerializationException x)
 {
