@@ -165,21 +165,21 @@ namespace Cad.CyCore.Update
                 {
                     // The check box is anchored 20 pixels in from the right edge and 20 pixels
                     // down from the row's top.
-                    System.Drawing.Point gradePoint = new System.Drawing.Point(
+                    System.Drawing.Point checkBoxLocation = new System.Drawing.Point(
                         e.Bounds.Right - textFieldSpace, e.Bounds.Top + textFieldSpace);
 
-                    System.Windows.Forms.VisualStyles.CheckBoxState gradeState;
+                    System.Windows.Forms.VisualStyles.CheckBoxState checkBoxState;
                     if (item.ItemChecked)
                     {
-                        gradeState = itemSelected ? System.Windows.Forms.VisualStyles.CheckBoxState.CheckedHot :
+                        checkBoxState = itemSelected ? System.Windows.Forms.VisualStyles.CheckBoxState.CheckedHot :
                             System.Windows.Forms.VisualStyles.CheckBoxState.CheckedNormal;
                     }
                     else
                     {
-                        gradeState = itemSelected ? System.Windows.Forms.VisualStyles.CheckBoxState.UncheckedHot :
+                        checkBoxState = itemSelected ? System.Windows.Forms.VisualStyles.CheckBoxState.UncheckedHot :
                             System.Windows.Forms.VisualStyles.CheckBoxState.UncheckedNormal;
                     }
-                    System.Windows.Forms.CheckBoxRenderer.DrawCheckBox(gr, gradePoint, gradeState);
+                    System.Windows.Forms.CheckBoxRenderer.DrawCheckBox(gr, checkBoxLocation, checkBoxState);
                 }
 
                 // draw update progress information
