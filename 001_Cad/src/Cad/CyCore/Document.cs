@@ -3611,10 +3611,10 @@ namespace Cad.CyCore
             objectList.Add(baseObject);
 
             // ... using the given translation
-            List<BaseObjectEventDataReshaped> transList = new List<BaseObjectEventDataReshaped>();
-            transList.Add(reshapeData);
+            List<BaseObjectEventDataReshaped> reshapeDataList = new List<BaseObjectEventDataReshaped>();
+            reshapeDataList.Add(reshapeData);
 
-            ReshapeObjects(objectList, transList, createUndoEntry);
+            ReshapeObjects(objectList, reshapeDataList, createUndoEntry);
         }
 
         /// <summary>
