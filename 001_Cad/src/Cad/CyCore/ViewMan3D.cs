@@ -226,33 +226,33 @@ namespace Cad.CyCore
     public override void SelectObject(BaseObject baseObject)
     {
       // pipestuff ------------------------------
-      BConstructionalElement e = baseObject as BConstructionalElement;
+      BConstructionalElement element = baseObject as BConstructionalElement;
       // One object may match several of the type checks below; each matching branch marks its
-      // node, and a later branch reassigns so.
-      Cad.CyVisu.Public.ISceneNode so = null;
-      if (e != null)
+      // node, and a later branch reassigns sceneNode.
+      Cad.CyVisu.Public.ISceneNode sceneNode = null;
+      if (element != null)
       {
-        so = e.GetVisualizationObject();
-        if (so != null)
+        sceneNode = element.GetVisualizationObject();
+        if (sceneNode != null)
         {
           // IHighlightSubNodeProvider
-          IHighlightSubNodeProvider hs = baseObject as IHighlightSubNodeProvider;
+          IHighlightSubNodeProvider highlightProvider = baseObject as IHighlightSubNodeProvider;
           // With a highlight sub node, the two flags are opposites: while the sub node is
           // highlighted the main node is not shown as selected, and the reverse.
-          if (hs != null && hs.HighLightNode != null)
+          if (highlightProvider != null && highlightProvider.HighLightNode != null)
           {
             // BaseObject
-            so.Selected = !hs.IsHighlighted;
+            sceneNode.Selected = !highlightProvider.IsHighlighted;
 
             // HighLightNode
-            hs.HighLightNode.Highlighted = hs.IsHighlighted;
+            highlightProvider.HighLightNode.Highlighted = highlightProvider.IsHighlighted;
             // change also material/transparency states accordingly
-            hs.ChangeHighlightState(hs.HighLightNode.Highlighted, this.ViewMap as ViewMap3D);
+            highlightProvider.ChangeHighlightState(highlightProvider.HighLightNode.Highlighted, this.ViewMap as ViewMap3D);
           }
           else
           {
             // highlight sad visObject of BaseObject
-            so.Selected = true;
+            sceneNode.Selected = true;
           }
         }
       }
@@ -260,10 +260,10 @@ namespace Cad.CyCore
       BVisuObject bv = baseObject as BVisuObject;
       if (bv != null)
       {
-        so = bv.GetVisualizationObject();
-        if (so != null)
+        sceneNode = bv.GetVisualizationObject();
+        if (sceneNode != null)
         {
-          so.Selected = true;
+          sceneNode.Selected = true;
         }
       }
 
@@ -272,10 +272,10 @@ namespace Cad.CyCore
       IVisuObjectProvider visuProvider = baseObject as IVisuObjectProvider;
       if (visuProvider != null)
       {
-        so = visuProvider.GetVisualizationObject();
-        if (so != null)
+        sceneNode = visuProvider.GetVisualizationObject();
+        if (sceneNode != null)
         {
-          so.Selected = true;
+          sceneNode.Selected = true;
         }
       }
 
@@ -301,14 +301,14 @@ namespace Cad.CyCore
     public override void DeselectObject(BaseObject baseObject)
     {
       // pipestuff -----------------------------------------
-      Cad.MiveTro.BConstructionalElement e = baseObject as Cad.MiveTro.BConstructionalElement;
-      if (e != null)
+      Cad.MiveTro.BConstructionalElement element = baseObject as Cad.MiveTro.BConstructionalElement;
+      if (element != null)
       {
-        Cad.CyVisu.Public.ISceneNode so = e.GetVisualizationObject();
-        if (so != null)
+        Cad.CyVisu.Public.ISceneNode sceneNode = element.GetVisualizationObject();
+        if (sceneNode != null)
         {
           // deactivate selected node
-          so.Selected = false;
+          sceneNode.Selected = false;
         }
       }
       // --------------------------------------------
@@ -316,10 +316,10 @@ namespace Cad.CyCore
       BVisuObject bv = baseObject as BVisuObject;
       if (bv != null)
       {
-        ISceneNode so = bv.GetVisualizationObject();
-        if (so != null)
+        ISceneNode sceneNode = bv.GetVisualizationObject();
+        if (sceneNode != null)
         {
-          so.Selected = false;	// deactivate selected node
+          sceneNode.Selected = false;	// deactivate selected node
         }
       }
 
@@ -348,10 +348,10 @@ namespace Cad.CyCore
       IVisuObjectProvider visuProvider = baseObject as IVisuObjectProvider;
       if (visuProvider != null)
       {
-        ISceneNode so = visuProvider.GetVisualizationObject();
-        if (so != null)
+        ISceneNode sceneNode = visuProvider.GetVisualizationObject();
+        if (sceneNode != null)
         {
-          so.Selected = false;	// deactivate selected node
+          sceneNode.Selected = false;	// deactivate selected node
         }
       }
     }
