@@ -19,8 +19,8 @@ namespace Cad.CyCore.Tools.Relative {
 				// In step 0 the snap edge is fetched again for every constrained point, so a newly
 				// picked group replaces the previous edge.
 				if (this.parentTool.Step == 0) {
-					this.parentTool.bwu = null; // Reset whenever a new Group is selected
-					this.parentTool.bwu = this.parentTool.GetSnapEdge();
+					this.parentTool.referenceLine = null; // Reset whenever a new Group is selected
+					this.parentTool.referenceLine = this.parentTool.GetSnapEdge();
 				}
 
 				this.parentTool.RX(map, point);

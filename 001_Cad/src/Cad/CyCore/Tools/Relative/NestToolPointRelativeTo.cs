@@ -49,7 +49,7 @@ namespace Cad.CyCore.Tools.Relative
     public Vector3 Point1 { get; set; }
     public Vector3 Point2 { get; set; }
     public Plane ReferencePlane => refPlane;
-    public Line3 ReferenceLine => bwu;
+    public Line3 ReferenceLine => referenceLine;
     public Triangle3List TrianglesUnderCursor => tris;
 
     public Line3List OutsideLines => borderLines;
@@ -65,7 +65,7 @@ namespace Cad.CyCore.Tools.Relative
     private int step;
     private bool allowToggle = true;
     private Plane refPlane;
-    internal Line3 bwu;
+    internal Line3 referenceLine;
     private Matrix34 refPlaneMatrix = null;
     private Matrix34 refPlaneMatrixInvers = null;
     private readonly BasePropertiesCollList propertyList;
@@ -713,9 +713,9 @@ namespace Cad.CyCore.Tools.Relative
         }
         //In der Planansicht
         step = 1;
-        if (bwu != null)
+        if (referenceLine != null)
         {
-          refPlaneMatrix = Matrix34.FromTwoPoints(bwu.p1, bwu.p2);
+          refPlaneMatrix = Matrix34.FromTwoPoints(referenceLine.p1, referenceLine.p2);
           refPlaneMatrixInvers = Matrix34.Invert(refPlaneMatrix);
         }
         else
