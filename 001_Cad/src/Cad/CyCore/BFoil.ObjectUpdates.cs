@@ -444,7 +444,7 @@ namespace Cad.CyCore
 
 					// The data is applied before UpdateModified and FinalizeTransform, and the
 					// object goes back into the views only after that.
-					baseObject.OD(eventArgs);
+					baseObject.FireBaseObjectModifiedEvent(eventArgs);
 					baseObject.UpdateModified(eventArgs);
 
 					// finalize the object's transformation
@@ -460,7 +460,7 @@ namespace Cad.CyCore
 					else
 						afterEventArgs = new BaseObjectEventArgs(baseObject, BaseObjectEventDescription.ObjectFinalizedTransform, eventData);
 
-					baseObject.OD(afterEventArgs);
+					baseObject.FireBaseObjectModifiedEvent(afterEventArgs);
 				}
 
 				// If an object throws, refresh stays off, though FinalizedTransform is still
@@ -560,7 +560,7 @@ namespace Cad.CyCore
 				// create EventArgs for the update
 				BaseObjectEventArgs eventArgs = new BaseObjectEventArgs(baseObject, eventDescription, eventDataReshape);
 
-				baseObject.OD(eventArgs);
+				baseObject.FireBaseObjectModifiedEvent(eventArgs);
 				baseObject.UpdateModified(eventArgs);
 
 				// finalize the object's reshaping
@@ -571,7 +571,7 @@ namespace Cad.CyCore
 				// create EventArgs for notifying the reshaping is complete
 				BaseObjectEventArgs afterEventArgs = new BaseObjectEventArgs(baseObject, BaseObjectEventDescription.ObjectFinalizedReshape, eventDataReshape);
 
-				baseObject.OD(afterEventArgs);
+				baseObject.FireBaseObjectModifiedEvent(afterEventArgs);
 			}
 
 			if (initializeResult != null && initializeResult.EnableAllViewMans)
@@ -650,12 +650,12 @@ namespace Cad.CyCore
 				if (baseObject.Foil == this)
 				{
 					BaseObjectEventArgs eventArgs = new BaseObjectEventArgs(baseObject, BaseObjectEventDescription.ObjectChanged, null);
-					baseObject.OD(eventArgs);
+					baseObject.FireBaseObjectModifiedEvent(eventArgs);
 					baseObject.UpdateModified(eventArgs);
 					objectDocument.ViewManInsert(baseObject, false);
 
 					BaseObjectEventArgs afterEventArgs = new BaseObjectEventArgs(baseObject, BaseObjectEventDescription.ObjectFinalizedUpdate, null);
-					baseObject.OD(afterEventArgs);
+					baseObject.FireBaseObjectModifiedEvent(afterEventArgs);
 				}
 			}
 

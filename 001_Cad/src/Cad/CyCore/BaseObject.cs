@@ -2069,7 +2069,7 @@ namespace Cad.CyCore
 		}
 
 
-		internal void OD(BaseObjectEventArgs eventArgs)
+		internal void FireBaseObjectModifiedEvent(BaseObjectEventArgs eventArgs)
 		{
 			if (BaseObjectModified != null)
 			{

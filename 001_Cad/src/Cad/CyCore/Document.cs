@@ -3199,7 +3199,7 @@ namespace Cad.CyCore
 
                 event_args = new BaseObjectEventArgs(insertingObject, BaseObjectEventDescription.ObjectChanged,
                     null);
-                insertingObject.OD(event_args);
+                insertingObject.FireBaseObjectModifiedEvent(event_args);
 
                 event_args = new BaseObjectEventArgs(insertingObject,
                     BaseObjectEventDescription.ObjectUndoInserted, removingObject, true);
@@ -4253,7 +4253,7 @@ namespace Cad.CyCore
                 BaseObjectEventArgs args = new BaseObjectEventArgs(theObject,
                     BaseObjectEventDescription.ObjectMaterialDropped, dropArgsB);
 
-                theObject.OD(args);
+                theObject.FireBaseObjectModifiedEvent(args);
                 theObject.UpdateModified(args);
 
                 ViewManInsert(theObject, false);
@@ -4355,7 +4355,7 @@ namespace Cad.CyCore
                     BaseObjectEventArgs args = new BaseObjectEventArgs(obj,
                         BaseObjectEventDescription.ObjectUndoMaterialDropped, droppedMaterial);
 
-                    obj.OD(args);
+                    obj.FireBaseObjectModifiedEvent(args);
                     obj.UpdateModified(args);
 
                     ViewManInsert(obj, false);
@@ -4423,7 +4423,7 @@ namespace Cad.CyCore
                 BaseObjectEventArgs args = new BaseObjectEventArgs(theObject,
                     BaseObjectEventDescription.ObjectMaterialDropped, dropArgsB);
 
-                theObject.OD(args);
+                theObject.FireBaseObjectModifiedEvent(args);
                 theObject.UpdateModified(args);
 
                 ViewManInsert(theObject, false);
@@ -4516,7 +4516,7 @@ namespace Cad.CyCore
                         BaseObjectEventArgs args = new BaseObjectEventArgs(obj,
                             BaseObjectEventDescription.ObjectUndoMaterialDropped, droppedMaterial);
 
-                        obj.OD(args);
+                        obj.FireBaseObjectModifiedEvent(args);
                         obj.UpdateModified(args);
                     }
                 }

@@ -1942,7 +1942,7 @@ namespace Cad.CyCore
 				if (baseObject != null)
 				{
 					// Raising ObjectChanged lets views and listeners pick up the edited item text.
-					baseObject.OD(new BaseObjectEventArgs(baseObject, BaseObjectEventDescription.ObjectChanged, null));
+					baseObject.FireBaseObjectModifiedEvent(new BaseObjectEventArgs(baseObject, BaseObjectEventDescription.ObjectChanged, null));
 				}
 			}
 		}
