@@ -875,8 +875,6 @@ namespace Cad.CyCore
 				if (eventHandler != null) menuItem.Click += eventHandler;
 				if (tag != null) menuItem.Tag = tag;
 
-				KeysConverter kc = new KeysConverter();
-
 				menuItem.Enabled = enabled;
 
 				// Keys and Shortcut are both cast to Keys. Any other enum, or null, leaves the
@@ -884,7 +882,7 @@ namespace Cad.CyCore
 				if (shortCut is Keys || shortCut is Shortcut)
 				{
 					var mii = (ToolStripMenuItem)menuItem;
-					mii.ShortcutKeys = shortCut is Keys ? (Keys)shortCut : (Keys)shortCut;
+					mii.ShortcutKeys = (Keys)shortCut;
 					// Builds the display text from the localized Ctrl name and the remaining key.
 					// For example, Ctrl+X shows as the Ctrl text, "+" and "X".
 					if (mii.ShortcutKeys.HasFlag(Keys.Control))
