@@ -19,36 +19,36 @@ namespace Cad.CyCore
 		/// Foils hidden from view. After loading it stays empty until OnDeserializationFinished
 		/// resolves the saved GUIDs against the document.
 		/// </summary>
-		private readonly BaseObjectCollList vp;
-		private readonly BaseObjectCollList vt;
+		private readonly BaseObjectCollList excludedFoils;
+		private readonly BaseObjectCollList excludedObjects;
 		/// <summary>
 		/// Object types hidden everywhere. An object whose exact runtime type is listed here is not
 		/// visible.
 		/// </summary>
-		private readonly TypeList vq; 
-		private readonly VisibilitySubTypeList vs;
+		private readonly TypeList excludedTypes; 
+		private readonly VisibilitySubTypeList excludedSubTypes;
 		/// <summary>
-		/// GUID snapshots of vp and vv, used only for saving and loading. They stay null in
+		/// GUID snapshots of excludedFoils and excludedObjectsGuids, used only for saving and loading. They stay null in
 		/// instances built by the other constructors until GetObjectData first runs.
 		/// </summary>
-		private GuidCollList vu;
-		private GuidCollList vv;
+		private GuidCollList excludedFoilsGuids;
+		private GuidCollList excludedObjectsGuids;
 
 		/// <summary>
 		/// constructor
 		/// </summary>
 		public Visibility() 
 		{
-			vp = new BaseObjectCollList();
-			vp.IsUnique = true;
+			excludedFoils = new BaseObjectCollList();
+			excludedFoils.IsUnique = true;
 
-			vq = new TypeList();
-			vq.IsUnique = true;
+			excludedTypes = new TypeList();
+			excludedTypes.IsUnique = true;
 
-			vt = new BaseObjectCollList();
-			vt.IsUnique = true;
+			excludedObjects = new BaseObjectCollList();
+			excludedObjects.IsUnique = true;
 
-			vs = new VisibilitySubTypeList(1);
+			excludedSubTypes = new VisibilitySubTypeList(1);
 		}
 		/// <summary>
 		/// copy constructor
@@ -62,10 +62,10 @@ namespace Cad.CyCore
 
 			// Each list is cloned rather than shared. The GUID snapshots are not copied because
 			// GetObjectData rebuilds them on every save.
-			vp = (BaseObjectCollList) source.vp.Clone();
-			vq = (TypeList) source.vq.Clone();
-			vt = (BaseObjectCollList) source.vt.Clone();
-			vs = (VisibilitySubTypeList) source.vs.Clone();
+			excludedFoils = (BaseObjectCollList) source.excludedFoils.Clone();
+			excludedTypes = (TypeList) source.excludedTypes.Clone();
+			excludedObjects = (BaseObjectCollList) source.excludedObjects.Clone();
+			excludedSubTypes = (VisibilitySubTypeList) source.excludedSubTypes.Clone();
 		}
 
         /// <summary>
@@ -75,39 +75,39 @@ namespace Cad.CyCore
         {
             // Only GUIDs can be read here. The live foil list is filled later by
             // OnDeserializationFinished, once a document can resolve them.
-            vp = new BaseObjectCollList();
-            vp.IsUnique = true;
-            vu = (GuidCollList)info.GetValue("ExcludedFoilsGuids", typeof(GuidCollList));
+            excludedFoils = new BaseObjectCollList();
+            excludedFoils.IsUnique = true;
+            excludedFoilsGuids = (GuidCollList)info.GetValue("ExcludedFoilsGuids", typeof(GuidCollList));
 
             try
             {
                 // If ExcludedTypes is missing or unreadable, an empty list is used, so every type
                 // loads as visible.
-                vq = (TypeList)info.GetValue("ExcludedTypes", typeof(TypeList));
+                excludedTypes = (TypeList)info.GetValue("ExcludedTypes", typeof(TypeList));
             }
             catch (Exception e)
             {
                 Logging.Log(this, "Visibility(SerializationInfo info, StreamingContext context)", e);     // do not break for some older versions
-                vq = new TypeList();
+                excludedTypes = new TypeList();
             }
 
-            vt = new BaseObjectCollList();
-            vv = (GuidCollList)info.GetValue("ExcludedObjectsGuids", typeof(GuidCollList));
+            excludedObjects = new BaseObjectCollList();
+            excludedObjectsGuids = (GuidCollList)info.GetValue("ExcludedObjectsGuids", typeof(GuidCollList));
 
             try
             {
                 // ExcludedSubTypes is the fourth entry and is written only for non-Compatible_1x
                 // saves. A stream with three members never has it.
                 if (info.MemberCount >= 4)
-                    vs = (VisibilitySubTypeList)info.GetValue("ExcludedSubTypes", typeof(VisibilitySubTypeList));
+                    excludedSubTypes = (VisibilitySubTypeList)info.GetValue("ExcludedSubTypes", typeof(VisibilitySubTypeList));
             }
             catch (Exception e)
             {
                 Logging.Log(this, "Visibility(SerializationInfo info, StreamingContext context)", e);
             }
 
-            if (vs == null)
-                vs = new VisibilitySubTypeList(1);      // if for some reason not available
+            if (excludedSubTypes == null)
+                excludedSubTypes = new VisibilitySubTypeList(1);      // if for some reason not available
         }
 
         /// <summary>
@@ -115,14 +115,14 @@ namespace Cad.CyCore
 		/// </summary>
 		public BaseObjectCollList ExcludedFoils 
         {
-			get { return this.vp;}
+			get { return this.excludedFoils;}
 		}
         /// <summary>
         /// A list of base object types that are not visible.
         /// </summary>
         public TypeList ExcludedBaseObjectTypes
         {
-            get { return this.vq; }
+            get { return this.excludedTypes; }
         }
 
         /// <summary>
@@ -130,7 +130,7 @@ namespace Cad.CyCore
         /// </summary>
         public VisibilitySubTypeList ExcludedSubTypes
         {
-            get { return this.vs; }
+            get { return this.excludedSubTypes; }
         }		
 		#region IQuery Members
 		/// <summary>
@@ -145,7 +145,7 @@ namespace Cad.CyCore
             {
                 return false;
 			}
-			return !this.vp.Contains(foil);
+			return !this.excludedFoils.Contains(foil);
 		}
        
         /// <summary>
@@ -166,7 +166,7 @@ namespace Cad.CyCore
                 return false;
 
             Type t = baseObject.GetType();
-            return !this.vq.Contains(t);
+            return !this.excludedTypes.Contains(t);
 		}
 
         /// <summary>
@@ -180,7 +180,7 @@ namespace Cad.CyCore
             Type t = baseObject.GetType();
             // The first entry for the exact type decides, and a true flag means hidden. With no
             // entry, or an index outside the flag array, the subtype is visible.
-            foreach (VisibilitySubType vst in vs)
+            foreach (VisibilitySubType vst in excludedSubTypes)
                 if ((vst.BaseObjectType == t) && (subTypeIndex >= 0) && (subTypeIndex < vst.Flags.Length))
                     return !vst.Flags[subTypeIndex];
 
@@ -193,9 +193,9 @@ namespace Cad.CyCore
         /// </summary>
 		public void SetNoTypesVisible() 
         {
-			this.vq.Clear();
+			this.excludedTypes.Clear();
 			// The cleared list is refilled with every registered type, which hides them all.
-			Application.Categories.FillTypeList(this.vq);
+			Application.Categories.FillTypeList(this.excludedTypes);
 		}
 		/// <summary>
 		/// Will set all <see cref="Type"/> in this visibility set as visible that are visible
@@ -203,7 +203,7 @@ namespace Cad.CyCore
 		/// </summary>
 		public void SetAllTypesVisible() 
         {
-			this.vq.Clear();
+			this.excludedTypes.Clear();
 		}
 		/// <summary>
 		/// Sets all toplevel <see cref="Foil"/> in registered <see cref="Document"/> as invisible.
@@ -215,20 +215,20 @@ namespace Cad.CyCore
             if (doc == null)
                 throw new BaseArgumentNullException("doc");
 
-			this.vp.Clear();
+			this.excludedFoils.Clear();
 			
 			// Only BFoil instances among the selectable foils are hidden. Other objects are
 			// ignored.
 			foreach(BaseObject bo in doc.GetSelectableFoils())
 				if(bo is BFoil)
-					this.vp.Add((BFoil) bo);
+					this.excludedFoils.Add((BFoil) bo);
 		}
 		/// <summary>
 		/// Sets all toplevel <see cref="Foil"/> in registered <see cref="Document"/> as visible.
 		/// </summary>
 		public void SetAllFoilsVisible() 
         {
-			this.vp.Clear();
+			this.excludedFoils.Clear();
 		}
 		/// <summary>
 		/// Will set <see cref="Type"/> as visible only.
@@ -240,9 +240,9 @@ namespace Cad.CyCore
             {
 				return;
 			}
-			int index = this.vq.IndexOf(baseObjectType);
+			int index = this.excludedTypes.IndexOf(baseObjectType);
 			if(index >= 0)
-				this.vq.RemoveAt(index);
+				this.excludedTypes.RemoveAt(index);
 		}
 		/// <summary>
 		/// Will set <see cref="Type"/> as invisble only.
@@ -255,8 +255,8 @@ namespace Cad.CyCore
 
 			// Adding only when absent keeps each type listed once, so the single RemoveAt in
 			// SetBaseObjectTypeVisible is enough to show it again.
-			if(vq.IndexOf(baseObjectType) < 0)
-				vq.Add(baseObjectType);
+			if(excludedTypes.IndexOf(baseObjectType) < 0)
+				excludedTypes.Add(baseObjectType);
 		}
 		/// <summary>
 		/// Will set passed <see cref="Foil"/> as visible.
@@ -267,9 +267,9 @@ namespace Cad.CyCore
 			if(foil == null) 
 				return;
 			
-			int index = this.vp.IndexOf(foil);
+			int index = this.excludedFoils.IndexOf(foil);
 			if(index >= 0)
-				this.vp.RemoveAt(index);
+				this.excludedFoils.RemoveAt(index);
 		}
 		/// <summary>
 		///  Will set passed <see cref="Foil"/> as invisible.
@@ -280,8 +280,8 @@ namespace Cad.CyCore
 			if(foil == null) 
 				return;
 			
-			if(this.vp.IndexOf(foil) < 0)
-				vp.Add(foil);
+			if(this.excludedFoils.IndexOf(foil) < 0)
+				excludedFoils.Add(foil);
 		}
 		#region ICloneable Members
 		/// <summary>
@@ -302,30 +302,30 @@ namespace Cad.CyCore
 			#region Prepare serialization data
 			// The snapshot is rebuilt from the current list on every save, so GUIDs left over from
 			// loading are never written again.
-			if(vu == null)
-				vu = new GuidCollList(vp.Count);
-			vu.Clear();
+			if(excludedFoilsGuids == null)
+				excludedFoilsGuids = new GuidCollList(excludedFoils.Count);
+			excludedFoilsGuids.Clear();
 
-			foreach(BaseObject bo in this.vp) 
+			foreach(BaseObject bo in this.excludedFoils) 
 			{
 				BFoil foil = (BFoil) bo;
 				if(foil != null)
-					vu.Add(foil.ObjectGuid);
+					excludedFoilsGuids.Add(foil.ObjectGuid);
 			}
 
-			if(vv == null)
-				vv = new GuidCollList(vt.Count);
-			vv.Clear();
+			if(excludedObjectsGuids == null)
+				excludedObjectsGuids = new GuidCollList(excludedObjects.Count);
+			excludedObjectsGuids.Clear();
 
-			foreach(BaseObject bo in this.vt)
+			foreach(BaseObject bo in this.excludedObjects)
                 if (bo != null)
-					vv.Add(bo.ObjectGuid);
+					excludedObjectsGuids.Add(bo.ObjectGuid);
 			#endregion
 
 			// These key names must match those read in the serialization constructor.
-			info.AddValue("ExcludedFoilsGuids", vu);
-			info.AddValue("ExcludedTypes", vq);
-            info.AddValue("ExcludedObjectsGuids", vv);
+			info.AddValue("ExcludedFoilsGuids", excludedFoilsGuids);
+			info.AddValue("ExcludedTypes", excludedTypes);
+            info.AddValue("ExcludedObjectsGuids", excludedObjectsGuids);
 
             // Add only if not older Compatible version
             bool compatible = false;
@@ -347,7 +347,7 @@ namespace Cad.CyCore
             }
 
             if (!compatible)
-                info.AddValue("ExcludedSubTypes", vs);                              
+                info.AddValue("ExcludedSubTypes", excludedSubTypes);                              
 		}
 
 		/// <summary>
@@ -360,30 +360,30 @@ namespace Cad.CyCore
             if (document == null)
                 throw new BaseArgumentNullException("document", "Unable to reconstruct references without document");
 
-			// vu is null when this instance was not loaded from a stream. In that case the current
+			// excludedFoilsGuids is null when this instance was not loaded from a stream. In that case the current
 			// foil list is kept.
-			if(vu != null) 
+			if(excludedFoilsGuids != null) 
             {
-				vp.Clear();
-				foreach(Guid g in vu) 
+				excludedFoils.Clear();
+				foreach(Guid g in excludedFoilsGuids) 
                 {
 					// GUIDs not found in the document are dropped without notice.
 					BaseObject bo = document.FindBaseObjectByGuid(g) as BaseObject;
 					if(bo != null && bo is BFoil)
-						vp.Add(bo);
+						excludedFoils.Add(bo);
 				}
 			}
 
-			if(vv != null) 
+			if(excludedObjectsGuids != null) 
             {
-				vt.Clear();
-				foreach(Guid g in vv) 
+				excludedObjects.Clear();
+				foreach(Guid g in excludedObjectsGuids) 
                 {
 					BaseObject bo = document.FindBaseObjectByGuid(g) as BaseObject;
-					// Only BFoil instances are restored into vt. Other objects named in vv are
+					// Only BFoil instances are restored into excludedObjects. Other objects named in excludedObjectsGuids are
 					// dropped.
 					if(bo != null && bo is BFoil)
-						vt.Add(bo);
+						excludedObjects.Add(bo);
 				}
 			}
 		}
@@ -393,12 +393,12 @@ namespace Cad.CyCore
         /// <param name="sender"></param>
         public void OnDeserialization(object sender)
         {
-            if (this.vq != null)
-                this.vq.IsUnique = true; // Make sure list is checked for uniqueness at each update, even if read from file
-            // The serialization constructor creates vt without setting IsUnique, so it is set
+            if (this.excludedTypes != null)
+                this.excludedTypes.IsUnique = true; // Make sure list is checked for uniqueness at each update, even if read from file
+            // The serialization constructor creates excludedObjects without setting IsUnique, so it is set
             // here.
-            if(this.vt != null)
-                this.vt.IsUnique = true;
+            if(this.excludedObjects != null)
+                this.excludedObjects.IsUnique = true;
         }
         #endregion
 	}
