@@ -31,8 +31,7 @@ namespace Cad.MiveTro.Settings
 		/// </summary>
 		public SnapSettingsPage(bool preInitialize)
 		{
-			bool flag = preInitialize;
-			if (flag)
+			if (preInitialize)
 			{
 				preInitialized = true;
 				ResourceManager resourceManager = new ResourceManager(typeof(SnapSettingsPage));
@@ -47,8 +46,7 @@ namespace Cad.MiveTro.Settings
 
 		protected override void Dispose(bool disposing)
 		{
-			bool flag = disposing && components != null;
-			if (flag)
+			if (disposing && components != null)
 			{
 				components.Dispose();
 			}
@@ -74,8 +72,7 @@ namespace Cad.MiveTro.Settings
 		protected override void OnInitDialogPage(object sender, CyInitDialogEventArgs e)
 		{
 			SnapSettings snapSettings = Data as SnapSettings;
-			bool flag = snapSettings != null;
-			if (flag)
+			if (snapSettings != null)
 			{
 				// The tree is given the settings' own TypeList, so checking types in the tree acts
 				// directly on that list instead of going through UpdateDialogData.
@@ -91,17 +88,15 @@ namespace Cad.MiveTro.Settings
 		/// </summary>
 		protected override UpdateDialogDataResult UpdateDialogData(bool updateDialogData)
 		{
-			bool flag = updatingDialogData;
 			UpdateDialogDataResult result;
-			if (flag)
+			if (updatingDialogData)
 			{
 				result = UpdateDialogDataResult.UpdatingData;
 			}
 			else
 			{
 				SnapSettings snapSettings = Data as SnapSettings;
-				bool flag2 = snapSettings == null;
-				if (flag2)
+				if (snapSettings == null)
 				{
 					result = UpdateDialogDataResult.WithoutData;
 				}
@@ -109,8 +104,7 @@ namespace Cad.MiveTro.Settings
 				{
 					updatingDialogData = true;
 					UpdateDialogDataResult updateDialogDataResult;
-					bool flag3 = !updateDialogData;
-					if (flag3)
+					if (!updateDialogData)
 					{
 						chkSnappingEnabled.Checked = snapSettings.Enabled;
 						chkSnapLines.Checked = snapSettings.SnapLines;
