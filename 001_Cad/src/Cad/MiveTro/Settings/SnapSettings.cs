@@ -164,12 +164,10 @@ namespace Cad.MiveTro.Settings
 		public bool ReadDefaults(CyDialogDefaultsEventArgs eventArgs)
 		{
 			Cad.CyUtil.Configuration.CyConfigCategory configCategory = eventArgs.ConfigCategory;
-			bool flag = configCategory == null;
 			bool result;
-			if (flag)
+			if (configCategory == null)
 			{
-				bool flag2 = m_SnapableObjects.Count == 0;
-				if (flag2)
+				if (m_SnapableObjects.Count == 0)
 				{
 					Application.Categories.FillTypeList(m_SnapableObjects);
 				}
@@ -188,10 +186,9 @@ namespace Cad.MiveTro.Settings
 				// Keys are "SnapableObjects", the separator and a running index starting at 0;
 				// reading stops at the first missing index or null value.
 				Cad.CyUtil.Configuration.CyConfigOption cyConfigOption = configCategory.Options[string.Format("SnapableObjects{0}{1}", Cad.CyUtil.Configuration.CyConfig.DefaultTypeSubTypeSeparator, valueCount)];
-				bool flag3 = cyConfigOption != null && cyConfigOption.Value != null;
 				// The list is cleared only when index 0 exists, so a category without saved types
 				// keeps the current list.
-				if (flag3)
+				if (cyConfigOption != null && cyConfigOption.Value != null)
 				{
 					m_SnapableObjects.Clear();
 				}
@@ -200,8 +197,7 @@ namespace Cad.MiveTro.Settings
 					// A type name that no longer resolves is skipped, but the index still
 					// advances, so later entries are still read.
 					Type type = Type.GetType((string)cyConfigOption.Value);
-					bool flag4 = type != null;
-					if (flag4)
+					if (type != null)
 					{
 						m_SnapableObjects.Add(type);
 					}
@@ -216,9 +212,8 @@ namespace Cad.MiveTro.Settings
 		public bool WriteDefaults(CyDialogDefaultsEventArgs eventArgs)
 		{
 			Cad.CyUtil.Configuration.CyConfigCategory configCategory = eventArgs.ConfigCategory;
-			bool flag = configCategory == null;
 			bool result;
-			if (flag)
+			if (configCategory == null)
 			{
 				result = false;
 			}
@@ -239,8 +234,7 @@ namespace Cad.MiveTro.Settings
 					// The index only advances when an option is returned, keeping the written keys
 					// contiguous from 0 so the reading loop does not stop early.
 					Cad.CyUtil.Configuration.CyConfigOption cyConfigOption = configCategory.Options[string.Format("SnapableObjects{0}{1}", Cad.CyUtil.Configuration.CyConfig.DefaultTypeSubTypeSeparator, num), true];
-					bool flag2 = cyConfigOption != null;
-					if (flag2)
+					if (cyConfigOption != null)
 					{
 						cyConfigOption.Value = Cad.CyUtil.Serialization.Util.GetSmartTypeDescription(type);
 						num++;
@@ -253,9 +247,8 @@ namespace Cad.MiveTro.Settings
 
 		public bool AddDialogPages(CyDialogPageArgs args)
 		{
-			bool flag = args == null;
 			bool result;
-			if (flag)
+			if (args == null)
 			{
 				result = false;
 			}
@@ -267,8 +260,7 @@ namespace Cad.MiveTro.Settings
 				snapSettingsPage.SetDataReference(this);
 				snapSettingsPage.ListImage = ResourceHelper.LoadBitmap("imgSnapSettingsPage");
 				snapSettingsPage.TreeImage = null;
-				bool flag2 = args.ParentPageNode != null;
-				if (flag2)
+				if (args.ParentPageNode != null)
 				{
 					args.ParentPageNode.PageNodes.Add(snapSettingsPage);
 				}
@@ -298,8 +290,7 @@ namespace Cad.MiveTro.Settings
 			destination.m_SnapLineEndpoints = m_SnapLineEndpoints;
 			destination.m_SnapLines = m_SnapLines;
 			destination.m_ShowHelpLines = m_ShowHelpLines;
-			bool flag = destination.m_SnapableObjects == null;
-			if (flag)
+			if (destination.m_SnapableObjects == null)
 			{
 				destination.m_SnapableObjects = new TypeList();
 			}
