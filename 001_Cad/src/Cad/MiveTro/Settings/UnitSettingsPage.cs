@@ -22,8 +22,7 @@ namespace Cad.MiveTro.Settings
 
 		protected override void Dispose(bool disposing)
 		{
-			bool flag = disposing && components != null;
-			if (flag)
+			if (disposing && components != null)
 			{
 				components.Dispose();
 			}
@@ -33,17 +32,15 @@ namespace Cad.MiveTro.Settings
 
 		protected override UpdateDialogDataResult UpdateDialogData(bool updateDialogData)
 		{
-			bool flag = updatingDialogData;
 			UpdateDialogDataResult result;
-			if (flag)
+			if (updatingDialogData)
 			{
 				result = UpdateDialogDataResult.UpdatingData;
 			}
 			else
 			{
 				UnitSettings unitSettings = Data as UnitSettings;
-				bool flag2 = unitSettings == null;
-				if (flag2)
+				if (unitSettings == null)
 				{
 					result = UpdateDialogDataResult.WithoutData;
 				}
@@ -71,8 +68,7 @@ namespace Cad.MiveTro.Settings
 									}
 								}
 							}
-							bool flag3 = chkUseImperialFormat.Checked;
-							if (flag3)
+							if (chkUseImperialFormat.Checked)
 							{
 								unitSettings.Flags |= UnitFlags.FormatUsesImperialUnits;
 							}
@@ -80,8 +76,7 @@ namespace Cad.MiveTro.Settings
 							{
 								unitSettings.Flags &= ~UnitFlags.FormatUsesImperialUnits;
 							}
-							bool flag4 = chkCombineFeetInch.Checked;
-							if (flag4)
+							if (chkCombineFeetInch.Checked)
 							{
 								unitSettings.Flags |= UnitFlags.FormatCombinesFootAndInch;
 							}
@@ -135,16 +130,14 @@ namespace Cad.MiveTro.Settings
 		private void UpdateSample()
 		{
 			UnitSettings unitSettings = Data as UnitSettings;
-			bool flag = unitSettings == null;
-			if (flag)
+			if (unitSettings == null)
 			{
 				lblSample.Text = "";
 			}
 			else
 			{
 				Unit unit = unitSettings.Units[1];
-				bool flag2 = unit == null;
-				if (flag2)
+				if (unit == null)
 				{
 					lblSample.Text = "";
 				}
