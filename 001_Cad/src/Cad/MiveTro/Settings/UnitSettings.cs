@@ -85,9 +85,8 @@ namespace Cad.MiveTro.Settings
 
 		public bool AddDialogPages(CyDialogPageArgs args)
 		{
-			bool flag = args == null;
 			bool result;
-			if (flag)
+			if (args == null)
 			{
 				result = false;
 			}
@@ -97,8 +96,7 @@ namespace Cad.MiveTro.Settings
 				unitSettingsPage.SetDataReference(this);
 				unitSettingsPage.ListImage = ResourceHelper.LoadBitmap("imgUnitSettings32");
 				unitSettingsPage.TreeImage = ResourceHelper.LoadBitmap("imgUnitSettings16");
-				bool flag2 = args.ParentPageNode != null;
-				if (flag2)
+				if (args.ParentPageNode != null)
 				{
 					args.ParentPageNode.PageNodes.Add(unitSettingsPage);
 				}
@@ -114,9 +112,8 @@ namespace Cad.MiveTro.Settings
 		public bool ReadDefaults(CyDialogDefaultsEventArgs eventArgs)
 		{
 			Cad.CyUtil.Configuration.CyConfigCategory configCategory = eventArgs.ConfigCategory;
-			bool flag = configCategory == null;
 			bool result;
-			if (flag)
+			if (configCategory == null)
 			{
 				result = false;
 			}
@@ -147,9 +144,8 @@ namespace Cad.MiveTro.Settings
 		public bool WriteDefaults(CyDialogDefaultsEventArgs eventArgs)
 		{
 			Cad.CyUtil.Configuration.CyConfigCategory configCategory = eventArgs.ConfigCategory;
-			bool flag = configCategory == null;
 			bool result;
-			if (flag)
+			if (configCategory == null)
 			{
 				result = false;
 			}
@@ -158,8 +154,7 @@ namespace Cad.MiveTro.Settings
 				for (int i = 0; i < m_Units.Length; i++)
 				{
 					Cad.CyUtil.Configuration.CyConfigOption cyConfigOption = configCategory.Options[m_Units[i].Type.ToString(), true];
-					bool flag2 = cyConfigOption != null;
-					if (flag2)
+					if (cyConfigOption != null)
 					{
 						cyConfigOption.Value = m_Units[i].PresentationDescription.ID;
 					}
@@ -180,8 +175,7 @@ namespace Cad.MiveTro.Settings
 		{
 			// When the arrays have the same length, the existing Units are updated in place;
 			// otherwise a new array of copied Units is built.
-			bool flag = destination.m_Units == null || destination.m_Units.Length != m_Units.Length;
-			if (flag)
+			if (destination.m_Units == null || destination.m_Units.Length != m_Units.Length)
 			{
 				destination.m_Units = new Unit[m_Units.Length];
 				for (int i = 0; i < m_Units.Length; i++)
@@ -214,9 +208,8 @@ namespace Cad.MiveTro.Settings
 
 		public override bool Equals(object obj)
 		{
-			bool flag = obj == null;
 			bool result;
-			if (flag)
+			if (obj == null)
 			{
 				result = false;
 			}
@@ -237,8 +230,7 @@ namespace Cad.MiveTro.Settings
 					}
 					else
 					{
-						bool flag4 = unitSettings.m_Units.Length != m_Units.Length;
-						if (flag4)
+						if (unitSettings.m_Units.Length != m_Units.Length)
 						{
 							result = false;
 						}
@@ -248,8 +240,7 @@ namespace Cad.MiveTro.Settings
 							{
 								// Uses Unit's != operator for each index, so order matters: the
 								// same units in a different order are not equal.
-								bool flag5 = unitSettings.m_Units[i] != m_Units[i];
-								if (flag5)
+								if (unitSettings.m_Units[i] != m_Units[i])
 								{
 									return false;
 								}
