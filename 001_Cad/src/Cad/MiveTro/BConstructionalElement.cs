@@ -577,32 +577,32 @@ namespace Cad.MiveTro
 			if (visualizationObject == null)
 			{
 				// die Geometrievisualisierungsobjekte
-				IGroupNode gol = SceneManager.CreateGroupNode();
+				IGroupNode groupNode = SceneManager.CreateGroupNode();
 
 				// visualization object has same guid as this instance
-				((ISceneNode) gol).GUID = this.ObjectGuid;
+				((ISceneNode) groupNode).GUID = this.ObjectGuid;
 				
 					// versuchen die Geometrie zu ermitteln
 					foreach (Solid solid in solids)
 					{
                         // Erstelle nur die Visualisierung fuer die Aussenflaechenpolygone
                         ISceneNode node = solid.VisualizationObject(this.VisualizationMaterials);
-						((ISceneNode) gol).AddChild (node);
+						((ISceneNode) groupNode).AddChild (node);
 					}
 				
-				visualizationObject = gol;
+				visualizationObject = groupNode;
 
 				// mark as selectable, at least in terms of socket validation
-				((ISceneNode) gol).Selectable = true;
+				((ISceneNode) groupNode).Selectable = true;
 
 				// clear ptr-lock, we lock managed
-				((ISceneNode) gol).LockDispose = true;
+				((ISceneNode) groupNode).LockDispose = true;
 
                 // measure visulization object
                 if (measureVisuObject != null && measureVisuObject.ChildCount > 0)
                 {
                     // add measure visual object
-                    ((ISceneNode) gol).AddChild (measureVisuObject);
+                    ((ISceneNode) groupNode).AddChild (measureVisuObject);
                 }
 			}
 			return visualizationObject;
@@ -1084,29 +1084,29 @@ namespace Cad.MiveTro
 									{
 										// planar block split
 										Solid originalSolid = new Solid (solids[i]);
-										Solid fPlane = new Solid ();
-										Solid bPlane = new Solid ();
+										Solid frontSolid = new Solid ();
+										Solid backSolid = new Solid ();
 
 										// split
-										originalSolid.Split (subPlane, fPlane, bPlane, SplitOptions.KeepSource | SplitOptions.SplitAtPlane | SplitOptions.Cap);
+										originalSolid.Split (subPlane, frontSolid, backSolid, SplitOptions.KeepSource | SplitOptions.SplitAtPlane | SplitOptions.Cap);
 										// The split keeps the source, so the temporary copy and
 										// the unused back part must be disposed here, or their
 										// geometry stays allocated.
 										originalSolid.Dispose ();
-										bPlane.Dispose ();
+										backSolid.Dispose ();
 
 										// replace original with split result, if valid, otherwise remove
-										if (! fPlane.IsEmpty)
+										if (! frontSolid.IsEmpty)
 										{
 											// Dispose the old solid before replacing it in the
 											// list, because nothing else holds it once it is
 											// overwritten.
 											solids[i].Dispose ();
-											solids[i] = fPlane;
+											solids[i] = frontSolid;
 										}
 										else
 										{
-											fPlane.Dispose ();
+											frontSolid.Dispose ();
 
 											// check, whether it should be removed
 											if (subPlane.GetPlaneSide (bBounds.SphereCenter) == Cad.CyMath.Util.PlaneSide.Back)
