@@ -2899,9 +2899,9 @@ namespace Cad.MiveTro
             }
             // Hooks are placed in the plane of the polygon; the inverse plane matrix is applied to
             // each hook.
-            Matrix4 dhf = hookShow3D.GetPolygonPlane().CreateInverseMatrix();
+            Matrix4 inversePlaneMatrix = hookShow3D.GetPolygonPlane().CreateInverseMatrix();
 
-            hookShow3D.Transform(dhf);
+            hookShow3D.Transform(inversePlaneMatrix);
             Point p = new Point(this.ViewForm.Size.Width / 2, this.ViewForm.Size.Height / 2);
             Vector3 middelWorld = this.DCtoWC(p);
             // The first vertex on screen sets the hook size; if none is on screen, no hooks are
@@ -2930,7 +2930,7 @@ namespace Cad.MiveTro
                 // This uses the non-short-circuit &, which here gives the same result as &&.
                 if (i == 1 & bytwo)
                     continue;
-                ISceneNode hook3D = Create3DHook(dhf.Inverse(), middelWorld);
+                ISceneNode hook3D = Create3DHook(inversePlaneMatrix.Inverse(), middelWorld);
 				// A bool tag on a point sets that hook's visibility.
 				if (hookShow3D.Points[i].Tag is bool)
 				{
@@ -2942,7 +2942,7 @@ namespace Cad.MiveTro
             }
         }
         
-        private ISceneNode Create3DHook(Matrix4 inverseHookPlaneMatrix, Vector3 vectorPosition)
+        private ISceneNode Create3DHook(Matrix4 hookPlaneMatrix, Vector3 vectorPosition)
         {
             Color4 hookSelectionColor;
             Color4 currentViewDirection;
@@ -3064,7 +3064,7 @@ namespace Cad.MiveTro
 			// transform.
 			node2.ApplyTransformToGeometry();
 
-			node2.TransformControl.SetTransform(inverseHookPlaneMatrix);
+			node2.TransformControl.SetTransform(hookPlaneMatrix);
 			return node2;
 		}
 
@@ -3247,9 +3247,9 @@ namespace Cad.MiveTro
 			{
 				foreach (var view in doc.Views)
 				{
-					ViewMap3D vmTmp = view.ViewMap as ViewMap3D;
-					if (vmTmp != null)
-						viewMap3D = vmTmp;
+					ViewMap3D map = view.ViewMap as ViewMap3D;
+					if (map != null)
+						viewMap3D = map;
 				}
 			}
 			if (viewMap3D == null)
@@ -3375,8 +3375,7 @@ namespace Cad.MiveTro
 						}
 						else
 						{
-							var tmp = planeLine.CreateCollinearPoint(actualSegment);
-							checkPoint = new Vector3(tmp);
+							checkPoint = new Vector3(planeLine.CreateCollinearPoint(actualSegment));
 						}
 
 	                    GetTopInterSectionPoint(checkPoint, viewMap3D, excludedObj, affectedNodes);
