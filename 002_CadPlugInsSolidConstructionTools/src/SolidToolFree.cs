@@ -36,7 +36,7 @@ namespace Cad.PlugIns.SolidConstruction.Tools
       double angleV;
       double angleH;
       bool segmentsChecked = true;
-      bool segmentsAskForMor;
+      bool segmentsAskForMore;
       #endregion
 
       #region Constructors
@@ -47,7 +47,7 @@ namespace Cad.PlugIns.SolidConstruction.Tools
       {
          this.showParamDialog = showParamDialog;
          this.adjustAtObjectFlags = SnapOnObjectFlags.SnapOnObjects;
-         segmentsAskForMor = segmentsChecked;
+         segmentsAskForMore = segmentsChecked;
          restrictToWorkingPlane = false;
          FreezeDirection = showParamDialog;
 
@@ -297,11 +297,11 @@ namespace Cad.PlugIns.SolidConstruction.Tools
                {
                   SegmentDialog dialog = new SegmentDialog();
                   // The dialog is shown every time, but its result is read only while
-                  // segmentsAskForMor is true; once the user turns off "show again", later points
+                  // segmentsAskForMore is true; once the user turns off "show again", later points
                   // skip segmentation entirely.
-                  if (segmentsAskForMor && dialog.ShowDialog() == DialogResult.OK)
+                  if (segmentsAskForMore && dialog.ShowDialog() == DialogResult.OK)
                   {
-                     segmentsAskForMor = dialog.ShowAgain;
+                     segmentsAskForMore = dialog.ShowAgain;
 
                      this.SegmentLength = dialog.WithSegments ? dialog.SegmentLength : 0.0;
                      ((PathConstructionProperties)this.Properties.GetTypedObject(typeof(PathConstructionProperties)))
@@ -461,20 +461,20 @@ namespace Cad.PlugIns.SolidConstruction.Tools
 
       private void AddSolidObject()
       {
-         var sweepparae = properties.GetTypedObject(typeof(PathConstructionProperties)) as PathConstructionProperties;
-         if (sweepparae == null)
+         var sweepProperties = properties.GetTypedObject(typeof(PathConstructionProperties)) as PathConstructionProperties;
+         if (sweepProperties == null)
          {
             return;
          }
 
          // The path is rebuilt from consecutive point pairs, so n points give n-1 segments; fewer
          // than two points give an empty path.
-         sweepparae.Path = new Line3List();
+         sweepProperties.Path = new Line3List();
 
          for (int i = 0; i < Poly.Points.Count - 1; i++)
-            sweepparae.Path.Add(new Line3(Poly.Points[i], Poly.Points[i + 1]));
+            sweepProperties.Path.Add(new Line3(Poly.Points[i], Poly.Points[i + 1]));
 
-         sweepparae.CreateFace(true);
+         sweepProperties.CreateFace(true);
          BaseSolidConstructionPath sweeper = new BaseSolidConstructionPath(document, this.properties);
 
          sweeper.ConstructSolidGeometry();
