@@ -26,8 +26,8 @@ namespace Cad.PlugIns.SolidConstruction.Tools
     private List<Line3> paths;
     private Poly3ExList polys;
     private Poly2 face;
-    private Poly3 torus;
-    private Poly3 torus2;
+    private Poly3 constraintSquare;
+    private Poly3 constraintSquare2;
 
 
     public SweepFreeCursor(Cad.CyCore.Tools.Tool tool, BasePropertiesCollList propsList)
@@ -77,13 +77,13 @@ namespace Cad.PlugIns.SolidConstruction.Tools
         if (poly.PointCount < i + 2)
           break;
         var path = paths[i];
-        var pps = new Poly3();
+        var sweepPath = new Poly3();
         // Each pass turns paths[i] into the segment from poly point i to i+1, so after Update
         // Paths holds the swept segments, not the spans from each picked point to the cursor.
-        pps.Points.Add(new Vector3(poly.Points[i]));
-        pps.Points.Add(new Vector3(poly.Points[i + 1]));
-        path.p1.CopyValuesFrom(pps.FirstPoint);
-        path.p2.CopyValuesFrom(pps.LastPoint);
+        sweepPath.Points.Add(new Vector3(poly.Points[i]));
+        sweepPath.Points.Add(new Vector3(poly.Points[i + 1]));
+        path.p1.CopyValuesFrom(sweepPath.FirstPoint);
+        path.p2.CopyValuesFrom(sweepPath.LastPoint);
         var solidTool = this.tool as SolidToolFree;
         var solid = new Solid();
         // Integrity checks are off, since this solid only feeds the preview.
@@ -92,7 +92,7 @@ namespace Cad.PlugIns.SolidConstruction.Tools
         // The profile is turned a quarter turn about Z around its own centre before it is swept
         // along the segment.
         profilePoly.Rotate(profilePoly.GetCenter(), Vector3.unitZ, Math.PI / 2);
-        solid.Sweep(profilePoly, pps, 0, 0, 0, 0);
+        solid.Sweep(profilePoly, sweepPath, 0, 0, 0, 0);
 
         // From the second segment on, a corner piece is built. The current segment and the
         // previous one are each extended at one end and swept with the face. Their intersection
@@ -103,45 +103,45 @@ namespace Cad.PlugIns.SolidConstruction.Tools
           {
             // A 20 by 20 square centred on the origin in the XY plane. It is mapped into world
             // space by the constraint plane's matrix, which is the inverse of its inverse matrix.
-            torus = new Poly3();
-            torus.Points.Add(new Vector3(-10, -10, 0));
-            torus.Points.Add(new Vector3(10, -10, 0));
-            torus.Points.Add(new Vector3(10, 10, 0));
-            torus.Points.Add(new Vector3(-10, 10, 0));
-            torus.Closed = true;
+            constraintSquare = new Poly3();
+            constraintSquare.Points.Add(new Vector3(-10, -10, 0));
+            constraintSquare.Points.Add(new Vector3(10, -10, 0));
+            constraintSquare.Points.Add(new Vector3(10, 10, 0));
+            constraintSquare.Points.Add(new Vector3(-10, 10, 0));
+            constraintSquare.Closed = true;
             // Copied before the transform, so the second plane gets its own untransformed square.
-            torus2 = new Poly3(torus);
-            torus.Transform(solidTool.RestrictedPlane.CreateInverseMatrix().Inverse());
+            constraintSquare2 = new Poly3(constraintSquare);
+            constraintSquare.Transform(solidTool.RestrictedPlane.CreateInverseMatrix().Inverse());
             if (solidTool.RestrictedPlane2 != null)
-              torus2.Transform(solidTool.RestrictedPlane2.CreateInverseMatrix().Inverse());
+              constraintSquare2.Transform(solidTool.RestrictedPlane2.CreateInverseMatrix().Inverse());
           }
 
-          var line = new Line3(pps.Points[0], pps.Points[1]);
+          var line = new Line3(sweepPath.Points[0], sweepPath.Points[1]);
           if (line.Length > 0)
           {
             line.Extend(1, 0);
-            pps = new Poly3();
-            pps.Points.Add(line.p2);
-            pps.Points.Add(line.p1);
+            sweepPath = new Poly3();
+            sweepPath.Points.Add(line.p2);
+            sweepPath.Points.Add(line.p1);
             var solid1 = new Solid();
-            solid1.Sweep(new Poly3(face), pps, 0, 0, 0, 0);
+            solid1.Sweep(new Poly3(face), sweepPath, 0, 0, 0, 0);
 
-            pps = new Poly3();
-            pps.Points.Add(new Vector3(paths[i - 1].p1));
-            pps.Points.Add(new Vector3(paths[i - 1].p2));
-            line.p1.CopyValuesFrom(pps.FirstPoint);
-            line.p2.CopyValuesFrom(pps.LastPoint);
+            sweepPath = new Poly3();
+            sweepPath.Points.Add(new Vector3(paths[i - 1].p1));
+            sweepPath.Points.Add(new Vector3(paths[i - 1].p2));
+            line.p1.CopyValuesFrom(sweepPath.FirstPoint);
+            line.p2.CopyValuesFrom(sweepPath.LastPoint);
             // A zero-length previous segment leaves the whole Update here, so later segments get
             // no preview.
             if (line.Length < 0.00001)
               return;
 
             line.Extend(0, 1);
-            pps = new Poly3();
-            pps.Points.Add(line.p1);
-            pps.Points.Add(line.p2);
+            sweepPath = new Poly3();
+            sweepPath.Points.Add(line.p1);
+            sweepPath.Points.Add(line.p2);
             var solid2 = new Solid();
-            solid2.Sweep(new Poly3(face), pps, 0, 0, 0, 0);
+            solid2.Sweep(new Poly3(face), sweepPath, 0, 0, 0, 0);
             solid1.Intersection(new Solid(solid2));
             solid.Merge(solid1);
           }
@@ -233,7 +233,7 @@ namespace Cad.PlugIns.SolidConstruction.Tools
       // The constraint squares are half transparent and two-sided, so they stay visible from
       // either side.
       geoNode.Material.Transparency = 0.5;
-      geoNode.AddPolygon(torus);
+      geoNode.AddPolygon(constraintSquare);
       geoNode.Material.TwoSided = true;
       visuObject.AddChild(geoNode);
       visuObject.AddChild(visuFaces);
@@ -245,7 +245,7 @@ namespace Cad.PlugIns.SolidConstruction.Tools
         geoNode.Material = SceneManager.CreateBaseMaterial();
         geoNode.Material.BaseColor = new Color4(Color.Green);
         geoNode.Material.Transparency = 0.5;
-        geoNode.AddPolygon(torus2);
+        geoNode.AddPolygon(constraintSquare2);
         geoNode.Material.TwoSided = true;
         visuObject.AddChild(geoNode);
 
