@@ -194,14 +194,14 @@ namespace Cad.MiveTro.Graphics2D
 				lineProps.LineColor = this.CustomDrawColor;
 			}
 
-			Line2List dol2 = new Line2List();
+			Line2List lines2D = new Line2List();
 			foreach (Line3 line in this.dol)
 			{
 				// The lines are converted to view coordinates here, so other 2D views get their
 				// own projection.
-				dol2.Add(new Line2(viewMan.WCtoViewManC(line)));
+				lines2D.Add(new Line2(viewMan.WCtoViewManC(line)));
 			}
-			V2DMultiLines v2DLines = new V2DMultiLines(dol2, lineProps, V2DObjectBehaviorFlags.Visible | V2DObjectBehaviorFlags.Selectable | V2DObjectBehaviorFlags.Snapable);
+			V2DMultiLines v2DLines = new V2DMultiLines(lines2D, lineProps, V2DObjectBehaviorFlags.Visible | V2DObjectBehaviorFlags.Selectable | V2DObjectBehaviorFlags.Snapable);
 			viewMan.InsertV2DObject(this, v2DLines);
 		}
 
@@ -223,11 +223,11 @@ namespace Cad.MiveTro.Graphics2D
 		{
 			if(viewMan == null || viewMan is ViewManTopView)
 			{
-				Line2List dol2 = new Line2List(dol.Count);
+				Line2List lines2D = new Line2List(dol.Count);
 
-				foreach(Line3 dol3 in dol)
+				foreach(Line3 line in dol)
 				{
-					dol2.Add(new Line2(dol3));
+					lines2D.Add(new Line2(line));
 				}
 				Poly2 convexHull;
 				try
@@ -235,13 +235,13 @@ namespace Cad.MiveTro.Graphics2D
 					// The hull of all line end points gives a tight outline; if it cannot be
 					// formed, for example when the points are collinear, the code falls back to
 					// the box.
-					convexHull = Poly2.ConvexHull(dol2);
+					convexHull = Poly2.ConvexHull(lines2D);
 				}
 				catch(Exception e)
 				{
 					Logging.Log(this, "GetPoly2D", e.ToString(), LoggingType.Error);
 					// fallback: return bounding box
-					convexHull = new Poly2(dol2.GetBBox());
+					convexHull = new Poly2(lines2D.GetBBox());
 				}
 				return convexHull;
 			}
