@@ -81,7 +81,7 @@ namespace Cad.CyUtil.IO
 			w.Write(Header.VersionLow);
 			w.Write(Chunks.Count);
 			foreach (FileChunk c in Chunks)
-				((FileChunk)c).WriteTo(w);
+				c.WriteTo(w);
 			w.Flush();
 			return true;
 		}
