@@ -336,22 +336,21 @@ namespace Cad.MiveTro.Graphics2D
 			// box points for 8 corners
 			BBox3 bbox = dol.GetBBox();
 			// Each offset carries one of the eight corners of the bounding box onto its centre.
-			// Some of the local names do not match the corners they hold.
 			Vector3 center = bbox.GetCenter();
 			Vector3 min = new Vector3(bbox.min);
-			Vector3 maxMinMin = new Vector3(bbox.min.x, bbox.max.y, bbox.min.z);
+			Vector3 minMaxMin = new Vector3(bbox.min.x, bbox.max.y, bbox.min.z);
 			Vector3 max = new Vector3(bbox.max);
-			Vector3 maxMaxMax = new Vector3(bbox.max.x, bbox.max.y, bbox.min.z);
-			Vector3 minMinMax = new Vector3(bbox.max.x, bbox.min.y, bbox.min.z);
-			Vector3 minMaxMin = new Vector3(bbox.min.x, bbox.min.y, bbox.max.z);
+			Vector3 maxMaxMin = new Vector3(bbox.max.x, bbox.max.y, bbox.min.z);
+			Vector3 maxMinMin = new Vector3(bbox.max.x, bbox.min.y, bbox.min.z);
+			Vector3 minMinMax = new Vector3(bbox.min.x, bbox.min.y, bbox.max.z);
 			Vector3 minMaxMax = new Vector3(bbox.min.x, bbox.max.y, bbox.max.z);
 			Vector3 maxMinMax = new Vector3(bbox.max.x, bbox.min.y, bbox.max.z);
 
 			toggleOffsets.Add(center - min);
-			toggleOffsets.Add(center - maxMinMin);
-			toggleOffsets.Add(center - maxMaxMax);
-			toggleOffsets.Add(center - minMinMax);
 			toggleOffsets.Add(center - minMaxMin);
+			toggleOffsets.Add(center - maxMaxMin);
+			toggleOffsets.Add(center - maxMinMin);
+			toggleOffsets.Add(center - minMinMax);
 			toggleOffsets.Add(center - minMaxMax);
 			toggleOffsets.Add(center - maxMinMax);
 			toggleOffsets.Add(center - max);
