@@ -514,7 +514,7 @@ namespace Cad.MiveTro.Measurement
             // By default the guide is centred on the dimension line, half of GuideLength on each
             // side.
             double guideLength = 0.5 * props.GuideLength;
-            double quideOffset = 0.5 * props.GuideLength;
+            double guideOffset = 0.5 * props.GuideLength;
             if (props.UseGuideOffset)
             {
                 // With a guide offset, the start is pulled back to a gap of GuideOffset before the
@@ -522,18 +522,18 @@ namespace Cad.MiveTro.Measurement
                 // v1 and point1, and is clamped at 0 so that a large offset cannot push the start
                 // past the line. For example, a distance of 10 and an offset of 2 give a start 8
                 // from the line.
-                quideOffset = Util.Max(0.0, v1.GetDistanceTo(point1) - props.GuideOffset);
+                guideOffset = Util.Max(0.0, v1.GetDistanceTo(point1) - props.GuideOffset);
                 // Right hand guides or Left hand guides
                 if (parent.OnLeftSide)
                 {
                     // On the left side the perpendiculars point the other way, so both signs flip.
                     guideLength *= -1.0;
-                    quideOffset *= -1.0;
+                    guideOffset *= -1.0;
                 }
             }
 
             // First line
-            Vector2 begA1 = s1.AddedToPoint(quideOffset, s1s2Perpendicular);	// start
+            Vector2 begA1 = s1.AddedToPoint(guideOffset, s1s2Perpendicular);	// start
             Vector2 endA1 = s1.AddedToPoint(guideLength, s1s2PerpendicularRight);			// end
             if (viewManSection != null)
             {
@@ -547,7 +547,7 @@ namespace Cad.MiveTro.Measurement
             }
 
             // Second line
-            Vector2 begA2 = s2.AddedToPoint(quideOffset, s1s2Perpendicular);	// start
+            Vector2 begA2 = s2.AddedToPoint(guideOffset, s1s2Perpendicular);	// start
             Vector2 endA2 = s2.AddedToPoint(guideLength, s1s2PerpendicularRight);			// end
             if (viewManSection != null)
             {
@@ -1034,12 +1034,12 @@ namespace Cad.MiveTro.Measurement
         {
             // For example, a direction at PI, pointing left, becomes 0, so the text never reads
             // upside down.
-            double dtA = direction.Angle;
-            if (dtA > MaxTextAngle)
-                dtA -= Math.PI;
-            else if (dtA < MinTextAngle)
-                dtA += Math.PI;
-            return dtA;
+            double angle = direction.Angle;
+            if (angle > MaxTextAngle)
+                angle -= Math.PI;
+            else if (angle < MinTextAngle)
+                angle += Math.PI;
+            return angle;
         }
 
         #endregion
