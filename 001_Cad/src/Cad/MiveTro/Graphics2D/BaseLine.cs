@@ -298,14 +298,14 @@ namespace Cad.MiveTro.Graphics2D
 				// ArrowHeight 1, the open case gives 1 beyond the start and ends at 9.
 				directionLine.Extend(prop.ClosedArrow ? 0.0 : prop.ArrowHeight, -prop.ArrowHeight);
 
-				Line3 line3Height = new Line3(directionLine);
+				Line3 arrowSide2Line = new Line3(directionLine);
 				// In a section the arrow's half widths are offset along z, which is treated as the
 				// section's in-plane perpendicular direction.
-				line3Height.p1.z += 0.5 * prop.ArrowWidth;
-				line3Height.p2.z += 0.5 * prop.ArrowWidth;
-				Line3 line3Width = new Line3(directionLine);
-				line3Width.p1.z -= 0.5 * prop.ArrowWidth;
-				line3Width.p2.z -= 0.5 * prop.ArrowWidth;
+				arrowSide2Line.p1.z += 0.5 * prop.ArrowWidth;
+				arrowSide2Line.p2.z += 0.5 * prop.ArrowWidth;
+				Line3 arrowSide1Line = new Line3(directionLine);
+				arrowSide1Line.p1.z -= 0.5 * prop.ArrowWidth;
+				arrowSide1Line.p2.z -= 0.5 * prop.ArrowWidth;
 
 				Vector3 p1ArrowSide1 = null;
 				Vector3 p1ArrowSide2 = null;
@@ -313,9 +313,9 @@ namespace Cad.MiveTro.Graphics2D
 				if (prop.ArrowType == LineArrowType.AtStart || prop.ArrowType == LineArrowType.Both)
 				{
 					// decide if closed arrow is drawn
-					p1ArrowSide1 = line3Width.PerpendicularPoint(directionLine.p1);
+					p1ArrowSide1 = arrowSide1Line.PerpendicularPoint(directionLine.p1);
 					// create points of arrow side 2
-					p1ArrowSide2 = line3Height.PerpendicularPoint(directionLine.p1);
+					p1ArrowSide2 = arrowSide2Line.PerpendicularPoint(directionLine.p1);
 
 					Poly3 poly3Start = new Poly3();
 					poly3Start.Points.Add(p1ArrowSide1);
@@ -339,8 +339,8 @@ namespace Cad.MiveTro.Graphics2D
 				// At End Arrow
 				if (prop.ArrowType == LineArrowType.AtEnd || prop.ArrowType == LineArrowType.Both)
 				{
-					p1ArrowSide1 = line3Width.PerpendicularPoint(directionLine.p2);
-					p1ArrowSide2 = line3Height.PerpendicularPoint(directionLine.p2);
+					p1ArrowSide1 = arrowSide1Line.PerpendicularPoint(directionLine.p2);
+					p1ArrowSide2 = arrowSide2Line.PerpendicularPoint(directionLine.p2);
 
 					Poly3 poly3End = new Poly3();
 					poly3End.Points.Add(p1ArrowSide1);
