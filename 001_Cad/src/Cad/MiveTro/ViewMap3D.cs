@@ -2945,7 +2945,7 @@ namespace Cad.MiveTro
         private ISceneNode Create3DHook(Matrix4 hookPlaneMatrix, Vector3 vectorPosition)
         {
             Color4 hookSelectionColor;
-            Color4 currentViewDirection;
+            Color4 lineColor;
             double calculatedDistance;
             hookSelectionColor = new Color4(System.Drawing.Color.Blue);
 			hookSelectionColor = new Color4(Cad.CyCore.Application.Settings.Selection.HookColor);
@@ -2981,7 +2981,7 @@ namespace Cad.MiveTro
                 calculatedDistance = Util.Max(0.0005d, plumbedVectorPosition.GetDistanceTo(plumbedPointPlusHookSize));
             }
 
-			ISceneNode node2 = ViewMap3D.hook3D.Clone(false, false);
+			ISceneNode hookNode = ViewMap3D.hook3D.Clone(false, false);
             Vector3 calculatedVectorPosition = plumbedVectorPosition;
             calculatedVectorPosition.x -= 0.5;
             Point calculatedVectorPositionPoint = this.WCtoDC(calculatedVectorPosition);
@@ -3000,7 +3000,7 @@ namespace Cad.MiveTro
 				line3D.ParentNode = ViewMap3D.hook3D;
             }
 
-			node2.TransformControl.ScaleBy(calculatedDistance, calculatedDistance, calculatedDistance);
+			hookNode.TransformControl.ScaleBy(calculatedDistance, calculatedDistance, calculatedDistance);
             
 			// A box centred on the origin with edge calculatedDistance; the twelve lines below
 			// trace its edges.
@@ -3008,64 +3008,64 @@ namespace Cad.MiveTro
 				calculatedDistance, calculatedDistance);
 
 			ColoredLine3 line3DObj;
-            Line3 lines = new Line3(size3D.leftBottom, size3D.RightBottom);
+            Line3 edge = new Line3(size3D.leftBottom, size3D.RightBottom);
 
-			currentViewDirection = hookSelectionColor;
+			lineColor = hookSelectionColor;
 
-			line3DObj = new ColoredLine3(lines, false, currentViewDirection, new Color4(Application.Settings.Selection.SelectionColor));
-			node2.Lines3D.Add(line3DObj);
-			lines.Translate(0, 0, calculatedDistance);
-			line3DObj = new ColoredLine3(lines, false, currentViewDirection, new Color4(Application.Settings.Selection.SelectionColor));
-			node2.Lines3D.Add(line3DObj);
+			line3DObj = new ColoredLine3(edge, false, lineColor, new Color4(Application.Settings.Selection.SelectionColor));
+			hookNode.Lines3D.Add(line3DObj);
+			edge.Translate(0, 0, calculatedDistance);
+			line3DObj = new ColoredLine3(edge, false, lineColor, new Color4(Application.Settings.Selection.SelectionColor));
+			hookNode.Lines3D.Add(line3DObj);
 
-			lines.Translate(0, calculatedDistance, 0);
-			line3DObj = new ColoredLine3(lines, false, currentViewDirection, new Color4(Application.Settings.Selection.SelectionColor));
-			node2.Lines3D.Add(line3DObj);
+			edge.Translate(0, calculatedDistance, 0);
+			line3DObj = new ColoredLine3(edge, false, lineColor, new Color4(Application.Settings.Selection.SelectionColor));
+			hookNode.Lines3D.Add(line3DObj);
 
-			lines.Translate(0, 0, -calculatedDistance);
-			line3DObj = new ColoredLine3(lines, false, currentViewDirection, new Color4(Application.Settings.Selection.SelectionColor));
-			node2.Lines3D.Add(line3DObj);
+			edge.Translate(0, 0, -calculatedDistance);
+			line3DObj = new ColoredLine3(edge, false, lineColor, new Color4(Application.Settings.Selection.SelectionColor));
+			hookNode.Lines3D.Add(line3DObj);
 
-			lines.p1 = new Vector3(-(calculatedDistance / 2), -(calculatedDistance / 2), -(calculatedDistance / 2)); ;
-			lines.p2 = new Vector3(-(calculatedDistance / 2), (calculatedDistance / 2), -(calculatedDistance / 2)); ;
-			line3DObj = new ColoredLine3(lines, false, currentViewDirection, new Color4(Application.Settings.Selection.SelectionColor));
-			node2.Lines3D.Add(line3DObj);
+			edge.p1 = new Vector3(-(calculatedDistance / 2), -(calculatedDistance / 2), -(calculatedDistance / 2)); ;
+			edge.p2 = new Vector3(-(calculatedDistance / 2), (calculatedDistance / 2), -(calculatedDistance / 2)); ;
+			line3DObj = new ColoredLine3(edge, false, lineColor, new Color4(Application.Settings.Selection.SelectionColor));
+			hookNode.Lines3D.Add(line3DObj);
 
-			lines.Translate(0, 0, calculatedDistance);
-			line3DObj = new ColoredLine3(lines, false, currentViewDirection, new Color4(Application.Settings.Selection.SelectionColor));
-			node2.Lines3D.Add(line3DObj);
+			edge.Translate(0, 0, calculatedDistance);
+			line3DObj = new ColoredLine3(edge, false, lineColor, new Color4(Application.Settings.Selection.SelectionColor));
+			hookNode.Lines3D.Add(line3DObj);
 
-			lines.Translate(calculatedDistance, 0, 0);
-			line3DObj = new ColoredLine3(lines, false, currentViewDirection, new Color4(Application.Settings.Selection.SelectionColor));
-			node2.Lines3D.Add(line3DObj);
+			edge.Translate(calculatedDistance, 0, 0);
+			line3DObj = new ColoredLine3(edge, false, lineColor, new Color4(Application.Settings.Selection.SelectionColor));
+			hookNode.Lines3D.Add(line3DObj);
 
-			lines.Translate(0, 0, -calculatedDistance);
-			line3DObj = new ColoredLine3(lines, false, currentViewDirection, new Color4(Application.Settings.Selection.SelectionColor));
-			node2.Lines3D.Add(line3DObj);
+			edge.Translate(0, 0, -calculatedDistance);
+			line3DObj = new ColoredLine3(edge, false, lineColor, new Color4(Application.Settings.Selection.SelectionColor));
+			hookNode.Lines3D.Add(line3DObj);
 
-			lines.p1 = new Vector3(-(calculatedDistance / 2), -(calculatedDistance / 2), -(calculatedDistance / 2)); ;
-			lines.p2 = new Vector3(-(calculatedDistance / 2), -(calculatedDistance / 2), (calculatedDistance / 2)); ;
-			line3DObj = new ColoredLine3(lines, false, currentViewDirection, new Color4(Application.Settings.Selection.SelectionColor));
-			node2.Lines3D.Add(line3DObj);
+			edge.p1 = new Vector3(-(calculatedDistance / 2), -(calculatedDistance / 2), -(calculatedDistance / 2)); ;
+			edge.p2 = new Vector3(-(calculatedDistance / 2), -(calculatedDistance / 2), (calculatedDistance / 2)); ;
+			line3DObj = new ColoredLine3(edge, false, lineColor, new Color4(Application.Settings.Selection.SelectionColor));
+			hookNode.Lines3D.Add(line3DObj);
 
-			lines.Translate(calculatedDistance, 0, 0);
-			line3DObj = new ColoredLine3(lines, false, currentViewDirection, new Color4(Application.Settings.Selection.SelectionColor));
-			node2.Lines3D.Add(line3DObj);
+			edge.Translate(calculatedDistance, 0, 0);
+			line3DObj = new ColoredLine3(edge, false, lineColor, new Color4(Application.Settings.Selection.SelectionColor));
+			hookNode.Lines3D.Add(line3DObj);
 
-			lines.Translate(0, calculatedDistance, 0);
-			line3DObj = new ColoredLine3(lines, false, currentViewDirection, new Color4(Application.Settings.Selection.SelectionColor));
-			node2.Lines3D.Add(line3DObj);
+			edge.Translate(0, calculatedDistance, 0);
+			line3DObj = new ColoredLine3(edge, false, lineColor, new Color4(Application.Settings.Selection.SelectionColor));
+			hookNode.Lines3D.Add(line3DObj);
 
-			lines.Translate(-calculatedDistance, 0, 0);
-			line3DObj = new ColoredLine3(lines, false, currentViewDirection, new Color4(Application.Settings.Selection.SelectionColor));
-			node2.Lines3D.Add(line3DObj);
+			edge.Translate(-calculatedDistance, 0, 0);
+			line3DObj = new ColoredLine3(edge, false, lineColor, new Color4(Application.Settings.Selection.SelectionColor));
+			hookNode.Lines3D.Add(line3DObj);
 
 			// Scale and lines are put into the geometry before the plane transform replaces the
 			// transform.
-			node2.ApplyTransformToGeometry();
+			hookNode.ApplyTransformToGeometry();
 
-			node2.TransformControl.SetTransform(hookPlaneMatrix);
-			return node2;
+			hookNode.TransformControl.SetTransform(hookPlaneMatrix);
+			return hookNode;
 		}
 
 		/// <summary>
