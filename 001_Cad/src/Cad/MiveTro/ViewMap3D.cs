@@ -2449,24 +2449,24 @@ namespace Cad.MiveTro
             this.viewForm.Cursor = Cursors.WaitCursor;
 
             // create raytracer
-			IRendererImage rt = (IRendererImage) SceneManager.CreateRenderer("RendererImage");
-            rt.GotWindow(viewForm.Handle);
-            rt.Resize(width, height);
+			IRendererImage raytracer = (IRendererImage) SceneManager.CreateRenderer("RendererImage");
+            raytracer.GotWindow(viewForm.Handle);
+            raytracer.Resize(width, height);
 
             // copy background values
-            rt.CopyBackgroundSettingsFrom(this.worldView);
+            raytracer.CopyBackgroundSettingsFrom(this.worldView);
 
-			bView3D.RaytraceProps.ApplyToRenderer(rt);
+			bView3D.RaytraceProps.ApplyToRenderer(raytracer);
 			this.raytracing = true;
-            rt.Render(world, camera);
+            raytracer.Render(world, camera);
             this.raytracing = false;
 
             // create image out of it ...
-            System.Drawing.Bitmap result = new System.Drawing.Bitmap((Image)rt.Target);
+            System.Drawing.Bitmap result = new System.Drawing.Bitmap((Image)raytracer.Target);
 
             // remove raytracer
-            rt.LostWindow();
-            SceneManager.DisposeRenderer(rt);
+            raytracer.LostWindow();
+            SceneManager.DisposeRenderer(raytracer);
 
             // reset cursor
             this.viewForm.Cursor = cursor;
@@ -2511,15 +2511,15 @@ namespace Cad.MiveTro
             this.viewForm.Cursor = Cursors.WaitCursor;
             
             // create raytracer
-			IRendererImage rt = (IRendererImage)SceneManager.CreateRenderer("RendererImage");
-            rt.GotWindow(this.viewForm.Handle);
-            rt.Resize(this.viewForm.ClientSize.Width, this.viewForm.ClientSize.Height);
+			IRendererImage raytracer = (IRendererImage)SceneManager.CreateRenderer("RendererImage");
+            raytracer.GotWindow(this.viewForm.Handle);
+            raytracer.Resize(this.viewForm.ClientSize.Width, this.viewForm.ClientSize.Height);
 
             // copy background values
-            rt.CopyBackgroundSettingsFrom(this.worldView);
+            raytracer.CopyBackgroundSettingsFrom(this.worldView);
 
-            bView3D.RaytraceProps.ApplyToRenderer(rt);
-			rt.ProgressAbort += new ProgressEventFunc(this.OnRenderProgress);
+            bView3D.RaytraceProps.ApplyToRenderer(raytracer);
+			raytracer.ProgressAbort += new ProgressEventFunc(this.OnRenderProgress);
             this.raytracing = true;
             System.Drawing.Bitmap copy = null;
             if (copyBackground == true)
@@ -2528,12 +2528,12 @@ namespace Cad.MiveTro
                 // given rectangle over it.
                 copy = this.Renderer.RenderToImage(this.world, this.camera, this.viewForm.ClientSize.Width, this.viewForm.ClientSize.Height);
             }
-            rt.Render(this.world, this.camera, x1, y1, x2, y2, copy);
+            raytracer.Render(this.world, this.camera, x1, y1, x2, y2, copy);
             this.raytracing = false;
 
             // remove raytracer
-            rt.LostWindow();
-            SceneManager.DisposeRenderer(rt);
+            raytracer.LostWindow();
+            SceneManager.DisposeRenderer(raytracer);
 
             // reset cursor
             this.viewForm.Cursor = cursor;
