@@ -453,7 +453,7 @@ namespace Cad.MiveTro.V2D {
 				Loaded(this,null);
 		}
 
-		private void View2DControl_Resize(object a, System.EventArgs b) {
+		private void View2DControl_Resize(object sender, System.EventArgs e) {
 			if (viewForm != null) {
 				viewForm.Width = ClientRectangle.Width; 
 				viewForm.Height = ClientRectangle.Height;
@@ -463,55 +463,55 @@ namespace Cad.MiveTro.V2D {
 			}
 		}
 
-		private void View2DControl_Paint(Object a, PaintEventArgs b) {
-			if (b == null) {
+		private void View2DControl_Paint(Object sender, PaintEventArgs e) {
+			if (e == null) {
 				return;
 			}
 			// DrawGraphics paints straight into the paint event's Graphics and bypasses
 			// DisablePainting. Otherwise painting goes through the view map unless it is disabled.
 			if (DrawGraphics) {
-				DrawToGraphics(b.Graphics, b.ClipRectangle);
+				DrawToGraphics(e.Graphics, e.ClipRectangle);
 				return;
 			}
 			if (DisablePainting) {
 				return;
 			}
 			if (viewMap != null) {
-				viewMap.OnPaint(a,b);
+				viewMap.OnPaint(sender,e);
 			}
 		}
 
         public bool DisablePainting { get; set; }
 
-        private void MouseDblClick(Object a, EventArgs b) {
+        private void MouseDblClick(Object sender, EventArgs e) {
 			if (viewMap != null) {
-				viewMap.OnDoubleClick(a,b);
+				viewMap.OnDoubleClick(sender,e);
 			}
 		}
 
-		private void OnMouseDown(Object a, MouseEventArgs b) {
+		private void OnMouseDown(Object sender, MouseEventArgs e) {
 			// A subscribed ViewMap_MouseDown handler replaces the view map's own handling rather
 			// than running alongside it; the same holds for ViewMap_MouseMove.
 			if (ViewMap_MouseDown != null) {
-				ViewMap_MouseDown(this, b);
+				ViewMap_MouseDown(this, e);
 			}
 			else if (viewMap != null) {
-				viewMap.OnMouseDown(a,b);
+				viewMap.OnMouseDown(sender,e);
 			}
 		}
 
-		private void OnMouseMove(Object a, MouseEventArgs b) {
+		private void OnMouseMove(Object sender, MouseEventArgs e) {
 			if (ViewMap_MouseMove != null) {
-				ViewMap_MouseMove(this, b);
+				ViewMap_MouseMove(this, e);
 			}
             else {
                 // Windows can raise MouseMove without the pointer moving, so a repeated location
                 // is ignored. The start value (-1,-1) lets the first real move through.
-                if (b.Location == lastMouseLocation) return;
-                lastMouseLocation = b.Location;
+                if (e.Location == lastMouseLocation) return;
+                lastMouseLocation = e.Location;
             
                 if (viewMap != null) {
-                    viewMap.OnMouseMove(a, b);
+                    viewMap.OnMouseMove(sender, e);
                 }
                 // Each pending tool is popped as done and all views redrawn before the next pop;
                 // the loop ends only when the document's tool stack is empty.
@@ -522,32 +522,32 @@ namespace Cad.MiveTro.V2D {
             }
 		}
 
-		private void OnMouseUp(Object a, MouseEventArgs b) {
+		private void OnMouseUp(Object sender, MouseEventArgs e) {
 			// A right-click builds a fresh context menu, lets the view map fill it, and shows it
 			// only if the view map added items. AfterViewMap_MouseUp is not raised for
 			// right-clicks.
-			if (b.Button == MouseButtons.Right) {
+			if (e.Button == MouseButtons.Right) {
 				ContextMenuStrip cms = new ContextMenuStrip();
 				if (viewMap != null) {
-					viewMap.OnMouseUp(a,b,cms);
+					viewMap.OnMouseUp(sender,e,cms);
 				}
 				if (cms.Items.Count > 0) {
-					cms.Show(this, new Point(b.X, b.Y));
+					cms.Show(this, new Point(e.X, e.Y));
 				}
 			}
 			else {
 				if (viewMap != null) {
-					viewMap.OnMouseUp(a,b,null);
+					viewMap.OnMouseUp(sender,e,null);
 				}
 				if (AfterViewMap_MouseUp != null) {
-					AfterViewMap_MouseUp(this, b);
+					AfterViewMap_MouseUp(this, e);
 				}
 			}
 		}
 
-		private void TimerElapse(Object a, EventArgs b) {
+		private void TimerElapse(Object sender, EventArgs e) {
 			if (viewMap != null) {
-				viewMap.OnFormTimer(a,b);
+				viewMap.OnFormTimer(sender,e);
 			}
 		}
 		#endregion
