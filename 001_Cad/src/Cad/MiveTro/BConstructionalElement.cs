@@ -779,7 +779,7 @@ namespace Cad.MiveTro
 		public override void GetObjectData(SerializationInfo info, StreamingContext context)
 		{
 			// set current version
-			ObjectVersion = 110 ;
+			ObjectVersion = CurrentVersion;
                 
 			// serialize as base
 			base.GetObjectData (info, context);
