@@ -71,13 +71,13 @@ namespace Cad.MiveTro.Settings
 				m_SnapRadius = value;
 				// Clamps to 1..100, so 0 becomes 1 and 250 becomes 100. Only this setter clamps;
 				// ReadDefaults and CopyTo assign the field directly.
-				if (m_SnapRadius < 1)
+				if (m_SnapRadius < SnapRadiusMin)
 				{
-					m_SnapRadius = 1;
+					m_SnapRadius = SnapRadiusMin;
 				}
-				if (m_SnapRadius > 100)
+				if (m_SnapRadius > SnapRadiusMax)
 				{
-					m_SnapRadius = 100;
+					m_SnapRadius = SnapRadiusMax;
 				}
 			}
 		}
