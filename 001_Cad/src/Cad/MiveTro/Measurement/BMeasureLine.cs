@@ -140,7 +140,7 @@ namespace Cad.MiveTro.Measurement
                     this.height = info.GetDouble("height");
                 // Before version 4 there is no stored label width, so it stays 0 until BuildLabels
                 // runs again.
-                if (ObjectVersion >= 4)
+                if (ObjectVersion >= ChloLabelWidthMemberAdded)
                     this.labelWidth = info.GetDouble("labelWidth");
             }
             catch { }
