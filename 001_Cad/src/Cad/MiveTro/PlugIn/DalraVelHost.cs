@@ -528,8 +528,7 @@ namespace Cad.MiveTro.PlugIn {
 
 			string name = GlobalConfig.GetCategoryName(CyConfigCategoryType.PluginClass, plugIn);
 			// The second indexer argument is passed as true, the same value for every plugin.
-			ICyConfigCategory retVal = GlobalConfig.Categories[name, true];
-			return retVal;
+			return GlobalConfig.Categories[name, true];
 		}
 
 		public void RegisterBaseObjectType(string category, Type baseObjectType, string baseObjectName, bool isVisible = true) {
