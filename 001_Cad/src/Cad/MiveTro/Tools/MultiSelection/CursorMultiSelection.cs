@@ -152,11 +152,11 @@ namespace Cad.MiveTro.Tools.MultiSelection
             convexHull2D.Translate (new CyMath.Vector2 (modification.MutationOrigin));
           }
           // Three translations are applied in order. Example: origin (1,1,0), current (3,1,0),
-          // point (5,5,0), start (4,5,2) gives dz (2,0,0), plus (1,0,0), plus z 2, so the total
+          // point (5,5,0), start (4,5,2) gives delta (2,0,0), plus (1,0,0), plus z 2, so the total
           // shift is (3,0,2).
-          CyMath.Vector3 dz = modification.CurrentPoint - modification.MutationOrigin;
+          CyMath.Vector3 delta = modification.CurrentPoint - modification.MutationOrigin;
           CyMath.Geo3D.Poly3 convexHull = new CyMath.Geo3D.Poly3(convexHull2D);
-          convexHull.Translate(dz);
+          convexHull.Translate(delta);
           convexHull.Translate(point - moveTool.StartPoint);
           convexHull.Translate(0, 0, moveTool.StartPoint.z);
 
