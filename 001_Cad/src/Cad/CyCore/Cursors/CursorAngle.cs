@@ -135,14 +135,14 @@ namespace Cad.CyCore.Cursors {
           double p2P3 = 0.4 * defSize;
           Vector2 p1 = viewMap2D.DCtoViewManC( new Point((int)line.p1.x, (int)line.p1.y) );
           Vector2 p2 = viewMap2D.DCtoViewManC(new Point((int)line.p2.x, (int)line.p2.y));
-          Vector2 orthogonal = p2.SubtractNormalized(p1);
+          Vector2 direction = p2.SubtractNormalized(p1);
 
           // The arrow base sits one size back from the leg end, with half-widths of 0.4 of that
           // size. At 12 pixels that is 4.8 pixels per side.
-          Vector2 point2 = p2.AddedToPoint( defSize, orthogonal.Inverted());
+          Vector2 point2 = p2.AddedToPoint( defSize, direction.Inverted());
 
-          Vector2 point1 = point2.AddedToPoint( p2P3, orthogonal.Perpendiculared() );
-          Vector2 point3 = point2.AddedToPoint( p2P3, orthogonal.PerpendicularedRight() );
+          Vector2 point1 = point2.AddedToPoint( p2P3, direction.Perpendiculared() );
+          Vector2 point3 = point2.AddedToPoint( p2P3, direction.PerpendicularedRight() );
           Point dc1 = viewMap2D.ViewManCtoDC( p2 );
           Point dc2 = viewMap2D.ViewManCtoDC( point1 );
           Point dc3 = viewMap2D.ViewManCtoDC( point3 );
@@ -159,12 +159,12 @@ namespace Cad.CyCore.Cursors {
           p2P3 = 0.4 * defSize;
           p1 = viewMap2D.DCtoViewManC( new Point( ( int ) line2.p1.x, ( int ) line2.p1.y ) );
           p2 = viewMap2D.DCtoViewManC( new Point( ( int ) line2.p2.x, ( int ) line2.p2.y ) );
-          orthogonal = p2.SubtractNormalized( p1 );
+          direction = p2.SubtractNormalized( p1 );
 
-          point2 = p2.AddedToPoint( defSize, orthogonal.Inverted() );
+          point2 = p2.AddedToPoint( defSize, direction.Inverted() );
 
-          point1 = point2.AddedToPoint( p2P3, orthogonal.Perpendiculared() );
-          point3 = point2.AddedToPoint( p2P3, orthogonal.PerpendicularedRight() );
+          point1 = point2.AddedToPoint( p2P3, direction.Perpendiculared() );
+          point3 = point2.AddedToPoint( p2P3, direction.PerpendicularedRight() );
           dc1 = viewMap2D.ViewManCtoDC( p2 );
           dc2 = viewMap2D.ViewManCtoDC( point1 );
           dc3 = viewMap2D.ViewManCtoDC( point3 );

@@ -255,9 +255,9 @@ namespace Cad.CyCore.Grids
                         Line2 currentLine = borderCandidate[j];
                         for (int a = 0; a < field.PolyLines.Count; a++)
                         {
-                            var poyLine = field.PolyLines[a];
+                            var polyLine = field.PolyLines[a];
 
-                            if (currentLine.NearEqual(poyLine) || (poyLine.Contains(currentLine.p1) && poyLine.Contains(currentLine.p2)))
+                            if (currentLine.NearEqual(polyLine) || (polyLine.Contains(currentLine.p1) && polyLine.Contains(currentLine.p2)))
                             {
                                 // This is the right edge moved in by DistanceX[1] and shortened by
                                 // the vertical distances. Example: right x 10, DistanceX[1] 0.5

@@ -61,8 +61,8 @@ namespace Cad.CyCore.Tools
             }
 
             ObjectDetectionArgs args=new ObjectDetectionArgs();
-            BaseObject konstruction=viewMap3D.ObjectUnderCursor(currentPixPoint, args) as BaseObject;
-            if (konstruction==null)
+            BaseObject objectUnderCursor=viewMap3D.ObjectUnderCursor(currentPixPoint, args) as BaseObject;
+            if (objectUnderCursor==null)
             {
                 User32Api.MessageBeep(BeepType.Exclamation);
                 return Result.GoOn;
@@ -72,7 +72,7 @@ namespace Cad.CyCore.Tools
             MaterialHandler handler=new MaterialHandler(newMaterial);
 
             if (new CyListDialog().ShowDialog(Application.MDIWindow, handler)==System.Windows.Forms.DialogResult.OK)
-                document.ReplaceMaterialOnBaseObject(konstruction, val, newMaterial, args.HitPosition, null, null, true, false);
+                document.ReplaceMaterialOnBaseObject(objectUnderCursor, val, newMaterial, args.HitPosition, null, null, true, false);
 
             SceneManager.DisposeMaterial(newMaterial);
 

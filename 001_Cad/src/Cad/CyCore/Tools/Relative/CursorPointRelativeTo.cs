@@ -18,7 +18,7 @@ namespace Cad.CyCore.Tools.Relative
   /// </summary>
   public class CursorPointRelativeTo : Cursor
   {
-    readonly Font mArrialFont;
+    readonly Font mArialFont;
     readonly IGeometryNode visuGeoNode1 = null;
     DirectionLineFactory mDirectionFactory = new DirectionLineFactory();
 
@@ -36,7 +36,7 @@ namespace Cad.CyCore.Tools.Relative
       this.visuGeoNode1.Material.BaseColor = new Color4(1, 0, 0);
       this.visuGeoNode1.Material.Transparency = 0.5f;
 
-      this.mArrialFont = new Font("Arial", 12f);
+      this.mArialFont = new Font("Arial", 12f);
     }
 
     /// <summary>
@@ -286,7 +286,7 @@ namespace Cad.CyCore.Tools.Relative
 
         // Far alignment puts the total distance above the line's midpoint.
         sformat.LineAlignment = StringAlignment.Far;
-        graphics.DrawString(scaleDistance, this.mArrialFont, Brushes.Black, midDC.X, midDC.Y, sformat);
+        graphics.DrawString(scaleDistance, this.mArialFont, Brushes.Black, midDC.X, midDC.Y, sformat);
 
         // es gab noch eien distanz über z, also dieses schaffen 
         if (Math.Abs(p2.z - p1.z) > 0.001)
@@ -304,7 +304,7 @@ namespace Cad.CyCore.Tools.Relative
           }
 
           sformat.LineAlignment = StringAlignment.Near;
-          graphics.DrawString(scaleDistance, this.mArrialFont, Brushes.Black, midDC.X, midDC.Y, sformat);
+          graphics.DrawString(scaleDistance, this.mArialFont, Brushes.Black, midDC.X, midDC.Y, sformat);
         }
       }
       finally
