@@ -737,7 +737,7 @@ namespace Cad.CyCore.Hatchures
                         Vector2 vc = viewMap.DCtoViewManC(new Point(drawingRect.Top, 0));
                         // The rect's Bottom and Top are passed as X coordinates, and the height is
                         // taken from the difference in view x.
-                        double viewHeight = Math.Abs((double) (vcBottom.x - vc.x));
+                        double viewHeight = Math.Abs(vcBottom.x - vc.x);
                         // Pixels per model unit. For example, 200 px over 4 units gives 50. The
                         // value keeps its fraction, and a viewHeight of 0 gives infinity.
                         double pixelsPerUnit = ((double) drawingRect.Height) / viewHeight;
@@ -748,7 +748,7 @@ namespace Cad.CyCore.Hatchures
                         }
                         float angle = (float) Util.RadiansToDegrees(this.UserTextureRotation);
                         // Negative angles are folded into 0..360. For example, -30 becomes 330.
-                        angle = Math.Abs((float) ((angle < 0f) ? (360f + angle) : angle));
+                        angle = Math.Abs((angle < 0f) ? (360f + angle) : angle);
                         if (base.FillStyle == FillStyle.Image)
                         {
                             float scaleY;
@@ -789,7 +789,7 @@ namespace Cad.CyCore.Hatchures
                     else
                     {
                         float symbolAngle = (float) Util.RadiansToDegrees(this.UserSymbolRotation);
-                        symbolAngle = Math.Abs((float) ((symbolAngle < 0f) ? (360f + symbolAngle) : symbolAngle));
+                        symbolAngle = Math.Abs((symbolAngle < 0f) ? (360f + symbolAngle) : symbolAngle);
                         Matrix symbolMatrix = new Matrix();
                         // The same anchoring rule as for images applies: world origin when used as
                         // a hatchure, otherwise the maxYPoint of the shape.
