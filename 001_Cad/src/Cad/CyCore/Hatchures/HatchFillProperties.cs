@@ -459,8 +459,7 @@ namespace Cad.CyCore.Hatchures
             {
                 return false;
             }
-            CyUserDialogPage page = null;
-            page = new Cad.CyGUI.Drawing.FillPropertiesPage();
+            CyUserDialogPage page = new Cad.CyGUI.Drawing.FillPropertiesPage();
             page.SetDataReference(this);
             if ((this.customText != null) && (this.customText.Length > 0))
             {
@@ -604,7 +603,7 @@ namespace Cad.CyCore.Hatchures
         {
             // DataVersion is set before the base call so that the base writes the current class
             // version.
-            base.DataVersion = 0x1b;
+            base.DataVersion = CurrentClassVersion;
             base.GetObjectData(info, context);
             info.AddValue("TextureDimensions", this.textureDimensions);
             info.AddValue("Symbol", this.symbol);
@@ -860,21 +859,21 @@ namespace Cad.CyCore.Hatchures
             // The centring comes before the resize, so the scaling happens about the symbol's
             // centre.
             this.symbol.Translate(-boundingBox.GetCenter());
-            BSymbol symbol = new BSymbol(null, this.symbol, this.SymbolPath, null);
-            symbol.Props.Width = this.SymbolDimensions.x;
-            symbol.Props.Height = this.SymbolDimensions.y;
-            symbol.ApplyDataToObject(symbol.Props, null);
+            BSymbol sizedSymbol = new BSymbol(null, this.symbol, this.SymbolPath, null);
+            sizedSymbol.Props.Width = this.SymbolDimensions.x;
+            sizedSymbol.Props.Height = this.SymbolDimensions.y;
+            sizedSymbol.ApplyDataToObject(sizedSymbol.Props, null);
             boundingBox = this.symbol.GetBoundingBox();
             // From this point the symbol field holds the BSymbol's object list, and the original
             // list is replaced.
-            this.symbol = symbol.V2DObjects;
+            this.symbol = sizedSymbol.V2DObjects;
             boundingBox = this.symbol.GetBoundingBox();
             Vector3 S = new Vector3();
             Vector3 T = new Vector3();
             Vector3 R = new Vector3();
             Vector3 shear = new Vector3();
-            Matrix4.Decompose(symbol.Transformation.Matrix, S, T, R, shear);
-            symbol.Dispose();
+            Matrix4.Decompose(sizedSymbol.Transformation.Matrix, S, T, R, shear);
+            sizedSymbol.Dispose();
             Vector3 translation = new Vector3();
             translation.Translate(T);
             Vector3 viewPosition = viewman.WCtoViewManC(translation);
