@@ -111,11 +111,11 @@ namespace Cad.CyCore.Text
 			base.Mirror(center, axis, createUndoEntry);
 
 			// update angle of text
-			Vector3	tmp1 = new Vector3();
-			Vector3	tmp2 = new Vector3();
+			Vector3	scale = new Vector3();
+			Vector3	translation = new Vector3();
 			Vector3 rot  = new Vector3();
-			Vector3	tmp4 = new Vector3();
-			Matrix4.Decompose(this.Transformation.Matrix, tmp1, tmp2, rot, tmp4);
+			Vector3	shear = new Vector3();
+			Matrix4.Decompose(this.Transformation.Matrix, scale, translation, rot, shear);
 			// The z rotation is negated because TextProperties.Angle turns the opposite way to the
 			// matrix rotation.
 			this.TextProps.Angle = -rot.z;
@@ -278,13 +278,13 @@ namespace Cad.CyCore.Text
 			TextProperties	properties	= this.TextProps;
 			if (properties != null)
 			{
-				Vector3	tmp1 = new Vector3();
-				Vector3	tmp2 = new Vector3();
-				Vector3	tmp3 = new Vector3();
-				Vector3 tmp4 = new Vector3();
+				Vector3	scale = new Vector3();
+				Vector3	translation = new Vector3();
+				Vector3	rotation = new Vector3();
+				Vector3 shear = new Vector3();
 				// The decomposed values are never used. Only the angle argument changes
 				// TextProps.Angle.
-				Matrix4.Decompose(this.transformation.Matrix, tmp1, tmp2, tmp3, tmp4);
+				Matrix4.Decompose(this.transformation.Matrix, scale, translation, rotation, shear);
 				properties.Angle += -angle;
 			}
 		}
