@@ -510,13 +510,13 @@ namespace Cad.CyCore.Graphics3D
                 {
                     Vector3 scale = new Vector3();
                     Vector3 translation = new Vector3();
+                    Vector3 rotation = new Vector3();
                     Vector3 shear = new Vector3();
-                    Vector3 perspective = new Vector3();
-                    // Decompose fills the passed vectors. Only scale and shear are used below.
-                    Matrix4.Decompose(m_previewNode.TransformControl.GetTransform().Matrix, scale, translation, shear, perspective);
+                    // Decompose fills the passed vectors. Only scale and rotation are used below.
+                    Matrix4.Decompose(m_previewNode.TransformControl.GetTransform().Matrix, scale, translation, rotation, shear);
                     // The rotation about Z is undone first so that GetWorldExtends measures the
                     // unrotated extents. The same angle is reapplied before scaling.
-                    m_previewNode.TransformControl.Rotate(m_previewNode.GetWorldPosition(), Vector3.unitZ, -shear.z);
+                    m_previewNode.TransformControl.Rotate(m_previewNode.GetWorldPosition(), Vector3.unitZ, -rotation.z);
 
                     //Vector scale
                     Vector3 vecExtends = m_previewNode.GetWorldExtends();
@@ -530,7 +530,7 @@ namespace Cad.CyCore.Graphics3D
                     scale.z =
                         (Util.NearZero(pObj.ReplacementDim.z)) ? 1.0 : height / vecExtends.z;
 
-                    m_previewNode.TransformControl.Rotate(m_previewNode.GetWorldPosition(), Vector3.unitZ, shear.z);
+                    m_previewNode.TransformControl.Rotate(m_previewNode.GetWorldPosition(), Vector3.unitZ, rotation.z);
                     m_previewNode.TransformControl.ScaleBy(scale);
                     m_objectPreview.Refresh();
                     m_objectPreview.ShowAll();
