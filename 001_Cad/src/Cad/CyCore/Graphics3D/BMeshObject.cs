@@ -374,19 +374,19 @@ namespace Cad.CyCore.Graphics3D
             IBounds box = this.visualizationObject.WorldBounds;
             this.objectRect = new Rect3(box.BoxMin, box.BoxWidth, box.BoxDepth);
 
-            Vector3 tR1_S = new Vector3();
-            Vector3 tR1_R = new Vector3();
-            Vector3 tR1_T = new Vector3();
-            Vector3 tR1_R_Axis = new Vector3();
+            Vector3 scale = new Vector3();
+            Vector3 translation = new Vector3();
+            Vector3 rotation = new Vector3();
+            Vector3 shear = new Vector3();
             // The stored transformation already holds the saved scale. Dividing the world bounds
             // by that scale gives the unscaled rectangle, which is transformed again further down
             // once the scene node carries the transformation. A zero scale component would divide
             // by zero here.
             Matrix4.Decompose(this.transformation.Matrix,
-                tR1_S, tR1_R, tR1_T, tR1_R_Axis);
+                scale, translation, rotation, shear);
             Poly3 edit_Poly = this.objectRect.CreatePolygon();
 
-            edit_Poly.Scale(1 / tR1_S.x, 1 / tR1_S.y, 1 / tR1_S.z);
+            edit_Poly.Scale(1 / scale.x, 1 / scale.y, 1 / scale.z);
             BBox3 bb = edit_Poly.GetBBox();
             this.objectRect = new Rect3(bb.min, bb.Width, bb.Depth);
             // weil Filename wohl gleich null ist -> wird in GetAbsolutePath null geliefert
@@ -567,10 +567,10 @@ namespace Cad.CyCore.Graphics3D
 
                         Vector3 scale = new Vector3();
                         Vector3 pos = new Vector3();
-                        Vector3 axis = new Vector3();
-                        Vector3 vAngle = new Vector3();
+                        Vector3 rotation = new Vector3();
+                        Vector3 shear = new Vector3();
                         Matrix4.Decompose(this.transformation.Matrix,
-                            scale, pos, axis, vAngle);
+                            scale, pos, rotation, shear);
 
                         // Size properties become scale factors relative to the extents at load
                         // time. E.g. visuScale.x 1, replacementDim.x 0.8 and Width 1.2 give
@@ -584,7 +584,7 @@ namespace Cad.CyCore.Graphics3D
                         // is applied in the object's own axes before rotation and placement.
                         transformation.Reset();
                         transformation.Scale(scale);
-                        transformation.Rotate(axis);
+                        transformation.Rotate(rotation);
 
                         double vFloorHeight = 0;
                         double vMidHeight = 0;
@@ -761,13 +761,13 @@ namespace Cad.CyCore.Graphics3D
 
                     Vector3 objScale = new Vector3();
                     Vector3 objPos = new Vector3();
-                    Vector3 objAxis = new Vector3();
-                    Vector3 objAngle = new Vector3();
+                    Vector3 objRotation = new Vector3();
+                    Vector3 objShear = new Vector3();
                     Matrix4.Decompose(transformation.Matrix,
-                        objScale, objPos, objAxis, objAngle);
+                        objScale, objPos, objRotation, objShear);
 
                     Matrix4 matRot = new Matrix4();
-                    matRot.InitAxisRotated(new Vector3(0, 0, 1), objAxis.z);
+                    matRot.InitAxisRotated(new Vector3(0, 0, 1), objRotation.z);
                     v2DObjectList.Transform(matRot);
                 }
                 else
@@ -1751,9 +1751,9 @@ namespace Cad.CyCore.Graphics3D
                 {
                     Vector3 objScale;
                     Vector3 objPos;
-                    Vector3 objRotAxis;
-                    Vector3 objRotAngle;
-                    transformation.Matrix.Decompose(out objScale, out objPos, out objRotAxis, out objRotAngle);
+                    Vector3 objRotation;
+                    Vector3 objShear;
+                    transformation.Matrix.Decompose(out objScale, out objPos, out objRotation, out objShear);
 
                     ISceneNode node = this.GetVisualizationObject();
                     Poly3 reshapePoly = null;
@@ -1770,7 +1770,7 @@ namespace Cad.CyCore.Graphics3D
                         // The plan rectangle is centred and rotated back by the Z angle, so the
                         // final transform does not apply that rotation twice.
                         reshapePoly.Translate(-reshapePoly.GetCenter());
-                        reshapePoly.Rotate(reshapePoly.GetCenter (), Vector3.unitZ, -objRotAxis.z);
+                        reshapePoly.Rotate(reshapePoly.GetCenter (), Vector3.unitZ, -objRotation.z);
                     }
                     else
                     {
@@ -1873,11 +1873,11 @@ namespace Cad.CyCore.Graphics3D
 
             Vector3 objScale;
             Vector3 objPos;
-            Vector3 objRotAxis;
-            Vector3 objRotAngle;
+            Vector3 objRotation;
+            Vector3 objShear;
             // Only the current rotation and position are reused from this decomposition. The scale
             // is recomputed from the new width and depth, using the same rule as OnAppliedData.
-            transformation.Matrix.Decompose(out objScale, out objPos, out objRotAxis, out objRotAngle);
+            transformation.Matrix.Decompose(out objScale, out objPos, out objRotation, out objShear);
 
             objScale.x = Util.NearZero(replacementDim.x) ? visuScale.x : visuScale.x * props.Width / replacementDim.x;
             objScale.y = Util.NearZero(replacementDim.y) ? visuScale.y : visuScale.y * props.Depth / replacementDim.y;
@@ -1888,7 +1888,7 @@ namespace Cad.CyCore.Graphics3D
 
             transformation.Reset();
             transformation.Scale(objScale);
-            transformation.Rotate(objRotAxis);
+            transformation.Rotate(objRotation);
             transformation.Move(objPos);
 
             this.visualizationObject.TransformControl.Reset();  // must be ; wegen parent
