@@ -391,8 +391,8 @@ namespace Cad.CyCore.Graphics2D
 		public override void OnDeserialization( object sender ) {
 			base.OnDeserialization(sender);
 
-			IGraphics2DLoader fL = IOManager.IORegistry[CyFileType.CyGraphicsFile].FindLoaderByExtension( fileName ) as IGraphics2DLoader;
-			if ( fL == null )
+			IGraphics2DLoader loader = IOManager.IORegistry[CyFileType.CyGraphicsFile].FindLoaderByExtension( fileName ) as IGraphics2DLoader;
+			if ( loader == null )
 				throw new SerializationException( "No Loader present to deserialize this BSymbol!" );
 
             string absolutePath;
@@ -405,7 +405,7 @@ namespace Cad.CyCore.Graphics2D
 			// Relative stored paths resolve against the graphics file default paths. If the load
 			// returns null, the document's own file name is tried next, and on success it replaces
 			// fileName.
-			v2dObjects = fL.Load( absolutePath );
+			v2dObjects = loader.Load( absolutePath );
             if (v2dObjects == null)
             {
                 SerializationContext serializationContext = Cad.CyUtil.Serialization.Util.DefaultFormatter.Context.Context as SerializationContext;
@@ -420,7 +420,7 @@ namespace Cad.CyCore.Graphics2D
                         }
                         else
                             absolutePath = documentLoader.FileName;
-                        this.v2dObjects = fL.Load(absolutePath);
+                        this.v2dObjects = loader.Load(absolutePath);
                         if (this.v2dObjects != null)
                         {
                             this.fileName = documentLoader.FileName;
@@ -493,12 +493,12 @@ namespace Cad.CyCore.Graphics2D
                 ViewManSection viewMan = Application.ActiveViewMan as ViewManSection;
                 if (viewMan == null)
                     return;
-                Vector3 vector3_1 = this.transformation.ExtractTranslate();
-                Vector3 a = viewMan.WCtoViewManC(vector3_1);
+                Vector3 position = this.transformation.ExtractTranslate();
+                Vector3 viewPosition = viewMan.WCtoViewManC(position);
                 toggleOffset.Transform(matrix4);
-                Vector3 vector3_2 = a + toggleOffset;
-                Vector3 vector3_3 = viewMan.ViewManCtoWC(vector3_2);
-                toggleOffset.CopyValuesFrom((IGeo3D)(vector3_3 - vector3_1));
+                Vector3 newViewPosition = viewPosition + toggleOffset;
+                Vector3 newPosition = viewMan.ViewManCtoWC(newViewPosition);
+                toggleOffset.CopyValuesFrom((IGeo3D)(newPosition - position));
             }
             else
                 toggleOffset.Transform(matrix4);
@@ -536,11 +536,11 @@ namespace Cad.CyCore.Graphics2D
             foreach (Vector2 point in this.GetPoly2D(viewMan).Points)
                 bbox.Add(point);
             Vector3 correctDistance = viewMap.ViewManCtoWC(bbox.GetCenter());
-            Vector3 vector3 = new Vector3(viewMan.Transform.ZAxis);
+            Vector3 rotationAxis = new Vector3(viewMan.Transform.ZAxis);
             // In a section view looking along -Y, the rotation axis is flipped so the rotation
             // keeps the same sense.
-            if (viewMan is ViewManSection && vector3.NearEqual(new Vector3(0.0, -1.0, 0.0)))
-                vector3.Invert();
+            if (viewMan is ViewManSection && rotationAxis.NearEqual(new Vector3(0.0, -1.0, 0.0)))
+                rotationAxis.Invert();
             BaseObjectCollList baseObjectCollList = new BaseObjectCollList();
             foreach (V2DObject v2dObject in this.v2dObjects)
             {
@@ -556,23 +556,23 @@ namespace Cad.CyCore.Graphics2D
                 if (bObj != null)
                 {
                     Vector3 scale;
-                    Vector3 translate1;
+                    Vector3 translation;
                     Vector3 rotate;
                     Vector3 skew;
-                    this.transformation.Matrix.Decompose(out scale, out translate1, out rotate, out skew);
+                    this.transformation.Matrix.Decompose(out scale, out translation, out rotate, out skew);
                     Matrix4 trafo;
                     ViewManSection viewManSection = viewMan as ViewManSection;
                     if (viewManSection != null)
                     {
-                        Vector3 vector3_1 = viewManSection.WCtoViewManC(Vector3.zeroVector);
-                        Vector3 vector3_2 = viewManSection.SectionData.TotalSectionLine.p2 - viewManSection.SectionData.TotalSectionLine.p1;
-                        vector3_2.Normalize();
+                        Vector3 viewOrigin = viewManSection.WCtoViewManC(Vector3.zeroVector);
+                        Vector3 sectionDir = viewManSection.SectionData.TotalSectionLine.p2 - viewManSection.SectionData.TotalSectionLine.p1;
+                        sectionDir.Normalize();
                         // In a section view the scale is not applied. The translation is shifted
                         // along the section line by the view x of the world origin, then rotated
                         // about the symbol's view center.
-                        trafo = Matrix4.Translation(translate1 + vector3_2 * vector3_1.x);
+                        trafo = Matrix4.Translation(translation + sectionDir * viewOrigin.x);
                         Matrix4 newLoc = new Matrix4();
-                        newLoc.InitAxisRotated(vector3, rotate.z);
+                        newLoc.InitAxisRotated(rotationAxis, rotate.z);
                         trafo.PostTranslate(correctDistance.Inverted());
                         trafo.PostConcat(newLoc);
                         trafo.PostTranslate(correctDistance);
@@ -584,7 +584,7 @@ namespace Cad.CyCore.Graphics2D
                         Matrix4 newLoc = new Matrix4();
                         newLoc.InitZRotated(rotate.z);
                         trafo.PostConcat(newLoc);
-                        trafo.PostTranslate(translate1);
+                        trafo.PostTranslate(translation);
                         trafo.PostConcat(this.mirrorMatrix);
                     }
                     bObj.Transform(trafo, false);
@@ -645,20 +645,20 @@ namespace Cad.CyCore.Graphics2D
             if (vMan == null)
                 return (Matrix4)null;
             Vector3 scale;
-            Vector3 translate1;
+            Vector3 translation;
             Vector3 rotate;
             Vector3 skew;
-            this.transformation.Matrix.Decompose(out scale, out translate1, out rotate, out skew);
+            this.transformation.Matrix.Decompose(out scale, out translation, out rotate, out skew);
             Vector3 translate2 = new Vector3();
-            translate2.Translate(translate1);
-            Vector3 vector3 = vMan.WCtoViewManC(translate2);
-            Matrix4 matrix4_1 = withoutScale ? new Matrix4() : Matrix4.Scaling(scale.x, scale.y, scale.z);
-            Matrix4 matrix4_2 = new Matrix4();
-            matrix4_2.InitZRotated(rotate.z);
-            matrix4_1.PostConcat(matrix4_2);
-            matrix4_1.PostTranslate(vector3);
-            matrix4_1.PostConcat(this.mirrorMatrix);
-            return matrix4_1;
+            translate2.Translate(translation);
+            Vector3 viewPosition = vMan.WCtoViewManC(translate2);
+            Matrix4 globalMatrix = withoutScale ? new Matrix4() : Matrix4.Scaling(scale.x, scale.y, scale.z);
+            Matrix4 rotationZ = new Matrix4();
+            rotationZ.InitZRotated(rotate.z);
+            globalMatrix.PostConcat(rotationZ);
+            globalMatrix.PostTranslate(viewPosition);
+            globalMatrix.PostConcat(this.mirrorMatrix);
+            return globalMatrix;
         }
 
         internal void UpdateTransformationMatrix()
@@ -773,14 +773,14 @@ namespace Cad.CyCore.Graphics2D
                 // The corners are the top left, bottom left and top right of the centered
                 // rectangle, returned in world coordinates as a Rect3. Reshape then reads its
                 // center and size.
-                Vector3 vector3_1 = new Vector3(-0.5 * props.Width, 0.5 * props.Height, 0.0);
-                Vector3 vector3_2 = new Vector3(-0.5 * props.Width, -0.5 * props.Height, 0.0);
-                Vector3 vector3_3 = new Vector3(0.5 * props.Width, 0.5 * props.Height, 0.0);
+                Vector3 topLeft = new Vector3(-0.5 * props.Width, 0.5 * props.Height, 0.0);
+                Vector3 bottomLeft = new Vector3(-0.5 * props.Width, -0.5 * props.Height, 0.0);
+                Vector3 topRight = new Vector3(0.5 * props.Width, 0.5 * props.Height, 0.0);
                 Matrix4 matrix4 = this.ComputeGlobalMatrix4(viewMan, true);
-                vector3_1.Transform(matrix4);
-                vector3_2.Transform(matrix4);
-                vector3_3.Transform(matrix4);
-                return (IGeo3D)new Rect3(viewMan.ViewManCtoWC(vector3_2), viewMan.ViewManCtoWC(vector3_1), viewMan.ViewManCtoWC(vector3_3));
+                topLeft.Transform(matrix4);
+                bottomLeft.Transform(matrix4);
+                topRight.Transform(matrix4);
+                return (IGeo3D)new Rect3(viewMan.ViewManCtoWC(bottomLeft), viewMan.ViewManCtoWC(topLeft), viewMan.ViewManCtoWC(topRight));
             }
         }
 
