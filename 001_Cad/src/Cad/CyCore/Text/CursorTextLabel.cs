@@ -91,11 +91,11 @@ namespace Cad.CyCore.Text
 			}
 			// Maps the view axes into world coordinates; subtracting the mapped origin leaves pure
 			// direction vectors for the label's width and height.
-			Vector3 vector3 = viewMan.ViewManCtoWC(Vector3.zeroVector);
-			Vector3 vector31 = viewMan.ViewManCtoWC(Vector3.unitX);
-			Vector3 vector32 = viewMan.ViewManCtoWC(Vector3.unitY) - vector3;
-			Vector3 vector33 = vector31 - vector3;
-			if (vector32 == null || vector33 == null)
+			Vector3 origin = viewMan.ViewManCtoWC(Vector3.zeroVector);
+			Vector3 xAxisEnd = viewMan.ViewManCtoWC(Vector3.unitX);
+			Vector3 heightDir = viewMan.ViewManCtoWC(Vector3.unitY) - origin;
+			Vector3 widthDir = xAxisEnd - origin;
+			if (heightDir == null || widthDir == null)
 			{
 				return;
 			}
@@ -103,69 +103,69 @@ namespace Cad.CyCore.Text
 			// back to it, so the mouse point is the corner or edge midpoint the alignment names.
 			if (textProps.TextData.HAlign == HAlignment.Left && textProps.TextData.VAlign == Cad.CyGUI.Drawing.VAlignment.Bottom)
 			{
-				poly.Points.Add(pnt1 + vector32 * this.worldHeight);
-				poly.Points.Add(pnt1 + vector33 * this.worldWidth + vector32 * this.worldHeight);
-				poly.Points.Add(pnt1 + vector33 * this.worldWidth);
+				poly.Points.Add(pnt1 + heightDir * this.worldHeight);
+				poly.Points.Add(pnt1 + widthDir * this.worldWidth + heightDir * this.worldHeight);
+				poly.Points.Add(pnt1 + widthDir * this.worldWidth);
 				poly.Points.Add(pnt1);
 				return;
 			}
 			if (textProps.TextData.HAlign == HAlignment.Left && textProps.TextData.VAlign == Cad.CyGUI.Drawing.VAlignment.Center)
 			{
-				poly.Points.Add(pnt1 + vector32 * 0.5 * this.worldHeight);
-				poly.Points.Add(pnt1 + vector33 * this.worldWidth + vector32 * 0.5 * this.worldHeight);
-				poly.Points.Add(pnt1 + vector33 * this.worldWidth - vector32 * 0.5 * this.worldHeight);
-				poly.Points.Add(pnt1 - vector32 * 0.5 * this.worldHeight);
+				poly.Points.Add(pnt1 + heightDir * 0.5 * this.worldHeight);
+				poly.Points.Add(pnt1 + widthDir * this.worldWidth + heightDir * 0.5 * this.worldHeight);
+				poly.Points.Add(pnt1 + widthDir * this.worldWidth - heightDir * 0.5 * this.worldHeight);
+				poly.Points.Add(pnt1 - heightDir * 0.5 * this.worldHeight);
 				poly.Points.Add(pnt1);
 				return;
 			}
 			if (textProps.TextData.HAlign == HAlignment.Left && textProps.TextData.VAlign == Cad.CyGUI.Drawing.VAlignment.Top)
 			{
-				poly.Points.Add(pnt1 + vector33 * this.worldWidth);
-				poly.Points.Add(pnt1 + vector33 * this.worldWidth - vector32 * this.worldHeight);
-				poly.Points.Add(pnt1 - vector32 * this.worldHeight);
+				poly.Points.Add(pnt1 + widthDir * this.worldWidth);
+				poly.Points.Add(pnt1 + widthDir * this.worldWidth - heightDir * this.worldHeight);
+				poly.Points.Add(pnt1 - heightDir * this.worldHeight);
 				poly.Points.Add(pnt1);
 				return;
 			}
 			if (textProps.TextData.HAlign == HAlignment.Center && textProps.TextData.VAlign == Cad.CyGUI.Drawing.VAlignment.Top)
 			{
-				poly.Points.Add(pnt1 + vector33 * 0.5 * this.worldWidth);
-				poly.Points.Add(pnt1 + vector33 * 0.5 * this.worldWidth - vector32 * this.worldHeight);
-				poly.Points.Add(pnt1 - vector33 * 0.5 * this.worldWidth - vector32 * this.worldHeight);
-				poly.Points.Add(pnt1 - vector33 * 0.5 * this.worldWidth);
+				poly.Points.Add(pnt1 + widthDir * 0.5 * this.worldWidth);
+				poly.Points.Add(pnt1 + widthDir * 0.5 * this.worldWidth - heightDir * this.worldHeight);
+				poly.Points.Add(pnt1 - widthDir * 0.5 * this.worldWidth - heightDir * this.worldHeight);
+				poly.Points.Add(pnt1 - widthDir * 0.5 * this.worldWidth);
 				poly.Points.Add(pnt1);
 				return;
 			}
 			if (textProps.TextData.HAlign == HAlignment.Right && textProps.TextData.VAlign == Cad.CyGUI.Drawing.VAlignment.Top)
 			{
-				poly.Points.Add(pnt1 - vector32 * this.worldHeight);
-				poly.Points.Add(pnt1 - vector33 * this.worldWidth - vector32 * this.worldHeight);
-				poly.Points.Add(pnt1 - vector33 * this.worldWidth);
+				poly.Points.Add(pnt1 - heightDir * this.worldHeight);
+				poly.Points.Add(pnt1 - widthDir * this.worldWidth - heightDir * this.worldHeight);
+				poly.Points.Add(pnt1 - widthDir * this.worldWidth);
 				poly.Points.Add(pnt1);
 				return;
 			}
 			if (textProps.TextData.HAlign == HAlignment.Right && textProps.TextData.VAlign == Cad.CyGUI.Drawing.VAlignment.Center)
 			{
-				poly.Points.Add(pnt1 - vector32 * 0.5 * this.worldHeight);
-				poly.Points.Add(pnt1 - vector33 * this.worldWidth - vector32 * 0.5 * this.worldHeight);
-				poly.Points.Add(pnt1 - vector33 * this.worldWidth + vector32 * 0.5 * this.worldHeight);
-				poly.Points.Add(pnt1 + vector32 * 0.5 * this.worldHeight);
+				poly.Points.Add(pnt1 - heightDir * 0.5 * this.worldHeight);
+				poly.Points.Add(pnt1 - widthDir * this.worldWidth - heightDir * 0.5 * this.worldHeight);
+				poly.Points.Add(pnt1 - widthDir * this.worldWidth + heightDir * 0.5 * this.worldHeight);
+				poly.Points.Add(pnt1 + heightDir * 0.5 * this.worldHeight);
 				poly.Points.Add(pnt1);
 				return;
 			}
 			if (textProps.TextData.HAlign == HAlignment.Right && textProps.TextData.VAlign == Cad.CyGUI.Drawing.VAlignment.Bottom)
 			{
-				poly.Points.Add(pnt1 - vector33 * this.worldWidth);
-				poly.Points.Add(pnt1 - vector33 * this.worldWidth + vector32 * this.worldHeight);
-				poly.Points.Add(pnt1 + vector32 * this.worldHeight);
+				poly.Points.Add(pnt1 - widthDir * this.worldWidth);
+				poly.Points.Add(pnt1 - widthDir * this.worldWidth + heightDir * this.worldHeight);
+				poly.Points.Add(pnt1 + heightDir * this.worldHeight);
 				poly.Points.Add(pnt1);
 				return;
 			}
 			if (textProps.TextData.HAlign == HAlignment.Center && textProps.TextData.VAlign == Cad.CyGUI.Drawing.VAlignment.Bottom)
 			{
-				poly.Points.Add(pnt1 - vector33 * 0.5 * this.worldWidth);
-				poly.Points.Add(pnt1 - vector33 * 0.5 * this.worldWidth + vector32 * this.worldHeight);
-				poly.Points.Add(pnt1 + vector33 * 0.5 * this.worldWidth + vector32 * this.worldHeight);
-				poly.Points.Add(pnt1 + vector33 * 0.5 * this.worldWidth);
+				poly.Points.Add(pnt1 - widthDir * 0.5 * this.worldWidth);
+				poly.Points.Add(pnt1 - widthDir * 0.5 * this.worldWidth + heightDir * this.worldHeight);
+				poly.Points.Add(pnt1 + widthDir * 0.5 * this.worldWidth + heightDir * this.worldHeight);
+				poly.Points.Add(pnt1 + widthDir * 0.5 * this.worldWidth);
 				poly.Points.Add(pnt1);
 				return;
 			}
@@ -174,7 +174,7 @@ namespace Cad.CyCore.Text
 			// crossing the leader runs to the centre.
 			if (textProps.TextData.HAlign == HAlignment.Center && textProps.TextData.VAlign == Cad.CyGUI.Drawing.VAlignment.Center)
 			{
-				Line3 line3 = new Line3(pnt1 - vector33 * 0.5 * this.worldWidth - vector32 * 0.5 * this.worldHeight, pnt1 + vector33 * 0.5 * this.worldWidth - vector32 * 0.5 * this.worldHeight);
+				Line3 line3 = new Line3(pnt1 - widthDir * 0.5 * this.worldWidth - heightDir * 0.5 * this.worldHeight, pnt1 + widthDir * 0.5 * this.worldWidth - heightDir * 0.5 * this.worldHeight);
 				// The last edge of the poly is the leader segment from the last picked point to
 				// the mouse point.
 				Cad.CyMath.IntersectionResult intersectionResult = new Line3(poly.GetEdge(poly.EdgeCount - 1)).Intersection(line3);
@@ -183,10 +183,10 @@ namespace Cad.CyCore.Text
 					poly.Points.RemoveAt(poly.Points.Count - 1);
 					poly.Points.Add(intersectionResult.Intersection3);
 				}
-				poly.Points.Add(pnt1 - vector33 * 0.5 * this.worldWidth - vector32 * 0.5 * this.worldHeight);
-				poly.Points.Add(pnt1 - vector33 * 0.5 * this.worldWidth + vector32 * 0.5 * this.worldHeight);
-				poly.Points.Add(pnt1 + vector33 * 0.5 * this.worldWidth + vector32 * 0.5 * this.worldHeight);
-				poly.Points.Add(pnt1 + vector33 * 0.5 * this.worldWidth - vector32 * 0.5 * this.worldHeight);
+				poly.Points.Add(pnt1 - widthDir * 0.5 * this.worldWidth - heightDir * 0.5 * this.worldHeight);
+				poly.Points.Add(pnt1 - widthDir * 0.5 * this.worldWidth + heightDir * 0.5 * this.worldHeight);
+				poly.Points.Add(pnt1 + widthDir * 0.5 * this.worldWidth + heightDir * 0.5 * this.worldHeight);
+				poly.Points.Add(pnt1 + widthDir * 0.5 * this.worldWidth - heightDir * 0.5 * this.worldHeight);
 				if (intersectionResult.IsIntersecting)
 				{
 					poly.Points.Add(intersectionResult.Intersection3);
