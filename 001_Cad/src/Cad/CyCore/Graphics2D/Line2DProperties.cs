@@ -741,13 +741,13 @@ namespace Cad.CyCore.Graphics2D
 
                 for (int i = 0; i < props.UserPenstyle.UserFixedLinePattern.Length; i++)
                 {
-                    double tmpLen = props.UserPenstyle.UserFixedLinePattern[i];
+                    double segmentLength = props.UserPenstyle.UserFixedLinePattern[i];
 
                     // we also account the end caps.
 
                     Vector2 p1 = new Vector2(((i == 0) ? currLen : currLen + (addY2 / 2.0)), 0);
-                    Vector2 p2 = new Vector2(currLen + tmpLen - (addY2 / 2.0), 0);
-                    currLen += tmpLen;
+                    Vector2 p2 = new Vector2(currLen + segmentLength - (addY2 / 2.0), 0);
+                    currLen += segmentLength;
 
                     // Entries at even indices are drawn and entries at odd indices are gaps. The
                     // last entry is always added, with an empty color, so the tile spans the whole
@@ -813,8 +813,8 @@ namespace Cad.CyCore.Graphics2D
             Point minDC = viewMap.ViewManCtoDC(bbox.min);
             Point maxDC = viewMap.ViewManCtoDC(bbox.max);
 
-            int tileWidth = (int)System.Math.Abs(maxDC.X - minDC.X); // in Pixeln
-            int tileHeight = (int)System.Math.Abs(maxDC.Y - minDC.Y); // in Pixeln
+            int tileWidth = System.Math.Abs(maxDC.X - minDC.X); // in Pixeln
+            int tileHeight = System.Math.Abs(maxDC.Y - minDC.Y); // in Pixeln
 
             #region Ermittlung der Zeilen im WMF / BMP
             if (props.UserPenstyle == null || false == props.UserPenstyle.FixedLength)
