@@ -629,23 +629,23 @@ public class LightSourceProperties : BaseProperties, ICyDialogPageProvider, ICyD
         {
             // Marker sizes scale with the largest extent of the preview node. If that extent is
             // 100, the default head radius is 2.5 and the cone is 110 long.
-            double num = mPreviewNode.GetWorldExtends().MaxVal();
+            double maxExtent = mPreviewNode.GetWorldExtends().MaxVal();
             Cad.CySolid.Solid head = new Cad.CySolid.Solid();
             if (mLightRadius < 0.01)
             {
-                head.Sphere(num * 0.025);
+                head.Sphere(maxExtent * 0.025);
             }
             else
             {
                 head.Sphere(mLightRadius);
             }
-            Cad.CySolid.Solid other = new Cad.CySolid.Solid();
+            Cad.CySolid.Solid cone = new Cad.CySolid.Solid();
             // The cone's base radius is tan(half the cutoff angle) times its length. For example,
             // a 60 degree angle with a length of 110 gives a radius of about 63.5. The cone is
             // shifted so its apex is at the origin and it extends along negative Z.
-            other.Frustrum(Cad.CyMath.Util.Tan(CutoffAngle / 2.0) * num * 1.1, 0.0, num * 1.1);
-            other.Translate(0.0, 0.0, num * -1.1);
-            Cad.CySolid.Solid solid = Cad.CySolid.Solid.Union(head, other);
+            cone.Frustrum(Cad.CyMath.Util.Tan(CutoffAngle / 2.0) * maxExtent * 1.1, 0.0, maxExtent * 1.1);
+            cone.Translate(0.0, 0.0, maxExtent * -1.1);
+            Cad.CySolid.Solid solid = Cad.CySolid.Solid.Union(head, cone);
             Vector3 vector = new Vector3(0.0, 0.0, -1.0);
             // This rotates the marker from the negative Z axis onto mDirection. If mDirection is
             // parallel to that axis, the cross product is a zero vector.
@@ -662,12 +662,12 @@ public class LightSourceProperties : BaseProperties, ICyDialogPageProvider, ICyD
         }
         else if (mHasDirection)
         {
-            double num2 = mPreviewNode.GetWorldExtends().MaxVal();
+            double maxExtent = mPreviewNode.GetWorldExtends().MaxVal();
             Cad.CySolid.Solid head2 = new Cad.CySolid.Solid();
-            head2.Cylinder(num2 * 0.025, num2 * 1.1);
+            head2.Cylinder(maxExtent * 0.025, maxExtent * 1.1);
             Cad.CySolid.Solid solid2 = new Cad.CySolid.Solid();
-            solid2.Frustrum(num2 * 0.05, 0.0, num2 * 0.1);
-            solid2.Translate(0.0, 0.0, num2 * 1.1);
+            solid2.Frustrum(maxExtent * 0.05, 0.0, maxExtent * 0.1);
+            solid2.Translate(0.0, 0.0, maxExtent * 1.1);
             solid2 = Cad.CySolid.Solid.Union(head2, solid2);
             // The directional marker is an arrow built along positive Z. It is rotated from that
             // axis instead of from negative Z.
