@@ -313,29 +313,29 @@ namespace Cad.CyCore.Graphics3D
 			{
 				if (!chkScale.Checked)
 				{
-					double num = 1.0;
+					double ratio = 1.0;
 					BMeshObject bMeshObject = meshObjectProperties.Parent as BMeshObject;
 					// A near-zero reference leaves the ratio at 1, so the other sizes stay
 					// unchanged rather than dividing by zero.
 					if (bMeshObject != null && !Util.NearZero(bMeshObject.ReplacementDim.y))
 					{
-						num = numDepth.Value / bMeshObject.ReplacementDim.y;
+						ratio = numDepth.Value / bMeshObject.ReplacementDim.y;
 					}
 					else if (!Util.NearZero(meshObjectProperties.Depth))
 					{
 						// meshProperties.Depth still holds the previous value here, because
 						// UpdateDialogData(true) runs only afterwards.
-						num = numDepth.Value / meshObjectProperties.Depth;
+						ratio = numDepth.Value / meshObjectProperties.Depth;
 					}
 					if (bMeshObject != null)
 					{
-						numWidth.Value = bMeshObject.ReplacementDim.x * num;
-						numHeight.Value = bMeshObject.ReplacementDim.z * num;
+						numWidth.Value = bMeshObject.ReplacementDim.x * ratio;
+						numHeight.Value = bMeshObject.ReplacementDim.z * ratio;
 					}
 					else
 					{
-						numWidth.Value *= num;
-						numHeight.Value *= num;
+						numWidth.Value *= ratio;
+						numHeight.Value *= ratio;
 					}
 				}
 				// The data is saved before the preview update so the preview picks up the new
