@@ -658,10 +658,10 @@ namespace Cad.CyCore.Graphics2D
             }
 
             Cad.CyGUI.Drawing.LineProperties lineProp = fillProps.LineProps;
-            HatchFillProperties hspl = fillProps.FillProps;
+            HatchFillProperties hatchProps = fillProps.FillProps;
             // CreateCustomDrawProps may replace the line and hatch properties through ref; the
             // originals stay in Props2D.
-            CreateCustomDrawProps(ref lineProp, ref hspl);
+            CreateCustomDrawProps(ref lineProp, ref hatchProps);
 
             // Testen, ob abgerundete Ecken gezeichnet werden sollen.
             Poly3 spRect = null;
@@ -679,22 +679,22 @@ namespace Cad.CyCore.Graphics2D
             {
                 if (spRect != null)
                 {
-                    vs.InsertPoly3NoClip(this, spRect, lineProp, hspl, V2DObjectBehaviorFlags.Visible | V2DObjectBehaviorFlags.Selectable | V2DObjectBehaviorFlags.Snapable);
+                    vs.InsertPoly3NoClip(this, spRect, lineProp, hatchProps, V2DObjectBehaviorFlags.Visible | V2DObjectBehaviorFlags.Selectable | V2DObjectBehaviorFlags.Snapable);
                 }
                 else
                 {
-                    vs.InsertRectNoClip(this, this.p1, this.p2, this.p3, this.p4, lineProp, hspl, V2DObjectBehaviorFlags.Visible | V2DObjectBehaviorFlags.Selectable | V2DObjectBehaviorFlags.Snapable);
+                    vs.InsertRectNoClip(this, this.p1, this.p2, this.p3, this.p4, lineProp, hatchProps, V2DObjectBehaviorFlags.Visible | V2DObjectBehaviorFlags.Selectable | V2DObjectBehaviorFlags.Snapable);
                 }
             }
             else
             {
                 if (spRect != null)
                 {
-                    viewMan.InsertPoly3(this, spRect, lineProp, hspl, V2DObjectBehaviorFlags.Visible | V2DObjectBehaviorFlags.Selectable | V2DObjectBehaviorFlags.Snapable);
+                    viewMan.InsertPoly3(this, spRect, lineProp, hatchProps, V2DObjectBehaviorFlags.Visible | V2DObjectBehaviorFlags.Selectable | V2DObjectBehaviorFlags.Snapable);
                 }
                 else
                 {
-                    viewMan.InsertRect(this, this.p1, this.p2, this.p3, this.p4, lineProp, hspl, V2DObjectBehaviorFlags.Visible | V2DObjectBehaviorFlags.Selectable | V2DObjectBehaviorFlags.Snapable);
+                    viewMan.InsertRect(this, this.p1, this.p2, this.p3, this.p4, lineProp, hatchProps, V2DObjectBehaviorFlags.Visible | V2DObjectBehaviorFlags.Selectable | V2DObjectBehaviorFlags.Snapable);
                 }
             }
         }
