@@ -1130,20 +1130,20 @@ namespace Cad.CyCore.Graphics3D
             // overrides that decision.
             if (sContext?.CurrentWriter is ObjectGroupWriter)
             {
-                ObjectGroupWriter tg = (ObjectGroupWriter) sContext?.CurrentWriter;
-                if (tg.MeshEmbeddingType == FileEmbeddingType.OnlyUser)
+                ObjectGroupWriter groupWriter = (ObjectGroupWriter) sContext?.CurrentWriter;
+                if (groupWriter.MeshEmbeddingType == FileEmbeddingType.OnlyUser)
                 {
                     // With OnlyUser, the mesh is embedded only when the file name cannot be
                     // resolved to an absolute path.
                     embeddObject = (filename == null);
                 }
-                else if (filename == null || !filename.ToLower().StartsWith (GlobalConfig.CatalogPath.ToLower())&& tg.MeshEmbeddingType == FileEmbeddingType.OnlyUser)
+                else if (filename == null || !filename.ToLower().StartsWith (GlobalConfig.CatalogPath.ToLower())&& groupWriter.MeshEmbeddingType == FileEmbeddingType.OnlyUser)
                 {
                     embeddObject = true;
                 }
                 else
                 {
-                   embeddObject = tg.MeshEmbeddingType == FileEmbeddingType.All;
+                   embeddObject = groupWriter.MeshEmbeddingType == FileEmbeddingType.All;
                 }
             }
 
