@@ -21,7 +21,7 @@ public class RenderHandler : CyDialogObject
 {
     // Fields...
 
-    BFoilInternal _fi;
+    BFoilInternal _foilInternal;
     readonly Document _document;
 
     #region Lifecycle...
@@ -29,7 +29,7 @@ public class RenderHandler : CyDialogObject
     public RenderHandler(Document doc)
     {
         this._document = doc;
-        this._fi = doc.FoilInternal;
+        this._foilInternal = doc.FoilInternal;
         this.PreparePageDialogData();
     }
     #endregion
@@ -186,9 +186,9 @@ public class RenderHandler : CyDialogObject
                 rset.CustomizeText(0, bView.Props.ObjectName);
         }
         // Next, every viewpoint directly inside the document's foil is listed.
-        if (this._fi != null)
+        if (this._foilInternal != null)
         {
-            foreach (IBaseObject bo in this._fi.BaseObjectList)
+            foreach (IBaseObject bo in this._foilInternal.BaseObjectList)
             {
                 if (bo is BViewPoint v)
                 {
