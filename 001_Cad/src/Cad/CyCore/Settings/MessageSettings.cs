@@ -303,8 +303,8 @@ namespace Cad.CyCore.Settings
       }
       // Minutes to milliseconds, e.g. 15 * 60000 = 900000. Passing restart stops the timer even
       // when the interval is unchanged, so the countdown starts over.
-      bool rse = timer.Interval != SaveInterval * 60000 || restart;
-      if (rse) {
+      bool resetInterval = timer.Interval != SaveInterval * 60000 || restart;
+      if (resetInterval) {
         timer.Stop();
         timer.Interval = SaveInterval * 60000;
       }
