@@ -183,14 +183,14 @@ namespace Cad.CyCore.Text
 
 
             //Kringel in 3D
-            Poly3 wrep = CalculateWireFrame(props, textProps, viewMan);
-            if (wrep != null)
+            Poly3 wireFrame = CalculateWireFrame(props, textProps, viewMan);
+            if (wireFrame != null)
             {
                 if (vms != null)
-                { vms.InsertPoly3NoClip(this, wrep, props.LineProps, props.FillProps, V2DObjectBehaviorFlags.Visible | V2DObjectBehaviorFlags.Selectable); }
+                { vms.InsertPoly3NoClip(this, wireFrame, props.LineProps, props.FillProps, V2DObjectBehaviorFlags.Visible | V2DObjectBehaviorFlags.Selectable); }
                 else
 #pragma warning disable CS0612 // Typ oder Element ist veraltet
-                    viewMan.InsertPoly3(this, wrep, props.LineProps, props.FillProps, V2DObjectBehaviorFlags.Visible | V2DObjectBehaviorFlags.Selectable);
+                    viewMan.InsertPoly3(this, wireFrame, props.LineProps, props.FillProps, V2DObjectBehaviorFlags.Visible | V2DObjectBehaviorFlags.Selectable);
 #pragma warning restore CS0612 // Typ oder Element ist veraltet
             }
 
@@ -217,10 +217,10 @@ namespace Cad.CyCore.Text
             // The view axes are found by mapping the view-coordinate origin and unit vectors into
             // world space. Note the naming: viewUp comes from unitX and viewRight from unitY, and
             // the offsets below depend on that pairing.
-            Vector3 h = viewMan.ViewManCtoWC(Vector3.zeroVector);
-            Vector3 v = viewMan.ViewManCtoWC(Vector3.unitX);
-            Vector3 viewRight = viewMan.ViewManCtoWC(Vector3.unitY) - h;
-            Vector3 viewUp = v - h;
+            Vector3 origin = viewMan.ViewManCtoWC(Vector3.zeroVector);
+            Vector3 xAxisEnd = viewMan.ViewManCtoWC(Vector3.unitX);
+            Vector3 viewRight = viewMan.ViewManCtoWC(Vector3.unitY) - origin;
+            Vector3 viewUp = xAxisEnd - origin;
 
             //Sicherstellen, dass bei 3D-Ansicht eine Flaeche erzeugt wird
             if (viewRight == null || viewUp == null)
@@ -254,7 +254,7 @@ namespace Cad.CyCore.Text
             // their base.
             textMidPos -= viewRight * (0.5 * height);
 
-            Poly3 wrep = null;
+            Poly3 wireFrame = null;
 
             switch (props.LabelType)
             {
@@ -282,7 +282,7 @@ namespace Cad.CyCore.Text
 
                     // The circle is centred on the origin in XY, not on textMidPos, and is drawn
                     // as 64 segments.
-                    wrep = new Poly3(finalCircle.Discretize(64, true));
+                    wireFrame = new Poly3(finalCircle.Discretize(64, true));
 
                     Poly2 circlePoly =
                         finalCircle.Discretize(64, true);
@@ -290,10 +290,10 @@ namespace Cad.CyCore.Text
 
                     break;
                 case PositionTextLabelType.RoundBox:
-                    wrep = BuildRoundBoxWireFrame(textMidPos, viewRight, viewUp, width, height);
+                    wireFrame = BuildRoundBoxWireFrame(textMidPos, viewRight, viewUp, width, height);
                     break;
                 case PositionTextLabelType.Rect:
-                    wrep = BuildRect(textMidPos, viewRight, viewUp, width, height);
+                    wireFrame = BuildRect(textMidPos, viewRight, viewUp, width, height);
                     break;
             }
             //Text drehen
@@ -320,9 +320,9 @@ namespace Cad.CyCore.Text
 
             // The frame is rotated by the negative of the text angle about its own centre, around
             // the Z axis.
-            if (wrep != null)
-                wrep.Rotate(wrep.GetCenter(), Cad.CyMath.Vector3.unitZ, -textProps.Angle);
-            return wrep;
+            if (wireFrame != null)
+                wireFrame.Rotate(wireFrame.GetCenter(), Cad.CyMath.Vector3.unitZ, -textProps.Angle);
+            return wireFrame;
         }
 
 
