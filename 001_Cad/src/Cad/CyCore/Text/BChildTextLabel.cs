@@ -125,12 +125,12 @@ namespace Cad.CyCore.Text
         return;
       }
       Vector3 anchor = base.transformation.ExtractTranslate();
-      Vector3 vector = (Vector3)anchor.Clone();
-      Vector3 vector2 = (Vector3)anchor.Clone();
+      Vector3 textPos = (Vector3)anchor.Clone();
+      Vector3 boxCorner = (Vector3)anchor.Clone();
       Vector3 origin = viewMan.ViewManCtoWC(Vector3.zeroVector);
-      Vector3 vector3 = viewMan.ViewManCtoWC(Vector3.unitX);
+      Vector3 xAxisEnd = viewMan.ViewManCtoWC(Vector3.unitX);
       Vector3 upDir = viewMan.ViewManCtoWC(Vector3.unitY) - origin;
-      Vector3 rightDir = vector3 - origin;
+      Vector3 rightDir = xAxisEnd - origin;
       // The basis vectors are null-checked before any use, since a null here would fail in the
       // multiplications below.
       if ((upDir == null) || (rightDir == null))
@@ -150,19 +150,19 @@ namespace Cad.CyCore.Text
       // alignment. Example: with centered text of width 1100, the corner moves 550 to the left.
       if (textProps.TextData.HAlign == HAlignment.Center)
       {
-        vector2 -= (rightDir * (0.5 * rectWidth));
+        boxCorner -= (rightDir * (0.5 * rectWidth));
       }
       else if (textProps.TextData.HAlign == HAlignment.Right)
       {
-        vector2 -= (rightDir * rectWidth);
+        boxCorner -= (rightDir * rectWidth);
       }
       if (textProps.TextData.VAlign == VAlignment.Center)
       {
-        vector2 -= (upDir * (0.5 * rectHeight));
+        boxCorner -= (upDir * (0.5 * rectHeight));
       }
       else if (textProps.TextData.VAlign == VAlignment.Top)
       {
-        vector2 -= (upDir * rectHeight);
+        boxCorner -= (upDir * rectHeight);
       }
       Poly3 poly = null;
       switch (labelProps.LabelType)
@@ -170,11 +170,11 @@ namespace Cad.CyCore.Text
         case ChildTextLabelType.BaseLine:
           if (sectionView != null)
           {
-            sectionView.InsertLineSegmentNoClip(this, vector2, vector2 + (rightDir * rectWidth), labelProps.LineProps, V2DObjectBehaviorFlags.Visible | V2DObjectBehaviorFlags.Selectable);
+            sectionView.InsertLineSegmentNoClip(this, boxCorner, boxCorner + (rightDir * rectWidth), labelProps.LineProps, V2DObjectBehaviorFlags.Visible | V2DObjectBehaviorFlags.Selectable);
           }
           else
           {
-            viewMan.InsertLineSegment(this, vector2, vector2 + (rightDir * rectWidth), labelProps.LineProps, V2DObjectBehaviorFlags.Visible | V2DObjectBehaviorFlags.Selectable);
+            viewMan.InsertLineSegment(this, boxCorner, boxCorner + (rightDir * rectWidth), labelProps.LineProps, V2DObjectBehaviorFlags.Visible | V2DObjectBehaviorFlags.Selectable);
           }
           break;
         case ChildTextLabelType.RoundBoxItemText:
@@ -189,17 +189,17 @@ namespace Cad.CyCore.Text
               height *= viewMan.Scale;
               width *= viewMan.Scale;
             }
-            poly = BChildTextLabel.CreateRoundBox(vector2, upDir, rightDir, width, height);
+            poly = BChildTextLabel.CreateRoundBox(boxCorner, upDir, rightDir, width, height);
             break;
           }
         case ChildTextLabelType.RoundBox:
           {
-            poly = BChildTextLabel.CreateRoundBox(vector2, upDir, rightDir, rectWidth, rectHeight);
+            poly = BChildTextLabel.CreateRoundBox(boxCorner, upDir, rightDir, rectWidth, rectHeight);
             break;
           }
         case ChildTextLabelType.Rect:
           {
-            poly = BChildTextLabel.CreateRect(vector2, upDir, rightDir, rectWidth, rectHeight);
+            poly = BChildTextLabel.CreateRect(boxCorner, upDir, rightDir, rectWidth, rectHeight);
             break;
           }
         default:
@@ -217,7 +217,7 @@ namespace Cad.CyCore.Text
         }
         else if (labelProps.LabelType != ChildTextLabelType.Rect)
         {
-          anchor = poly.Points.GetNearestPoint(vector);
+          anchor = poly.Points.GetNearestPoint(textPos);
         }
       }
       // The leader is skipped when it would have zero length. It is drawn one priority step below
@@ -246,7 +246,7 @@ namespace Cad.CyCore.Text
       }
       // The text gets the unscaled base dimensions, not the local ones, and one priority step
       // above the label so it stays on top of the frame fill.
-      viewMan.InsertText(this, vector, textProps, this.rectHeight, this.rectWidth, V2DObjectBehaviorFlags.Visible | V2DObjectBehaviorFlags.Selectable, this.drawingPriority + 1);
+      viewMan.InsertText(this, textPos, textProps, this.rectHeight, this.rectWidth, V2DObjectBehaviorFlags.Visible | V2DObjectBehaviorFlags.Selectable, this.drawingPriority + 1);
     }
 
     public override void Reshape(BaseObjectEventDataReshaped reshapeData, bool createUndoEntry)
