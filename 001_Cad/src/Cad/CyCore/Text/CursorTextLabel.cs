@@ -34,7 +34,7 @@ namespace Cad.CyCore.Text
 			{
 				return;
 			}
-			Point point1 = viewMap.WCtoDC(point);
+			Point pointDC = viewMap.WCtoDC(point);
 			// The frame is built only after the first point is picked; before that only the
 			// crosshair is drawn.
 			if (this.labelTool.Count > 0)
@@ -52,14 +52,14 @@ namespace Cad.CyCore.Text
 			{
 				// Crosshair arms are 10 pixels each way from the mouse position, drawn with XOR so
 				// a redraw erases them.
-				Point point2 = new Point(point1.X, point1.Y - 10);
-				Point point3 = new Point(point1.X, point1.Y + 10);
-				gdiXorDrawing.DrawLine(point2, point3);
-				point2.X = point1.X - 10;
-				point2.Y = point1.Y;
-				point3.X = point1.X + 10;
-				point3.Y = point1.Y;
-				gdiXorDrawing.DrawLine(point2, point3);
+				Point armStart = new Point(pointDC.X, pointDC.Y - 10);
+				Point armEnd = new Point(pointDC.X, pointDC.Y + 10);
+				gdiXorDrawing.DrawLine(armStart, armEnd);
+				armStart.X = pointDC.X - 10;
+				armStart.Y = pointDC.Y;
+				armEnd.X = pointDC.X + 10;
+				armEnd.Y = pointDC.Y;
+				gdiXorDrawing.DrawLine(armStart, armEnd);
 			}
 		}
 
