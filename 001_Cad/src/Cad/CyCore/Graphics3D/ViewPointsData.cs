@@ -14,7 +14,7 @@ public class ViewPointsData : CyDialogData, ICyDialogPageProvider
 {
     // Fields...
 
-    private StringObjectDictionary _VP = new StringObjectDictionary();
+    private StringObjectDictionary _viewPoints = new StringObjectDictionary();
 
     #region Lifecycle...
 
@@ -29,7 +29,7 @@ public class ViewPointsData : CyDialogData, ICyDialogPageProvider
             throw new BaseArgumentNullException("source");
 
         // Takes a clone, so the copy does not share the source's dictionary reference.
-        this._VP = (StringObjectDictionary)source._VP.Clone();
+        this._viewPoints = (StringObjectDictionary)source._viewPoints.Clone();
     }
     
     public override object Clone()
@@ -51,7 +51,7 @@ public class ViewPointsData : CyDialogData, ICyDialogPageProvider
         // Destinations of any other data type are left unchanged and raise no error.
         if (viewPointsData != null)
         {
-            viewPointsData._VP = _VP.Clone() as StringObjectDictionary;
+            viewPointsData._viewPoints = _viewPoints.Clone() as StringObjectDictionary;
         }
     }
 
@@ -81,8 +81,8 @@ public class ViewPointsData : CyDialogData, ICyDialogPageProvider
 
     public StringObjectDictionary ViewPoints
     {
-        get { return this._VP; }
-        set { this._VP = value; }
+        get { return this._viewPoints; }
+        set { this._viewPoints = value; }
     }
     #endregion
 }
