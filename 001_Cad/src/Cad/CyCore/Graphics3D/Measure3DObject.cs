@@ -21,7 +21,7 @@ namespace Cad.CyCore.Graphics3D
     public class Measure3DObject
     {
         private IGeometryNode measureVisuObject;
-        private IMaterial materialORed;
+        private IMaterial materialRed;
         private IMaterial materialGreen;
         private ISceneNode measureArrow1;
         private ISceneNode measureArrow2;
@@ -31,11 +31,11 @@ namespace Cad.CyCore.Graphics3D
 
         public Measure3DObject()
         {
-            this.materialORed = SceneManager.CreateBaseMaterial();
-            this.materialORed.BaseColor = new Color4(Color.Red);
+            this.materialRed = SceneManager.CreateBaseMaterial();
+            this.materialRed.BaseColor = new Color4(Color.Red);
             // The materials start half transparent; drawing sets them opaque.
-            this.materialORed.Transparency = 0.5;
-            this.materialORed.TwoSided = true;
+            this.materialRed.Transparency = 0.5;
+            this.materialRed.TwoSided = true;
 
             this.materialGreen = SceneManager.CreateBaseMaterial();
             this.materialGreen.BaseColor = new Color4(Color.Green);
@@ -52,7 +52,7 @@ namespace Cad.CyCore.Graphics3D
             {
                 return;
             }
-            this.materialORed.Transparency = 0;
+            this.materialRed.Transparency = 0;
             this.materialGreen.Transparency = 0;
             this.ParentProvider = provider;
             // The line's start point is taken before arrowOffset is reset below, so it uses the
@@ -76,12 +76,12 @@ namespace Cad.CyCore.Graphics3D
 
             // now create visu objects...
             MaterialList materialList = new MaterialList();
-            materialList.Add(this.materialORed);
+            materialList.Add(this.materialRed);
             this.measureArrow1 = coneSolid.VisualizationObject(materialList);
             // Each scene object gets its own material list, so later Material swaps do not affect
             // one another.
             materialList = new MaterialList();
-            materialList.Add(this.materialORed);
+            materialList.Add(this.materialRed);
             this.measureArrow2 = coneSolid.VisualizationObject(materialList);
             this.measureVisuObject = SceneManager.CreateGeometryNode();
 
@@ -97,7 +97,7 @@ namespace Cad.CyCore.Graphics3D
             measureLine.Rotate(Vector3.zeroVector, Vector3.unitX, Util.PIhalf - vertAngle);
 
             materialList = new MaterialList();
-            materialList.Add(this.materialORed);
+            materialList.Add(this.materialRed);
             this.measureLine3Dvis = measureLine.VisualizationObject(materialList);
             this.measureLine3Dvis.TransformControl.MoveTo(position);
             this.measureLine3Dvis.TransformControl.Rotate(position, Vector3.unitZ, (Util.PIhalf - horiAngle));
@@ -127,7 +127,7 @@ namespace Cad.CyCore.Graphics3D
             textVisu.TextData[0].WorldPosition.CopyValuesFrom(textPos);
 
             this.measureVisuObject.AddChild(textVisu);
-            this.measureArrow1.Material.CopyFrom(materialORed, false);
+            this.measureArrow1.Material.CopyFrom(materialRed, false);
             this.measureVisuObject.AddChild(measureArrow1);
             this.measureVisuObject.AddChild(measureLine3Dvis);
             this.measureVisuObject.AddChild(measureArrow2);
@@ -188,9 +188,9 @@ namespace Cad.CyCore.Graphics3D
         {
             MeasurePosition measurePosVisu = measurePosition;
             this.materialGreen.BaseColor = new Color4(Color.Green);
-            this.measureLine3Dvis.Material = this.materialORed;
-            this.measureArrow2.Material = measurePosVisu == MeasurePosition.RightArrow ? this.materialGreen : this.materialORed;
-            this.measureArrow1.Material = measurePosVisu == MeasurePosition.LeftArrow ? this.materialGreen : this.materialORed;
+            this.measureLine3Dvis.Material = this.materialRed;
+            this.measureArrow2.Material = measurePosVisu == MeasurePosition.RightArrow ? this.materialGreen : this.materialRed;
+            this.measureArrow1.Material = measurePosVisu == MeasurePosition.LeftArrow ? this.materialGreen : this.materialRed;
         }
 
 
