@@ -21,12 +21,12 @@ namespace Cad.CyCore.Settings
     #region Member Variables
 
     /// <summary>
-    /// timer raises the save reminder every SaveInterval minutes; timer2 is a two-second retry used
+    /// timer raises the save reminder every SaveInterval minutes; retryTimer is a two-second retry used
     /// while the user is busy.
     /// </summary>
     private readonly Timer timer;
     readonly BaseDictionary<string, bool> messageStates = new BaseDictionary<string, bool>();
-    private Timer timer2 = new Timer();
+    private Timer retryTimer = new Timer();
 
     #endregion
 
@@ -50,9 +50,9 @@ namespace Cad.CyCore.Settings
       this.timer.Interval = 60000 * SaveInterval;
       this.timer.Tick += OnSaving;
       this.timer.Start();
-      // timer2 shares the handler but is not started here; only OnSaving starts it.
-      this.timer2.Tick += OnSaving;
-      this.timer2.Interval = 2000;
+      // retryTimer shares the handler but is not started here; only OnSaving starts it.
+      this.retryTimer.Tick += OnSaving;
+      this.retryTimer.Interval = 2000;
     }
 
     /// <summary>
@@ -62,7 +62,7 @@ namespace Cad.CyCore.Settings
     public MessageSettings(MessageSettings source)
       : base(source)
     {
-      // A copy takes only the states and the interval. Its timer stays null and its timer2 has no
+      // A copy takes only the states and the interval. Its timer stays null and its retryTimer has no
       // handler, so only an instance from the default constructor raises reminders.
       foreach (var message in source.messageStates) {
         this.messageStates.Add(message.Key, message.Value);
@@ -236,7 +236,7 @@ namespace Cad.CyCore.Settings
       }
       // The retry stays stopped while the forms are checked and restarts only if a busy form is
       // found.
-      this.timer2.Stop();
+      this.retryTimer.Stop();
       // Any open form counts as busy except: views and MDI parents while the active document's
       // tool stack is empty, the two browsers while a view is active, and tooltip forms. With no
       // active document, views and MDI parents count as busy.
@@ -257,7 +257,7 @@ namespace Cad.CyCore.Settings
           continue;
         }
         // The user is busy, try again shortly
-        this.timer2.Start();
+        this.retryTimer.Start();
         return;
       }
 
@@ -322,8 +322,8 @@ namespace Cad.CyCore.Settings
       if (timer != null) {
         timer.Stop();
       }
-      if (timer2 != null) {
-        timer2.Stop();
+      if (retryTimer != null) {
+        retryTimer.Stop();
       }
     }
 
