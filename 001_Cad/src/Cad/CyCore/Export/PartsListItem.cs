@@ -390,8 +390,7 @@ namespace Cad.CyCore.Export
 		virtual public object Clone()
 		{
 			// The copy constructor keeps the parent Guid, which CopyValuesTo alone would not.
-			PartsListItem clone = new PartsListItem(this);
-			return clone;
+			return new PartsListItem(this);
 		}
 
 		#endregion

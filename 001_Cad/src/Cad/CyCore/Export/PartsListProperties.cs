@@ -135,8 +135,7 @@ namespace Cad.CyCore.Export
 		{
 			// The copy constructor clones the parts list, so the clone does not share items with
 			// this instance.
-			PartsListProperties dest = new PartsListProperties(this);
-			return dest;
+			return new PartsListProperties(this);
 		}
 		#endregion
 

@@ -278,8 +278,7 @@ namespace Cad.CyCore.Export
 		/// </summary>
 		public override object Clone()
 		{
-			ReportData dest = new ReportData(this);
-			return dest;
+			return new ReportData(this);
 		}
 
 		#endregion interface IClonable

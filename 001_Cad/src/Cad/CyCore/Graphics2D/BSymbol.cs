@@ -457,8 +457,7 @@ namespace Cad.CyCore.Graphics2D
         {
             get
             {
-                SymbolProperties symbolProperties = this.objectProps.GetTypedObject(typeof(SymbolProperties)) as SymbolProperties;
-                return symbolProperties;
+                return this.objectProps.GetTypedObject(typeof(SymbolProperties)) as SymbolProperties;
             }
         }
 

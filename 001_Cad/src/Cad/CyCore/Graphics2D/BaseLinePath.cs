@@ -439,8 +439,7 @@ namespace Cad.CyCore.Graphics2D
 		{
 			get
 			{
-				Line2DProperties lp = objectProps.GetTypedObject(typeof(Line2DProperties)) as Line2DProperties;
-				return lp;
+				return objectProps.GetTypedObject(typeof(Line2DProperties)) as Line2DProperties;
 			}
 		}
 

@@ -900,8 +900,7 @@ namespace Cad.CyCore.Graphics3D
       if (opt != null) opt.Value = (int)m_ObjectType;
 
       // Save the changes:
-      bool result = cat.Configuration.PersistChanges();
-      return result;
+      return cat.Configuration.PersistChanges();
     }
 
 #endregion
