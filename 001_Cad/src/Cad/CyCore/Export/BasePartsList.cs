@@ -14,7 +14,7 @@ namespace Cad.CyCore.Export
 	/// <summary>
 	/// Base class holding lists of parts to export.
 	/// </summary>
-	[Serializable, ClassVersion(6)]
+	[Serializable, ClassVersion(BasePartsList.CLASS_VERSION)]
 	public class BasePartsList : ICloneable, ISerializable, ICopyable<BasePartsList>
 	{
 		#region constructors

@@ -14,7 +14,7 @@ namespace Cad.CyCore.Export
 	/// <summary>
 	/// Class declaration for the PartsListProperties
 	/// </summary>
-	[Serializable, ClassVersion(1)]
+	[Serializable, ClassVersion(PartsListProperties.CLASS_VERSION)]
 	public class PartsListProperties : BaseProperties, ICyDialogPageProvider
 	{
 		#region constructors

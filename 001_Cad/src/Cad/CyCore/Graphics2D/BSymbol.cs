@@ -134,7 +134,7 @@ namespace Cad.CyCore.Graphics2D
             }
             this.itemText = string.Empty;
             this.InitDrawProps();
-            this.ObjectVersion = 12;
+            this.ObjectVersion = OBJECT_VERSION;
         }
 
         /// <summary>
@@ -381,7 +381,7 @@ namespace Cad.CyCore.Graphics2D
         {
             // The current version is always written, regardless of the version the object was
             // loaded with.
-            this.ObjectVersion = 12;
+            this.ObjectVersion = OBJECT_VERSION;
             base.GetObjectData(info, context);
             info.AddValue("SourceFile", (object)this.fileName);
             info.AddValue("ItemText", (object)this.itemText);

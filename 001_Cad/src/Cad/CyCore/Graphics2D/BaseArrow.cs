@@ -17,7 +17,7 @@ namespace Cad.CyCore.Graphics2D;
 /// Provides the ability to display an arrow in 2D-views.
 /// </summary>
 [Serializable]
-[ClassVersion(2)]
+[ClassVersion(BaseArrow.CurrentVersion)]
 public class BaseArrow : BaseObject, IGrapics2DElement, IToggleOffsetProvider, IReshapeable
 {
 	/// <summary>

@@ -293,7 +293,7 @@ namespace Cad.CyCore.Graphics2D
 	/// A group of polygons sharing one set of filled-shape properties that can be split into single
 	/// BasePolyEx objects.
 	/// </summary>
-	[Serializable, ClassVersion(1)]
+	[Serializable, ClassVersion(BasePolyExList.DATA_VERSION)]
 	public class BasePolyExList : BaseObject, IGrapics2DElement, IToggleOffsetProvider, ICustomTaskProvider
 	{
 		#region Members

@@ -19,7 +19,7 @@ namespace Cad.CyCore.Graphics2D
 	/// Holds outline, hatch fill, segment count and size for a filled shape; DATA_VERSION gates
 	/// which fields the deserialization constructor expects.
 	/// </summary>
-	[Serializable, ClassVersion(11)]
+	[Serializable, ClassVersion(Filled2DProperties.DATA_VERSION)]
 	public class Filled2DProperties : BaseProperties, ICyDialogPageProvider, ICyDialogDefaultsProvider
 	{
 		#region Members
@@ -385,7 +385,7 @@ namespace Cad.CyCore.Graphics2D
 	/// Adds image fit settings on top of Filled2DProperties; its own DATA_VERSION overwrites the
 	/// base's value set in the base constructor.
 	/// </summary>
-	[Serializable, ClassVersion(1)]
+	[Serializable, ClassVersion(Image2DProperties.DATA_VERSION)]
 	public class Image2DProperties : Filled2DProperties
 	{
 		#region Members

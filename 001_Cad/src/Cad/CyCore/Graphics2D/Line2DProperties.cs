@@ -28,7 +28,7 @@ namespace Cad.CyCore.Graphics2D
     /// <see cref="Cad.CyCore.Graphics2D.Line2D"/>.</para>
     /// </summary>
     [Serializable]
-    [ClassVersion(13)]
+    [ClassVersion(Line2DProperties.SerializeVersion)]
     public class Line2DProperties: BaseProperties, ICyDialogPageProvider, ICyDialogDefaultsProvider, IAutoAssignable
     {
         /// <summary>

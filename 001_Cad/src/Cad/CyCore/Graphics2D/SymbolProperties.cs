@@ -18,7 +18,7 @@ namespace Cad.CyCore.Graphics2D
   /// Stored objects carry a data version; the deserializing constructor reads optional fields only
   /// when that version is high enough.
   /// </summary>
-  [ClassVersion(11)]
+  [ClassVersion(SymbolProperties.m_dataVersion)]
   [Serializable]
   public class SymbolProperties : BaseProperties, ICyDialogPageProvider
   {
@@ -236,7 +236,7 @@ namespace Cad.CyCore.Graphics2D
     public override void GetObjectData(SerializationInfo info, StreamingContext context)
     {
       // Always written as version 11, the current layout, whatever version was loaded.
-      this.DataVersion = 11;
+      this.DataVersion = m_dataVersion;
       base.GetObjectData(info, context);
       info.AddValue(nameof (Width), this.m_width);
       info.AddValue(nameof (Height), this.m_height);

@@ -19,7 +19,7 @@ namespace Cad.CyCore.Hatchures
     /// Fill settings for an area, adding symbol and texture options to the base fill. The class
     /// version written on save is 0x1b, matching CurrentClassVersion.
     /// </summary>
-    [Serializable, ClassVersion(0x1b)]
+    [Serializable, ClassVersion(HatchFillProperties.CurrentClassVersion)]
     public class HatchFillProperties : FillProperties
     {
         private V2DObjectList symbol;

@@ -18,7 +18,7 @@ namespace Cad.CyCore.Settings
 	/// CopyValuesTo, so a new field must be added to all of them.
 	/// </summary>
 	[Serializable]
-	[ClassVersion( 11 )]
+	[ClassVersion( WalkthroughSettings.c_dataVersion )]
 	public class WalkthroughSettings
 		:BaseProperties,
 			ICyDialogPageProvider,

@@ -17,7 +17,7 @@ namespace Cad.CyCore.Text
   /// frame. Version 11 stores the fill as hatch properties.
   /// </summary>
   [Serializable]
-  [ClassVersion(11)]
+  [ClassVersion(ChildTextLabelProperties.CurrentVersion)]
   public class ChildTextLabelProperties : BaseProperties, ICyDialogPageProvider, ICyDialogDefaultsProvider
   {
     public event EventHandler FreeItemTextChanged;

@@ -29,7 +29,7 @@ namespace Cad.CyCore.Text
     /// line, fill and text style. Stored as data version 12.
     /// </summary>
     [Serializable]
-    [ClassVersion(12)]
+    [ClassVersion(ChildTextPositionProperties.dataVersion)]
     public class ChildTextPositionProperties : BaseProperties, ICyDialogPageProvider, ICyDialogDefaultsProvider
     {
         #region Construction
