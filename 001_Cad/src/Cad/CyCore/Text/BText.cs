@@ -23,11 +23,11 @@ namespace Cad.CyCore.Text
 	/// Summary description for BText.
 	/// </summary>
 	[Serializable]
-	[ClassVersion(3)]
+	[ClassVersion(BText.CurrentObjectVersion)]
 	public class BText : BaseObject, IGrapics2DElement, IToggleOffsetProvider, ISnapable
 	{
 		// private fields
-		private const int	__objectVersion_version	= 3;
+		private const int	CurrentObjectVersion	= 3;
 
 		// protected fields
 		protected double	rectHeight;
@@ -432,7 +432,7 @@ namespace Cad.CyCore.Text
 		{
 			// Always written as the current version, so on reading, ObjectVersion of at least 1
 			// skips the old "Position" value.
-			this.ObjectVersion = BText.__objectVersion_version;
+			this.ObjectVersion = BText.CurrentObjectVersion;
 
 			base.GetObjectData (info, context);
 
