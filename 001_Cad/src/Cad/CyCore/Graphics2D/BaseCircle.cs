@@ -286,15 +286,15 @@ namespace Cad.CyCore.Graphics2D {
 		public bool AddToggleOffsets(Vector3List toggleOffsets, Modifications modification) {
 			// Eight handles: the four corners and four edge midpoints of the bounding rectangle,
 			// each stored as an offset to the center.
-			var bqBox = doi.GetBoundingRect(); //das Bounding-Box des Kreises
+			var boundingRect = doi.GetBoundingRect(); //das Bounding-Box des Kreises
 
-			var leftTop = bqBox.leftTop;
-			var leftBottom = bqBox.leftBottom;
+			var leftTop = boundingRect.leftTop;
+			var leftBottom = boundingRect.leftBottom;
 			var leftMid = leftTop.MidPoint(leftBottom);
-			var bottomMid = leftBottom.MidPoint(bqBox.RightBottom);
-			var bottomRight = bqBox.RightBottom;
-			var rightMid = bottomRight.MidPoint(bqBox.rightTop);
-			var rightTop = bqBox.rightTop;
+			var bottomMid = leftBottom.MidPoint(boundingRect.RightBottom);
+			var bottomRight = boundingRect.RightBottom;
+			var rightMid = bottomRight.MidPoint(boundingRect.rightTop);
+			var rightTop = boundingRect.rightTop;
 			var topMid = rightTop.MidPoint(leftTop);
 			// Offsets are taken counterclockwise from the top-left corner. Code that reads them by
 			// index depends on this order.
@@ -406,9 +406,9 @@ namespace Cad.CyCore.Graphics2D {
 				throw new BaseArgumentNullException("customTasks");
 			}
 
-			var act = Application.ActiveViewMan;
+			var activeViewMan = Application.ActiveViewMan;
 			// The save-as-profile task is offered only while a 2D view is active.
-			if(act != null && act is ViewMan2D) {
+			if(activeViewMan != null && activeViewMan is ViewMan2D) {
 				customTasks.Add(new CustomTask(ResourceHelper.GetString("mnuSaveSelectionAsProfile"), MnuSaveSelectionAsProfile_Click, Shortcut.None));
 				return true;
 			}
