@@ -375,13 +375,13 @@ namespace Cad.CyCore.Graphics2D {
 		public IGeo3D GeometricData {
 			get {
 				var poly = new Poly3();
-				var dis = doh.Discretize();
+				var arcPoints = doh.Discretize();
 				// The output is start, center, end, in the order Reshape reads it back. Too few
 				// points give an empty polygon.
-				if(dis.PointCount >= 2) {
-					poly.Points.Add(dis[0]);
+				if(arcPoints.PointCount >= 2) {
+					poly.Points.Add(arcPoints[0]);
 					poly.Points.Add(new Vector3(doh.Center));
-					poly.Points.Add(dis[dis.PointCount - 1]);
+					poly.Points.Add(arcPoints[arcPoints.PointCount - 1]);
 				}
 				return poly;
 			}
