@@ -115,26 +115,26 @@ namespace Cad.CyCore.Graphics2D
 		}
 
 		/// <summary>
-		/// Used to make a deep copy from 'this' to 'specimen'.
+		/// Used to make a deep copy from 'this' to 'target'.
 		/// </summary>
-		/// <param name="specimen">The target of the deep copying.</param>
-		private void DoCopy(BaseArrowProperties specimen)
+		/// <param name="target">The target of the deep copying.</param>
+		private void DoCopy(BaseArrowProperties target)
 		{
 			// Call the base class first.
-			base.CopyValuesTo(specimen);
+			base.CopyValuesTo(target);
 		
 			// Points are copied into new vectors so source and copy never share mutable geometry.
-			specimen.startPoint = new Vector2(startPoint);
+			target.startPoint = new Vector2(startPoint);
 			// The angle point may be null, for arrows without an angle; then the destination keeps
 			// its own value.
 			if (anglePoint != null) {
-				specimen.anglePoint = new Vector2(anglePoint);
+				target.anglePoint = new Vector2(anglePoint);
 			}
-			specimen.endPoint = new Vector2(endPoint);
+			target.endPoint = new Vector2(endPoint);
 
-			specimen.Width = Width;
-			specimen.WidthArrowHead = WidthArrowHead;
-			specimen.HeightArrowHead = HeightArrowHead;
+			target.Width = Width;
+			target.WidthArrowHead = WidthArrowHead;
+			target.HeightArrowHead = HeightArrowHead;
 		}
 
 		/// <summary>

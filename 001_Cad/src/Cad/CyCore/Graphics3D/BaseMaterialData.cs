@@ -639,32 +639,32 @@ namespace Cad.CyCore.Graphics3D
       }
     }
 
-    private void CopyAttributeValues(BaseMaterialData a)
+    private void CopyAttributeValues(BaseMaterialData target)
     {
       // The texture objects are shared by reference, so the copy and the original point to the
       // same ITexture instances.
-      a.m_BaseTextureRef = this.m_BaseTextureRef;
-      a.m_NormalMapRef = this.m_NormalMapRef;
-      a.m_Name = this.m_Name;
-      a.m_TwoSided = this.m_TwoSided;
-      a.m_BaseColor = this.m_BaseColor;
-      a.m_AmbientIntensity = this.m_AmbientIntensity;
-      a.m_DiffuseIntensity = this.m_DiffuseIntensity;
-      a.m_SpecularColor = this.m_SpecularColor;
-      a.m_SpecularIntensity = this.m_SpecularIntensity;
-      a.m_Shininess = this.m_Shininess;
-      a.m_IsReflective = this.m_IsReflective;
-      a.m_EmissiveColor = this.m_EmissiveColor;
-      a.m_EmissiveIntensity = this.m_EmissiveIntensity;
-      a.m_Transparency = this.m_Transparency;
-      a.m_Refraction = this.m_Refraction;
-      a.m_BaseTextureFile = this.m_BaseTextureFile;
-      a.m_NormalMapFile = this.m_NormalMapFile;
-      a.m_NormalMapGain = this.m_NormalMapGain;
-      a.m_ReflectionMap = this.m_ReflectionMap;
-      a.m_TextureMix = this.m_TextureMix;
-      a.m_ScaleTexcoords = this.m_ScaleTexcoords;
-      a.m_ObjectType = this.m_ObjectType;
+      target.m_BaseTextureRef = this.m_BaseTextureRef;
+      target.m_NormalMapRef = this.m_NormalMapRef;
+      target.m_Name = this.m_Name;
+      target.m_TwoSided = this.m_TwoSided;
+      target.m_BaseColor = this.m_BaseColor;
+      target.m_AmbientIntensity = this.m_AmbientIntensity;
+      target.m_DiffuseIntensity = this.m_DiffuseIntensity;
+      target.m_SpecularColor = this.m_SpecularColor;
+      target.m_SpecularIntensity = this.m_SpecularIntensity;
+      target.m_Shininess = this.m_Shininess;
+      target.m_IsReflective = this.m_IsReflective;
+      target.m_EmissiveColor = this.m_EmissiveColor;
+      target.m_EmissiveIntensity = this.m_EmissiveIntensity;
+      target.m_Transparency = this.m_Transparency;
+      target.m_Refraction = this.m_Refraction;
+      target.m_BaseTextureFile = this.m_BaseTextureFile;
+      target.m_NormalMapFile = this.m_NormalMapFile;
+      target.m_NormalMapGain = this.m_NormalMapGain;
+      target.m_ReflectionMap = this.m_ReflectionMap;
+      target.m_TextureMix = this.m_TextureMix;
+      target.m_ScaleTexcoords = this.m_ScaleTexcoords;
+      target.m_ObjectType = this.m_ObjectType;
     }
     
 #region ICyDialogPageProvider Members

@@ -485,29 +485,29 @@ namespace Cad.CyCore.Text
       info.AddValue("FillProps", this.fillProps);
     }
 
-    private void CopyTo(ChildTextLabelProperties a)
+    private void CopyTo(ChildTextLabelProperties target)
     {
-      a.flags = this.flags;
-      a.itemText = this.itemText;
-      a.separator = this.separator;
-      a.itemDescription = this.itemDescription;
-      a.labelType = this.labelType;
+      target.flags = this.flags;
+      target.itemText = this.itemText;
+      target.separator = this.separator;
+      target.itemDescription = this.itemDescription;
+      target.labelType = this.labelType;
       // Existing line and fill objects are updated in place, so references held by dialogs or
       // views stay valid. New copies are made only when the target has none yet.
-      if (a.lineProps == null)
+      if (target.lineProps == null)
       {
-        a.lineProps = new LineProperties(this.lineProps);
+        target.lineProps = new LineProperties(this.lineProps);
       }
       else
       {
-        this.lineProps.CopyValuesTo(a.lineProps);
+        this.lineProps.CopyValuesTo(target.lineProps);
       }
-      if (a.fillProps == null)
+      if (target.fillProps == null)
       {
-        a.fillProps = new HatchFillProperties(this.fillProps);
+        target.fillProps = new HatchFillProperties(this.fillProps);
         return;
       }
-      this.fillProps.CopyValuesTo(a.fillProps);
+      this.fillProps.CopyValuesTo(target.fillProps);
     }
 
     private void OnFreeItemTextChanged()
