@@ -64,7 +64,7 @@ namespace Cad.CyCore.Export
 		/// Runs inside Print; sets the target file, directory and format for the chosen DocType.
 		/// Export.Quiet set to "1" asks the engine not to show its own export dialog.
 		/// </summary>
-		private void OnDefinePrintOptions(object sender, EventArgs eea)
+		private void OnDefinePrintOptions(object sender, EventArgs e)
 		{
 			try
 			{
@@ -88,9 +88,9 @@ namespace Cad.CyCore.Export
 			}
 		}
 
-		private void OnExpressionError(object sender, ExpressionErrorEventArgs eeea)
+		private void OnExpressionError(object sender, ExpressionErrorEventArgs e)
 		{
-			Logging.Log(this, eeea.ErrorText);
+			Logging.Log(this, e.ErrorText);
 		}
 
 		/// <summary>
