@@ -265,18 +265,18 @@ namespace Cad.CyCore.Graphics2D {
 		/// <param name="deepCopyDataObjects">Kopieren bei DataObjekten relevant (bei true neue Klone erstellen)</param>
 		/// <returns>Objektdaten</returns>
 		public override IList GetDataFromObject(bool deepCopyDataObjects) {
-			var bliColl = base.GetDataFromObject(deepCopyDataObjects);
+			var dataList = base.GetDataFromObject(deepCopyDataObjects);
 			// Only a BasePropertiesCollList is adjusted. Any other list is returned unchanged.
-			var proColl = bliColl as BasePropertiesCollList;
-			if(proColl != null) {
-				var p2DPr = proColl.GetTypedObject(typeof(Filled2DProperties)) as Filled2DProperties;
+			var propsList = dataList as BasePropertiesCollList;
+			if(propsList != null) {
+				var p2DPr = propsList.GetTypedObject(typeof(Filled2DProperties)) as Filled2DProperties;
 				if(p2DPr != null) {
 					// The dialog is fed the current full extents so that it shows the actual size.
 					p2DPr.Width = Width;
 					p2DPr.Height = Height;
 				}
 			}
-			return bliColl;
+			return dataList;
 		}
 
 		/// <summary>

@@ -238,17 +238,17 @@ namespace Cad.CyCore.Graphics2D {
 		/// <param name="deepCopyDataObjects">Kopieren bei DataObjekten relevant (bei true neue Klone erstellen)</param>
 		/// <returns>Objektdaten</returns>
 		public override IList GetDataFromObject(bool deepCopyDataObjects) {
-			var bliColl = base.GetDataFromObject(deepCopyDataObjects);
-			var proColl = bliColl as BasePropertiesCollList;
-			if(proColl != null) {
-				var p2DPr = proColl.GetTypedObject(typeof(Filled2DProperties)) as Filled2DProperties;
+			var dataList = base.GetDataFromObject(deepCopyDataObjects);
+			var propsList = dataList as BasePropertiesCollList;
+			if(propsList != null) {
+				var p2DPr = propsList.GetTypedObject(typeof(Filled2DProperties)) as Filled2DProperties;
 				if(p2DPr != null) {
 					// Width and Height are both the diameter. For radius 4 both become 8.
 					p2DPr.Width = Width;
 					p2DPr.Height = Width;
 				}
 			}
-			return bliColl;
+			return dataList;
 		}
 
 		/// <summary>
