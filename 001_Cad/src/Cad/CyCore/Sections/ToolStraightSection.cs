@@ -222,9 +222,9 @@ namespace Cad.CyCore.Sections
       Document doc = refViewMap.View.Document;
 
       //Create the section box
-      SectionData ret = new SectionData(new SectionBox(points[0], vec1, vec2));
+      SectionData sectionData = new SectionData(new SectionBox(points[0], vec1, vec2));
 
-      ViewMan2D viewManager = new ViewManSection(doc, coordSys, ret);
+      ViewMan2D viewManager = new ViewManSection(doc, coordSys, sectionData);
 
       BFoil foil2Insert = refViewMap.ActiveFoil;
       // The new view goes onto the active foil of the reference view.
@@ -233,7 +233,7 @@ namespace Cad.CyCore.Sections
       if (viewMapGeo != null)
         viewMapGeo.ShowAll();
 
-      return ret;
+      return sectionData;
     }
   }
 }
