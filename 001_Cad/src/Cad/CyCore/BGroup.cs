@@ -259,7 +259,7 @@ namespace Cad.CyCore {
 				foreach (Guid guid in objRefs) {
 					IBaseObject io = objectDocument.FindBaseObjectByGuid(guid);
 					if (io != null) {
-						// AddBaseObject also sets the member's dyn back to this group, restoring
+						// AddBaseObject also sets the member's ParentGroup back to this group, restoring
 						// the parent link that is not serialized directly.
 						AddBaseObject(io as BaseObject);
 					}
@@ -360,7 +360,7 @@ namespace Cad.CyCore {
 
 			baseObjectList.Add(baseObject);
 			// Sets the member's parent link to this group; RemoveBaseObject does not reset it.
-			baseObject.dyn = this;
+			baseObject.ParentGroup = this;
 		}
 
 		/// <summary>
@@ -372,7 +372,7 @@ namespace Cad.CyCore {
 				throw new BaseArgumentNullException("baseObject");
 			}
 
-			// Only the list entry is removed; the member's dyn still points at this group
+			// Only the list entry is removed; the member's ParentGroup still points at this group
 			// afterwards.
 			baseObjectList.Remove(baseObject);
 		}

@@ -490,7 +490,7 @@ namespace Cad.CyCore
 		}
 
 
-		internal Cad.CyCore.BGroup dyn
+		internal Cad.CyCore.BGroup ParentGroup
 		{
 			set
 			{

@@ -2208,9 +2208,9 @@ namespace Cad.CyCore
                         BaseObject baseObject = obj as BaseObject;
                         if (baseObject != null)
                         {
-                            // The released members have their dyn reference cleared before the
+                            // The released members have their ParentGroup reference cleared before the
                             // group is removed.
-                            baseObject.dyn = null;
+                            baseObject.ParentGroup = null;
                             releasedObjects.Add(new Selection(obj as BaseObject));
                         }
                     }
