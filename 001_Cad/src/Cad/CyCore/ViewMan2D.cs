@@ -1309,13 +1309,13 @@ namespace Cad.CyCore
                                 }
                             }
 
-                            Poly2 tmp2DPoly = baseObjectIb.GetPoly2D(this);
-                            if (tmp2DPoly != null)
+                            Poly2 objectPoly = baseObjectIb.GetPoly2D(this);
+                            if (objectPoly != null)
                             {
                                 Line2 edge = new Line2();
-                                for (int edgeIdx = 0; edgeIdx < tmp2DPoly.EdgeCount; edgeIdx++)
+                                for (int edgeIdx = 0; edgeIdx < objectPoly.EdgeCount; edgeIdx++)
                                 {
-                                    tmp2DPoly.GetEdge(edgeIdx, edge);
+                                    objectPoly.GetEdge(edgeIdx, edge);
                                     Intersection2.LineIntersectionResult irs = Intersection2.IntersectionTwoLines(line2D, edge);
                                     if (irs.Hit && irs.Type == Intersection2.LineIntersectionType.Intersection)
                                     {
@@ -2289,16 +2289,16 @@ namespace Cad.CyCore
                         {
                             continue;
                         }
-                        Poly2 tmp2DPoly = baseObject.GetPoly2D(this);
-                        if (tmp2DPoly == null)
+                        Poly2 hitPoly = baseObject.GetPoly2D(this);
+                        if (hitPoly == null)
                         {
                             continue;
                         }
-                        if (!tmp2DPoly.Closed && args != null)
+                        if (!hitPoly.Closed && args != null)
                         {
-                            tmp2DPoly = tmp2DPoly.CreateBoundingPolygon(args.HitRadius);
+                            hitPoly = hitPoly.CreateBoundingPolygon(args.HitRadius);
                         }
-                        if (tmp2DPoly.IsPointInside(p, true, true))
+                        if (hitPoly.IsPointInside(p, true, true))
                         {
                             return baseObject;
                         }
@@ -2327,17 +2327,17 @@ namespace Cad.CyCore
                         {
                             continue;
                         }
-                        Poly2 tmp2DPoly = baseObject.GetPoly2D(this);
-                        if (tmp2DPoly == null)
+                        Poly2 hitPoly = baseObject.GetPoly2D(this);
+                        if (hitPoly == null)
                         {
                             continue;
                         }
-                        if (!tmp2DPoly.Closed && args != null)
+                        if (!hitPoly.Closed && args != null)
                         {
-                            tmp2DPoly = tmp2DPoly.CreateBoundingPolygon(args.HitRadius);
+                            hitPoly = hitPoly.CreateBoundingPolygon(args.HitRadius);
                         }
 
-                        if (tmp2DPoly.IsPointInside(p, true, true))
+                        if (hitPoly.IsPointInside(p, true, true))
                         {
                             coll.Add(baseObject);
                         }
@@ -2350,12 +2350,12 @@ namespace Cad.CyCore
                                 // (0,width) to world coordinates and taking the difference in y
                                 // gives that width in world units. For example, 0 and 0.5 give a
                                 // band 0.5 wide, with 0.25 on each side of the line.
-                                Vector3 posViewManC = ViewMap.DCtoWC(new Point(0, 0));
-                                Vector3 posViewManC2 = ViewMap.DCtoWC(new Point(0, (int)baseObjectAsLine.LineProps.LastPenWidth));
-                                posViewManC2.y -= posViewManC.y;
+                                Vector3 originWC = ViewMap.DCtoWC(new Point(0, 0));
+                                Vector3 penWidthWC = ViewMap.DCtoWC(new Point(0, (int)baseObjectAsLine.LineProps.LastPenWidth));
+                                penWidthWC.y -= originWC.y;
                                 Line2 line2D = new Line2(baseObjectAsLine.StartPoint, baseObjectAsLine.EndPoint);
-                                Line2 line2DParallel1 = line2D.CreateParallel(posViewManC2.y / 2.0);
-                                Line2 line2DParallel2 = line2D.CreateParallel(-posViewManC2.y / 2.0);
+                                Line2 line2DParallel1 = line2D.CreateParallel(penWidthWC.y / 2.0);
+                                Line2 line2DParallel2 = line2D.CreateParallel(-penWidthWC.y / 2.0);
                                 // The quad runs p1, p2 along one parallel and then p2, p1 along
                                 // the other, so its corners go around in order and it does not
                                 // cross itself.
@@ -2378,11 +2378,11 @@ namespace Cad.CyCore
                                     // whose band holds the point adds the object once and stops.
                                     foreach (Line2 line2D in new Line2List(baseObjectAsLinePath.Polygon.GetEdges()))
                                     {
-                                        Vector3 posViewManC = ViewMap.DCtoWC(new Point(0, 0));
-                                        Vector3 posViewManC2 = ViewMap.DCtoWC(new Point(0, (int)baseObjectAsLinePath.LineProps.LastPenWidth));
-                                        posViewManC2.y -= posViewManC.y;
-                                        Line2 line2DParallel1 = line2D.CreateParallel(posViewManC2.y / 2.0);
-                                        Line2 line2DParallel2 = line2D.CreateParallel(-posViewManC2.y / 2.0);
+                                        Vector3 originWC = ViewMap.DCtoWC(new Point(0, 0));
+                                        Vector3 penWidthWC = ViewMap.DCtoWC(new Point(0, (int)baseObjectAsLinePath.LineProps.LastPenWidth));
+                                        penWidthWC.y -= originWC.y;
+                                        Line2 line2DParallel1 = line2D.CreateParallel(penWidthWC.y / 2.0);
+                                        Line2 line2DParallel2 = line2D.CreateParallel(-penWidthWC.y / 2.0);
                                         Poly2 band = new Poly2();
                                         band.Points.Add(line2DParallel1.p1);
                                         band.Points.Add(line2DParallel1.p2);
