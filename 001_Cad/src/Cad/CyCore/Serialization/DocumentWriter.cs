@@ -431,27 +431,27 @@ private FileChunk CreateDocumentChunk(Document doc)
 {
 if(doc == null)
 throw new BaseArgumentNullException("doc");
-FileChunk resx = null;
+FileChunk chunk = null;
 try
 {
-resx = new FileChunk(CadChunkIDs.CYG_CHUNK_ID_DOC);
-BinaryWriter resx2 = resx.OpenWrite();
+chunk = new FileChunk(CadChunkIDs.CYG_CHUNK_ID_DOC);
+BinaryWriter writer = chunk.OpenWrite();
 MemoryStream s = new MemoryStream();
 CyUtil.Serialization.Util.DefaultFormatter.Serialize(s, doc);
-resx2.Write((int)s.Length);
-resx2.Write(s.GetBuffer(), 0, (int)s.Length);
+writer.Write((int)s.Length);
+writer.Write(s.GetBuffer(), 0, (int)s.Length);
 s.Close();
-resx.Close();
-return resx;
+chunk.Close();
+return chunk;
 }
 catch(Exception x)
 {
 Logging.Log(this, "CreateDocumentChunk", x, LoggingType.Error);
 bugStack.Exceptions.Push(x);
-if(resx != null)
+if(chunk != null)
 {
-resx.Close();
-resx.Dispose();
+chunk.Close();
+chunk.Dispose();
 }
 return null;
 }
@@ -460,30 +460,30 @@ private FileChunk CreateFoilChunk(BFoil foil)
 {
 if(foil == null)
 throw new BaseArgumentNullException("foil");
-FileChunk resx = null;
+FileChunk chunk = null;
 try
 {
 var embedded = foil as BFoilUnknown;
 if(embedded != null && embedded.FoilChunk != null)
 return embedded.FoilChunk.Clone() as FileChunk;
-resx = new FileChunk(CadChunkIDs.CYG_CHUNK_ID_BFOIL);
-BinaryWriter resx2 = resx.OpenWrite();
+chunk = new FileChunk(CadChunkIDs.CYG_CHUNK_ID_BFOIL);
+BinaryWriter writer = chunk.OpenWrite();
 MemoryStream s = new MemoryStream();
 CyUtil.Serialization.Util.DefaultFormatter.Serialize(s, foil);
-resx2.Write((int)s.Length);
-resx2.Write(s.GetBuffer(), 0, (int)s.Length);
+writer.Write((int)s.Length);
+writer.Write(s.GetBuffer(), 0, (int)s.Length);
 s.Close();
-resx.Close();
-return resx;
+chunk.Close();
+return chunk;
 }
 catch(Exception x)
 {
 Logging.Log(this, "CreateBFoilChunk", x, LoggingType.Error);
 bugStack.Exceptions.Push(x);
-if(resx != null)
+if(chunk != null)
 {
-resx.Close();
-resx.Dispose();
+chunk.Close();
+chunk.Dispose();
 }
 return null;
 }
@@ -492,56 +492,56 @@ private FileChunk CreateGroupChunk(BGroup group)
 {
 if(group == null)
 throw new BaseArgumentNullException("group");
-FileChunk resx = null;
+FileChunk chunk = null;
 try
 {
-resx = new FileChunk(group as BSubFoil == null ? CadChunkIDs.CYG_CHUNK_ID_BGROUP : CadChunkIDs.CYG_CHUNK_ID_BSUBFOIL);
-BinaryWriter resx2 = resx.OpenWrite();
+chunk = new FileChunk(group as BSubFoil == null ? CadChunkIDs.CYG_CHUNK_ID_BGROUP : CadChunkIDs.CYG_CHUNK_ID_BSUBFOIL);
+BinaryWriter writer = chunk.OpenWrite();
 MemoryStream s = new MemoryStream();
 CyUtil.Serialization.Util.DefaultFormatter.Serialize(s, group);
-resx2.Write((int)s.Length);
-resx2.Write(s.GetBuffer(), 0, (int)s.Length);
+writer.Write((int)s.Length);
+writer.Write(s.GetBuffer(), 0, (int)s.Length);
 s.Close();
-resx.Close();
-return resx;
+chunk.Close();
+return chunk;
 }
 catch(Exception x)
 {
 Logging.Log(this, "CreateBGroupChunk", x, LoggingType.Error);
 bugStack.Exceptions.Push(x);
-if(resx != null)
+if(chunk != null)
 {
-resx.Close();
-resx.Dispose();
+chunk.Close();
+chunk.Dispose();
 }
 return null;
 }
 }
 private FileChunk CreateBaseObjectChunk(BaseObject obj)
 {
-FileChunk resx = null;
+FileChunk chunk = null;
 try
 {
-resx = new FileChunk(CadChunkIDs.CYG_CHUNK_ID_BASEOBJECT);
-BinaryWriter resx2 = resx.OpenWrite();
+chunk = new FileChunk(CadChunkIDs.CYG_CHUNK_ID_BASEOBJECT);
+BinaryWriter writer = chunk.OpenWrite();
 // Serialization Context: Assembly Qualified Name
-resx2.Write(obj.GetType().AssemblyQualifiedName);
+writer.Write(obj.GetType().AssemblyQualifiedName);
 MemoryStream s = new MemoryStream();
 CyUtil.Serialization.Util.DefaultFormatter.Serialize(s, obj);
-resx2.Write((int)s.Length);
-resx2.Write(s.GetBuffer(), 0, (int)s.Length);
+writer.Write((int)s.Length);
+writer.Write(s.GetBuffer(), 0, (int)s.Length);
 s.Close();
-resx.Close();
-return resx;
+chunk.Close();
+return chunk;
 }
 catch(Exception x)
 {
 Logging.Log(this, "CreateBaseObjectChunk(-> " + (obj != null ? obj.GetType().FullName : "null") + ")", x, LoggingType.Error);
 bugStack.Exceptions.Push(x);
-if(resx != null)
+if(chunk != null)
 {
-resx.Close();
-resx.Dispose();
+chunk.Close();
+chunk.Dispose();
 }
 return null;
 }
