@@ -138,7 +138,7 @@ namespace Cad.CyCore.UndoRedo
             var array = Array.CreateInstance(typeof(object), objStack.Count);
             objStack.CopyTo(array, 0);
             objStack.Clear();
-            var tempList = new ArrayList();
+            var entries = new ArrayList();
 
             foreach (Object item in array)
             {
@@ -155,27 +155,27 @@ namespace Cad.CyCore.UndoRedo
                             break;
                         }
                     }
-                    tempList.Add(obj);
+                    entries.Add(obj);
                 }
                 else
                 {
                     Guid objGuid = (Guid)item;
-                    if (objGuid != Guid.Empty) tempList.Add(objGuid);
+                    if (objGuid != Guid.Empty) entries.Add(objGuid);
                 }
             }
             // Pushing from the end of the list back to the start restores the original
             // top-to-bottom order, e.g. top A, B gives list [A, B], and pushing B then A leaves A
             // on top again.
-            for (int i = tempList.Count - 1; i >= 0; i--)
+            for (int i = entries.Count - 1; i >= 0; i--)
             {
-                BaseObject obj = tempList[i] as BaseObject;
+                BaseObject obj = entries[i] as BaseObject;
                 if (obj != null)
                 {
                     objStack.Push(obj);
                 }
-                else if (tempList[i] != null && tempList[i] is Guid)
+                else if (entries[i] != null && entries[i] is Guid)
                 {
-                    Guid objGuid = (Guid)tempList[i];
+                    Guid objGuid = (Guid)entries[i];
                     if (objGuid != Guid.Empty) objStack.Push(objGuid);
                 }
             }
@@ -209,7 +209,7 @@ namespace Cad.CyCore.UndoRedo
             int count = objStack.Count;
             // Counts down from the top of the stack so that, for per-object vectors or reshape
             // lists, each pop pairs with the data recorded at that position.
-            int tempIndex = count - 1;
+            int dataIndex = count - 1;
 
             BaseObject objectOnStack = null;
             BaseObject clonedObj = null;
@@ -380,18 +380,18 @@ namespace Cad.CyCore.UndoRedo
 
                         case UndoManager.UndoType.Moved:
                             var moveVector = data as Vector3;
-                            var moveVectors2 = data as Vector3List;
+                            var moveVectorList = data as Vector3List;
                             if (moveVector != null)
                             {
                                 if (isUndo) doc.MoveObject(objInDoc, moveVector.Inverted(), false);
                                 else doc.MoveObject(objInDoc, moveVector, false);
                             }
-                            else if (moveVectors2 != null && tempIndex >= 0)
+                            else if (moveVectorList != null && dataIndex >= 0)
                             {
                                 movedObjects.Add(objInDoc);
-                                if (isUndo) moveVectors.Add(moveVectors2[index].Inverted());
-                                else moveVectors.Add(moveVectors2[index]);
-                                tempIndex--;
+                                if (isUndo) moveVectors.Add(moveVectorList[index].Inverted());
+                                else moveVectors.Add(moveVectorList[index]);
+                                dataIndex--;
                             }
                             continue;
 
@@ -433,19 +433,19 @@ namespace Cad.CyCore.UndoRedo
                                     doc.ReshapeObject(objInDoc, reshapedData, false);
                                 }
                             }
-                            else if (reshapedGeometries != null && tempIndex >= 0)
+                            else if (reshapedGeometries != null && dataIndex >= 0)
                             {
                                 movedObjects.Add(objInDoc);
                                 if (isUndo)
                                 {
-                                    var reshapeBack = new BaseObjectEventDataReshaped(reshapedGeometries[tempIndex].newGeo, reshapedGeometries[tempIndex].oldGeo);
+                                    var reshapeBack = new BaseObjectEventDataReshaped(reshapedGeometries[dataIndex].newGeo, reshapedGeometries[dataIndex].oldGeo);
                                     reshapeData.Add(reshapeBack);
                                 }
                                 else
                                 {
-                                    reshapeData.Add(reshapedGeometries[tempIndex]);
+                                    reshapeData.Add(reshapedGeometries[dataIndex]);
                                 }
-                                tempIndex--;
+                                dataIndex--;
                             }
                             continue;
                         #endregion
