@@ -30,8 +30,8 @@ public class UndoManager
 	public UndoManager(Document doc)
 	{
 		this.doc = doc;
-		this.currentEntryUndo = new Stack();
-		this.currentEntryRedo = new Stack();
+		this.undoStack = new Stack();
+		this.redoStack = new Stack();
 		this.currentEntry = null;
 		this.maxCnt = 0;
 		this.undoForInsertAll = false;
@@ -82,21 +82,21 @@ public class UndoManager
 
 		Application.ClearUndoListBox();
 		Application.ClearRedoListBox();
-		if (this.currentEntryUndo.Count > 0)
+		if (this.undoStack.Count > 0)
 		{
 			// Stack.CopyTo writes the top element first, so walking from the end adds the oldest
 			// entry first and the newest ends up last.
-			Array undoObjs = Array.CreateInstance(typeof(object), this.currentEntryUndo.Count);
-			this.currentEntryUndo.CopyTo(undoObjs, 0);
+			Array undoObjs = Array.CreateInstance(typeof(object), this.undoStack.Count);
+			this.undoStack.CopyTo(undoObjs, 0);
 			for (int i = undoObjs.GetLength(0) - 1; i >= 0; i--)
 			{
 				Application.AddToUndoListBox(((UndoRedoEntry)undoObjs.GetValue(i)).Description);
 			}
 		}
-		if (this.currentEntryRedo.Count > 0)
+		if (this.redoStack.Count > 0)
 		{
-			Array redoObjs = Array.CreateInstance(typeof(object), this.currentEntryRedo.Count);
-			this.currentEntryRedo.CopyTo(redoObjs, 0);
+			Array redoObjs = Array.CreateInstance(typeof(object), this.redoStack.Count);
+			this.redoStack.CopyTo(redoObjs, 0);
 			for (int i = redoObjs.GetLength(0) - 1; i >= 0; i--)
 			{
 				Application.AddToRedoListBox(((UndoRedoEntry)redoObjs.GetValue(i)).Description);
@@ -130,24 +130,24 @@ public class UndoManager
 		if (!this.enabled)
 		{ return; }
 
-		IEnumerator e = this.currentEntryUndo.GetEnumerator();
+		IEnumerator e = this.undoStack.GetEnumerator();
 		while (e.MoveNext())
 		{
 			// Stops at the first item that is not an UndoRedoEntry, so any later entries are not
 			// cleared.
-			if (!(e.Current is UndoRedoEntry i))
+			if (!(e.Current is UndoRedoEntry entry))
 			{ break; }
-			i.Clear(true, true);
+			entry.Clear(true, true);
 		}
-		this.currentEntryUndo.Clear();
-		e = this.currentEntryRedo.GetEnumerator();
+		this.undoStack.Clear();
+		e = this.redoStack.GetEnumerator();
 		while (e.MoveNext())
 		{
-			if (!(e.Current is UndoRedoEntry i))
+			if (!(e.Current is UndoRedoEntry entry))
 			{ break; }
-			i.Clear(true, false);
+			entry.Clear(true, false);
 		}
-		this.currentEntryRedo.Clear();
+		this.redoStack.Clear();
 	} // ClearStacks
 
 	public bool OpenEntry(UndoType type, string desc, object data, bool addUndoTypeText)
@@ -263,12 +263,12 @@ public class UndoManager
 
 		// When the depth limit is reached, the oldest undo entry is removed before the new one is
 		// pushed.
-		if (CheckCount(this.currentEntryUndo))
+		if (CheckCount(this.undoStack))
 		{
-			RemoveFirstEntry(this.currentEntryUndo, true);
+			RemoveFirstEntry(this.undoStack, true);
 		}
 
-		this.currentEntryUndo.Push(this.currentEntry);
+		this.undoStack.Push(this.currentEntry);
 		if (this.doc != null && !this.doc.IsEmbedded)
 		{
 			Application.AddToUndoListBox(this.currentEntry.Description);
@@ -327,7 +327,7 @@ public class UndoManager
 			// stack. An empty stack makes Pop throw.
 			Application.RemoveFromUndoListBox(0);
 		}
-		((UndoRedoEntry)this.currentEntryUndo.Pop()).Clear(true, true);
+		((UndoRedoEntry)this.undoStack.Pop()).Clear(true, true);
 	} // RemoveOneEntry
 
 	/// <summary>
@@ -337,7 +337,7 @@ public class UndoManager
 	{
 		if (this.CanDoUndo())
 		{
-			this.currentEntry = (UndoRedoEntry)this.currentEntryUndo.Pop();
+			this.currentEntry = (UndoRedoEntry)this.undoStack.Pop();
 			if (!this.doc.IsEmbedded)
 			{
 				Application.RemoveFromUndoListBox(0);
@@ -422,12 +422,12 @@ public class UndoManager
 				}
 			}
 
-			if (CheckCount(this.currentEntryRedo))
+			if (CheckCount(this.redoStack))
 			{
-				RemoveFirstEntry(this.currentEntryRedo, false);
+				RemoveFirstEntry(this.redoStack, false);
 			}
 
-			this.currentEntryRedo.Push(inverseEntry);
+			this.redoStack.Push(inverseEntry);
 			if (!this.doc.IsEmbedded)
 			{
 				Application.AddToRedoListBox(inverseEntry.Description);
@@ -444,7 +444,7 @@ public class UndoManager
 				Application.MDIParent.UpdateModificationHowButtons(true);
 			}
 
-			this.ChangeAffectedObjects(this.currentEntryUndo, affectedObjects);
+			this.ChangeAffectedObjects(this.undoStack, affectedObjects);
 
 			this.doc.SetModified(true);
 			// This flag makes the next AddElement clear the redo history.
@@ -459,7 +459,7 @@ public class UndoManager
 	{
 		if (this.CanDoRedo())
 		{
-			this.currentEntry = (UndoRedoEntry)this.currentEntryRedo.Pop();
+			this.currentEntry = (UndoRedoEntry)this.redoStack.Pop();
 			if (this.doc != null && !this.doc.IsEmbedded)
 			{
 				Application.RemoveFromRedoListBox(0);
@@ -540,12 +540,12 @@ public class UndoManager
 				}
 			}
 
-			if (CheckCount(this.currentEntryUndo))
+			if (CheckCount(this.undoStack))
 			{
-				RemoveFirstEntry(this.currentEntryUndo, true);
+				RemoveFirstEntry(this.undoStack, true);
 			}
 
-			this.currentEntryUndo.Push(inverseEntry);
+			this.undoStack.Push(inverseEntry);
 			if (this.doc != null && !this.doc.IsEmbedded)
 			{
 				Application.AddToUndoListBox(inverseEntry.Description);
@@ -560,8 +560,8 @@ public class UndoManager
 				Application.MDIParent.UpdateModificationHowButtons(true);
 			}
 
-			this.ChangeAffectedObjects(this.currentEntryUndo, affectedObjects);
-			this.ChangeAffectedObjects(this.currentEntryRedo, affectedObjects);
+			this.ChangeAffectedObjects(this.undoStack, affectedObjects);
+			this.ChangeAffectedObjects(this.redoStack, affectedObjects);
 
 			if (this.doc != null)
 			{
@@ -576,7 +576,7 @@ public class UndoManager
 	/// <returns>True, if an undo is possible, false otherwise.</returns>
 	public bool CanDoUndo()
 	{
-		return this.enabled && this.currentEntryUndo.Count > 0;
+		return this.enabled && this.undoStack.Count > 0;
 	}
 
 	/// <summary>
@@ -585,7 +585,7 @@ public class UndoManager
 	/// <returns>True, if a redo is possible, false otherwise.</returns>
 	public bool CanDoRedo()
 	{
-		return this.enabled && this.currentEntryRedo.Count > 0;
+		return this.enabled && this.redoStack.Count > 0;
 	}
 
 	/// <summary>
@@ -638,15 +638,15 @@ public class UndoManager
 	/// </summary>
 	void ClearRedoEntries()
 	{
-		Array redoEntries = Array.CreateInstance(typeof(object), this.currentEntryRedo.Count);
-		this.currentEntryRedo.CopyTo(redoEntries, 0);
-		this.currentEntryRedo.Clear();
+		Array redoEntries = Array.CreateInstance(typeof(object), this.redoStack.Count);
+		this.redoStack.CopyTo(redoEntries, 0);
+		this.redoStack.Clear();
 		IEnumerator e = redoEntries.GetEnumerator();
 		while (e.MoveNext())
 		{
-			if (!(e.Current is UndoRedoEntry i))
+			if (!(e.Current is UndoRedoEntry entry))
 			{ break; }
-			i.Clear(true, false);
+			entry.Clear(true, false);
 		}
 		if (!this.doc.IsEmbedded)
 		{
@@ -659,9 +659,9 @@ public class UndoManager
 	/// </summary>
 	void ClearConcerningRedoEntries(BaseObject obj)
 	{
-		Array redoEntries = Array.CreateInstance(typeof(object), this.currentEntryRedo.Count);
-		this.currentEntryRedo.CopyTo(redoEntries, 0);
-		this.currentEntryRedo.Clear();
+		Array redoEntries = Array.CreateInstance(typeof(object), this.redoStack.Count);
+		this.redoStack.CopyTo(redoEntries, 0);
+		this.redoStack.Clear();
 		ArrayList keptEntries = new ArrayList();
 		IEnumerator e = redoEntries.GetEnumerator();
 		int i = 0;
@@ -686,7 +686,7 @@ public class UndoManager
 		// Pushing in reverse restores the original top-to-bottom order.
 		for (int j = keptEntries.Count - 1; j >= 0; j--)
 		{
-			this.currentEntryRedo.Push(keptEntries[j]);
+			this.redoStack.Push(keptEntries[j]);
 		}
 	} // ClearConcerningRedoEntries
 
@@ -728,8 +728,8 @@ public class UndoManager
 	} // UndoType
 
 	readonly Document doc;
-	readonly Stack currentEntryUndo;
-	readonly Stack currentEntryRedo;
+	readonly Stack undoStack;
+	readonly Stack redoStack;
 	UndoRedoEntry currentEntry;
 	readonly int maxCnt;
 	bool undoForInsertAll;
