@@ -23,8 +23,8 @@ namespace Cad.CyCore
 			: base()
 		{
 			// Both strings start empty, not null. TimeZone, Longitude and Latitude start at 0.
-			this.vw = string.Empty;
-			this.vx = string.Empty;
+			this.city = string.Empty;
+			this.country = string.Empty;
 		}
 		/// <summary>
 		/// copy constructor
@@ -49,11 +49,11 @@ namespace Cad.CyCore
 		{
 			// The key names must match GetObjectData. SerializationInfo throws if any key is
 			// missing, so all five entries are required.
-			this.vw = info.GetString("City");
-			this.vx = info.GetString("Country");
-			this.vy = info.GetDouble("TimeZone");
-			this.vz = info.GetDouble("Longitude");
-			this.wa = info.GetDouble("Latitude");
+			this.city = info.GetString("City");
+			this.country = info.GetString("Country");
+			this.timeZone = info.GetDouble("TimeZone");
+			this.longitude = info.GetDouble("Longitude");
+			this.latitude = info.GetDouble("Latitude");
 		}
 		#endregion
 		#region properties
@@ -64,11 +64,11 @@ namespace Cad.CyCore
 		{
 			get 
 			{
-				return vw;
+				return city;
 			}
 			set 
 			{
-				vw = value;
+				city = value;
 			}
 		}
 
@@ -79,11 +79,11 @@ namespace Cad.CyCore
 		{
 			get 
 			{
-				return vx;
+				return country;
 			}
 			set 
 			{
-				vx = value;
+				country = value;
 			}
 		}
 
@@ -95,11 +95,11 @@ namespace Cad.CyCore
 			// The position page stores the selected city's offset here unchanged.
 			get 
 			{
-				return vy;
+				return timeZone;
 			}
 			set 
 			{
-				vy = value;
+				timeZone = value;
 			}
 		}
 
@@ -111,11 +111,11 @@ namespace Cad.CyCore
 			// The position page writes this in radians, converted from degrees.
 			get 
 			{
-				return vz;
+				return longitude;
 			}
 			set 
 			{
-				vz = value;
+				longitude = value;
 			}
 		}
 
@@ -126,11 +126,11 @@ namespace Cad.CyCore
 		{
 			get 
 			{
-				return wa;
+				return latitude;
 			}
 			set 
 			{
-				wa = value;
+				latitude = value;
 			}
 		}
         
@@ -155,21 +155,21 @@ namespace Cad.CyCore
 			{
 				return;
 			}
-			WorldPositionData source = destination as WorldPositionData;
-			if (source == null) 
+			WorldPositionData target = destination as WorldPositionData;
+			if (target == null) 
 			{
 				return;
 			}
-            CopyFields(source);
+            CopyFields(target);
         }
 
         private void CopyFields(WorldPositionData destination)
         {
-            destination.vw = this.vw;
-            destination.vx = this.vx;
-            destination.vy = this.vy;
-            destination.vz = this.vz;
-            destination.wa = this.wa;
+            destination.city = this.city;
+            destination.country = this.country;
+            destination.timeZone = this.timeZone;
+            destination.longitude = this.longitude;
+            destination.latitude = this.latitude;
         }
 
 		#endregion
@@ -212,11 +212,11 @@ namespace Cad.CyCore
             base.GetObjectData(info, context);
 
             // store function entities
-			info.AddValue("City", this.vw);
-			info.AddValue("Country", this.vx);
-			info.AddValue("TimeZone", this.vy);
-			info.AddValue("Longitude", this.vz);
-			info.AddValue("Latitude", this.wa);
+			info.AddValue("City", this.city);
+			info.AddValue("Country", this.country);
+			info.AddValue("TimeZone", this.timeZone);
+			info.AddValue("Longitude", this.longitude);
+			info.AddValue("Latitude", this.latitude);
 		}
 
 		/// <summary>
@@ -240,11 +240,11 @@ namespace Cad.CyCore
 		}
 		#endregion
 		#region privates
-		private string vw;
-		private string vx;
-		private double vy;
-		private double vz;
-		private double wa;
+		private string city;
+		private string country;
+		private double timeZone;
+		private double longitude;
+		private double latitude;
 		#endregion
 	}
 }
