@@ -2323,7 +2323,7 @@ namespace Cad.CyCore
     {
       if (fileType == CyFileType.Symbol)
       {
-        Type tt = null;
+        Type specializedToolType = null;
         // A symbol file in a specialized symbol folder is placed with that category's specialized
         // tool instead of ToolPlaceSymbol.
         foreach (Cad.CyUtil.IO.PathListItem pli in Cad.CyUtil.IO.IOManager.IORegistry[Cad.CyUtil.IO.CyFileType.SpecializedSymbol].DefaultPaths)
@@ -2331,7 +2331,7 @@ namespace Cad.CyCore
           if (pli.Path.Equals(System.IO.Path.GetDirectoryName(fileName), StringComparison.OrdinalIgnoreCase))
           {
             Cad.CyUtil.IO.IFileTypeCategory ifileTypeCategory = Cad.CyUtil.IO.IOManager.IOCategories[CyGCommandID.BSymbol];
-            tt = ToolPlaceObject.SpecializedToolTypes[ifileTypeCategory];
+            specializedToolType = ToolPlaceObject.SpecializedToolTypes[ifileTypeCategory];
             break;
           }
         }
@@ -2350,10 +2350,10 @@ namespace Cad.CyCore
             bSymbol = new BSymbol(this.ViewMan.ViewManDoc, v2DObjects, fileName, null);
             bSymbol.Props.ObjectName = loader.LogicalName;
 
-            if (tt != null)
+            if (specializedToolType != null)
             {
               Tool toolPlaceSymbol = Activator.CreateInstance(
-                tt,
+                specializedToolType,
                 bSymbol, view.Document, view.ActiveFoil, "", Tool.ExclusiveMode.Exclusive) as Tool;
               
               IFileBasedTool iFileBasedTool = toolPlaceSymbol as IFileBasedTool;
