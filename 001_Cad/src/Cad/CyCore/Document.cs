@@ -3547,22 +3547,22 @@ namespace Cad.CyCore
                 for (int i = 0; i < objects.Count; i++)
                 {
                     BaseObject obj = objects[i] as BaseObject;
-                    Vector3 trafo;
+                    Vector3 translation;
 
                     // Use translation number i, or the first translation as default
                     if (i >= 0 && i < translations.Count)
                     {
-                        trafo = translations[i];
+                        translation = translations[i];
                     }
                     else
                     {
-                        trafo = translations[0];
+                        translation = translations[0];
                     }
 
                     // Translations that are null or close to zero length are skipped.
-                    if (obj != null && trafo != null && !NearZero(trafo.LengthSquared))
+                    if (obj != null && translation != null && !NearZero(translation.LengthSquared))
                     {
-                        obj.Move(trafo, false);
+                        obj.Move(translation, false);
                     }
                 }
 
@@ -3662,21 +3662,21 @@ namespace Cad.CyCore
                 for (int i = 0; i < baseObjects.Count; i++)
                 {
                     BaseObject obj = baseObjects[i] as BaseObject;
-                    BaseObjectEventDataReshaped trafo;
+                    BaseObjectEventDataReshaped reshapeData;
 
                     // Use translation number i, or the first translation as default
                     if (i >= 0 && i < reshapeDataList.Count)
                     {
-                        trafo = reshapeDataList[i];
+                        reshapeData = reshapeDataList[i];
                     }
                     else
                     {
-                        trafo = reshapeDataList[0];
+                        reshapeData = reshapeDataList[0];
                     }
 
-                    if (obj != null && trafo != null)
+                    if (obj != null && reshapeData != null)
                     {
-                        obj.Reshape(trafo, false);
+                        obj.Reshape(reshapeData, false);
                     }
                 }
 
