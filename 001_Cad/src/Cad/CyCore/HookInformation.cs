@@ -300,12 +300,12 @@ namespace Cad.CyCore
 				// lies one hook size to the right of the center.
 				if (poly.IsPointInside(cpos2d) && reshapeAction == ReshapeIndex.None)
 				{
-					System.Drawing.Point p10 = new System.Drawing.Point(0, 0);
-					System.Drawing.Point p20 = new System.Drawing.Point(Application.Settings.Selection.HookSize, 0);
-					Vector3 a20 = this.ViewMap.DCtoWC(p10);
-					Vector3 b20 = this.ViewMap.DCtoWC(p20);
-					double adj = a20.GetDistanceTo(b20);
-					reshapeAction = Util.Abs(new Vector2(center.x + adj, center.y).GetDistanceTo(cpos2d)) < tolerance &&
+					System.Drawing.Point originDC = new System.Drawing.Point(0, 0);
+					System.Drawing.Point hookEndDC = new System.Drawing.Point(Application.Settings.Selection.HookSize, 0);
+					Vector3 originWC = this.ViewMap.DCtoWC(originDC);
+					Vector3 hookEndWC = this.ViewMap.DCtoWC(hookEndDC);
+					double hookSizeWC = originWC.GetDistanceTo(hookEndWC);
+					reshapeAction = Util.Abs(new Vector2(center.x + hookSizeWC, center.y).GetDistanceTo(cpos2d)) < tolerance &&
 						this.BaseObject.IsMutableBy(Modifications.RotateInViewPlane) ? ReshapeIndex.Rotate : ReshapeIndex.Inside;
 				}
 			}
@@ -339,14 +339,14 @@ namespace Cad.CyCore
 					}
 					else
 					{
-						System.Drawing.Point p1 = new System.Drawing.Point(0, 0);
-						System.Drawing.Point p2 = new System.Drawing.Point(Application.Settings.Selection.HookSize, 0);
-						Vector3 a2 = this.ViewMap.DCtoWC(p1);
-						Vector3 b2 = this.ViewMap.DCtoWC(p2);
-						double adj = a2.GetDistanceTo(b2);
+						System.Drawing.Point originDC = new System.Drawing.Point(0, 0);
+						System.Drawing.Point hookEndDC = new System.Drawing.Point(Application.Settings.Selection.HookSize, 0);
+						Vector3 originWC = this.ViewMap.DCtoWC(originDC);
+						Vector3 hookEndWC = this.ViewMap.DCtoWC(hookEndDC);
+						double hookSizeWC = originWC.GetDistanceTo(hookEndWC);
 						var center = poly.GetCenter();
-						var rotatepos = new Vector2(center.x + adj, center.y);
-						if (Util.Abs(cpos2d.GetDistanceTo(rotatepos)) < tolerance &&
+						var rotatePos = new Vector2(center.x + hookSizeWC, center.y);
+						if (Util.Abs(cpos2d.GetDistanceTo(rotatePos)) < tolerance &&
 							this.BaseObject.IsMutableBy(Modifications.RotateInViewPlane))
 						{
 							reshapeAction = ReshapeIndex.Rotate;
