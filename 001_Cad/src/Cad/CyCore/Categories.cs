@@ -398,9 +398,9 @@ namespace Cad.CyCore
 
 				if (c.Children != null)
 				{
-					string category = findBaseObjectTypeName(c.Children, baseObjectType);
-					if (category != null)
-						return category;
+					string typeName = findBaseObjectTypeName(c.Children, baseObjectType);
+					if (typeName != null)
+						return typeName;
 				}
 			}
 			return null;
