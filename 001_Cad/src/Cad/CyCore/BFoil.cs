@@ -151,7 +151,7 @@ namespace Cad.CyCore
 		{
 			base.OnAppliedData(eventArgs);
 
-			FoilProperties fp = FoilProps as FoilProperties;
+			FoilProperties fp = FoilProps;
 			if (fp != null)
 			{
 				groupName = fp.ObjectName;
