@@ -1590,14 +1590,14 @@ namespace Cad.CyCore
             Unit.Flags = g_Settings.Unit.Flags; // apply flags to common piles
             Unit.Precision = g_Settings.Unit.Precision; // apply precision to common piles
 
-            UnitSettings tempSettings = sender as UnitSettings;
+            UnitSettings settings = sender as UnitSettings;
             // g_UnitSettings is a clone taken in ReadGlobalDefaults, so the sender is normally a
             // different instance. The check skips the text rebuild only when the clone itself
             // raised the event.
-            if ((tempSettings != null) && (tempSettings != g_UnitSettings))
+            if ((settings != null) && (settings != g_UnitSettings))
             {
                 // Now apply back the common settings:
-                g_UnitSettings.CopyValuesFrom(tempSettings);
+                g_UnitSettings.CopyValuesFrom(settings);
     
                 // re-write all text labels
                 foreach (Document doc in g_DocList)
