@@ -88,23 +88,23 @@ namespace Cad.CyCore {
 			viewMan.InsertLineSegment(this, new Vector2(basePoint.x, basePoint.y - 0.2), new Vector2(basePoint.x, basePoint.y + 0.3), LineProperties.Default, V2DObjectBehaviorFlags.Visible, 0);
 			viewMan.InsertLineSegment(this, new Vector2(basePoint.x - 0.2, basePoint.y), new Vector2(basePoint.x + 0.3, basePoint.y), LineProperties.Default, V2DObjectBehaviorFlags.Visible, 0);
 
-			Poly2 arrowPoly = new Poly2();
-			arrowPoly.Points.Add(new Vector2(0.05, 0.3));
-			arrowPoly.Points.Add(new Vector2(-0.05, 0.3));
-			arrowPoly.Points.Add(new Vector2(0, 0.35));
-			arrowPoly.Closed = true;
+			Poly2 yArrowPoly = new Poly2();
+			yArrowPoly.Points.Add(new Vector2(0.05, 0.3));
+			yArrowPoly.Points.Add(new Vector2(-0.05, 0.3));
+			yArrowPoly.Points.Add(new Vector2(0, 0.35));
+			yArrowPoly.Closed = true;
 			// The arrowhead points are given relative to the origin and then moved onto the base
 			// point.
-			arrowPoly.Translate(basePoint);
-			viewMan.InsertPoly2(this, arrowPoly, LineProperties.Default, crossFillProps, V2DObjectBehaviorFlags.Visible, 0);
+			yArrowPoly.Translate(basePoint);
+			viewMan.InsertPoly2(this, yArrowPoly, LineProperties.Default, crossFillProps, V2DObjectBehaviorFlags.Visible, 0);
 
-			Poly2 arrowPoly2 = new Poly2();
-			arrowPoly2.Points.Add(new Vector2(0.3, 0.05));
-			arrowPoly2.Points.Add(new Vector2(0.3, -0.05));
-			arrowPoly2.Points.Add(new Vector2(0.35, 0));
-			arrowPoly2.Closed = true;
-			arrowPoly2.Translate(basePoint);
-			viewMan.InsertPoly2(this, arrowPoly2, LineProperties.Default, crossFillProps, V2DObjectBehaviorFlags.Visible, 0);
+			Poly2 xArrowPoly = new Poly2();
+			xArrowPoly.Points.Add(new Vector2(0.3, 0.05));
+			xArrowPoly.Points.Add(new Vector2(0.3, -0.05));
+			xArrowPoly.Points.Add(new Vector2(0.35, 0));
+			xArrowPoly.Closed = true;
+			xArrowPoly.Translate(basePoint);
+			viewMan.InsertPoly2(this, xArrowPoly, LineProperties.Default, crossFillProps, V2DObjectBehaviorFlags.Visible, 0);
 		}
 
 		/// <summary>
