@@ -85,7 +85,7 @@ namespace Cad.CyCore.Serialization
 
             _rootNode = SceneManager.CreateGeometryNode();
 
-            var exAll = new List<IGroupableBaseObject>(objects);
+            var allObjects = new List<IGroupableBaseObject>(objects);
 
             foreach (var current in objects)
             {
@@ -97,12 +97,12 @@ namespace Cad.CyCore.Serialization
                 }
                 else
                 {
-                    current.GroupAddChildren(exAll);
+                    current.GroupAddChildren(allObjects);
                 }
             }
 
             var vm2d = Application.ActiveViewMan as ViewMan2D;
-            foreach (var current in exAll)
+            foreach (var current in allObjects)
             {
                 if (objects.Contains(current))
                     continue;
@@ -125,7 +125,7 @@ namespace Cad.CyCore.Serialization
 
             v2dObjects.Transform(v2dTransformation);
 
-            objects = exAll;
+            objects = allObjects;
             foreach (var current in objects)
             {
                 if (current.HideInGroup)
@@ -185,10 +185,10 @@ namespace Cad.CyCore.Serialization
             {
                 foreach (var current in source._groupObjects)
                 {
-                    var current1 = current as BConstructionalElement;
-                    if (current1 != null)
+                    var element = current as BConstructionalElement;
+                    if (element != null)
                     {
-                        var child = (IGroupableBaseObject)current1.Clone();
+                        var child = (IGroupableBaseObject)element.Clone();
                         _groupObjects.Add(child);
                     }
                 }
@@ -308,15 +308,15 @@ namespace Cad.CyCore.Serialization
 
             if (IOManager.IORegistry[CyFileType.Scene].FindWriterByExtension("x.cyg") is ISceneNodeWriter scene)
             {
-                var prevWithPrev = scene.WriterOptions["WithPreview"];
+                var previousWithPreview = scene.WriterOptions["WithPreview"];
                 scene.WriterOptions["WithPreview"] = false;
-                var prevImage = scene.WriterOptions["IncludeTextures"];
+                var previousIncludeTextures = scene.WriterOptions["IncludeTextures"];
                 scene.WriterOptions["IncludeTextures"] = FileEmbeddingType.Embedded;
 
                 MemoryStream stream = SaveScene();
 
-                scene.WriterOptions["WithPreview"] = prevWithPrev;
-                scene.WriterOptions["IncludeTextures"] = prevImage;
+                scene.WriterOptions["WithPreview"] = previousWithPreview;
+                scene.WriterOptions["IncludeTextures"] = previousIncludeTextures;
 
                 if (stream != null)
                 {
@@ -456,10 +456,10 @@ namespace Cad.CyCore.Serialization
                 var sceneWriter = IOManager.IORegistry[CyFileType.Scene].FindWriterByExtension("x.cyg") as ISceneNodeWriter;
                 sceneWriter.WriterOptions["WithPreview"] = false;
                 sceneWriter.WriterOptions["IncludeTextures"] = FileEmbeddingType.None;
-                MemoryStream res = new MemoryStream();
-                if (!sceneWriter.Write(_rootNode, res, null))
+                MemoryStream sceneStream = new MemoryStream();
+                if (!sceneWriter.Write(_rootNode, sceneStream, null))
                     throw new BaseInvalidOperationException("'ISceneNodeWriter.Write' failed.");
-                return res;
+                return sceneStream;
             }
             finally
             {
@@ -674,10 +674,10 @@ namespace Cad.CyCore.Serialization
 
                     foreach (var current in group.ElementList)
                     {
-                        var o = current as BConstructionalElement;
-                        if (o != null)
+                        var element = current as BConstructionalElement;
+                        if (element != null)
                         {
-                            foreach (var material in o.VisualizationMaterials)
+                            foreach (var material in element.VisualizationMaterials)
                             {
                                 if (material.BaseTexture != null)
                                 {
