@@ -301,7 +301,7 @@ namespace Cad.CyCore
 		/// <returns>Tool</returns>
 		public Tool Pop( Tool.Result result)
 		{
-			Tool.Result resultTemp = Tool.Result.GoOn;
+			Tool.Result transferResult = Tool.Result.GoOn;
 
 			Tool currentTool = Peek();
 			if ( currentTool != null) 
@@ -337,19 +337,19 @@ namespace Cad.CyCore
 						case Tool.Result.Point:
 							tool.CurrentTransferPoint = removedTool.CurrentPoint;
 							tool.OnDataReceived ( result);
-							resultTemp = tool.TransferPoint ();  
+							transferResult = tool.TransferPoint ();  
 							break;
 						case Tool.Result.Object:
 							tool.ResultingObject = removedTool.ResultingObject;
 							tool.OnDataReceived ( result);
-							resultTemp = tool.TransferObject ();
+							transferResult = tool.TransferObject ();
 							break;
 					}
 
 					// If the receiving tool also finishes, Pop recurses, so one event can unwind
 					// several tools.
-					if ( resultTemp != Tool.Result.GoOn)
-						Pop ( resultTemp);
+					if ( transferResult != Tool.Result.GoOn)
+						Pop ( transferResult);
 				}
 			}
 			// Selection mode is restored only when the stack empties and the tool removed was not
