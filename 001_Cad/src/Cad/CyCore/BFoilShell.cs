@@ -46,11 +46,11 @@ namespace Cad.CyCore
 			if (fp != null)
 			{
 				// move all objects by the level difference
-				double moveVec = fp.Level - oldLevel;
+				double levelDelta = fp.Level - oldLevel;
 
-				if (!Util.NearZero(moveVec))
+				if (!Util.NearZero(levelDelta))
 				{
-					Vector3 moveVector = new Vector3(0, 0, moveVec);
+					Vector3 moveVector = new Vector3(0, 0, levelDelta);
 
 					foreach (IBaseObject ib in baseObjectList)
 						ib.Move(moveVector, false);
