@@ -217,7 +217,7 @@ namespace Cad.CyCore
 						}
 						else
 						{
-							bool flag = true;
+							bool isVisible = true;
 
 							if (!Cad.CyCore.Application.IsPrinting)
 							{
@@ -235,7 +235,7 @@ namespace Cad.CyCore
 									continue;
 								}
 
-								flag = parentViewMap2D.IsVisible(clippingRect, UtilizedRect);
+								isVisible = parentViewMap2D.IsVisible(clippingRect, UtilizedRect);
 
 								if (stopRequested)
 								{
@@ -243,7 +243,7 @@ namespace Cad.CyCore
 								}
 							}
 
-							if (flag)
+							if (isVisible)
 							{
 								if (bo.IsSelected && !Cad.CyCore.Application.IsPrinting)
 								{
