@@ -202,9 +202,9 @@ namespace Cad.CyCore.Serialization
                 else if (asTextureFNFException != null) {
                     if (fileChunk == null)
                         return false;
-                    Guid tempGuid;
+                    Guid textureGuid;
                     string texturePath;
-                    ITexture texture = CygFile.DecodeTextureChunk(fileChunk, out tempGuid, true, out texturePath);
+                    ITexture texture = CygFile.DecodeTextureChunk(fileChunk, out textureGuid, true, out texturePath);
                     if (texture != null) {
                         SceneManager.AddTexture(texture);
                         return true;
