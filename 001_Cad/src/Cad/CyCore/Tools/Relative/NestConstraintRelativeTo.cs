@@ -23,9 +23,9 @@ namespace Cad.CyCore.Tools.Relative {
 					this.parentTool.referenceLine = this.parentTool.GetSnapEdge();
 				}
 
-				this.parentTool.RX(map, point);
+				this.parentTool.SnapToReferencePlane(map, point);
 
-				// The point is passed on after RX even when it was not changed.
+				// The point is passed on after SnapToReferencePlane even when it was not changed.
 				return true;
 			} else return false;
 		}

@@ -213,14 +213,14 @@ namespace Cad.CyCore.Tools.Relative
       return true;
     }
     #endregion  private static bool InRange(Vector3 a, Vector3 b, double range)
-    #region internal void RX(ViewMapGeo viewMap, Vector3 point3D)
+    #region internal void SnapToReferencePlane(ViewMapGeo viewMap, Vector3 point3D)
     /// <summary>
     /// In Konstruktionszeiche muss der Punkt berechnet werden, welcher mit
     /// snap_to_Surface_X bestimmt wurde. Er wird in die Erkennungsebene eingepasst.
     /// </summary>
     /// <param name="viewMap">Die Kamerasicht</param>
     /// <param name="point3D">Der zu berechnende Punkt im WC entspricht im DC CurrentPixPoint</param>
-    internal void RX(ViewMapGeo viewMap, Vector3 point3D)
+    internal void SnapToReferencePlane(ViewMapGeo viewMap, Vector3 point3D)
     {
 
       SnapType = eSnapType.nothing;
@@ -253,8 +253,8 @@ namespace Cad.CyCore.Tools.Relative
         return;
       }
 
-      Ray ray3D_cursor_unten = map3D.GetViewRay(CurrentPixPoint);
-      IntersectionResult rayPlaneIntersec = ray3D_cursor_unten.Intersection(refPlane);
+      Ray cursorRay = map3D.GetViewRay(CurrentPixPoint);
+      IntersectionResult rayPlaneIntersec = cursorRay.Intersection(refPlane);
       // bestimme die Schnittebene zur vorher bestimmten Plane, welche eine weitere Korrektur erlaubt
       if (rayPlaneIntersec.IsIntersecting)
       {
@@ -293,8 +293,8 @@ namespace Cad.CyCore.Tools.Relative
         #endregion Eckpunkt bestimmen
         //wir benötigen jetzt einen Bezugspunkt
         //damit sind wir schon in der richigen Ebene
-        ray3D_cursor_unten = map3D.GetViewRay(CurrentPixPoint);
-        rayPlaneIntersec = ray3D_cursor_unten.Intersection(refPlane);
+        cursorRay = map3D.GetViewRay(CurrentPixPoint);
+        rayPlaneIntersec = cursorRay.Intersection(refPlane);
         if (rayPlaneIntersec.IsIntersecting)
         {
           //jetzt brauchenwir den letzten Snap
@@ -319,13 +319,13 @@ namespace Cad.CyCore.Tools.Relative
                   dlSnap.GetVertex(v1, pv[0]);
                   dlSnap.GetVertex(v2, pv[1]);
                   dlSnap.GetVertex(v3, pv[2]);
-                  Vector3 p1 = ray3D_cursor_unten.origin + ray3D_cursor_unten.direction;//ein punkt auf der Linie
+                  Vector3 p1 = cursorRay.origin + cursorRay.direction;//ein punkt auf der Linie
                   double s = 0;
                   double mindist = double.MaxValue;
                   Vector3 pSel = null;
                   foreach (Vector3 p in pv)
                   {
-                    Vector3 plumbPoint = Vector3.PlumbPoint(p, ray3D_cursor_unten.origin, p1, ref s);
+                    Vector3 plumbPoint = Vector3.PlumbPoint(p, cursorRay.origin, p1, ref s);
                     if (plumbPoint != null)
                     {
                       double distance = plumbPoint.GetDistanceTo(p);
@@ -404,14 +404,14 @@ namespace Cad.CyCore.Tools.Relative
       return null;
     }
     #endregion
-    #region internal static BaseObject RY(Tool tool)
+    #region internal static BaseObject GetSnappedObject(Tool tool)
 
     /// <summary>
     /// Bestimmt das Objekt, auf welches der aktuelle Snap des Tools zeigt.
     /// </summary>
     /// <param name="tool">Das Tool mit den Snapinformationen</param>
     /// <returns>Das gefundene Objekt oder null</returns>
-    internal static BaseObject RY(Tool tool)
+    internal static BaseObject GetSnappedObject(Tool tool)
     {
       SnapInfo si = tool.SnapInfo;
       if (si != null && si.Count > 0)
@@ -470,7 +470,7 @@ namespace Cad.CyCore.Tools.Relative
       Plane recentRefPlane = refPlane;
       try
       {
-        EventArgsRelativeTo args = new EventArgsRelativeTo(RY(this), viewMap);
+        EventArgsRelativeTo args = new EventArgsRelativeTo(GetSnappedObject(this), viewMap);
         Triangle3List fromOuterWorldTri = OnSurface(args);
         if (viewMap is ViewMap3D map)
         {
