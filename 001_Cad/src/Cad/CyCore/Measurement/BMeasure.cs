@@ -332,14 +332,14 @@ namespace Cad.CyCore.Measurement
         {
             try
             {
-                if (!cdoDisposed)
+                if (!isDisposed)
                 {
                     if (disposing)
                     {
                         Document.ChangedObjects -= new ChangeObjectsEventHandler(OnChangedObjects);
                         Application.DocManager.ViewCreated -= new ViewEventHandler(OnViewCreated);
                     }
-                    cdoDisposed = true;
+                    isDisposed = true;
                 }
             }
             finally
@@ -2575,7 +2575,7 @@ namespace Cad.CyCore.Measurement
         readonly List<Guid[]> refAnchorObjectsGuids;
         readonly List<int[]> refAnchorObjectsIndeces;
         bool insertionBeforeUpdate;
-        bool cdoDisposed;
+        bool isDisposed;
         double angle;
         MultiMeasureDisplayOptions parentMeasureDisplayType;
 
