@@ -270,12 +270,12 @@ namespace Cad.CyCore.Measurement
 								// Unit direction and length of the move from the first clicked
 								// point mP1 to the current first point; every collected point is
 								// shifted by the same vector so the chain keeps its shape.
-								Vector2 p1c = new Vector2(mP1).SubtractNormalized(new Vector2(mMeasurePoints[0]));
+								Vector2 shiftDirection = new Vector2(mP1).SubtractNormalized(new Vector2(mMeasurePoints[0]));
 								double distC = mP1.GetDistanceTo(mMeasurePoints[0]);
 								for (int i = 0; i < mMeasurePoints.Count; i++)
 								{
-									Vector2 ici = new Vector2(mMeasurePoints[i]).AddedToPoint(distC, p1c);
-									mMeasurePoints[i] = new Vector3(ici);
+									Vector2 shiftedPoint = new Vector2(mMeasurePoints[i]).AddedToPoint(distC, shiftDirection);
+									mMeasurePoints[i] = new Vector3(shiftedPoint);
 								}
 							}
 							else
@@ -371,12 +371,12 @@ namespace Cad.CyCore.Measurement
 								{
 									Points.Add(mMeasurePoints[i]);
 								}
-								Vector2 p1c = new Vector2(mP1).SubtractNormalized(new Vector2(mMeasurePoints[0]));
+								Vector2 shiftDirection = new Vector2(mP1).SubtractNormalized(new Vector2(mMeasurePoints[0]));
 								double distC = mP1.GetDistanceTo(mMeasurePoints[0]);
 								for (int i = 0; i < mMeasurePoints.Count; i++)
 								{
-									Vector2 ici = new Vector2(mMeasurePoints[i]).AddedToPoint(distC, p1c);
-									mMeasurePoints[i] = new Vector3(ici);
+									Vector2 shiftedPoint = new Vector2(mMeasurePoints[i]).AddedToPoint(distC, shiftDirection);
+									mMeasurePoints[i] = new Vector3(shiftedPoint);
 								}
 							}
 							else
@@ -948,8 +948,8 @@ namespace Cad.CyCore.Measurement
 				MeasureLineList lines = mMeasureTmp.Lines;
 				Vector3 dir = p2T - p1T;
 				dir.Normalize();
-				LineProperties mLp = new LineProperties(LineProperties.Default);
-				mLp.LineColor = System.Drawing.Color.Red;
+				LineProperties guideLineProps = new LineProperties(LineProperties.Default);
+				guideLineProps.LineColor = System.Drawing.Color.Red;
 				mMeasurePoints3D = new Vector3List();
 				// Each end point of a measure line is collected once as a height mark candidate
 				// and gets a red guide line across the measure direction.
@@ -957,20 +957,20 @@ namespace Cad.CyCore.Measurement
 				{
 					if (line != null)
 					{
-						Vector3 b1Tmp = line.P1.Translated(trans);
+						Vector3 p1Tmp = line.P1.Translated(trans);
 						Vector3 p2Tmp = line.P2.Translated(trans);
-						addToMeasurePoints3D(b1Tmp);
+						addToMeasurePoints3D(p1Tmp);
 						addToMeasurePoints3D(p2Tmp);
-						if (b1Tmp!=null)
+						if (p1Tmp!=null)
 						{
-							Line3 l1 = createGuideLine(lViewMan, b1Tmp, dir, mMeasureTmp.Props.GuideLength);
+							Line3 l1 = createGuideLine(lViewMan, p1Tmp, dir, mMeasureTmp.Props.GuideLength);
 							if (lViewManSection != null)
 							{
-								lViewManSection.InsertLineSegmentNoClip(mMeasureTmp, l1.p1, l1.p2, mLp, flags);
+								lViewManSection.InsertLineSegmentNoClip(mMeasureTmp, l1.p1, l1.p2, guideLineProps, flags);
 							}
 							else
 							{
-								lViewMan.InsertLineSegment(mMeasureTmp, l1.p1, l1.p2, mLp, flags);
+								lViewMan.InsertLineSegment(mMeasureTmp, l1.p1, l1.p2, guideLineProps, flags);
 							}
 						}
 						if (p2Tmp!=null)
@@ -978,11 +978,11 @@ namespace Cad.CyCore.Measurement
 							Line3 l1 = createGuideLine(lViewMan, p2Tmp, dir, mMeasureTmp.Props.GuideLength);
 							if (lViewManSection != null)
 							{
-								lViewManSection.InsertLineSegmentNoClip(mMeasureTmp, l1.p1, l1.p2, mLp, flags);
+								lViewManSection.InsertLineSegmentNoClip(mMeasureTmp, l1.p1, l1.p2, guideLineProps, flags);
 							}
 							else
 							{
-								lViewMan.InsertLineSegment(mMeasureTmp, l1.p1, l1.p2, mLp, flags);
+								lViewMan.InsertLineSegment(mMeasureTmp, l1.p1, l1.p2, guideLineProps, flags);
 							}
 						}
 					}
@@ -1051,13 +1051,13 @@ namespace Cad.CyCore.Measurement
 		/// Builds a guide line of total length l, centered on the point and perpendicular to dir in
 		/// view coordinates, e.g. l=2 reaches 1 to each side.
 		/// </summary>
-		private static Line3 createGuideLine(ViewMan2D lViewMan, Vector3 b1Tmp, Vector3 dir, double l)
+		private static Line3 createGuideLine(ViewMan2D lViewMan, Vector3 point, Vector3 dir, double l)
 		{
-			Vector2 v2_1 = new Vector2(lViewMan.WCtoViewManC(b1Tmp));
+			Vector2 center = new Vector2(lViewMan.WCtoViewManC(point));
 			Vector2 d2 = new Vector2(lViewMan.WCtoViewManC( dir));
 			d2.Normalize();
-			Vector3 l1 = lViewMan.ViewManCtoWC(v2_1.AddedToPoint(l / 2.0, d2.PerpendicularedRight()));
-			Vector3 l2 = lViewMan.ViewManCtoWC(v2_1.AddedToPoint(l / 2.0, d2.Perpendiculared()));
+			Vector3 l1 = lViewMan.ViewManCtoWC(center.AddedToPoint(l / 2.0, d2.PerpendicularedRight()));
+			Vector3 l2 = lViewMan.ViewManCtoWC(center.AddedToPoint(l / 2.0, d2.Perpendiculared()));
 			return new Line3(l1, l2);
 		}
 	}
