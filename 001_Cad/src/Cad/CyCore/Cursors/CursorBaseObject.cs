@@ -55,10 +55,10 @@ namespace Cad.CyCore.Cursors
 			BMeshObject m =o as BMeshObject;
 			if (m != null)
 			{
-				ToolPlaceObject tI = tool as ToolPlaceObject;
-				if (tI != null)
+				ToolPlaceObject placeTool = tool as ToolPlaceObject;
+				if (placeTool != null)
 				{
-					double angle = tI.Angle;
+					double angle = placeTool.Angle;
 					// Meshes are cloned before being pre-rotated to the tool angle, so the
 					// document's own object is not rotated.
 					o = (BaseObject)baseObject.Clone();
@@ -83,18 +83,18 @@ namespace Cad.CyCore.Cursors
 				throw new BaseArgumentNullException("baseObjects");
 
 			}
-			ToolPlaceObject tI = tool as ToolPlaceObject;
+			ToolPlaceObject placeTool = tool as ToolPlaceObject;
 			double angle = 0;
-			if (tI != null)
+			if (placeTool != null)
 			{
-				angle = tI.Angle;
+				angle = placeTool.Angle;
 			}
 			foreach(IBaseObject ibaseObject in baseObjects)
 			{
 				BaseObject o = (BaseObject)ibaseObject;
 				BaseObject bo = o;
 				BMeshObject m =o as BMeshObject;
-				if (tI != null && m != null)
+				if (placeTool != null && m != null)
 				{
 					bo = (BaseObject)o.Clone();
 					if (!Util.NearZero(angle))
@@ -211,11 +211,11 @@ namespace Cad.CyCore.Cursors
 						
 
 			Line2List viewManLines = null;
-			ToolPlaceObject tI = Tool as ToolPlaceObject;
+			ToolPlaceObject placeTool = Tool as ToolPlaceObject;
 			double angle = 0;
-			if (tI != null)
+			if (placeTool != null)
 			{
-				angle = tI.Angle;
+				angle = placeTool.Angle;
 			}
 
 			// Outlines are built only the first time each view is met; later calls just translate
@@ -443,11 +443,11 @@ namespace Cad.CyCore.Cursors
 				this.viewManLineMap.Add( viewMan, viewManLines );
 			}
 
-            Vector3 cpt = point - referencePoint + tool.ToggleOffset;
+            Vector3 cursorOffset = point - referencePoint + tool.ToggleOffset;
 			viewManLines = (Line2List)this.viewManLineMap[ viewMan ];
 			if (viewManLines != null)
 			{
-				DrawViewManLines2D(graphics, viewMap, cpt, viewManLines);
+				DrawViewManLines2D(graphics, viewMap, cursorOffset, viewManLines);
 
 				// Measure lines appear only for a move tool whose first object provides them; the
 				// hull is taken into world space and then to the cursor offset.
@@ -464,7 +464,7 @@ namespace Cad.CyCore.Cursors
 					if (objectHull != null)
 					{
 						objectHull.Transform(baseObject.Transformation.Matrix);
-						objectHull.Translate(new Vector2(cpt));
+						objectHull.Translate(new Vector2(cursorOffset));
 						Line2List measureLines = distObject.GetMeasuring(viewMap.ViewMan as ViewMan2D, new Poly3(objectHull), true);
 						if (measureLines != null)
 						{
