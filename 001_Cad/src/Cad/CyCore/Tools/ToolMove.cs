@@ -405,27 +405,27 @@ namespace Cad.CyCore.Tools {
 					// early return still refreshes the views through the finally block.
 					if (this.translation.LengthSquared.NearZero())
 						return;
-					Vector3 translationXX, currentPointXX;
+					Vector3 objectTranslation, targetPoint;
 					if (this.WithReferencePoint) {
-						translationXX = new Vector3(this.translation - lastPos);
-						currentPointXX = this.transformableObjects[0].MutationOrigin + translationXX;
+						objectTranslation = new Vector3(this.translation - lastPos);
+						targetPoint = this.transformableObjects[0].MutationOrigin + objectTranslation;
 						this.lastCurrentPoint.CopyValuesFrom(this.transformableObjects[0].MutationOrigin);
-						this.transformableObjects[0].ToolConstraintStack.ConstrainPoint(this, ref currentPointXX);
-						translationXX = currentPointXX - this.transformableObjects[0].MutationOrigin;
-						this.document.MoveObject(this.transformableObjects[0].TransformableObject, translationXX, undo);
+						this.transformableObjects[0].ToolConstraintStack.ConstrainPoint(this, ref targetPoint);
+						objectTranslation = targetPoint - this.transformableObjects[0].MutationOrigin;
+						this.document.MoveObject(this.transformableObjects[0].TransformableObject, objectTranslation, undo);
 					} else
 						this.document.MoveObject(this.transformableObjects[0].TransformableObject, this.translation, undo);
 				} else {
 					BaseObjectCollList objects = new BaseObjectCollList(this.transformableObjects.Count);
 					Vector3List translations = new Vector3List(this.transformableObjects.Count);
 					foreach (MultiSelectionModification selectionModification in this.transformableObjects) {
-						Vector3 translationXX = new Vector3(this.translation);
-						Vector3 currentPointXX = selectionModification.MutationOrigin + translationXX;
+						Vector3 objectTranslation = new Vector3(this.translation);
+						Vector3 targetPoint = selectionModification.MutationOrigin + objectTranslation;
 						this.lastCurrentPoint.CopyValuesFrom(selectionModification.MutationOrigin);
-						selectionModification.ToolConstraintStack.ConstrainPoint(this, ref currentPointXX);
-						translationXX = currentPointXX - selectionModification.MutationOrigin;
+						selectionModification.ToolConstraintStack.ConstrainPoint(this, ref targetPoint);
+						objectTranslation = targetPoint - selectionModification.MutationOrigin;
 						objects.Add(selectionModification.TransformableObject);
-						translations.Add(translationXX);
+						translations.Add(objectTranslation);
 					}
 					this.document.MoveObjects(objects, translations, undo);
 				}
@@ -458,8 +458,8 @@ namespace Cad.CyCore.Tools {
 				return;
 			// With MoveInstantly set, the translation is measured from the previous point rather
 			// than the start point. The previous point is then advanced.
-			Vector3 translationXX = currentPoint - (!this.MoveInstantly ? this.startPoint : this.lastStartPoint);
-			this.translation.CopyValuesFrom(translationXX + this.ToggleOffset);
+			Vector3 moveVector = currentPoint - (!this.MoveInstantly ? this.startPoint : this.lastStartPoint);
+			this.translation.CopyValuesFrom(moveVector + this.ToggleOffset);
 			if (this.disableX)
 				this.translation.x = 0d;
 			if (this.disableY)
