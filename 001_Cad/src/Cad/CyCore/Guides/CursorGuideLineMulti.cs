@@ -69,9 +69,9 @@ namespace Cad.CyCore.Guides
                 // either no line exists yet or the last guide is selected.
                 if (multiTool.XAxis)
                 {
-                    if ((multiTool.Count > 0 && multiTool.DrGuideMulti.Count == 0) ||
-                        (multiTool.DrGuideMulti.Count > 0 &&
-                         multiTool.CurrentDrGuide == multiTool.DrGuideMulti.Count - 1))
+                    if ((multiTool.Count > 0 && multiTool.GuideLines.Count == 0) ||
+                        (multiTool.GuideLines.Count > 0 &&
+                         multiTool.CurrentGuideIndex == multiTool.GuideLines.Count - 1))
                     {
                         // asked for the construction line
                         Vector2 p1View;
@@ -79,7 +79,7 @@ namespace Cad.CyCore.Guides
                         // Before the construction line exists it is built from the start point and
                         // the mouse rotated 90 degrees about it, matching the rotation used in
                         // TransferPoint.
-                        if (multiTool.DrGuideMulti.Count == 0) // wenn die Konstruktionslinie noch nicht existiert, wir zweite Koordinate wird berechnet, um die Konstruktionslinie herauszufinden
+                        if (multiTool.GuideLines.Count == 0) // wenn die Konstruktionslinie noch nicht existiert, wir zweite Koordinate wird berechnet, um die Konstruktionslinie herauszufinden
                         {
                             // compute the other startpoint out of the direction to the mouse
                             // compute pair of points to define the line
@@ -104,7 +104,7 @@ namespace Cad.CyCore.Guides
                         }
                         else // wenn sie bereits existiert, wird die schon existierende gezeichnet
                         {
-                            Line3 lineZero = multiTool.DrGuideMulti[multiTool.DrGuideMulti.Count - 1].Line;
+                            Line3 lineZero = multiTool.GuideLines[multiTool.GuideLines.Count - 1].Line;
                             // Moves a copy of the last guide through the mouse point, so the
                             // preview shows where the next parallel would go.
                             Vector3 offsetToLine = lineZero.PerpendicularPoint(point) - point;
@@ -139,9 +139,9 @@ namespace Cad.CyCore.Guides
                 // Draws every stored guide; the selected one uses the selection color.
                 if (multiTool.Count > 1)
                 {
-                    for (int i = 0; i < multiTool.DrGuideMulti.Count; i++)
+                    for (int i = 0; i < multiTool.GuideLines.Count; i++)
                     {
-                        GuideLineItem guide = multiTool.DrGuideMulti[i];
+                        GuideLineItem guide = multiTool.GuideLines[i];
                         Line3 l3 = guide.Line;
                         Vector2 p1View = vm2D.WCtoViewManC(l3.p1);
                         Vector2 p2View = vm2D.WCtoViewManC(l3.p2);
@@ -154,7 +154,7 @@ namespace Cad.CyCore.Guides
                         Point devP0 = vm2D.WCtoDC(vm2D.ViewManCtoWC(v0));
                         Point devP1 = vm2D.WCtoDC(vm2D.ViewManCtoWC(v1));
 
-                        using (GdiXorDrawing xor = new GdiXorDrawing(graphics, lineWidth, multiTool.CurrentDrGuide == i ? Application.Settings.Selection.SelectionColor : multiTool.Data.LineProps.LineColor))
+                        using (GdiXorDrawing xor = new GdiXorDrawing(graphics, lineWidth, multiTool.CurrentGuideIndex == i ? Application.Settings.Selection.SelectionColor : multiTool.Data.LineProps.LineColor))
                         {
                             // as a line only
                             xor.DrawLine(devP0, devP1);

@@ -25,8 +25,8 @@ namespace Cad.CyCore.Guides
     {
         private readonly GuideMultiToolData _data;
         private readonly GuideProperties _props;
-        private List<GuideLineItem> _drGuideMulti;
-        private int _currentDrGuide;
+        private List<GuideLineItem> _guideLines;
+        private int _currentGuideIndex;
         private bool _xAxis;
         private Vector3 _direction;
 
@@ -45,7 +45,7 @@ namespace Cad.CyCore.Guides
                 Logging.Log(this, "GuideLineMultiTool", "No base properties registered for 'BGuide(0)'!", LoggingType.Error);
                 _props = new GuideProperties();
             }
-            _drGuideMulti = new List<GuideLineItem>();
+            _guideLines = new List<GuideLineItem>();
             _data = new GuideMultiToolData();
             _data.ReadDefaults(new CyDialogDefaultsEventArgs(_data, false));
             _props.LineType = GuideLineType.UserDefined;
@@ -75,16 +75,16 @@ namespace Cad.CyCore.Guides
             get { return _data; }
         }
 
-        internal List<GuideLineItem> DrGuideMulti
+        internal List<GuideLineItem> GuideLines
         {
-            get { return _drGuideMulti; }
-            set { _drGuideMulti = value; }
+            get { return _guideLines; }
+            set { _guideLines = value; }
         }
 
-        internal int CurrentDrGuide
+        internal int CurrentGuideIndex
         {
-            get { return _currentDrGuide; }
-            set { _currentDrGuide = value; }
+            get { return _currentGuideIndex; }
+            set { _currentGuideIndex = value; }
         }
 
         internal bool XAxis
@@ -100,10 +100,10 @@ namespace Cad.CyCore.Guides
         {
             get
             {
-                if (_drGuideMulti.Count == 0)
+                if (_guideLines.Count == 0)
                     return ((CursorGuideLineMulti) cursor).Angle;
 
-                return _drGuideMulti[0].Line.Angle;
+                return _guideLines[0].Line.Angle;
             }
         }
         #endregion
@@ -114,9 +114,9 @@ namespace Cad.CyCore.Guides
         {
             if (Count == 0)
             {
-                IViewMap w = Application.ActiveViewMap;
-                startViewMap = w;
-                return base.OnMouseDown(sender, e, w as IViewMapGeo);
+                IViewMap activeViewMap = Application.ActiveViewMap;
+                startViewMap = activeViewMap;
+                return base.OnMouseDown(sender, e, activeViewMap as IViewMapGeo);
             }
             return base.OnMouseDown(sender, e, viewMap);
         }
@@ -129,8 +129,8 @@ namespace Cad.CyCore.Guides
                 GuideMultiControl guideMultiControl = optionsControl as GuideMultiControl;
                 // Distance is measured from the last guide, and XAxis becomes true only when the
                 // mouse sits on the step direction side of the current guide.
-                double lineDistance = _drGuideMulti[_drGuideMulti.Count - 1].Line.GetDistanceTo(currentPoint);
-                Line3 perpendicularLine = new Line3(_drGuideMulti[_currentDrGuide].Line.PerpendicularPoint(currentPoint), currentPoint);
+                double lineDistance = _guideLines[_guideLines.Count - 1].Line.GetDistanceTo(currentPoint);
+                Line3 perpendicularLine = new Line3(_guideLines[_currentGuideIndex].Line.PerpendicularPoint(currentPoint), currentPoint);
                 Vector3 mouseDirection = perpendicularLine.GetDirection(true);
                 _xAxis = _direction.NearEqual(mouseDirection);
                 if (guideMultiControl != null)
@@ -181,7 +181,7 @@ namespace Cad.CyCore.Guides
                 }
                 Line3 stepLine = new Line3(_constructionLineStart, point);
                 _direction = stepLine.GetDirection(true);
-                _drGuideMulti.Add(new GuideLineItem(line3, 0.0));
+                _guideLines.Add(new GuideLineItem(line3, 0.0));
                 optionsControl = new GuideMultiControl(this);
                 optionsControl.Focus();
                 (optionsControl as GuideMultiControl).OnUpdateToolUIinformation();
@@ -192,9 +192,9 @@ namespace Cad.CyCore.Guides
             {
                 AddGuideLineAtPoint(point);
             }
-            // Ends the tool after the 20th added guide, since _currentDrGuide counts guides beyond
+            // Ends the tool after the 20th added guide, since _currentGuideIndex counts guides beyond
             // the first.
-            if (_currentDrGuide == MAX_GUIDE_LINES)
+            if (_currentGuideIndex == MAX_GUIDE_LINES)
             {
                 return Result.Done;
             }
@@ -229,17 +229,17 @@ namespace Cad.CyCore.Guides
             }
             // C and V step the selected guide back and forward within the list; Escape selects the
             // first guide again.
-            if (e.KeyCode == Keys.C && CurrentDrGuide > 0)
+            if (e.KeyCode == Keys.C && CurrentGuideIndex > 0)
             {
-                CurrentDrGuide -= 1;
+                CurrentGuideIndex -= 1;
             }
-            if (e.KeyCode == Keys.V && CurrentDrGuide < _drGuideMulti.Count - 1)
+            if (e.KeyCode == Keys.V && CurrentGuideIndex < _guideLines.Count - 1)
             {
-                CurrentDrGuide += 1;
+                CurrentGuideIndex += 1;
             }
             if (e.KeyCode == Keys.Escape)
             {
-                CurrentDrGuide = 0;
+                CurrentGuideIndex = 0;
                 Application.UpdateState(true);
             }
             return result;
@@ -266,7 +266,7 @@ namespace Cad.CyCore.Guides
             }
             _props.LineProps.CopyValuesFrom(_data.LineProps);
             bool viewSpecific = viewMan2D.PrefersViewSpecific;
-            foreach (GuideLineItem current in _drGuideMulti)
+            foreach (GuideLineItem current in _guideLines)
             {
                 BGuide guide = new BGuide(document, viewSpecific, GuideType.Line, GuideLineExtensionType.Infinite, GuideLineType.UserDefined, _props, current.Line.p1, current.Line.p2);
                 bocBaseObjects.Add(guide);
@@ -285,23 +285,23 @@ namespace Cad.CyCore.Guides
         /// </summary>
         internal void InitMultiGuideLinesWithZDistance(double dDistance)
         {
-            Line3 line = new Line3(_drGuideMulti[_drGuideMulti.Count - 1].Line);
+            Line3 line = new Line3(_guideLines[_guideLines.Count - 1].Line);
             line.Translate(_direction * dDistance);
-            _drGuideMulti.Add(new GuideLineItem(line, dDistance));
-            _currentDrGuide++;
+            _guideLines.Add(new GuideLineItem(line, dDistance));
+            _currentGuideIndex++;
             Count += 1;
         }
 
         internal void AddGuideLineAtPoint(Vector3 vVector)
         {
-            Line3 line = _drGuideMulti[_drGuideMulti.Count - 1].Line;
+            Line3 line = _guideLines[_guideLines.Count - 1].Line;
             // The spacing comes from currentPoint, not from vVector, so the argument does not set
             // the position.
             double dZDistance = line.GetDistanceTo(currentPoint);
             Line3 line2 = new Line3(line);
             line2.Translate(_direction * dZDistance);
-            _drGuideMulti.Add(new GuideLineItem(line2, dZDistance));
-            _currentDrGuide++;
+            _guideLines.Add(new GuideLineItem(line2, dZDistance));
+            _currentGuideIndex++;
         }
 
         /// <summary>
@@ -311,20 +311,20 @@ namespace Cad.CyCore.Guides
         /// </summary>
         internal void UpdateInfo(double distance, bool isAllMove)
         {
-            if (_currentDrGuide == 0)
+            if (_currentGuideIndex == 0)
             {
                 return;
             }
-            GuideLineItem currentGuide = _drGuideMulti[_currentDrGuide];
-            GuideLineItem movedGuide = _drGuideMulti[_currentDrGuide];
-            var _lineDist = distance - currentGuide.Distance;
-            movedGuide.Line.Translate(_lineDist * _direction);
+            GuideLineItem currentGuide = _guideLines[_currentGuideIndex];
+            GuideLineItem movedGuide = _guideLines[_currentGuideIndex];
+            var offsetChange = distance - currentGuide.Distance;
+            movedGuide.Line.Translate(offsetChange * _direction);
             movedGuide.Distance = distance;
             if (isAllMove)
             {
-                for (int i = _currentDrGuide + 1; i < _drGuideMulti.Count; i++)
+                for (int i = _currentGuideIndex + 1; i < _guideLines.Count; i++)
                 {
-                    _drGuideMulti[i].Line.Translate(_lineDist*_direction);
+                    _guideLines[i].Line.Translate(offsetChange*_direction);
                 }
             }
         }
@@ -334,7 +334,7 @@ namespace Cad.CyCore.Guides
             string max = string.Format(ResourceHelper.GetString("strMaxGuideLines"), MAX_GUIDE_LINES);
             // Shows the one-based selected index against the total, e.g. "3/5" followed by the
             // maximum text.
-            return ResourceHelper.GetString("strGuideLine") + " " + (_currentDrGuide + 1) + "/" + _drGuideMulti.Count + max;
+            return ResourceHelper.GetString("strGuideLine") + " " + (_currentGuideIndex + 1) + "/" + _guideLines.Count + max;
         }
 
         internal void AbortByStack()
@@ -361,11 +361,11 @@ namespace Cad.CyCore.Guides
         /// angle; only x and y are overwritten, z stays. The step direction is then recomputed
         /// perpendicular to the first guide.
         /// </summary>
-        internal void Angel(double angle)
+        internal void SetAngle(double angle)
         {
-            for (int i = 0; i < _drGuideMulti.Count; i++)
+            for (int i = 0; i < _guideLines.Count; i++)
             {
-                Line3 line = _drGuideMulti[i].Line;
+                Line3 line = _guideLines[i].Line;
                 Line2 line2D = new Line2(line);
                 line2D.Rotate(-line2D.Angle);
                 line2D.Rotate(angle);
@@ -374,9 +374,9 @@ namespace Cad.CyCore.Guides
                 line.p2.x = line2D.p2.x;
                 line.p2.y = line2D.p2.y;
             }
-            Vector3 vx = new Vector3(_drGuideMulti[0].Line.p2);
-            vx.Rotate(_drGuideMulti[0].Line.p1, Vector3.unitZ, -(Math.PI / 2));
-            Line3 stepLine = new Line3(_drGuideMulti[0].Line.p1, vx);
+            Vector3 stepLineEnd = new Vector3(_guideLines[0].Line.p2);
+            stepLineEnd.Rotate(_guideLines[0].Line.p1, Vector3.unitZ, -(Math.PI / 2));
+            Line3 stepLine = new Line3(_guideLines[0].Line.p1, stepLineEnd);
             _direction = stepLine.GetDirection(true);
         }
          

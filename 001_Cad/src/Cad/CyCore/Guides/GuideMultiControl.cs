@@ -106,14 +106,14 @@ namespace Cad.CyCore.Guides
 
             // Index 0 is the first guide; its distance field stays disabled unless it is the only
             // guide in the list.
-            Boolean isFirstGuide = tool.CurrentDrGuide < 1;
-            numDistance.Enabled = !isFirstGuide || (tool.DrGuideMulti.Count == 1);
+            Boolean isFirstGuide = tool.CurrentGuideIndex < 1;
+            numDistance.Enabled = !isFirstGuide || (tool.GuideLines.Count == 1);
 
             // An existing guide before the last one shows its own distance; the last guide, or a
             // single guide, shows the last distance entered.
-            if (tool.DrGuideMulti.Count > 1 && tool.CurrentDrGuide < tool.DrGuideMulti.Count - 1)
+            if (tool.GuideLines.Count > 1 && tool.CurrentGuideIndex < tool.GuideLines.Count - 1)
             {
-                numDistance.Value = CyMath.Util.Abs(tool.DrGuideMulti[tool.CurrentDrGuide].Distance);
+                numDistance.Value = CyMath.Util.Abs(tool.GuideLines[tool.CurrentGuideIndex].Distance);
             }
             else
             {
@@ -137,15 +137,15 @@ namespace Cad.CyCore.Guides
 			lblCurrentGuideIndex.Text = tool.GetGuideLinesCountText();
             // On the last guide the button creates a new guide instead of stepping forward; ">>"
             // is appended in both cases.
-            btnNextGuide.Text = ((tool.CurrentDrGuide != tool.DrGuideMulti.Count - 1) 
+            btnNextGuide.Text = ((tool.CurrentGuideIndex != tool.GuideLines.Count - 1) 
 				? btnNextGuide.Text = ResourceHelper.GetString("strNextGuideLine") 
 				: ResourceHelper.GetString("strNewGuideLine")) + " >>";
 
             // Deleting and stepping back are blocked at index 0, so the first guide cannot be
             // removed and the index never drops below zero through these buttons.
-            btnNextGuide.Enabled = tool.CurrentDrGuide < tool.DrGuideMulti.Count;
-            btnLastGuide.Enabled = tool.CurrentDrGuide > 0;
-            btnDeleteGuideLine.Enabled = tool.CurrentDrGuide > 0;
+            btnNextGuide.Enabled = tool.CurrentGuideIndex < tool.GuideLines.Count;
+            btnLastGuide.Enabled = tool.CurrentGuideIndex > 0;
+            btnDeleteGuideLine.Enabled = tool.CurrentGuideIndex > 0;
 			this.MultiTool.RedrawAllLines(false);
 		}
 
@@ -328,13 +328,13 @@ namespace Cad.CyCore.Guides
 
             // On the last guide, no new guide is added here; focus only returns to the distance
             // field, and entering a value there changes the list.
-            if (tool.CurrentDrGuide == tool.DrGuideMulti.Count - 1)
+            if (tool.CurrentGuideIndex == tool.GuideLines.Count - 1)
             {
                 SelectDistanceInput();
             }
             else
             {
-                tool.CurrentDrGuide++;
+                tool.CurrentGuideIndex++;
             }
 
             OnUpdateToolUIinformation();
@@ -348,7 +348,7 @@ namespace Cad.CyCore.Guides
         private void btnLastGuide_Click(Object sender, EventArgs e)
         {
             GuideLineMultiTool tool = MultiTool;
-            tool.CurrentDrGuide--;
+            tool.CurrentGuideIndex--;
 
             OnUpdateToolUIinformation();
         }
@@ -362,7 +362,7 @@ namespace Cad.CyCore.Guides
 
             // The last guide is edited in place; an earlier guide is moved, and the checkbox
             // decides whether the following guides move with it.
-            if (tool.CurrentDrGuide == tool.DrGuideMulti.Count - 1)
+            if (tool.CurrentGuideIndex == tool.GuideLines.Count - 1)
             {
                 tool.InitMultiGuideLinesWithZDistance(numDistance.Value);
             }
@@ -380,7 +380,7 @@ namespace Cad.CyCore.Guides
 
             // The post-decrement removes the guide at the current index and then selects the one
             // before it, e.g. index 3 of 5 removes item 3 and leaves index 2.
-            tool.DrGuideMulti.RemoveAt(tool.CurrentDrGuide--);
+            tool.GuideLines.RemoveAt(tool.CurrentGuideIndex--);
 			// Count is kept apart from the list and must be lowered together with every removal.
 			tool.Count--;
             OnUpdateToolUIinformation();
@@ -409,7 +409,7 @@ namespace Cad.CyCore.Guides
 
         private void numAngle_ValueChanged(Object sender, EventArgs e)
         {
-            MultiTool.Angel(numAngle.Value);
+            MultiTool.SetAngle(numAngle.Value);
         }
 
         internal void SelectDistanceInput()
