@@ -274,8 +274,8 @@ namespace Cad.CyCore.Guides
               Vector2 v = snapLine.p2.Subtracted(snapLine.p1);
               // Angular guides add the configured angle to the snapped line's own angle; e.g. a
               // line at 0 with pi/4 gives a 45 degree direction.
-              double m = guideProps.Angle + v.Angle;
-              snapDirection = Vector2.Vector2FromAngle(m).Normalized();
+              double angle = guideProps.Angle + v.Angle;
+              snapDirection = Vector2.Vector2FromAngle(angle).Normalized();
               break;
           }
         } else {
@@ -413,9 +413,9 @@ namespace Cad.CyCore.Guides
       return s;
     }
 
-    bool PlaceParallelLine(Vector2 a) {
-      ViewMap2D cm = CurrentViewMap as ViewMap2D;
-      if (cm == null || snapLine == null) return false;
+    bool PlaceParallelLine(Vector2 clickPoint) {
+      ViewMap2D viewMap2D = CurrentViewMap as ViewMap2D;
+      if (viewMap2D == null || snapLine == null) return false;
 
       DialogResult dr = DialogResult.OK;
 
@@ -423,7 +423,7 @@ namespace Cad.CyCore.Guides
       // Unless a remembered distance is used, the default offset is the click's distance from the
       // reference line.
       if (!guideToolData.RememberDistance) {
-        guideToolData.ParallelDistance = Util.Abs(snapLine.GetDistanceTo(a));
+        guideToolData.ParallelDistance = Util.Abs(snapLine.GetDistanceTo(clickPoint));
       }
 
       // Holding Control skips the dialog and uses the current distance.
@@ -443,12 +443,12 @@ namespace Cad.CyCore.Guides
           return true;
         }
 
-        Vector2 ls;
+        Vector2 linePoint;
         // The offset goes to the side of the reference line on which the user clicked.
-        if (!a.OnLeftSide(snapLine.p1, snapLine.p2)) {
-          ls = pickPoint.AddedToPoint(dis, snapDirection.PerpendicularedRight());
+        if (!clickPoint.OnLeftSide(snapLine.p1, snapLine.p2)) {
+          linePoint = pickPoint.AddedToPoint(dis, snapDirection.PerpendicularedRight());
         } else {
-          ls = pickPoint.AddedToPoint(dis, snapDirection.Perpendiculared());
+          linePoint = pickPoint.AddedToPoint(dis, snapDirection.Perpendiculared());
         }
 
         #region Infinite
@@ -465,8 +465,8 @@ namespace Cad.CyCore.Guides
             // The diagonal of the view's client area, in world units, gives a line length that
             // covers the whole visible view.
             double diameter = v2.GetDistanceTo(v1);
-            lineStart = cm.ViewManCtoWC(ls.AddedToPoint(diameter, snapDirection.Inverted()));
-            lineEnd = cm.ViewManCtoWC(ls.AddedToPoint(diameter, snapDirection));
+            lineStart = viewMap2D.ViewManCtoWC(linePoint.AddedToPoint(diameter, snapDirection.Inverted()));
+            lineEnd = viewMap2D.ViewManCtoWC(linePoint.AddedToPoint(diameter, snapDirection));
             return true;
           }
         }
@@ -474,7 +474,7 @@ namespace Cad.CyCore.Guides
         #endregion
 
         else {
-          startPoint = cm.ViewManCtoWC(ls);
+          startPoint = viewMap2D.ViewManCtoWC(linePoint);
           return true;
         }
       }
