@@ -159,14 +159,14 @@ namespace Cad.CyCore.Measurement
 			{
 				var objCpLocv2 = new Vector2(viewMan.WCtoViewManC(objCpLocation));
 
-				var x1 = new Vector2(objCpLocv2);
+				var markerStart = new Vector2(objCpLocv2);
 				// The marker starts 0.05 behind the point, so its highlight straddles the
 				// reference point along the measure line.
-				x1.AddToPoint(0.05, normForward.Inverted());
+				markerStart.AddToPoint(0.05, normForward.Inverted());
 
 				var markerPoly = new Poly2();
-				markerPoly.Points.Add(x1.AddedToPoint(0.05, normLeft));
-				markerPoly.Points.Add(x1.AddedToPoint(0.05, normRight));
+				markerPoly.Points.Add(markerStart.AddedToPoint(0.05, normLeft));
+				markerPoly.Points.Add(markerStart.AddedToPoint(0.05, normRight));
 				markerPoly.Points.Add(markerPoly.Points[1].AddedToPoint(distanceToText, normForward));
 				markerPoly.Points.Add(markerPoly.Points[0].AddedToPoint(distanceToText, normForward));
 				markerPoly.Closed = true;
@@ -275,24 +275,24 @@ namespace Cad.CyCore.Measurement
 		/// <returns>Przygotowany na podstawie wartości pomiaru kat.</returns>
 		public override double GetAutoAngle(int childTextIndex)
 		{
-			var r = Props.TextProps.Angle;
+			var angle = Props.TextProps.Angle;
 
 			// The angle is folded into the range -pi/2 to pi/2 so text never reads upside down,
 			// e.g. 7pi/4 becomes -pi/4, -pi/2 becomes pi/2 and 3pi/4 becomes -pi/4.
-			if (r is >= (1.5 * Math.PI) and <= (2 * Math.PI))
+			if (angle is >= (1.5 * Math.PI) and <= (2 * Math.PI))
 			{
-				r -= 2 * Math.PI;
+				angle -= 2 * Math.PI;
 			}
-			else if (r < -Math.PI / 2 || Util.NearEqual(r, -Math.PI / 2))
+			else if (angle < -Math.PI / 2 || Util.NearEqual(angle, -Math.PI / 2))
 			{
-				r += Math.PI;
+				angle += Math.PI;
 			}
-			else if (r > Math.PI / 2)
+			else if (angle > Math.PI / 2)
 			{
-				r -= Math.PI;
+				angle -= Math.PI;
 			}
 
-			return r;
+			return angle;
 		}
 
 		/// <summary>
@@ -302,16 +302,16 @@ namespace Cad.CyCore.Measurement
 		/// <returns>Wyrównanie.</returns>
 		public override HAlignment GetAutoHAlign(int childTextIndex)
 		{
-			var r = HAlignment.Center;
+			var alignment = HAlignment.Center;
 
 			// Top puts the text left-aligned and Bottom right-aligned, measured along the rotated
 			// text direction; Middle stays centred.
 			if (Props.TextBehavior == TextBehavior.Top)
-				r = HAlignment.Left;
+				alignment = HAlignment.Left;
 			else if (Props.TextBehavior == TextBehavior.Bottom)
-				r = HAlignment.Right;
+				alignment = HAlignment.Right;
 
-			return r;
+			return alignment;
 		}
 
 		/// <summary>
@@ -331,22 +331,22 @@ namespace Cad.CyCore.Measurement
 		/// <returns>Modyfikator.</returns>
 		public V2DTextModifier GetAutoModifier(int childTextIndex)
 		{
-			V2DTextModifier r = null;
+			V2DTextModifier modifier = null;
 
 			if (_labelModifiers != null && _labelModifiers.Length > childTextIndex)
 			{
 				try
 				{
-					r = _labelModifiers[childTextIndex];
+					modifier = _labelModifiers[childTextIndex];
 				}
 				catch (Exception ex)
 				{
-					r = null;
+					modifier = null;
 					Logging.Log(this, ex);
 				}
 			}
 
-			return r;
+			return modifier;
 		}
 
 		/// <summary>
