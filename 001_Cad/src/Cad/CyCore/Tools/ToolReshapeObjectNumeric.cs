@@ -103,8 +103,8 @@ namespace Cad.CyCore.Tools
                 viewMap.ZoomOut();
 
             // After zooming, the value editors are laid out again around the unchanged geometry.
-            NumericReshapeToolCursor temp = (NumericReshapeToolCursor)Cursor;
-            temp.SetGeoData(Reshapeable.GeometricData, false);
+            NumericReshapeToolCursor numericCursor = (NumericReshapeToolCursor)Cursor;
+            numericCursor.SetGeoData(Reshapeable.GeometricData, false);
 
             return Result.GoOn;
         }
@@ -120,33 +120,32 @@ namespace Cad.CyCore.Tools
             if (oldLine == null)
                 return Result.GoOn;
 
-            NumericReshapeToolCursor temp = (NumericReshapeToolCursor)Cursor;
+            NumericReshapeToolCursor numericCursor = (NumericReshapeToolCursor)Cursor;
             BaseObjectEventDataReshaped reshapeData = null;
             // The object leaves the view managers while its geometry changes and comes back only
             // if it is still in the document.
             Document.ViewManRemove(reshapeObj, true);
-            Cad.CyMath.IGeo3D g = null;
+            Cad.CyMath.IGeo3D newGeometry = null;
 
             if (Reshapeable.GeometricData is Poly3 poly)
             {
                 Poly3 newPoly = new Poly3(Reshapeable.GeometricData as Poly3);
                 Line3 newLine = new Line3(newPoly[SelectedPoints[0]], newPoly.Points[SelectedPoints[1]]);
                 // E.g. length 4 typed as 5: diff 1, with ResizePosition 0 each end moves 0.5.
-                double diff = temp.Editors[SelectedPoints[0]].Value - newLine.Length;
+                double diff = numericCursor.Editors[SelectedPoints[0]].Value - newLine.Length;
                 newLine.Extend(ResizePosition == 1 ? diff : ResizePosition == 0 ? diff / 2.0 : 0.0, ResizePosition == -1 ? diff : ResizePosition == 0 ? diff / 2.0 : 0.0);
                 newPoly.Points[SelectedPoints[0]].CopyValuesFrom(newLine.p1);
                 newPoly.Points[SelectedPoints[1]].CopyValuesFrom(newLine.p2);
                 reshapeData = new BaseObjectEventDataReshaped(Reshapeable.GeometricData, newPoly);
                 oldLine = newLine;
-                g = newPoly;
+                newGeometry = newPoly;
             }
             else if (Reshapeable.GeometricData is Rect3 rect)
             {
-                Rect3 temp2 = (Rect3)Reshapeable.GeometricData;
                 Vector3 p1;
                 // A width change has priority; the height is only looked at when the width differs
                 // by at most 1E-05.
-                double diff = temp.Editors[1].Value - temp2.Width;
+                double diff = numericCursor.Editors[1].Value - rect.Width;
 
                 Rect3 newRect;
                 if (Util.Abs(diff) > 1E-05)
@@ -154,7 +153,7 @@ namespace Cad.CyCore.Tools
                     // The new corner moves against the edge direction, all of the change for 1,
                     // half for 0, none otherwise; e.g. width 3 typed as 4 with 0 moves the corner
                     // 0.5 outward.
-                    Line3 line = new Line3(temp2.leftBottom, temp2.RightBottom);
+                    Line3 line = new Line3(rect.leftBottom, rect.RightBottom);
                     if (ResizePosition == 1)
                         p1 = line.CreateCollinearPoint(-diff);
                     else if (ResizePosition == 0)
@@ -164,8 +163,8 @@ namespace Cad.CyCore.Tools
                 }
                 else
                 {
-                    diff = temp.Editors[0].Value - temp2.Height;
-                    Line3 line = new Line3(temp2.leftBottom, temp2.leftTop);
+                    diff = numericCursor.Editors[0].Value - rect.Height;
+                    Line3 line = new Line3(rect.leftBottom, rect.leftTop);
                     if (ResizePosition == 1)
                         p1 = line.CreateCollinearPoint(-diff);
                     else if (ResizePosition == 0)
@@ -178,25 +177,25 @@ namespace Cad.CyCore.Tools
                 {
                     // Both branches build the same rectangle from the corner and the typed width
                     // and height.
-                    newRect = new Rect3(p1, temp.Editors[1].Value, temp.Editors[0].Value);
+                    newRect = new Rect3(p1, numericCursor.Editors[1].Value, numericCursor.Editors[0].Value);
                 }
                 else
                 {
-                    newRect = new Rect3(p1, temp.Editors[1].Value, temp.Editors[0].Value);
+                    newRect = new Rect3(p1, numericCursor.Editors[1].Value, numericCursor.Editors[0].Value);
                 }
 
                 reshapeData = new BaseObjectEventDataReshaped(Reshapeable.GeometricData, newRect);
                 // Stores the edited rectangle edge so a later click measures from the new
                 // geometry.
                 oldLine = SegmentIndex == 0 ? new Line3(newRect.leftBottom, newRect.leftTop) : new Line3(newRect.leftBottom, newRect.RightBottom);
-                g = newRect;
+                newGeometry = newRect;
             }
 
             document.ReshapeObject(reshapeObj, reshapeData, true);
             if(Document.FindBaseObjectByGuid(reshapeObj.ObjectGuid) != null)
                 Document.ViewManInsert(reshapeObj, true);
 
-            temp.SetGeoData(g, true);
+            numericCursor.SetGeoData(newGeometry, true);
             Application.ActiveViewMap.UpdateView(ViewUpdateReason.RedrawAllObjects, null);
             Application.ActiveViewMap.ViewForm.Focus();
             return base.TransferPoint(point);
