@@ -208,28 +208,28 @@ namespace Cad.CyCore.Tools
                     if (!atAxis)
                         center = new Vector3(objects[0].GetPoly2D((ViewMan2D)startViewMap.ViewMan).GetCenter());
 
-                    BaseObjectCollList tempList = new BaseObjectCollList();
+                    BaseObjectCollList copies = new BaseObjectCollList();
 
                     foreach (IBaseObject item in objects)
                     {
-                        BaseObject temp = item.Clone() as BaseObject;
-                        tempList.Add(temp);
+                        BaseObject copy = item.Clone() as BaseObject;
+                        copies.Add(copy);
                     }
 
                     document.DocUndoManager.OpenEntry(UndoManager.UndoType.Inserted, ResourceHelper.GetString("strInsertMirroredObject"));
                     if (!atAxis)
                     {
-                        document.MirrorObjects(tempList, center, mirrorAxis, Axis, false);
+                        document.MirrorObjects(copies, center, mirrorAxis, Axis, false);
                         // Point-mode mirrored clones go to the copy buffer instead of the
                         // document; they are pasted on removal from the tool stack.
                         Application.CopyBuffer.Clear();
-                        Application.CopyBuffer.AddRange(tempList);
+                        Application.CopyBuffer.AddRange(copies);
                         document.DocUndoManager.CloseEntry();
                     }
                     else
                     {
-                        document.Insert(tempList, objects[0].Foil, Document.UndoMode.CreateItem);
-                        document.MirrorObjects(tempList, center, mirrorAxis, Axis, true);
+                        document.Insert(copies, objects[0].Foil, Document.UndoMode.CreateItem);
+                        document.MirrorObjects(copies, center, mirrorAxis, Axis, true);
                         // The undo entry is closed here in axis mode, as it is in point mode.
                         document.DocUndoManager.CloseEntry();
                     }
@@ -243,9 +243,9 @@ namespace Cad.CyCore.Tools
             }
         }
 
-        private Vector2 ToViewManCoords(Vector3 a, ViewMan2D b)
+        private Vector2 ToViewManCoords(Vector3 point, ViewMan2D viewMan)
         {
-            Vector3 vec = b.WCtoViewManC(a);
+            Vector3 vec = viewMan.WCtoViewManC(point);
             return new Vector2(vec.x, vec.y);
         }
     }
