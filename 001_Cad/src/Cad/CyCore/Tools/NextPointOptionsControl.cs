@@ -162,12 +162,12 @@ namespace Cad.CyCore.Tools
 
 			// Null when there is no previous point or the view map is neither 2D nor 3D. In that
 			// case nothing is transferred, but focus still returns to the distance field.
-			Vector3 w = CalcPointFromDistanceAndAngle(dist, angle);
-			if (w != null)
+			Vector3 nextPoint = CalcPointFromDistanceAndAngle(dist, angle);
+			if (nextPoint != null)
 			{
 				// Order matters: the point is set and transferred before the cursor is re-placed
 				// from the new state and views are redrawn.
-				this.ParentTool.CurrentTransferPoint = w;
+				this.ParentTool.CurrentTransferPoint = nextPoint;
 				this.ParentTool.TransferPoint();
 				if (this.ParentTool.CurrentViewMap is IViewMapGeo viewMap)
 					this.ParentTool.ModifyCursorOnReplace(viewMap);
