@@ -295,13 +295,13 @@ namespace Cad.CyCore.Tools
 
 			// Before a base point is picked, endPoint is null and startPoint is used for both, so
 			// the base axis is a zero vector.
-			Vector3 vstart = vm.ViewManCtoWC(endPoint ?? startPoint);
-			Vector3 vend = vm.ViewManCtoWC(startPoint);
+			Vector3 endPointWC = vm.ViewManCtoWC(endPoint ?? startPoint);
+			Vector3 startPointWC = vm.ViewManCtoWC(startPoint);
 
-			Vector3 baseAxis3D = vstart - vend;
+			Vector3 baseAxis3D = endPointWC - startPointWC;
 			baseAxis3D.Normalize();
 
-			return ToolRotate.CalculateRotationAngle(vend, point, axis, baseAxis3D);
+			return ToolRotate.CalculateRotationAngle(startPointWC, point, axis, baseAxis3D);
 		}
 
         #endregion Methods
