@@ -667,7 +667,7 @@ namespace Cad.CyCore.Tools
             }
         }
 
-        internal Vector3 PublicLastCurrentPoint
+        internal Vector3 LastCurrentPoint
         {
             get
             {

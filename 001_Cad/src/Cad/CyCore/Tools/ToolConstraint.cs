@@ -75,11 +75,11 @@ namespace Cad.CyCore.Tools
             if (point!=null)
             {
                 if (disableXAxis)
-                    point.x=tool.PublicLastCurrentPoint.x;
+                    point.x=tool.LastCurrentPoint.x;
                 if (disableYAxis)
-                    point.y=tool.PublicLastCurrentPoint.y;
+                    point.y=tool.LastCurrentPoint.y;
                 if (disableZAxis)
-                    point.z=tool.PublicLastCurrentPoint.z;
+                    point.z=tool.LastCurrentPoint.z;
                 // Reports a change only when at least one axis is locked, even if the values
                 // happened to match already.
                 return (disableXAxis||disableYAxis||disableZAxis);
