@@ -15,7 +15,7 @@ namespace Cad.CyCore.Cursors {
     public override void Draw( Graphics graphics, IViewMapGeo viewMap, Vector3 point ) {
       ToolMirror t= Tool as ToolMirror;
       if ( t != null ) {
-        // Until a polygon is snapped and GetSWMidPoints has set the corner, fall back to the
+        // Until a polygon is snapped and CacheEdgeMidPoints has set the corner, fall back to the
         // standard cursor.
         if ( t.SnappedPoly == null || cornerPoint == null ) {
           base.Draw( graphics, viewMap, point );
@@ -76,7 +76,7 @@ namespace Cad.CyCore.Cursors {
     /// Caches the midpoints of two opposite edge pairs of the snapped polygon, which Draw uses as
     /// axis candidates.
     /// </summary>
-    internal void GetSWMidPoints() {
+    internal void CacheEdgeMidPoints() {
       Poly2 p = new Poly2(
         ( Tool  as ToolMirror).SnappedPoly );
       // Counter-clockwise winding gives the corner, next, opposite and previous points a fixed

@@ -69,7 +69,7 @@ namespace Cad.CyCore.Tools
             if (objects.Count == 1 && !atAxis)
             {
                 SnappedPoly = new Poly2(objects[0].GetPoly2D(viewMap.ViewMan as ViewMan2D));
-                ((CursorMirror)this.cursor).GetSWMidPoints();
+                ((CursorMirror)this.cursor).CacheEdgeMidPoints();
             }
 
             Axis = new Vector3();
@@ -109,7 +109,7 @@ namespace Cad.CyCore.Tools
                                 SnappedPoly = obj.GetPoly2D(startViewMap.ViewMan as ViewMan2D);
                                 count++;
                                 if (cursor is CursorMirror tCursor)
-                                    tCursor.GetSWMidPoints();
+                                    tCursor.CacheEdgeMidPoints();
 
                                 break;
                             }
