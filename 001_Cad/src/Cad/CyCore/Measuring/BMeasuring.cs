@@ -203,8 +203,8 @@ namespace Cad.CyCore.Measuring
             }
 
             // Draw circles for all the existing points
-            var dLines3D = !wasClosed ? lines3DNew.Count - 1 : lines3DNew.Count;
-            for (var i = 0; i < dLines3D; ++i)
+            var segmentCount = !wasClosed ? lines3DNew.Count - 1 : lines3DNew.Count;
+            for (var i = 0; i < segmentCount; ++i)
             {
                 line = lines3DNew[i];
                 endLcs = new Vector2(viewMan.WCtoViewManC(line.p2));
