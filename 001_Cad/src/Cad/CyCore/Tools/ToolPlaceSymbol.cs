@@ -32,10 +32,10 @@ namespace Cad.CyCore.Tools
 		protected override Tool.Result TransferPoint(Vector3 point)
 		{
 			// Duplicate drag object
-			BaseObject tmpObj = (BaseObject)(dragObject.Clone());
+			BaseObject placedObject = (BaseObject)(dragObject.Clone());
 
 			// Insert into undo manager
-			bool res = document.DisableAllViewMans(tmpObj.ViewManUpdateFlags);
+			bool viewMansDisabled = document.DisableAllViewMans(placedObject.ViewManUpdateFlags);
 			try
 			{
 				// Move and rotate symbol
@@ -43,10 +43,10 @@ namespace Cad.CyCore.Tools
 				// Tiny moves, with a squared length at about 1e-10 or less, are skipped so that
 				// the clone is not changed by rounding noise.
 				if (transVector.LengthSquared > 1.0000000000000002e-10)
-					tmpObj.Move(transVector, false);
+					placedObject.Move(transVector, false);
 				// The symbol is rotated about its own origin around the Z axis, after the move.
 				if (Util.NearZero(angle) == false)
-					tmpObj.Rotate(tmpObj.Transformation.Matrix.Origin, Vector3.unitZ, angle, false);
+					placedObject.Rotate(placedObject.Transformation.Matrix.Origin, Vector3.unitZ, angle, false);
 
 				// Opening and closing the entry around the insert makes the placement one undo
 				// step.
@@ -54,16 +54,16 @@ namespace Cad.CyCore.Tools
 				// The top view inserts onto the given foil; other views insert exclusively into
 				// the current view map.
 				if (currentViewMap.ViewMan is ViewManTopView)
-					document.Insert(tmpObj, foil, Document.UndoMode.CreateItem);
+					document.Insert(placedObject, foil, Document.UndoMode.CreateItem);
 				else
-					document.InsertExclusively(tmpObj, currentViewMap, Document.UndoMode.CreateItem);
+					document.InsertExclusively(placedObject, currentViewMap, Document.UndoMode.CreateItem);
 				document.DocUndoManager.CloseEntry();
 			}
 			finally
 			{
 				// View managers are enabled again only if this call disabled them, and this also
 				// happens when the insert throws.
-				if (res)
+				if (viewMansDisabled)
 				{
 					document.EnableAllViewMans(true);
 				}	
