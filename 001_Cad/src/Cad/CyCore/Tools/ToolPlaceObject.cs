@@ -225,7 +225,7 @@ namespace Cad.CyCore.Tools
 			BaseObject drag = CloneDragObject();
 			// View updates are held back during the insert and re-enabled only if this call was
 			// the one that disabled them.
-			bool b = document.DisableAllViewMans(drag.ViewManUpdateFlags);
+			bool viewMansDisabled = document.DisableAllViewMans(drag.ViewManUpdateFlags);
 			try
 			{
 				Vector3 reference = new Vector3(referencePoint);
@@ -251,7 +251,7 @@ namespace Cad.CyCore.Tools
 			}
 			finally
 			{
-				if (b)
+				if (viewMansDisabled)
 					document.EnableAllViewMans(true);
 			}
 			return Result.GoOn;

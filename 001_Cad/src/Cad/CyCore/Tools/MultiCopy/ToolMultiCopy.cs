@@ -961,7 +961,7 @@ namespace Cad.CyCore.Tools.MultiCopy
 			}
 
 			// First execute locks:
-			bool result = document.DisableAllViewMans(mBaseObject.ViewManUpdateFlags);
+			bool viewMansDisabled = document.DisableAllViewMans(mBaseObject.ViewManUpdateFlags);
 
 			try
 			{
@@ -998,7 +998,7 @@ namespace Cad.CyCore.Tools.MultiCopy
 			finally
 			{
 				// Release all locks:
-				if (result)
+				if (viewMansDisabled)
 				{
 					document.EnableAllViewMans(true);
 				}
