@@ -200,11 +200,11 @@ namespace Cad.CyCore.Tools
                         ray.p2.z = -1000.0;
                         ray.Extend(110, 110);
 
-                        Vector3 vv = new Vector3();
+                        Vector3 hitNormal = new Vector3();
                         Vector2 texVec = new Vector2();
                         CyVisu.Public.ISceneNode hitObj = null;
                         int hitFace;
-                        extExcludeNode.GetRayIntersection(new Ray(ray), ref hitObj, currentPoint, vv, texVec, out hitFace);
+                        extExcludeNode.GetRayIntersection(new Ray(ray), ref hitObj, currentPoint, hitNormal, texVec, out hitFace);
                         if (hitObj == null)
                         {
                             return;
