@@ -210,7 +210,7 @@ namespace Cad.CyCore.Tools.Relative
       {
         Vector3 p1v = viewMan.WCtoViewManC(p1);
         Vector3 p2v = viewMan.WCtoViewManC(p2);
-        Vector3 vv = p2v - p1v;
+        Vector3 lineDirection = p2v - p1v;
         Point tp1 = viewMap.WCtoDC(p1);
         Point tp2 = viewMap.WCtoDC(p2);
 
@@ -272,11 +272,11 @@ namespace Cad.CyCore.Tools.Relative
         // up upside down when the line points left.
         if (dirV2.x < 0)
         {
-          tmpMatrix.RotateAt((float)Util.RadiansToDegrees(Math.PI - vv.Angle), midPos);
+          tmpMatrix.RotateAt((float)Util.RadiansToDegrees(Math.PI - lineDirection.Angle), midPos);
         }
         else
         {
-          tmpMatrix.RotateAt((float)Util.RadiansToDegrees(2 * Math.PI - vv.Angle), midPos);
+          tmpMatrix.RotateAt((float)Util.RadiansToDegrees(2 * Math.PI - lineDirection.Angle), midPos);
         }
 
         // The new matrix replaces the graphics transform completely. The original offset is
@@ -361,9 +361,9 @@ namespace Cad.CyCore.Tools.Relative
         // turns by -pi, so the arrow from 0 to 2 points along the negative axis.
         Matrix34 invRef = Matrix34.RotationZ(-Math.Atan2(0, lBase.x))*
                           mInvRef; ;
-        Vector3 op1 = invRef.MultPoint(0, 0, 0);
-        Vector3 op2 = invRef.MultPoint(distance, 0, 0);
-        this.DrawLine(aGraph, aViewMap as ViewMap2D, op1, op2);
+        Vector3 legStart = invRef.MultPoint(0, 0, 0);
+        Vector3 legEnd = invRef.MultPoint(distance, 0, 0);
+        this.DrawLine(aGraph, aViewMap as ViewMap2D, legStart, legEnd);
 
       }
 
@@ -376,9 +376,9 @@ namespace Cad.CyCore.Tools.Relative
         Matrix34 invRef = Matrix34.RotationZ(-Math.Atan2(lBase.y, 0)) *
                           Matrix34.Translation(lBase.x, 0.0, 0.0)*
                           mInvRef; ;
-        Vector3 op1 = invRef.MultPoint(0, 0, 0);
-        Vector3 op2 = invRef.MultPoint(distance, 0, 0);
-        this.DrawLine(aGraph, aViewMap as ViewMap2D, op1, op2);
+        Vector3 legStart = invRef.MultPoint(0, 0, 0);
+        Vector3 legEnd = invRef.MultPoint(distance, 0, 0);
+        this.DrawLine(aGraph, aViewMap as ViewMap2D, legStart, legEnd);
 
       }
     }
