@@ -12,12 +12,12 @@ using Cad.CyMath.Collections;
 namespace Cad.CyCore.Cursors
 {
 	/// <summary>
-	/// Rubber-band preview for the arc tool: each Draw rebuilds the discretized outline in dry from
+	/// Rubber-band preview for the arc tool: each Draw rebuilds the discretized outline from
 	/// the points picked so far plus the current point, and GetCursorHull reuses it.
 	/// </summary>
 	public class CursorArc : Cursor, ISnapableCursor 
 	{
-		private Poly3 dry = null;
+		private Poly3 outline = null;
 			
 		public CursorArc(Tool Tool) 
 			: base (Tool)
@@ -34,7 +34,7 @@ namespace Cad.CyCore.Cursors
 			this.Lines3DClear();
 			// Cleared on every call, so a case that builds nothing (an unknown type, or three
 			// collinear points) leaves no stale outline for GetCursorHull.
-			dry = null;
+			outline = null;
 			ToolArc tool = this.Tool as ToolArc;
 			if (tool != null && tool.Count > 0)
 			{
@@ -58,12 +58,12 @@ namespace Cad.CyCore.Cursors
 							// diameter: points (0,0) and (4,0) give center (2,0) and radius 2.
 							double radius = tool.Points[0].GetDistanceTo(point) / 2;
 							Vector3 center = tool.Points[0].MidPoint(point);							
-							dry = (new Circle3(center, radius, transform.ZAxis)).Discretize();
-							// A null graphics means the call only computes dry (see
+							outline = (new Circle3(center, radius, transform.ZAxis)).Discretize();
+							// A null graphics means the call only computes the outline (see
 							// GetCursorHull); nothing is drawn.
 							if (graphics != null)
 							{
-								this.Lines3DAddPoly(dry);
+								this.Lines3DAddPoly(outline);
 								// The outline is already in world coordinates, so the base cursor
 								// is drawn at the zero vector, not at the picked point.
 								base.Draw (graphics, viewMap, Cad.CyMath.Vector3.zeroVector );
@@ -96,13 +96,13 @@ namespace Cad.CyCore.Cursors
 								Vector3 p23 = viewMap2D.ViewManCtoWC(p2);
 								// Swapping the start and end points reverses the sweep so that the
 								// arc always passes through the current point.
-								dry  = ( clockwise 
+								outline  = ( clockwise 
 									? new Arc3(center3, radius1, radius2, p23, p13, transform.ZAxis)
 									: new Arc3(center3, radius1, radius2, p13, p23, transform.ZAxis)
 									).Discretize(false, true);
 								if (graphics != null)
 								{
-									this.Lines3DAddPoly(dry);
+									this.Lines3DAddPoly(outline);
                                     base.Draw (graphics, viewMap, Cad.CyMath.Vector3.zeroVector );
 								}
 							}
@@ -117,10 +117,10 @@ namespace Cad.CyCore.Cursors
 							{
 								double radius = tool.Points[0].GetDistanceTo(point);
 								Vector3 center = tool.Points[0];
-								dry = (new Circle3(center, radius, transform.ZAxis)).Discretize();
+								outline = (new Circle3(center, radius, transform.ZAxis)).Discretize();
 								if (graphics != null)
 								{
-									Lines3DAddPoly(dry);
+									Lines3DAddPoly(outline);
                                     base.Draw(graphics, viewMap, Cad.CyMath.Vector3.zeroVector); 
 								}
 
@@ -134,10 +134,10 @@ namespace Cad.CyCore.Cursors
 								Vector3 p1 = point.Transformed(transform);
 								double a = Util.Abs(p1.x - p0.x);
 								double b = Util.Abs(p1.y - p0.y);
-								dry =(new Ellipse3(tool.Points[0], a, b, transform.ZAxis)).Discretize();
+								outline =(new Ellipse3(tool.Points[0], a, b, transform.ZAxis)).Discretize();
 								if (graphics != null)
 								{
-									Lines3DAddPoly(dry);
+									Lines3DAddPoly(outline);
                                     base.Draw(graphics, viewMap, Cad.CyMath.Vector3.zeroVector); 
 								}
 							}
@@ -150,10 +150,10 @@ namespace Cad.CyCore.Cursors
 								double b = tool.Points[0].GetDistanceTo(point);
 								// The radius is fixed by the second picked point; the current
 								// point only sets where the arc ends.
-								dry = (new Arc3(tool.Points[0], a, a, tool.Points[1], point, transform.ZAxis)).Discretize(false,true);
+								outline = (new Arc3(tool.Points[0], a, a, tool.Points[1], point, transform.ZAxis)).Discretize(false,true);
 								if (graphics != null)
 								{
-									Lines3DAddPoly(dry);
+									Lines3DAddPoly(outline);
                                     base.Draw(graphics, viewMap, Cad.CyMath.Vector3.zeroVector); 
 								}
 							}
@@ -161,10 +161,10 @@ namespace Cad.CyCore.Cursors
 							{
 								double a = tool.Points[0].GetDistanceTo(tool.Points[1]);
 								double b = tool.Points[0].GetDistanceTo(point);
-								dry = (new Arc3(tool.Points[0], a, b, point, tool.Points[1], transform.ZAxis)).Discretize(false,true);
+								outline = (new Arc3(tool.Points[0], a, b, point, tool.Points[1], transform.ZAxis)).Discretize(false,true);
 								if (graphics != null)
 								{
-									Lines3DAddPoly(dry);
+									Lines3DAddPoly(outline);
                                     base.Draw(graphics, viewMap, Cad.CyMath.Vector3.zeroVector); 
 								}
 							}
@@ -179,10 +179,10 @@ namespace Cad.CyCore.Cursors
 							{
 								double radius = 0.5 * tool.Points[0].GetDistanceTo(point);
 								Vector3 center = tool.Points[0].MidPoint(point);
-								dry = (new Circle3(center, radius, transform.ZAxis)).Discretize();
+								outline = (new Circle3(center, radius, transform.ZAxis)).Discretize();
 								if (graphics != null)
 								{
-									Lines3DAddPoly(dry);
+									Lines3DAddPoly(outline);
                                     base.Draw(graphics, viewMap, Cad.CyMath.Vector3.zeroVector); 
 								}
 							}
@@ -194,10 +194,10 @@ namespace Cad.CyCore.Cursors
 								Vector3 p0 = point.Transformed(transform);								
 								double a = Util.Abs(p0.x - center0.x);
 								double b = Util.Abs(p0.y - center0.y);
-								dry = (new Ellipse3(tool.Points[0].MidPoint(point), a, b, transform.ZAxis)).Discretize();
+								outline = (new Ellipse3(tool.Points[0].MidPoint(point), a, b, transform.ZAxis)).Discretize();
 								if (graphics != null)
 								{									
-									Lines3DAddPoly(dry);
+									Lines3DAddPoly(outline);
                                     base.Draw(graphics, viewMap, Cad.CyMath.Vector3.zeroVector); 
 								}
 							}
@@ -208,10 +208,10 @@ namespace Cad.CyCore.Cursors
 							{
 								Vector3 center = tool.Points[0].MidPoint(tool.Points[1]);
 								double radius = 0.5 * tool.Points[0].GetDistanceTo(tool.Points[1]);
-								dry = (new Arc3(center, radius, radius, tool.Points[1], point, transform.ZAxis)).Discretize(false,true);
+								outline = (new Arc3(center, radius, radius, tool.Points[1], point, transform.ZAxis)).Discretize(false,true);
 								if (graphics != null)
 								{
-									Lines3DAddPoly(dry);
+									Lines3DAddPoly(outline);
                                     base.Draw(graphics, viewMap, Cad.CyMath.Vector3.zeroVector); 
 								}
 							}
@@ -219,10 +219,10 @@ namespace Cad.CyCore.Cursors
 							{
 								double a = 0.5 * tool.Points[0].GetDistanceTo(tool.Points[1]);
 								double b = 0.5 * tool.Points[0].GetDistanceTo(point);
-								dry = (new Arc3(tool.Points[0].MidPoint(tool.Points[1]), a, b, point, tool.Points[1], transform.ZAxis)).Discretize(false,true);
+								outline = (new Arc3(tool.Points[0].MidPoint(tool.Points[1]), a, b, point, tool.Points[1], transform.ZAxis)).Discretize(false,true);
 								if (graphics != null)
 								{
-									Lines3DAddPoly(dry);
+									Lines3DAddPoly(outline);
                                     base.Draw(graphics, viewMap, Cad.CyMath.Vector3.zeroVector); 
 								}
 							}
@@ -237,11 +237,11 @@ namespace Cad.CyCore.Cursors
 		{
 			// This only works once Draw has produced an outline in a 2D view; it is recomputed at
 			// the given point without drawing.
-			if (!(viewMap.ViewMan is ViewMan2D) || this.dry == null || dry.PointCount == 0 ) return null;
+			if (!(viewMap.ViewMan is ViewMan2D) || this.outline == null || outline.PointCount == 0 ) return null;
 			Draw(null, viewMap, point);
-			if ( this.dry == null ) return null;
+			if ( this.outline == null ) return null;
 			// The hull returned is the bounding box of the outline, not the outline itself.
-			return new Poly3(new Poly2(dry).GetBBox().CreatePolygon());
+			return new Poly3(new Poly2(outline).GetBBox().CreatePolygon());
 		}
 	}	
 }
