@@ -261,7 +261,7 @@ namespace Cad.CyCore.Measurement
         }
 
         /// <summary>
-        /// For the second text of a line whose dzz is zero after loading, dzz is restored from the
+        /// For the second text of a line whose Height is zero after loading, Height is restored from the
         /// displayed number.
         /// </summary>
         public override void OnDeserializationFinished()
@@ -270,7 +270,7 @@ namespace Cad.CyCore.Measurement
             {
                 BMeasureLine line = Parent as BMeasureLine;
 
-                if (line != null && Util.NearZero(line.dzz))
+                if (line != null && Util.NearZero(line.Height))
                 {
                     TextProperties properties = this.TextProps;
 
@@ -280,7 +280,7 @@ namespace Cad.CyCore.Measurement
                         string invariantText = properties.Text.Replace(',', '.');
                         // Throws on text that is not a plain number, which aborts the rest of
                         // deserialization for this object.
-                        line.dzz = XmlConvert.ToDouble(invariantText);
+                        line.Height = XmlConvert.ToDouble(invariantText);
                     }
                 }
             }

@@ -1046,7 +1046,7 @@ namespace Cad.MiveTro.Measurement
 
         #region internal...
 
-        internal double dzz
+        internal double Height
         {
             get { return height; }
             set
