@@ -32,7 +32,7 @@ namespace Cad.MiveTro.Graphics2D
 		/// <summary>
 		/// Defines the lines.
 		/// </summary>
-		private readonly Line3List dol;
+		private readonly Line3List lines;
 		#endregion
 
 		#region construction/deletion
@@ -62,10 +62,10 @@ namespace Cad.MiveTro.Graphics2D
 
 			// The list is taken by reference, so the caller's Line3List is moved or transformed
 			// together with this object.
-			dol = lines;
+			this.lines = lines;
 
 			// move transformation matrix to center of the lines
-			transformation.Move(dol.GetBBox().GetCenter());
+			transformation.Move(lines.GetBBox().GetCenter());
 
 			Line2DProperties lineProps = cloneProps ? (Line2DProperties)properties.Clone() : properties;
 			// A group has no single length, so it is always stored as 0, and the length editing in
@@ -85,7 +85,7 @@ namespace Cad.MiveTro.Graphics2D
 		{
 			// The lines are copied, so transforming a clone or an undo copy never moves the
 			// source's lines.
-			dol = source.dol.Copy();
+			lines = source.lines.Copy();
 		}
 
 		/// <summary>
@@ -97,7 +97,7 @@ namespace Cad.MiveTro.Graphics2D
 			: base(info, context)
 		{
 			// The key must match "Lines" in GetObjectData.
-			dol = (Line3List)info.GetValue("Lines", typeof(Line3List));
+			lines = (Line3List)info.GetValue("Lines", typeof(Line3List));
 		}
 		#endregion
 
@@ -137,7 +137,7 @@ namespace Cad.MiveTro.Graphics2D
 			// The base call comes first so that undo captures the lines before they move.
 			base.Move(translation, createUndoEntry);
 
-			foreach(Line3 line in dol)
+			foreach(Line3 line in lines)
 			{
 				line.Translate(translation);
 			}
@@ -154,7 +154,7 @@ namespace Cad.MiveTro.Graphics2D
 		{
 			base.Rotate(center, axis, angle, createUndoEntry);
 
-			foreach(Line3 line in dol)
+			foreach(Line3 line in lines)
 			{
 				line.Rotate(center, axis, angle);
 			}
@@ -169,7 +169,7 @@ namespace Cad.MiveTro.Graphics2D
 		{
 			base.Transform(matrix, createUndoEntry);
 
-			foreach(Line3 line in dol)
+			foreach(Line3 line in lines)
 			{
 				line.Transform(matrix);
 			}
@@ -195,7 +195,7 @@ namespace Cad.MiveTro.Graphics2D
 			}
 
 			Line2List lines2D = new Line2List();
-			foreach (Line3 line in this.dol)
+			foreach (Line3 line in this.lines)
 			{
 				// The lines are converted to view coordinates here, so other 2D views get their
 				// own projection.
@@ -223,9 +223,9 @@ namespace Cad.MiveTro.Graphics2D
 		{
 			if(viewMan == null || viewMan is ViewManTopView)
 			{
-				Line2List lines2D = new Line2List(dol.Count);
+				Line2List lines2D = new Line2List(lines.Count);
 
-				foreach(Line3 line in dol)
+				foreach(Line3 line in lines)
 				{
 					lines2D.Add(new Line2(line));
 				}
@@ -334,7 +334,7 @@ namespace Cad.MiveTro.Graphics2D
 		public bool AddToggleOffsets(Vector3List toggleOffsets, Modifications modification)
 		{
 			// box points for 8 corners
-			BBox3 bbox = dol.GetBBox();
+			BBox3 bbox = lines.GetBBox();
 			// Each offset carries one of the eight corners of the bounding box onto its centre.
 			Vector3 center = bbox.GetCenter();
 			Vector3 min = new Vector3(bbox.min);
@@ -377,7 +377,7 @@ namespace Cad.MiveTro.Graphics2D
 		{
 			base.GetObjectData(info, context);
 
-			info.AddValue("Lines", dol);
+			info.AddValue("Lines", lines);
 		}
 		#endregion
 
@@ -422,7 +422,7 @@ namespace Cad.MiveTro.Graphics2D
 		/// <summary>
 		/// Returns readonly access to the lines.
 		/// </summary>
-		public Line3List Lines { get { return Line3List.ReadOnly(dol); } }
+		public Line3List Lines { get { return Line3List.ReadOnly(lines); } }
 
 		/// <summary>
 		/// Returns the line properties for the single line.
@@ -454,7 +454,7 @@ namespace Cad.MiveTro.Graphics2D
 			// restores the group.
 			doc.DocUndoManager.OpenEntry(CyCore.UndoRedo.UndoManager.UndoType.Inserted, text);
 			BaseObjectCollList objColl = new BaseObjectCollList();
-			foreach(Line3 line in dol)
+			foreach(Line3 line in lines)
 			{
 				BaseObject obj = null;
 				try
