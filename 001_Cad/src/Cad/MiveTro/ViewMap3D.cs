@@ -2886,7 +2886,7 @@ namespace Cad.MiveTro
             {
                 return;
             }
-            bool bytwo = false;
+            bool midpointAdded = false;
             // A two-point line gets a midpoint at index 1 so it has a plane; the hook at that
             // index is skipped. The midpoint is also written back into the object's geometry.
             if (hookShow3D.Points.Count == 2)
@@ -2895,7 +2895,7 @@ namespace Cad.MiveTro
                 shortLine.Extend(-shortLine.Length / 2, 0);
                 hookShow3D.Points.Insert(1, shortLine.p1);
                 hookShow3DEx.CopyValuesFrom(hookShow3D);
-                bytwo = true;
+                midpointAdded = true;
             }
             // Hooks are placed in the plane of the polygon; the inverse plane matrix is applied to
             // each hook.
@@ -2903,12 +2903,12 @@ namespace Cad.MiveTro
 
             hookShow3D.Transform(inversePlaneMatrix);
             Point p = new Point(this.ViewForm.Size.Width / 2, this.ViewForm.Size.Height / 2);
-            Vector3 middelWorld = this.DCtoWC(p);
+            Vector3 hookSizePosition = this.DCtoWC(p);
             // The first vertex on screen sets the hook size; if none is on screen, no hooks are
             // shown.
             for (int i = 0; i < hookShow3D.Points.Count; i++)
             {
-                if (i == 1 && bytwo)
+                if (i == 1 && midpointAdded)
                     continue;
                 Vector3 loc = hookShow3DEx.Points[i];
                 Point pp = WCtoDC(loc);
@@ -2916,7 +2916,7 @@ namespace Cad.MiveTro
                 {
                     if (pp.Y <= ViewForm.Size.Height && pp.X > -1 && pp.Y > -1)
                     {
-                        middelWorld = loc;
+                        hookSizePosition = loc;
                         break;
                     }
                 }
@@ -2928,9 +2928,9 @@ namespace Cad.MiveTro
             for (int i = 0; i < hookShow3D.Points.Count; i++)
             {
                 // This uses the non-short-circuit &, which here gives the same result as &&.
-                if (i == 1 & bytwo)
+                if (i == 1 & midpointAdded)
                     continue;
-                ISceneNode hook3D = Create3DHook(inversePlaneMatrix.Inverse(), middelWorld);
+                ISceneNode hook3D = Create3DHook(inversePlaneMatrix.Inverse(), hookSizePosition);
 				// A bool tag on a point sets that hook's visibility.
 				if (hookShow3D.Points[i].Tag is bool)
 				{
