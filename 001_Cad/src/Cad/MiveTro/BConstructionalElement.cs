@@ -1056,7 +1056,7 @@ namespace Cad.MiveTro
 						if (subPlane != null)
 						{
 							// List of obsolved solids for removal
-							SolidCollList obsoSolids = null;
+							SolidCollList solidsToRemove = null;
 
 							// foreach solid
 							for (int i = 0; i < solids.Count; i++)
@@ -1072,13 +1072,13 @@ namespace Cad.MiveTro
 									if (subPlane.EnclosesBounds (boxMin, boxMax))
 									{
 										// obsolve this solid for removal
-										if (obsoSolids == null)
+										if (solidsToRemove == null)
 										{
-											obsoSolids = new SolidCollList ();
+											solidsToRemove = new SolidCollList ();
 										}
 										// Removal is deferred until after the loop, because
 										// removing inside an index loop would skip the next solid.
-										obsoSolids.Add (solids[i]);
+										solidsToRemove.Add (solids[i]);
 									}
 									else if (subPlane.IntersectsBounds (boxMin, boxMax))
 									{
@@ -1112,11 +1112,11 @@ namespace Cad.MiveTro
 											if (subPlane.GetPlaneSide (bBounds.SphereCenter) == Cad.CyMath.Util.PlaneSide.Back)
 											{
 												// obsolve this solid for removal
-												if (obsoSolids == null)
+												if (solidsToRemove == null)
 												{
-													obsoSolids = new SolidCollList ();
+													solidsToRemove = new SolidCollList ();
 												}
-												obsoSolids.Add (solids[i]);
+												solidsToRemove.Add (solids[i]);
 											}
 										}
 									}
@@ -1131,10 +1131,10 @@ namespace Cad.MiveTro
 							}
 
 							// exceute removal of obsolved solids
-							if (obsoSolids != null)
+							if (solidsToRemove != null)
 							{
 								// remove all obsolved solids
-								foreach (Solid solid in obsoSolids)
+								foreach (Solid solid in solidsToRemove)
 								{
 									solids.Remove (solid);
 									solid.Dispose ();
