@@ -107,12 +107,12 @@ namespace Cad.MiveTro.PlugIn {
 		/// Collects all available PlugIns using PlugIn providers. </summary>
 		public void CollectPlugIns()
 		{
-			string filname = ResourceHelper.GetString("filPlugInsXmlFile");
+			string fileName = ResourceHelper.GetString("filPlugInsXmlFile");
 
 			// Cleared first, so calling this again reloads the plugins instead of adding
 			// duplicates.
 			_plugIns.Clear();
-			IPlugInProvider provider = new XmlFilePlugInProvider(Path.Combine(GlobalConfig.AppPlugInPath, filname));
+			IPlugInProvider provider = new XmlFilePlugInProvider(Path.Combine(GlobalConfig.AppPlugInPath, fileName));
 			provider.LoadPlugIns();
 			// Plugins from the XML list come first, then those found by scanning the folder; later
 			// initialization, startup and disposal follow this order.
