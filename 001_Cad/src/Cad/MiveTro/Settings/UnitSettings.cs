@@ -75,8 +75,7 @@ namespace Cad.MiveTro.Settings
 				return;
 			}
 			UnitSettings unitSettings = destination as UnitSettings;
-			bool flag = unitSettings == null;
-			if (!flag)
+			if (unitSettings != null)
 			{
 				CopyTo(unitSettings);
 			}
@@ -216,15 +215,14 @@ namespace Cad.MiveTro.Settings
 			else
 			{
 				UnitSettings unitSettings = obj as UnitSettings;
-				bool flag2 = unitSettings != null;
-				if (!flag2)
+				if (unitSettings == null)
 				{
 					result = false;
 				}
 				else
 				{
-					bool flag3 = unitSettings.m_Flags == m_Flags && unitSettings.m_Precision == m_Precision;
-					if (!flag3)
+					bool sameFlagsAndPrecision = unitSettings.m_Flags == m_Flags && unitSettings.m_Precision == m_Precision;
+					if (!sameFlagsAndPrecision)
 					{
 						result = false;
 					}
