@@ -43,7 +43,7 @@ namespace Cad.MiveTro.Settings
 			foilNames = new string[selectableFoils.Count];
 			foilVisible = new bool[selectableFoils.Count];
 
-			int count = 0;
+			int foilIndex = 0;
 			foreach (IBaseObject bo in selectableFoils)
 			{
 				BFoil foil = bo as BFoil;
@@ -51,11 +51,11 @@ namespace Cad.MiveTro.Settings
 				// take a slot, so indices stay aligned with selectableFoils.
 				if (foil != null)
 				{
-					foilNames[count] = foil.NameExtended;
-					foilVisible[count] = !viewVisibilities.ExcludedFoils.Contains(foil);
+					foilNames[foilIndex] = foil.NameExtended;
+					foilVisible[foilIndex] = !viewVisibilities.ExcludedFoils.Contains(foil);
 				}
 
-				count += 1;
+				foilIndex += 1;
 			}
 
 			#endregion
@@ -136,14 +136,14 @@ namespace Cad.MiveTro.Settings
 			if (updateFoils == true)
 			{
 				Visibility viewVisibilities = viewMan.ViewVisibilities;
-				int count = 0;
+				int foilIndex = 0;
 
 				foreach (IBaseObject bo in selectableFoils)
 				{
 					// Add and Remove are guarded by Contains, so the exclusion list never gets a
 					// foil twice.
 					BaseObject foil = bo as BaseObject;
-					if (visibleFoils.FoilVisible[count] == true)
+					if (visibleFoils.FoilVisible[foilIndex] == true)
 					{
 						if (viewVisibilities.ExcludedFoils.Contains(foil))
 						{
@@ -158,7 +158,7 @@ namespace Cad.MiveTro.Settings
 						}
 					}
 
-					count += 1;
+					foilIndex += 1;
 				}
 			}
 
