@@ -168,14 +168,14 @@ namespace Cad.PlugIns.SolidConstruction.Tools
       // XOR drawing, so drawing the same crosshair again erases it.
       using (var gdiDrawing = new Cursor.GdiXorDrawing(graphics, lineWidth, lineColor))
       {
-        var gp1 = new Point(pt.X, pt.Y - 10);
-        var gp2 = new Point(pt.X, pt.Y + 10);
-        gdiDrawing.DrawLine(gp1, gp2);
-        gp1.X = pt.X - 10;
-        gp1.Y = pt.Y;
-        gp2.X = pt.X + 10;
-        gp2.Y = pt.Y;
-        gdiDrawing.DrawLine(gp1, gp2);
+        var armStart = new Point(pt.X, pt.Y - 10);
+        var armEnd = new Point(pt.X, pt.Y + 10);
+        gdiDrawing.DrawLine(armStart, armEnd);
+        armStart.X = pt.X - 10;
+        armStart.Y = pt.Y;
+        armEnd.X = pt.X + 10;
+        armEnd.Y = pt.Y;
+        gdiDrawing.DrawLine(armStart, armEnd);
       }
     }
 
