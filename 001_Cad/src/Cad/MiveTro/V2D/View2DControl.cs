@@ -411,20 +411,20 @@ namespace Cad.MiveTro.V2D {
 		public System.Drawing.Image GetImage() {
 			// The bitmap takes the host form's client size, so the control must be loaded first;
 			// otherwise viewMap is null and this call throws.
-			System.Drawing.Image _bm = new Bitmap(viewMap.ViewForm.ClientRectangle.Width,viewMap.ViewForm.ClientRectangle.Height);
-			using (System.Drawing.Graphics _aGraphics = System.Drawing.Graphics.FromImage(_bm)) {
-				_aGraphics.Clear(Color.White);
-				bool _drawGraphics = DrawGraphics;
+			System.Drawing.Image image = new Bitmap(viewMap.ViewForm.ClientRectangle.Width,viewMap.ViewForm.ClientRectangle.Height);
+			using (System.Drawing.Graphics graphics = System.Drawing.Graphics.FromImage(image)) {
+				graphics.Clear(Color.White);
+				bool savedDrawGraphics = DrawGraphics;
 				DrawGraphics = true;
 				try {
-					DrawToGraphics(_aGraphics, viewMap.ViewForm.ClientRectangle);
+					DrawToGraphics(graphics, viewMap.ViewForm.ClientRectangle);
 				}
 				finally {
-					DrawGraphics = _drawGraphics;
+					DrawGraphics = savedDrawGraphics;
 				}
-				_aGraphics.Flush();
+				graphics.Flush();
 			}
-			return _bm;
+			return image;
 		}
 
 		/// <summary>
@@ -700,9 +700,9 @@ namespace Cad.MiveTro.V2D {
         /// </summary>
         public System.Windows.Forms.Timer FormTimer {
             get {
-                var _v2D = hostingControl as View2DControl;
-                if (_v2D != null) {
-                    return _v2D.formTimer;
+                var hostingView = hostingControl as View2DControl;
+                if (hostingView != null) {
+                    return hostingView.formTimer;
                 }
                 return null;
             }
