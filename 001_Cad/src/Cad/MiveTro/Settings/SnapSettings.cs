@@ -228,16 +228,16 @@ namespace Cad.MiveTro.Settings
 				configCategory.SetValue("SnapLines", m_SnapLines);
 				configCategory.SetValue("SnapHelpLines", m_ShowHelpLines);
 				configCategory.SetValue("SnapRadius", m_SnapRadius);
-				int num = 0;
+				int keyIndex = 0;
 				foreach (Type type in m_SnapableObjects)
 				{
 					// The index only advances when an option is returned, keeping the written keys
 					// contiguous from 0 so the reading loop does not stop early.
-					Cad.CyUtil.Configuration.CyConfigOption cyConfigOption = configCategory.Options[string.Format("SnapableObjects{0}{1}", Cad.CyUtil.Configuration.CyConfig.DefaultTypeSubTypeSeparator, num), true];
+					Cad.CyUtil.Configuration.CyConfigOption cyConfigOption = configCategory.Options[string.Format("SnapableObjects{0}{1}", Cad.CyUtil.Configuration.CyConfig.DefaultTypeSubTypeSeparator, keyIndex), true];
 					if (cyConfigOption != null)
 					{
 						cyConfigOption.Value = Cad.CyUtil.Serialization.Util.GetSmartTypeDescription(type);
-						num++;
+						keyIndex++;
 					}
 				}
 				result = configCategory.Configuration.PersistChanges();
