@@ -118,7 +118,7 @@ public class ToolMoveOptionsControl : ToolOptionsControl
             // The value is pushed explicitly after setting it to 0, so the tool receives both the
             // zero and the disabled flag for this axis.
             numDX.Value = 0;
-            NumRes(0, numDX.Value);
+            PushAxisValue(0, numDX.Value);
         }
     }
 
@@ -129,7 +129,7 @@ public class ToolMoveOptionsControl : ToolOptionsControl
     private void numDX_ValueChanging(object sender, System.EventArgs e)
     {
         //We need to "almost live" notification.
-        NumRes(0, numDX.Value);
+        PushAxisValue(0, numDX.Value);
     }
 
     /// <summary>
@@ -138,7 +138,7 @@ public class ToolMoveOptionsControl : ToolOptionsControl
     /// </summary>
     private void numDX_ValueChanged(object sender, System.EventArgs e)
     {
-        NumRes(0, numDX.Value);
+        PushAxisValue(0, numDX.Value);
     }
 
     private void chkDY_CheckedChanged(object sender, System.EventArgs e)
@@ -147,18 +147,18 @@ public class ToolMoveOptionsControl : ToolOptionsControl
         if (!numDY.Enabled)
         {
             numDY.Value = 0;
-            NumRes(1, numDY.Value);
+            PushAxisValue(1, numDY.Value);
         }
     }
 
     private void numDY_ValueChanging(object sender, System.EventArgs e)
     {
-        NumRes(1, numDY.Value);
+        PushAxisValue(1, numDY.Value);
     }
 
     private void numDY_ValueChanged(object sender, System.EventArgs e)
     {
-        NumRes(1, numDY.Value);
+        PushAxisValue(1, numDY.Value);
     }
 
     private void chkDZ_CheckedChanged(object sender, System.EventArgs e)
@@ -167,18 +167,18 @@ public class ToolMoveOptionsControl : ToolOptionsControl
         if (!numDZ.Enabled)
         {
             numDZ.Value = 0;
-            NumRes(2, numDZ.Value);
+            PushAxisValue(2, numDZ.Value);
         }
     }
 
     private void numDZ_ValueChanging(object sender, System.EventArgs e)
     {
-        NumRes(2, numDZ.Value);
+        PushAxisValue(2, numDZ.Value);
     }
 
     private void numDZ_ValueChanged(object sender, System.EventArgs e)
     {
-        NumRes(2, numDZ.Value);
+        PushAxisValue(2, numDZ.Value);
     }
 
     private void OnOkButtonClick(object sender, System.EventArgs e)
@@ -207,7 +207,7 @@ public class ToolMoveOptionsControl : ToolOptionsControl
     /// </summary>
     /// <param name="index">The index.</param>
     /// <param name="value">The value to be used.</param>
-    private void NumRes(int index, double value)
+    private void PushAxisValue(int index, double value)
     {
         // Every push is skipped when no ToolMove is attached, for example when the parameterless
         // constructor is used.
