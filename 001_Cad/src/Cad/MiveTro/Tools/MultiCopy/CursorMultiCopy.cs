@@ -27,7 +27,7 @@ namespace Cad.MiveTro.Tools.MultiCopy
     /// 2D cursor lines cached per view manager, keyed by its Guid, so each 2D view builds its lines
     /// only once.
     /// </summary>
-    private readonly Dictionary<Guid, Line2List> _viewManLineList = new Dictionary<Guid,Line2List>();
+    private readonly Dictionary<Guid, Line2List> _linesByViewMan = new Dictionary<Guid,Line2List>();
     private CyVisu.ISceneNode _cursoringObject;
     private readonly BaseObject _baseObject;
     private bool _disposed;
@@ -113,13 +113,13 @@ namespace Cad.MiveTro.Tools.MultiCopy
       ViewMan2D viewMan2D = viewMap.ViewMan as ViewMan2D;
       if (viewMan2D != null)
       {
-        if (!_viewManLineList.ContainsKey (viewMan2D.ViewManGuid))
+        if (!_linesByViewMan.ContainsKey (viewMan2D.ViewManGuid))
         {
           this.Update (viewMan2D);
         }
 
         // The entry is present here because Update adds it for any ViewMan2D that is missing one.
-        viewManLines = _viewManLineList[viewMan2D.ViewManGuid];
+        viewManLines = _linesByViewMan[viewMan2D.ViewManGuid];
       }
 
       
@@ -162,13 +162,13 @@ namespace Cad.MiveTro.Tools.MultiCopy
       ViewMan2D viewMan2D = viewMan as ViewMan2D;
       ViewMan3D viewMan3D = viewMan as ViewMan3D;
 
-      if (viewMan2D != null && !_viewManLineList.ContainsKey (viewMan2D.ViewManGuid))
+      if (viewMan2D != null && !_linesByViewMan.ContainsKey (viewMan2D.ViewManGuid))
       {
         Line2List lines = viewMan2D.GetCursorLines (_baseObject);
 
         // small optimization, we need it for every rotation and it does not change any value
         lines.Tag = lines.GetBBox();
-        _viewManLineList.Add (viewMan2D.ViewManGuid, lines);
+        _linesByViewMan.Add (viewMan2D.ViewManGuid, lines);
       }
 
       if (viewMan3D != null)
