@@ -3265,7 +3265,7 @@ namespace Cad.MiveTro
 				foreach(var foil in Application.ActiveDocument.GetSelectableFoils())
 					foils.Add((BFoil)foil);
 			}
-			SceneNodeList bfNodes = new SceneNodeList();
+			SceneNodeList foilNodes = new SceneNodeList();
 			foreach(var foil in foils)
 			{
 				foreach(var obj in foil.BaseObjectList)
@@ -3278,21 +3278,21 @@ namespace Cad.MiveTro
 						{
 							var vo = bco.VisuObject;
 							if (vo != null)
-								bfNodes.Add(vo);
+								foilNodes.Add(vo);
 						}
 					}
 				}
 			}
 			// remove all nodes which are in those foils
-			foreach(var node in bfNodes)
+			foreach(var node in foilNodes)
 			{
 				// Only the first node with a matching GUID is removed, and the loop breaks at once
 				// because the list was changed while enumerating it.
-				foreach(var ex in nodes)
+				foreach(var listedNode in nodes)
 				{
-					if(ex.GUID == node.GUID)
+					if(listedNode.GUID == node.GUID)
 					{
-						nodes.Remove(ex);
+						nodes.Remove(listedNode);
 						break;
 					}
 				}
