@@ -176,8 +176,8 @@ namespace Cad.MiveTro
 				if (ObjectVersion > 109)
 				{
 					SerializationInfoEnumerator seInfoEnum = info.GetEnumerator();
-					bool checkParam = false;
-					while (seInfoEnum.MoveNext() && !checkParam)
+					bool groupFlagFound = false;
+					while (seInfoEnum.MoveNext() && !groupFlagFound)
 					{
 						if (seInfoEnum.Name == "IsGroupObject")
 						{
@@ -186,7 +186,7 @@ namespace Cad.MiveTro
 							{
 								baseTextures = (List<string>) info.GetValue("BaseTextures", typeof (List<string>));
 							}
-							checkParam = true;
+							groupFlagFound = true;
 						}
 					}
 				}
@@ -985,7 +985,7 @@ namespace Cad.MiveTro
 							IBounds subBounds = subSolid.GetBounds ();
 
 							// solids to be removed instead of boolean operation
-							SolidCollList removeAliasSolids = null;
+							SolidCollList solidsToRemove = null;
 
 							// process
 							foreach (Solid solid in solids)
@@ -993,19 +993,19 @@ namespace Cad.MiveTro
 								try
 								{
 									// check bounds
-									IBounds bounds2 = solid.GetBounds ();
+									IBounds solidBounds = solid.GetBounds ();
 
 									// fast processing for solids enclosing sub solid
-									if (subBounds.EnclosesBounds (bounds2))
+									if (subBounds.EnclosesBounds (solidBounds))
 									{
 										// remove alias for solid
-										if (removeAliasSolids == null)
+										if (solidsToRemove == null)
 										{
-											removeAliasSolids = new SolidCollList ();
+											solidsToRemove = new SolidCollList ();
 										}
-										removeAliasSolids.Add (solid);
+										solidsToRemove.Add (solid);
 									}
-									else if (subBounds.IntersectsBounds (bounds2))
+									else if (subBounds.IntersectsBounds (solidBounds))
 									{
 										// substract 
 										Solid checkSolid = (Solid) subSolid.Clone ();
@@ -1037,9 +1037,9 @@ namespace Cad.MiveTro
 							subSolid.Dispose ();
 
 							// execute removal of disused solids
-							if (removeAliasSolids != null)
+							if (solidsToRemove != null)
 							{
-								foreach (Solid solid in removeAliasSolids)
+								foreach (Solid solid in solidsToRemove)
 								{
 									// Removed after the foreach over solids, since changing the
 									// collection while enumerating it would throw. These solids
