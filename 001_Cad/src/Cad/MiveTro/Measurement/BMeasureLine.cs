@@ -692,9 +692,9 @@ namespace Cad.MiveTro.Measurement
 
                         // Last margin
                         // The end point of the second arrow
-                        Vector2 sX = s2.AddedToPoint(props.MarginLength, s1s2.Inverted());
-                        Vector2 cornerX1 = sX.AddedToPoint(0.33 * props.MarginLength, s1s2Perpendicular);
-                        Vector2 cornerX2 = sX.AddedToPoint(0.33 * props.MarginLength, s1s2PerpendicularFlipped);
+                        Vector2 end2 = s2.AddedToPoint(props.MarginLength, s1s2.Inverted());
+                        Vector2 corner21 = end2.AddedToPoint(0.33 * props.MarginLength, s1s2Perpendicular);
+                        Vector2 corner22 = end2.AddedToPoint(0.33 * props.MarginLength, s1s2PerpendicularFlipped);
 
                         if (props.MarginStyle == MarginStyle.ArrowClosed)
                         {
@@ -703,8 +703,8 @@ namespace Cad.MiveTro.Measurement
                                 // Filled arrow
                                 Poly2 poly2 = new Poly2(3, true);
                                 poly2.Points.Add(s2);
-                                poly2.Points.Add(cornerX1);
-                                poly2.Points.Add(cornerX2);
+                                poly2.Points.Add(corner21);
+                                poly2.Points.Add(corner22);
                                 if (viewManSection != null)
                                     viewManSection.InsertPoly2NoClip(parentObject, poly2, LineProperties.Empty, HatchFillProperties.DefaultBlack,
                                                                      V2DObjectBehaviorFlags.Visible | V2DObjectBehaviorFlags.Snapable);
@@ -714,19 +714,19 @@ namespace Cad.MiveTro.Measurement
                             }
                             // Only Border
                             if (viewManSection != null)
-                                viewManSection.InsertLineSegmentNoClip(parentObject, cornerX1, cornerX2, props.MarginLineProps, V2DObjectBehaviorFlags.Visible | V2DObjectBehaviorFlags.Snapable);
+                                viewManSection.InsertLineSegmentNoClip(parentObject, corner21, corner22, props.MarginLineProps, V2DObjectBehaviorFlags.Visible | V2DObjectBehaviorFlags.Snapable);
                             else
-                                viewMan.InsertLineSegment(parentObject, cornerX1, cornerX2, props.MarginLineProps, V2DObjectBehaviorFlags.Visible | V2DObjectBehaviorFlags.Snapable);
+                                viewMan.InsertLineSegment(parentObject, corner21, corner22, props.MarginLineProps, V2DObjectBehaviorFlags.Visible | V2DObjectBehaviorFlags.Snapable);
                         }
                         if (viewManSection != null)
                         {
-                            viewManSection.InsertLineSegmentNoClip(parentObject, s2, cornerX1, props.MarginLineProps, V2DObjectBehaviorFlags.Visible | V2DObjectBehaviorFlags.Snapable);
-                            viewManSection.InsertLineSegmentNoClip(parentObject, s2, cornerX2, props.MarginLineProps, V2DObjectBehaviorFlags.Visible | V2DObjectBehaviorFlags.Snapable);
+                            viewManSection.InsertLineSegmentNoClip(parentObject, s2, corner21, props.MarginLineProps, V2DObjectBehaviorFlags.Visible | V2DObjectBehaviorFlags.Snapable);
+                            viewManSection.InsertLineSegmentNoClip(parentObject, s2, corner22, props.MarginLineProps, V2DObjectBehaviorFlags.Visible | V2DObjectBehaviorFlags.Snapable);
                         }
                         else
                         {
-                            viewMan.InsertLineSegment(parentObject, s2, cornerX1, props.MarginLineProps, V2DObjectBehaviorFlags.Visible | V2DObjectBehaviorFlags.Snapable);
-                            viewMan.InsertLineSegment(parentObject, s2, cornerX2, props.MarginLineProps, V2DObjectBehaviorFlags.Visible | V2DObjectBehaviorFlags.Snapable);
+                            viewMan.InsertLineSegment(parentObject, s2, corner21, props.MarginLineProps, V2DObjectBehaviorFlags.Visible | V2DObjectBehaviorFlags.Snapable);
+                            viewMan.InsertLineSegment(parentObject, s2, corner22, props.MarginLineProps, V2DObjectBehaviorFlags.Visible | V2DObjectBehaviorFlags.Snapable);
                         }
                     }
                     break;
