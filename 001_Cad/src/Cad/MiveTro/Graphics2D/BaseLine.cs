@@ -307,18 +307,18 @@ namespace Cad.MiveTro.Graphics2D
 				arrowSide1Line.p1.z -= 0.5 * prop.ArrowWidth;
 				arrowSide1Line.p2.z -= 0.5 * prop.ArrowWidth;
 
-				Vector3 p1ArrowSide1 = null;
-				Vector3 p1ArrowSide2 = null;
+				Vector3 arrowSide1Point = null;
+				Vector3 arrowSide2Point = null;
 				// decide if start arrow should be drawn
 				if (prop.ArrowType == LineArrowType.AtStart || prop.ArrowType == LineArrowType.Both)
 				{
 					// decide if closed arrow is drawn
-					p1ArrowSide1 = arrowSide1Line.PerpendicularPoint(directionLine.p1);
+					arrowSide1Point = arrowSide1Line.PerpendicularPoint(directionLine.p1);
 					// create points of arrow side 2
-					p1ArrowSide2 = arrowSide2Line.PerpendicularPoint(directionLine.p1);
+					arrowSide2Point = arrowSide2Line.PerpendicularPoint(directionLine.p1);
 
 					Poly3 poly3Start = new Poly3();
-					poly3Start.Points.Add(p1ArrowSide1);
+					poly3Start.Points.Add(arrowSide1Point);
 					if (prop.ClosedArrow)
 					{
 						Line3 line3Closed = new Line3(this.startPoint, this.endPoint);
@@ -331,7 +331,7 @@ namespace Cad.MiveTro.Graphics2D
 					{
 						poly3Start.Points.Add(this.startPoint);
 					}
-					poly3Start.Points.Add(p1ArrowSide2);
+					poly3Start.Points.Add(arrowSide2Point);
 
 					// no clip to avoid clipping because of arrow offset
 					viewManSection.InsertPoly3NoClip(this, poly3Start, lineProps, prop.ArrowFillProps, V2DObjectBehaviorFlags.Visible | V2DObjectBehaviorFlags.Selectable | V2DObjectBehaviorFlags.Snapable);
@@ -339,13 +339,13 @@ namespace Cad.MiveTro.Graphics2D
 				// At End Arrow
 				if (prop.ArrowType == LineArrowType.AtEnd || prop.ArrowType == LineArrowType.Both)
 				{
-					p1ArrowSide1 = arrowSide1Line.PerpendicularPoint(directionLine.p2);
-					p1ArrowSide2 = arrowSide2Line.PerpendicularPoint(directionLine.p2);
+					arrowSide1Point = arrowSide1Line.PerpendicularPoint(directionLine.p2);
+					arrowSide2Point = arrowSide2Line.PerpendicularPoint(directionLine.p2);
 
 					Poly3 poly3End = new Poly3();
-					poly3End.Points.Add(p1ArrowSide1);
+					poly3End.Points.Add(arrowSide1Point);
 					poly3End.Points.Add(endPoint);
-					poly3End.Points.Add(p1ArrowSide2);
+					poly3End.Points.Add(arrowSide2Point);
 					poly3End.Closed = prop.ClosedArrow;
 					viewManSection.InsertPoly3NoClip(this, poly3End, lineProps, prop.ArrowFillProps, V2DObjectBehaviorFlags.Visible | V2DObjectBehaviorFlags.Selectable | V2DObjectBehaviorFlags.Snapable);
 				}
