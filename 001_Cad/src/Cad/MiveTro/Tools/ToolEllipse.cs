@@ -142,9 +142,9 @@ public class ToolEllipse : ToolNPoints
                 // The two points are the ends of a diameter. Example: (0,0,0) and (4,0,0) give
                 // center (2,0,0) and radius 2.
                 case EllipseType.TwoPointsDiameter:
-                    Vector3 m1 = new(Points[0]);
+                    Vector3 diameterStart = new(Points[0]);
                     point = new Vector3(CurrentPoint);
-                    center.CopyValuesFrom(m1.MidPoint(point));
+                    center.CopyValuesFrom(diameterStart.MidPoint(point));
 
                     radius = center.GetDistanceTo(point);
                     break;
