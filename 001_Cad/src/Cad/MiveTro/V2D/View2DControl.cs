@@ -294,19 +294,18 @@ namespace Cad.MiveTro.V2D {
             }
             if (viewMan != null) {
 				try {
-					V2DObjectCollList _v2dObjects = v2dObjects;
-					bool _isStandalone = false;
+					bool symbolCreated = false;
 
 					// The first call wraps the objects in a new symbol inserted into the document.
 					// Later calls append to that same symbol, so all added 2D objects share one
 					// symbol for the life of the document.
 					if (symbol == null) {
-						symbol = new BSymbol(viewDocument,_v2dObjects,"Dummy.cys");
+						symbol = new BSymbol(viewDocument,v2dObjects,"Dummy.cys");
 						viewDocument.InsertExclusively(symbol,viewMap,Document.UndoMode.None);
-						_isStandalone = true;
+						symbolCreated = true;
 					}
 					else {
-						foreach (V2DObject v2dObject in _v2dObjects) {
+						foreach (V2DObject v2dObject in v2dObjects) {
 							v2dObject.Selectable = false;
 							symbol.V2DObjects.Add(v2dObject);
 						}
@@ -320,7 +319,7 @@ namespace Cad.MiveTro.V2D {
 					// An existing symbol's representation is removed and rebuilt, so the appended
 					// objects appear. A symbol created in this call was just inserted, so it is
 					// not removed.
-					if (!_isStandalone) {
+					if (!symbolCreated) {
 						viewMan.RemoveBaseObject(symbol,false);
 					}
 					// While updates are disabled the representation is not rebuilt; EnableUpdate
@@ -350,23 +349,23 @@ namespace Cad.MiveTro.V2D {
 			}
 			if (viewMan != null) {
 				try {
-					V2DObjectList _v2dObjects = new V2DObjectList();
-					_v2dObjects.Add(v2dObject);
-					bool _isStandalone = false;
+					V2DObjectList v2dObjects = new V2DObjectList();
+					v2dObjects.Add(v2dObject);
+					bool symbolCreated = false;
 
 					if (symbol == null) {
-						symbol = new BSymbol(viewDocument,_v2dObjects,"Dummy.cys");
+						symbol = new BSymbol(viewDocument,v2dObjects,"Dummy.cys");
 						viewDocument.InsertExclusively(symbol,viewMap,Document.UndoMode.None);
-						_isStandalone = true;
+						symbolCreated = true;
 					}
 					else {
-						foreach (V2DObject _v2dObject in _v2dObjects) {
-							symbol.V2DObjects.Add(_v2dObject);
+						foreach (V2DObject listedObject in v2dObjects) {
+							symbol.V2DObjects.Add(listedObject);
 						}
 						symbol.V2DObjects.PromoteOwner(symbol);
 					}
 					
-					if (!_isStandalone) {
+					if (!symbolCreated) {
 						viewMan.RemoveBaseObject(symbol,false);
 					}
 					if (!updateDisabled) {
