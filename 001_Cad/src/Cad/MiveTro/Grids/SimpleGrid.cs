@@ -128,10 +128,10 @@ namespace Cad.MiveTro.Grids
             destination.BuildColumns();
 
             destination.Contour = new Poly3ExList();
-            foreach ( var e in this.Contour )
+            foreach ( var entity in this.Contour )
             {
                 var newEntity = new Poly3Ex();
-                e.CopyValuesTo( newEntity );
+                entity.CopyValuesTo( newEntity );
                 destination.Contour.Add( newEntity );
             }
 
