@@ -1521,8 +1521,7 @@ namespace Cad.MiveTro
 
 		public override Ray GetViewRay(Vector3 worldPoint)
 		{
-			Point pixPoint = this.WCtoDC(worldPoint);
-			return this.GetViewRay(pixPoint);
+			return this.GetViewRay(this.WCtoDC(worldPoint));
 		}
 
 		#endregion
@@ -2126,8 +2125,7 @@ namespace Cad.MiveTro
         /// </summary>
         public virtual void AttachWorldViewToWindow()
 		{
-			IntPtr viewHandle = viewForm.Handle;
-			worldView.GotWindow(viewHandle);
+			worldView.GotWindow(viewForm.Handle);
 			this.OnSizeChanged(null, null);
 			worldView.ShowAll(world, camera);
 			// This fixed start position replaces the camera set by ShowAll just above.
