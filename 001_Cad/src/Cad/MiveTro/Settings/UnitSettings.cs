@@ -125,8 +125,7 @@ namespace Cad.MiveTro.Settings
 					Cad.CyUtil.Configuration.CyConfigOption cyConfigOption = configCategory.Options[m_Units[i].Type.ToString()];
 					if (cyConfigOption != null && cyConfigOption.Value != null)
 					{
-						byte b = (byte)cyConfigOption.Value;
-						m_Units[i].SetPresentationDescription(b);
+						m_Units[i].SetPresentationDescription((byte)cyConfigOption.Value);
 					}
 				}
 				m_Flags = configCategory.GetValue<UnitFlags>("Flags", UnitFlags.Default);
