@@ -18,22 +18,22 @@ namespace Cad.CyCore.Editing.Wizards
 		/// <summary>
 		/// The type data of the running wizard.
 		/// </summary>
-		private static ChooseTypeData data0;
+		private static ChooseTypeData typeData;
 
 		/// <summary>
 		/// The scope data of the running wizard.
 		/// </summary>
-		private static ChooseScopeData data1;
+		private static ChooseScopeData scopeData;
 
 		/// <summary>
 		/// The type data of the last finished wizard.
 		/// </summary>
-		private static ChooseTypeData data0Backup;
+		private static ChooseTypeData typeDataBackup;
 
 		/// <summary>
 		/// The scope data of the last finished wizard.
 		/// </summary>
-		private static ChooseScopeData data1Backup;
+		private static ChooseScopeData scopeDataBackup;
 
 		#endregion
 
@@ -59,33 +59,33 @@ namespace Cad.CyCore.Editing.Wizards
 		{
 			// A fresh type data object is built for every run, so edits made in the dialog never
 			// touch the backup until the wizard finishes with OK.
-			DeleteWizard.data0 = new ChooseTypeData();
+			DeleteWizard.typeData = new ChooseTypeData();
 
 			// With no earlier finished run, the type page starts from its defaults; otherwise it
 			// starts from the values of the last run.
-			if (DeleteWizard.data0Backup != null)
+			if (DeleteWizard.typeDataBackup != null)
 			{
-				data0.CopyValuesFrom(DeleteWizard.data0Backup);
+				typeData.CopyValuesFrom(DeleteWizard.typeDataBackup);
 			}
 			else
 			{
-				data0.SetDefaults();
+				typeData.SetDefaults();
 			}
 
 			// The scope data is bound to the active view's document, so a remembered scope is
 			// copied onto a new object rather than reusing the backup, which may belong to another
 			// document.
-			DeleteWizard.data1 = new ChooseScopeData(activeView.Document);
+			DeleteWizard.scopeData = new ChooseScopeData(activeView.Document);
 
-			if (DeleteWizard.data1Backup != null)
+			if (DeleteWizard.scopeDataBackup != null)
 			{
-				data1.CopyValuesFrom(DeleteWizard.data1Backup);
+				scopeData.CopyValuesFrom(DeleteWizard.scopeDataBackup);
 			}
 
 			CyDialogDataList dataList = new CyDialogDataList(null, 2);
 
-			dataList.Add(data0);
-			dataList.Add(data1);
+			dataList.Add(typeData);
+			dataList.Add(scopeData);
 
 			CyWizard wizard = new CyWizard();
 			wizard.Text = ResourceHelper.GetString("strEditingDeleteWizard");
@@ -118,8 +118,8 @@ namespace Cad.CyCore.Editing.Wizards
 
 			// Clearing the running data marks that no wizard is open; the finished handler returns
 			// early when either field is null.
-			DeleteWizard.data0 = null;
-			DeleteWizard.data1 = null;
+			DeleteWizard.typeData = null;
+			DeleteWizard.scopeData = null;
 		}
 
 		/// <summary>
@@ -134,40 +134,40 @@ namespace Cad.CyCore.Editing.Wizards
 				return;
 			}
 
-			if ((DeleteWizard.data0 == null) || (DeleteWizard.data1 == null))
+			if ((DeleteWizard.typeData == null) || (DeleteWizard.scopeData == null))
 			{
 				return;
 			}
 
 			// The backup is created on the first OK and only overwritten afterwards, so Cancel
 			// keeps the values of the last successful run.
-			if (DeleteWizard.data0Backup == null)
+			if (DeleteWizard.typeDataBackup == null)
 			{
-				DeleteWizard.data0Backup = new ChooseTypeData(DeleteWizard.data0);
+				DeleteWizard.typeDataBackup = new ChooseTypeData(DeleteWizard.typeData);
 			}
 			else
 			{
-				DeleteWizard.data0Backup.CopyValuesFrom(DeleteWizard.data0);
+				DeleteWizard.typeDataBackup.CopyValuesFrom(DeleteWizard.typeData);
 			}
 
-			if (DeleteWizard.data1Backup == null)
+			if (DeleteWizard.scopeDataBackup == null)
 			{
-				DeleteWizard.data1Backup = new ChooseScopeData(DeleteWizard.data1);
+				DeleteWizard.scopeDataBackup = new ChooseScopeData(DeleteWizard.scopeData);
 			}
 			else
 			{
-				DeleteWizard.data1Backup.CopyValuesFrom(DeleteWizard.data1);
+				DeleteWizard.scopeDataBackup.CopyValuesFrom(DeleteWizard.scopeData);
 			}
 
 			// Only the settings are remembered; the found objects are dropped so the next run does
 			// not start with a stale object list.
-			DeleteWizard.data1Backup.ResultingObjects.Clear();
+			DeleteWizard.scopeDataBackup.ResultingObjects.Clear();
 
 			// Objects are gathered first and removed in a second loop because ResultingObjects
 			// cannot be changed while it is being enumerated.
 			Collections.BaseObjectCollList objectsToDelete = new Collections.BaseObjectCollList();
 
-			foreach (IBaseObject obj in DeleteWizard.data1.ResultingObjects)
+			foreach (IBaseObject obj in DeleteWizard.scopeData.ResultingObjects)
 			{
 				// This collects the objects whose IsMutableBy check for Delete is false and takes
 				// them out of the list before Document.Remove is called.
@@ -179,12 +179,12 @@ namespace Cad.CyCore.Editing.Wizards
 
 			foreach (IBaseObject obj in objectsToDelete)
 			{
-				DeleteWizard.data1.ResultingObjects.Remove(obj);
+				DeleteWizard.scopeData.ResultingObjects.Remove(obj);
 			}
 
 			// The remaining objects are removed in one call with one undo item, so a single undo
 			// restores all of them.
-			DeleteWizard.data1.Document.Remove(DeleteWizard.data1.ResultingObjects, Document.UndoMode.CreateItem);
+			DeleteWizard.scopeData.Document.Remove(DeleteWizard.scopeData.ResultingObjects, Document.UndoMode.CreateItem);
 			Application.MDIParent.SetSelectionMode(true);
 		}
 
@@ -203,7 +203,7 @@ namespace Cad.CyCore.Editing.Wizards
 		/// <summary>
 		/// A data area for all wizard dialogs.
 		/// </summary>
-		private static Views.ChooseViewsData data0;
+		private static Views.ChooseViewsData viewsData;
 
 		#endregion
 
@@ -238,12 +238,12 @@ namespace Cad.CyCore.Editing.Wizards
 		{
 			// A new view list is built from the active document on every run, and all entries
 			// start unselected (-1 applies to every entry).
-			CloseViewsWizard.data0 = new Views.ChooseViewsData(new Views.ViewSelectionList(activeView.Document, null));
-			CloseViewsWizard.data0.ViewSelection.SetSelected(-1, false);
+			CloseViewsWizard.viewsData = new Views.ChooseViewsData(new Views.ViewSelectionList(activeView.Document, null));
+			CloseViewsWizard.viewsData.ViewSelection.SetSelected(-1, false);
 
 			CyDialogDataList dataList = new CyDialogDataList(null, 1);
 
-			dataList.Add(data0);
+			dataList.Add(viewsData);
 
 			CyWizard wizard = new CyWizard();
 			wizard.Text = ResourceHelper.GetString("strEditingCloseViewsWizard");
@@ -270,7 +270,7 @@ namespace Cad.CyCore.Editing.Wizards
 				wizard.Disposed -= CloseViewsWizard.OnWizard_Disposed;
 			}
 
-			CloseViewsWizard.data0 = null;
+			CloseViewsWizard.viewsData = null;
 		}
 
 		/// <summary>
@@ -285,7 +285,7 @@ namespace Cad.CyCore.Editing.Wizards
 				return;
 			}
 
-			if (CloseViewsWizard.data0 == null)
+			if (CloseViewsWizard.viewsData == null)
 			{
 				return;
 			}
@@ -294,11 +294,11 @@ namespace Cad.CyCore.Editing.Wizards
 			// their view foil.
 			bool foilObjectsExist = false;
 
-			for (int i = 0; i < CloseViewsWizard.data0.ViewSelection.Count; i++)
+			for (int i = 0; i < CloseViewsWizard.viewsData.ViewSelection.Count; i++)
 			{
-				IView pView = CloseViewsWizard.data0.ViewSelection.GetView(i);
+				IView pView = CloseViewsWizard.viewsData.ViewSelection.GetView(i);
 
-				if ((pView != null) && CloseViewsWizard.data0.ViewSelection.IsSelected(i)
+				if ((pView != null) && CloseViewsWizard.viewsData.ViewSelection.IsSelected(i)
 					&& (pView.ViewMap != null) && (pView.ViewMap.ViewFoil != null) && (pView.ViewMap.ViewFoil.BaseObjectList.Count > 0))
 				{
 					foilObjectsExist = true;
@@ -320,7 +320,7 @@ namespace Cad.CyCore.Editing.Wizards
 			progDlg.OverallText = ResourceHelper.GetString("strEditingClosingViews");
 			// The maximum is the number of selected views; the value is raised once per view that
 			// passes the checks below.
-			progDlg.OverallMaximum = CloseViewsWizard.data0.ViewSelection.SelectionCount;
+			progDlg.OverallMaximum = CloseViewsWizard.viewsData.ViewSelection.SelectionCount;
 			progDlg.OverallValue = 0;
 			progDlg.ShowBothBars = false;
 			progDlg.Show(sender as System.Windows.Forms.IWin32Window);
@@ -331,11 +331,11 @@ namespace Cad.CyCore.Editing.Wizards
 				// wizard; the finally block resets it even if a close throws.
 				CloseViewsWizard.IsClosingViews = true;
 
-				for (int i = 0; i < CloseViewsWizard.data0.ViewSelection.Count; i++)
+				for (int i = 0; i < CloseViewsWizard.viewsData.ViewSelection.Count; i++)
 				{
-					IView pView = CloseViewsWizard.data0.ViewSelection.GetView(i);
+					IView pView = CloseViewsWizard.viewsData.ViewSelection.GetView(i);
 
-					if ((pView != null) && CloseViewsWizard.data0.ViewSelection.IsSelected(i)
+					if ((pView != null) && CloseViewsWizard.viewsData.ViewSelection.IsSelected(i)
 						&& (pView.ViewMap != null) && (pView.ViewMap.ViewForm != null))
 					{
 						(pView.ViewMap.ViewForm as Form)?.Close();
@@ -402,22 +402,22 @@ namespace Cad.CyCore.Editing.Wizards
 		/// <summary>
 		/// The type data of the running wizard.
 		/// </summary>
-		private static ChooseTypeData data0;
+		private static ChooseTypeData typeData;
 
 		/// <summary>
 		/// The scope data of the running wizard.
 		/// </summary>
-		private static ChooseScopeData data1;
+		private static ChooseScopeData scopeData;
 
 		/// <summary>
 		/// The type data of the last finished wizard.
 		/// </summary>
-		private static ChooseTypeData data0Backup;
+		private static ChooseTypeData typeDataBackup;
 
 		/// <summary>
 		/// The scope data of the last finished wizard.
 		/// </summary>
-		private static ChooseScopeData data1Backup;
+		private static ChooseScopeData scopeDataBackup;
 
 		#endregion
 
@@ -441,28 +441,28 @@ namespace Cad.CyCore.Editing.Wizards
 		/// <param name="parentToolID">The parent tool ID.</param>
 		public static void OnSelectWizard(IView activeView, Guid parentToolID)
 		{
-			SelectWizard.data0 = new ChooseTypeData();
+			SelectWizard.typeData = new ChooseTypeData();
 
-			if (SelectWizard.data0Backup != null)
+			if (SelectWizard.typeDataBackup != null)
 			{
-				data0.CopyValuesFrom(SelectWizard.data0Backup);
+				typeData.CopyValuesFrom(SelectWizard.typeDataBackup);
 			}
 			else
 			{
-				data0.SetDefaults();
+				typeData.SetDefaults();
 			}
 
-			SelectWizard.data1 = new ChooseScopeData(activeView.Document);
+			SelectWizard.scopeData = new ChooseScopeData(activeView.Document);
 
-			if (SelectWizard.data1Backup != null)
+			if (SelectWizard.scopeDataBackup != null)
 			{
-				data1.CopyValuesFrom(SelectWizard.data1Backup);
+				scopeData.CopyValuesFrom(SelectWizard.scopeDataBackup);
 			}
 
 			CyDialogDataList dataList = new CyDialogDataList(null, 2);
 
-			dataList.Add(data0);
-			dataList.Add(data1);
+			dataList.Add(typeData);
+			dataList.Add(scopeData);
 
 			CyWizard wizard = new CyWizard();
 			wizard.Text = ResourceHelper.GetString("strEditingSelectWizard");
@@ -489,8 +489,8 @@ namespace Cad.CyCore.Editing.Wizards
 				wizard.Disposed -= SelectWizard.OnWizard_Disposed;
 			}
 
-			SelectWizard.data0 = null;
-			SelectWizard.data1 = null;
+			SelectWizard.typeData = null;
+			SelectWizard.scopeData = null;
 		}
 
 		/// <summary>
@@ -505,42 +505,42 @@ namespace Cad.CyCore.Editing.Wizards
 				return;
 			}
 
-			if ((SelectWizard.data0 == null) || (SelectWizard.data1 == null))
+			if ((SelectWizard.typeData == null) || (SelectWizard.scopeData == null))
 			{
 				return;
 			}
 
-			if (SelectWizard.data0Backup == null)
+			if (SelectWizard.typeDataBackup == null)
 			{
-				SelectWizard.data0Backup = new ChooseTypeData(SelectWizard.data0);
+				SelectWizard.typeDataBackup = new ChooseTypeData(SelectWizard.typeData);
 			}
 			else
 			{
-				SelectWizard.data0Backup.CopyValuesFrom(SelectWizard.data0);
+				SelectWizard.typeDataBackup.CopyValuesFrom(SelectWizard.typeData);
 			}
 
-			if (SelectWizard.data1Backup == null)
+			if (SelectWizard.scopeDataBackup == null)
 			{
-				SelectWizard.data1Backup = new ChooseScopeData(SelectWizard.data1);
+				SelectWizard.scopeDataBackup = new ChooseScopeData(SelectWizard.scopeData);
 			}
 			else
 			{
-				SelectWizard.data1Backup.CopyValuesFrom(SelectWizard.data1);
+				SelectWizard.scopeDataBackup.CopyValuesFrom(SelectWizard.scopeData);
 			}
 
 			// Only the settings are remembered; the found objects are dropped from the backup.
-			SelectWizard.data1Backup.ResultingObjects.Clear();
+			SelectWizard.scopeDataBackup.ResultingObjects.Clear();
 			Application.MDIParent.SetSelectionMode(true);
 			SelectionList selectionList = new SelectionList();
 
-			foreach (BaseObject obj in SelectWizard.data1.ResultingObjects)
+			foreach (BaseObject obj in SelectWizard.scopeData.ResultingObjects)
 			{
 				selectionList.Add(new Selection(obj, 0.0));
 			}
 
 			// Each found object is selected with a distance of 0.0; the second argument of
 			// SelectObjects is true.
-			SelectWizard.data1.Document.SelectObjects(selectionList, true);
+			SelectWizard.scopeData.Document.SelectObjects(selectionList, true);
 		}
 
 		#endregion
