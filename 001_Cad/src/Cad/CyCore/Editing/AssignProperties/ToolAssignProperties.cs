@@ -31,7 +31,7 @@ namespace Cad.CyCore.Editing.AssignProperties
 		public ToolAssignProperties(Document doc, IBaseObject sourceObject) :
 			base(doc, Application.ActiveFoil, null, null, Tool.ExclusiveMode.Exclusive)
 		{
-			// Non-BaseObject sources leave data0 and data1 null, which makes ShowWizard do
+			// Non-BaseObject sources leave sourcePropsData and targetData null, which makes ShowWizard do
 			// nothing.
 			BaseObject bObj = sourceObject as BaseObject;
 
@@ -63,11 +63,11 @@ namespace Cad.CyCore.Editing.AssignProperties
 				}
 			}
 
-			this.data0 = new ChooseSourcePropsData(sourceParent, fellows);
+			this.sourcePropsData = new ChooseSourcePropsData(sourceParent, fellows);
 
 			// With nothing to assign, HasNoProperties tells AssignObjectProperties not to push the
 			// tool.
-			if ((this.data0.PropertyInfo == null) || (this.data0.PropertyInfo.Children.Count == 0))
+			if ((this.sourcePropsData.PropertyInfo == null) || (this.sourcePropsData.PropertyInfo.Children.Count == 0))
 			{
 				MessageBox.Show(ResourceHelper.GetString("msgNoAssignableProperties"),
 					ResourceHelper.GetString("strAssignPropertiesTitle"), MessageBoxButtons.OK, MessageBoxIcon.Warning);
@@ -76,7 +76,7 @@ namespace Cad.CyCore.Editing.AssignProperties
 				return;
 			}
 
-			this.data1 = new ChooseTargetData(sourceObject);
+			this.targetData = new ChooseTargetData(sourceObject);
 
 			CursorStandard pCursor = this.cursor as CursorStandard;
 
@@ -98,7 +98,7 @@ namespace Cad.CyCore.Editing.AssignProperties
 			base.OnActivate();
 			// DestroyAfterActivate is set when the user left through "Select objects"; it decides
 			// which page opens and what happens on dispose.
-			this.ShowWizard(this.data1.DestroyAfterActivate);
+			this.ShowWizard(this.targetData.DestroyAfterActivate);
 		}
 
 		/// <summary>
@@ -117,18 +117,18 @@ namespace Cad.CyCore.Editing.AssignProperties
 		/// </summary>
 		private void ShowWizard(bool firstCall)
 		{
-			if ((this.data0 == null) || (this.data1 == null))
+			if ((this.sourcePropsData == null) || (this.targetData == null))
 			{
 				return;
 			}
 
 			// This is reset before the dialog opens; only "Select objects" sets it again in this run.
-			this.data1.DestroyAfterActivate = false;
+			this.targetData.DestroyAfterActivate = false;
 
 			CyDialogDataList dataList = new CyDialogDataList(null, 2);
 
-			dataList.Add(this.data0);
-			dataList.Add(this.data1);
+			dataList.Add(this.sourcePropsData);
+			dataList.Add(this.targetData);
 
 			CyWizard wizard = new CyWizard();
 
@@ -151,13 +151,13 @@ namespace Cad.CyCore.Editing.AssignProperties
 		{
 			Type type = typeof(BaseObject);
 
-			if (this.data0 != null)
+			if (this.sourcePropsData != null)
 			{
 				// Target picking is limited to the type the source object reports as selectable.
-				type = this.data0.SourceObject.GetSelectableType();
+				type = this.sourcePropsData.SourceObject.GetSelectableType();
 			}
 
-			ToolSelectTarget newTool = new ToolSelectTarget(this.Document, type, this.data1.TargetObjects);
+			ToolSelectTarget newTool = new ToolSelectTarget(this.Document, type, this.targetData.TargetObjects);
 			this.Document.ToolStack.Push(newTool, false);
 		}
 
@@ -177,14 +177,14 @@ namespace Cad.CyCore.Editing.AssignProperties
 				wizard.Disposed -= this.OnWizard_Disposed;
 			}
 
-			if (this.data1 == null)
+			if (this.targetData == null)
 			{
 				return;
 			}
 
 			// On the first call, closing the wizard starts target picking; on later calls, all
 			// tools are aborted, which ends this tool as well.
-			if (this.data1.DestroyAfterActivate)
+			if (this.targetData.DestroyAfterActivate)
 			{
 				this.ChooseTargetObjects();
 			}
@@ -206,14 +206,14 @@ namespace Cad.CyCore.Editing.AssignProperties
 				return;
 			}
 
-			if ((this.data0 == null) || (this.data1 == null))
+			if ((this.sourcePropsData == null) || (this.targetData == null))
 			{
 				return;
 			}
 
 			// On the first call OK only leads to target picking; properties are assigned after the
 			// targets are chosen.
-			if (this.data1.DestroyAfterActivate)
+			if (this.targetData.DestroyAfterActivate)
 			{
 				return;
 			}
@@ -227,16 +227,16 @@ namespace Cad.CyCore.Editing.AssignProperties
 			try
 			{
 				BaseObjectCollList allObjects;
-				BaseObject pSourceObject = this.data0.SourceObject as BaseObject;
+				BaseObject pSourceObject = this.sourcePropsData.SourceObject as BaseObject;
 
 				if ((pSourceObject != null) && pSourceObject.HasFellowObjects)
 				{
 					// Capacity assumes each target owns as many fellows as the source, e.g. 3
 					// targets and 2 fellows give room for 3 * (2 + 1) = 9 objects.
-					allObjects = new BaseObjectCollList(this.data1.TargetObjects.Count * (pSourceObject.FellowObjects.Count + 1));
-					allObjects.AddRange(this.data1.TargetObjects);
+					allObjects = new BaseObjectCollList(this.targetData.TargetObjects.Count * (pSourceObject.FellowObjects.Count + 1));
+					allObjects.AddRange(this.targetData.TargetObjects);
 
-					foreach (IBaseObject obj in this.data1.TargetObjects)
+					foreach (IBaseObject obj in this.targetData.TargetObjects)
 					{
 						BaseObject pObj = obj as BaseObject;
 
@@ -256,18 +256,18 @@ namespace Cad.CyCore.Editing.AssignProperties
 				}
 				else
 				{
-					allObjects = this.data1.TargetObjects;
+					allObjects = this.targetData.TargetObjects;
 				}
 
 				// The update is opened on every target and fellow so all changes share one undo
 				// step with the given text.
-				BaseObjectCollList cachedProperties = this.data0.SourceObject.Document.InitializeUpdate(allObjects, ResourceHelper.GetString("strAssignPropertiesUndo"), false);
+				BaseObjectCollList cachedProperties = this.sourcePropsData.SourceObject.Document.InitializeUpdate(allObjects, ResourceHelper.GetString("strAssignPropertiesUndo"), false);
 
 				// Targets are copied into an ArrayList because the recursive assignment replaces
 				// this list with sub-objects at each level.
-				ArrayList targetObjects = new ArrayList(this.data1.TargetObjects.Count);
+				ArrayList targetObjects = new ArrayList(this.targetData.TargetObjects.Count);
 
-				foreach (IBaseObject obj in this.data1.TargetObjects)
+				foreach (IBaseObject obj in this.targetData.TargetObjects)
 				{
 					targetObjects.Add(obj);
 				}
@@ -275,13 +275,13 @@ namespace Cad.CyCore.Editing.AssignProperties
 				int progMax = 0;
 				// The maximum counts every chosen node of the tree, so it matches the step made
 				// per node in AssignProperties1.
-				ToolAssignProperties.GetProgressInfoMaximum(this.data0.PropertyInfo, this.data0.SourceObject, ref progMax);
+				ToolAssignProperties.GetProgressInfoMaximum(this.sourcePropsData.PropertyInfo, this.sourcePropsData.SourceObject, ref progMax);
 
 				progDlg.OverallText = ResourceHelper.GetString("strAssignPropertiesAssigning");
 				progDlg.OverallMaximum = progMax;
 				progDlg.OverallValue = 0;
 
-				ToolAssignProperties.AssignProperties1(this.data0.PropertyInfo, this.data0.SourceObject, targetObjects, progDlg);
+				ToolAssignProperties.AssignProperties1(this.sourcePropsData.PropertyInfo, this.sourcePropsData.SourceObject, targetObjects, progDlg);
 
 				progDlg.OverallText = ResourceHelper.GetString("strAssignPropertiesEvaluating");
 				progDlg.OverallMaximum = targetObjects.Count;
@@ -299,7 +299,7 @@ namespace Cad.CyCore.Editing.AssignProperties
 				progDlg.OverallText = ResourceHelper.GetString("strAssignPropertiesFinalizing");
 				// The update is closed with the same object list and cached properties that
 				// InitializeUpdate returned.
-				this.data0.SourceObject.Document.FinalizeUpdate(allObjects, cachedProperties);
+				this.sourcePropsData.SourceObject.Document.FinalizeUpdate(allObjects, cachedProperties);
 
 				if (pSourceObject != null)
 				{
@@ -572,8 +572,8 @@ namespace Cad.CyCore.Editing.AssignProperties
 
 		#region Private fields
 
-		private ChooseSourcePropsData data0;
-		private ChooseTargetData data1;
+		private ChooseSourcePropsData sourcePropsData;
+		private ChooseTargetData targetData;
 
 		#endregion
 	}
