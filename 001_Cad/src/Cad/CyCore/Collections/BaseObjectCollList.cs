@@ -285,8 +285,8 @@ namespace Cad.CyCore.Collections
         {
             if (_data.Count == 0) { return -1; }
             int index;
-            int num = 0;
-            int num2 = _data.Count - 1;
+            int lo = 0;
+            int hi = _data.Count - 1;
             IBaseObject[] items = _data.Items;
             // Null is treated as sorting first. The loop only moves left until it finds a null
             // slot.
@@ -294,25 +294,25 @@ namespace Cad.CyCore.Collections
             {
                 do
                 {
-                    index = (num + num2) / 2;
+                    index = (lo + hi) / 2;
                     if (items[index] == null) { return index; }
-                    num2 = index - 1;
+                    hi = index - 1;
                 }
-                while (num <= num2);
+                while (lo <= hi);
                 // A negative result is the bitwise complement of the insertion point, as with
                 // Array.BinarySearch.
-                return ~num;
+                return ~lo;
             }
             do
             {
-                index = (num + num2) / 2;
-                int num3 = value.CompareTo(items[index]);
-                if (num3 == 0) { return index; }
-                if (num3 < 0) { num2 = index - 1; }
-                else { num = index + 1; }
+                index = (lo + hi) / 2;
+                int comparison = value.CompareTo(items[index]);
+                if (comparison == 0) { return index; }
+                if (comparison < 0) { hi = index - 1; }
+                else { lo = index + 1; }
             }
-            while (num <= num2);
-            return ~num;
+            while (lo <= hi);
+            return ~lo;
         }
 
         public int BinarySearch(IBaseObject value, IComparer comparer)
