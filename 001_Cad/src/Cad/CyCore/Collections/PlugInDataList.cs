@@ -508,8 +508,8 @@ public class PlugInDataList : IPlugInDataList, IList
 
 	private void VerifyUnique(PlugInData value, int index)
 	{
-		var num = IndexOf(value);
-		if (num >= 0 && num != index)
+		var containedIndex = IndexOf(value);
+		if (containedIndex >= 0 && containedIndex != index)
 		{
 			throw new NotSupportedException("Unique collections cannot contain duplicate elements.");
 		}
