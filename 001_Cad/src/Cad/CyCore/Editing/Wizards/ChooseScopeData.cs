@@ -103,11 +103,11 @@ namespace Cad.CyCore.Editing.Wizards
 			// results.
 			this.resultingObjects.Clear();
 			// A ChooseTypeData must be among DialogDataObjects; otherwise nothing is collected.
-			ChooseTypeData dianosticData = this.FindChooseTypeData();
-			if (dianosticData == null)
+			ChooseTypeData typeData = this.FindChooseTypeData();
+			if (typeData == null)
 				return false;
 
-			ObjectTypeFilter filter = new ObjectTypeFilter(dianosticData.ObjectTypes);
+			ObjectTypeFilter filter = new ObjectTypeFilter(typeData.ObjectTypes);
 
 			switch (this.chooseScopeType)
 			{
