@@ -314,9 +314,9 @@ namespace Cad.CyCore.Groups
 		/// <summary>
 		/// Called occures while finishing the dialog.
 		/// </summary>
-		/// <param name="a"></param>
-		/// <param name="b"></param>
-		private void Page_FinishedDialogPage (object a, CyFinishDialogEventArgs b)
+		/// <param name="sender"></param>
+		/// <param name="e"></param>
+		private void Page_FinishedDialogPage (object sender, CyFinishDialogEventArgs e)
 		{
 		}
 		#endregion
