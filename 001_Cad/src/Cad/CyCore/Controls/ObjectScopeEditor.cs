@@ -68,12 +68,12 @@ namespace Cad.CyCore.Controls
     [Browsable(false)]
     public BaseObjectCollList Selection
     {
-      get { return baseObjectChoser; }
+      get { return selection; }
       set
       {
         // The caller's list is kept by reference, not copied. InternalSetBaseObjects clears and
         // refills that same instance. A null value is stored but skips the refresh.
-        baseObjectChoser = value;
+        selection = value;
         if (value == null)
           return;
 
@@ -156,18 +156,18 @@ namespace Cad.CyCore.Controls
 
       // Every item is cast to BFoil, so an entry that is not a foil throws an
       // InvalidCastException.
-      foreach (IBaseObject item in baseObjectChoser)
+      foreach (IBaseObject item in selection)
       {
         BFoil foil = (BFoil)item;
         selectedFoils.SetSelected(foil, true);
       }
 
       // First see whether there is an initial type known.
-      if (baseObjectChoser.Tag is ObjectScopeType)
+      if (selection.Tag is ObjectScopeType)
       {
         // A scope stored in Tag by InternalSetBaseObjects takes precedence over deducing it from
         // the contents.
-        initialScopeType = (ObjectScopeType)baseObjectChoser.Tag;
+        initialScopeType = (ObjectScopeType)selection.Tag;
       }
       else
       {
@@ -216,10 +216,10 @@ namespace Cad.CyCore.Controls
       // This clears the list passed to Selection, which is the caller's instance. The scope is
       // stored in Tag so that the selector's text and a later InternalSetSelectionState use it
       // instead of guessing from the count.
-      baseObjectChoser.Clear();
+      selection.Clear();
 
       // Store what the user has specified.
-      baseObjectChoser.Tag = initialScopeType;
+      selection.Tag = initialScopeType;
 
       switch (initialScopeType)
       {
@@ -227,14 +227,14 @@ namespace Cad.CyCore.Controls
           // Under OwnerFoil the check boxes are reset to show only the owner foil.
           selectedFoils.SetSelected(-1, false);
           selectedFoils.SetSelected(ownerFoil, true);
-          baseObjectChoser.Add(ownerFoil);
+          selection.Add(ownerFoil);
           break;
         case ObjectScopeType.AllFoils:
           // Under AllFoils every entry is marked, and every foil is added in list order.
           selectedFoils.SetSelected(-1, true);
           for (int i = 0; i < selectedFoils.Count; i++)
           {
-            baseObjectChoser.Add(selectedFoils.GetFoil(i));
+            selection.Add(selectedFoils.GetFoil(i));
           }
           break;
         case ObjectScopeType.ChosenFoils:
@@ -244,7 +244,7 @@ namespace Cad.CyCore.Controls
           {
             if (selectedFoils.IsSelected(i))
             {
-              baseObjectChoser.Add(selectedFoils.GetFoil(i));
+              selection.Add(selectedFoils.GetFoil(i));
             }
           }
           break;
@@ -374,7 +374,7 @@ namespace Cad.CyCore.Controls
     /// <summary>
     /// Collects all the BaseObjects the user selected.
     /// </summary>
-    private BaseObjectCollList baseObjectChoser;
+    private BaseObjectCollList selection;
 
     /// <summary>
     /// Indicates whether to ignore the events used to set contained control's values.
