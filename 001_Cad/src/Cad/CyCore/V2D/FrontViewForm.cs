@@ -23,7 +23,7 @@ namespace Cad.CyCore.V2D
         /// <summary>
         /// (-1,-1) cannot be a real position, so the first mouse move is always passed on.
         /// </summary>
-        private Point oldPo = new Point(-1, -1);
+        private Point lastMouseLocation = new Point(-1, -1);
         public EventHandler AfterMouseSelected;
         #region constructors and destructors
         public FrontViewForm()
@@ -223,8 +223,8 @@ namespace Cad.CyCore.V2D
 
             // Windows can raise MouseMove without movement; repeats at the same position are
             // dropped.
-            if (e.Location == oldPo) return;
-            oldPo = e.Location;
+            if (e.Location == lastMouseLocation) return;
+            lastMouseLocation = e.Location;
             if (map != null) map.OnMouseMove(sender, e);
         }
         private void ViewMouseUp(object sender, MouseEventArgs e)
