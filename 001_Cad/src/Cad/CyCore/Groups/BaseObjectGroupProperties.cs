@@ -90,9 +90,9 @@ namespace Cad.CyCore.Groups
 		/// <param name="destination">The destination object.</param>
 		public override void CopyValuesTo (CyDialogData destination)
 		{
-			BaseObjectGroupProperties o = destination as BaseObjectGroupProperties;
-			if (o != null) {
-				doCloneProps (o);
+			BaseObjectGroupProperties target = destination as BaseObjectGroupProperties;
+			if (target != null) {
+				doCloneProps (target);
 			}
 		}
 
