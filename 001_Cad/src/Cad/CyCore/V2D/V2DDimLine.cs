@@ -668,10 +668,10 @@ namespace Cad.CyCore.V2D
 
         static void DrawLine(ViewMap2D viewMap, Graphics graphics, Pen pen, Vector2 p1, Vector2 p2)
         {
-            Point p11 = viewMap.ViewManCtoDC(p1);
-            Point p21 = viewMap.ViewManCtoDC(p2);
+            Point devicePoint1 = viewMap.ViewManCtoDC(p1);
+            Point devicePoint2 = viewMap.ViewManCtoDC(p2);
 
-            graphics.DrawLine(pen, p11, p21);
+            graphics.DrawLine(pen, devicePoint1, devicePoint2);
         }
 
         static void DrawFilledPolygon(ViewMap2D viewMap, Graphics graphics, Brush brush, Poly2 poly2)
