@@ -308,12 +308,12 @@ namespace Cad.CyCore.ViewVisibilityTemplates
             {
                 ClearPopupTool(choose);
 
-                var choosePage = new ToolsData(chooseViewsGuid);
-                choosePage.ToolType = ToolsData.TypeOfTool.PushButton;
-                choosePage.ToolName = Resources.Strings.strChooseViews;
-                choosePage.ToolTipText = choosePage.ToolName;
-                choosePage.ToolImageIndex = 0;
-                Application.MDIParent.PopupToolAddSubTool(chooseEntriesGuid.ToString(), choosePage);
+                var chooseViewsTool = new ToolsData(chooseViewsGuid);
+                chooseViewsTool.ToolType = ToolsData.TypeOfTool.PushButton;
+                chooseViewsTool.ToolName = Resources.Strings.strChooseViews;
+                chooseViewsTool.ToolTipText = chooseViewsTool.ToolName;
+                chooseViewsTool.ToolImageIndex = 0;
+                Application.MDIParent.PopupToolAddSubTool(chooseEntriesGuid.ToString(), chooseViewsTool);
 
                 foreach (var template in Application.ViewVisibilityTemplateSettings.ViewTemplates)
                 {
