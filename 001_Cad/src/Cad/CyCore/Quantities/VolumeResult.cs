@@ -226,7 +226,7 @@ public class VolumeResult
 				{
 					// rectangular prism
 					Poly3Ex face0 = polys[0];
-					Poly3Ex faceB = null;
+					Poly3Ex oppositeFace = null;
 					// The face opposite face0 is the first other face whose normal is near the
 					// inverse of face0's normal.
 					Cad.CyMath.Vector3 invertedNormal = face0.Contours[0].GetPolygonPlane().Normal.Inverted();
@@ -234,12 +234,12 @@ public class VolumeResult
 					{
 						if (polys[j].GetPolygonPlane().Normal.NearEqual(invertedNormal))
 						{
-							faceB = polys[j];
+							oppositeFace = polys[j];
 							break;
 						}
 					}
 
-					if (faceB == null)
+					if (oppositeFace == null)
 					{
 						Logging.Log(this, "CreateFormula", "Invalid rectangular prism in dissection result!", LoggingType.Error);
 						continue;
@@ -252,7 +252,7 @@ public class VolumeResult
 					double width = face0.Contours[0].Points[1].GetDistanceTo(
 						face0.Contours[0].Points[2]);
 					Cad.CyMath.Vector3 p1 = face0.Contours[0].GetCenter();
-					Cad.CyMath.Vector3 p2 = faceB.Contours[0].GetCenter();
+					Cad.CyMath.Vector3 p2 = oppositeFace.Contours[0].GetCenter();
 					double height = p1.GetDistanceTo(p2);
 
 					// With 2, 3 and 4 this renders as "2 × 3 × 4".
