@@ -46,10 +46,10 @@ namespace Cad.CyCore.Quantities
 			// called, because it reads dissectionResults.Count unchecked.
 			if (dissect)
 			{
-				var dpoly = AreaResult.CreateAndTrianglizeDissectionResult(polygon);
+				var dissectionResult = AreaResult.CreateAndTrianglizeDissectionResult(polygon);
 
 				this.dissectionResults = new Cad.CyMath.Collections.DissectionResult3List(1);
-				this.dissectionResults.Add(dpoly);
+				this.dissectionResults.Add(dissectionResult);
 			}
 			else
 				this.dissectionResults = null;
@@ -82,8 +82,8 @@ namespace Cad.CyCore.Quantities
 				this.dissectionResults = new Cad.CyMath.Collections.DissectionResult3List(this.polygons.Count);
 				foreach (var polygon in this.polygons)
 				{
-					var dpoly = AreaResult.CreateAndTrianglizeDissectionResult(polygon);
-					this.dissectionResults.Add(dpoly);
+					var dissectionResult = AreaResult.CreateAndTrianglizeDissectionResult(polygon);
+					this.dissectionResults.Add(dissectionResult);
 				}
 			}
 			else
@@ -308,11 +308,11 @@ namespace Cad.CyCore.Quantities
 		private static Cad.CyMath.Geo3D.DissectionResult3 CreateAndTrianglizeDissectionResult(Cad.CyMath.Geo3D.Poly3Ex polygon)
 		{
 			// dissect
-			Cad.CyMath.Geo3D.DissectionResult3 dpoly = polygon.Dissect();
+			Cad.CyMath.Geo3D.DissectionResult3 dissectionResult = polygon.Dissect();
 
-			if (dpoly.Polygons != null)
+			if (dissectionResult.Polygons != null)
 			{
-				foreach (Cad.CyMath.Geo3D.Poly3 p in dpoly.Polygons)
+				foreach (Cad.CyMath.Geo3D.Poly3 p in dissectionResult.Polygons)
 				{
 					// Tessalate:
 					Cad.CyMath.Collections.Triangle3List tri = Tesselator.Tesselate(p);
@@ -325,25 +325,25 @@ namespace Cad.CyCore.Quantities
 						// if that holds.
 						Cad.CyMath.Collections.Rect3List rectList = tri.ExtractRectangles();
 						if (rectList != null && rectList.Count > 0)
-							dpoly.Rectangles.AddRange(rectList);
+							dissectionResult.Rectangles.AddRange(rectList);
 
 						if (tri.Count > 0)
-							dpoly.Triangles.AddRange(tri);
+							dissectionResult.Triangles.AddRange(tri);
 					}
 				}
 				// The sub-polygons are cleared once their triangles and rectangles are stored, so
 				// only the three piece lists describe the area.
-				dpoly.Polygons.Clear();
+				dissectionResult.Polygons.Clear();
 			}
 
 			// The tag is copied so that ComputeFormula can find the AreaPolyInfo contribution
 			// factor on the dissection result.
-			dpoly.Tag = polygon.Tag;
+			dissectionResult.Tag = polygon.Tag;
 
 			// Create texts
-			CreateDissectAreaTexts(dpoly);
+			CreateDissectAreaTexts(dissectionResult);
 
-			return dpoly;
+			return dissectionResult;
 		}
 
 		/// <summary>
