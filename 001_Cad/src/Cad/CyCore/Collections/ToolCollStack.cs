@@ -261,8 +261,7 @@ namespace Cad.CyCore.Collections
 
 			int index;
 
-			Data data = _data;
-			index = --data.Count;
+			index = --_data.Count;
 			
 			Cad.CyCore.Tools.Tool[] items = _data.Items;
 			Cad.CyCore.Tools.Tool tool = items[index];

@@ -262,8 +262,7 @@ namespace Cad.CyCore.Collections
 
 			int index;
 
-			Data data = _data;
-			index = --data.Count;
+			index = --_data.Count;
 			
 			Cad.CyCore.Tools.ToolConstraint[] items = _data.Items;
 			Cad.CyCore.Tools.ToolConstraint toolConstraint = items[index];
