@@ -159,11 +159,11 @@ namespace Cad.CyCore.V2D
         public override Line2List GetLines()
         {
             // Only the placed dimension line is reported, as a copy, so callers cannot move the
-            // cached line2.
+            // cached dimLine.
             if (Visible || DrawSelectedOnly)
             {
                 Line2List res = new Line2List();
-                res.Add(new Line2(line2));
+                res.Add(new Line2(dimLine));
                 return res;
             }
             return null;
@@ -272,22 +272,22 @@ namespace Cad.CyCore.V2D
 		public override bool SnapToPoint(ViewMap2D viewMap, Vector2 point,
             Vector2 snapPoint, double distance)
         {
-            double d1 = point.GetDistanceTo(line2.p1);
-            double d2 = point.GetDistanceTo(line2.p2);
+            double d1 = point.GetDistanceTo(dimLine.p1);
+            double d2 = point.GetDistanceTo(dimLine.p2);
 
             // The nearer end wins; on a tie p1 is taken. Both tests use the placed line's ends,
             // not the measured points.
             if (d1 <= d2 && d1 <= distance)
             {
                 if (snapPoint != null)
-                    snapPoint.CopyValuesFrom(line2.p1);
+                    snapPoint.CopyValuesFrom(dimLine.p1);
                 return true;
             }
 
             if (d1 > d2 && d2 <= distance)
             {
                 if (snapPoint != null)
-                    snapPoint.CopyValuesFrom(line2.p2);
+                    snapPoint.CopyValuesFrom(dimLine.p2);
                 return true;
             }
 
@@ -300,13 +300,13 @@ namespace Cad.CyCore.V2D
         {
             // A zero-length line has no direction for a perpendicular foot, so snapping is
             // refused.
-            if (line2.p1.NearEqual(line2.p2))
+            if (dimLine.p1.NearEqual(dimLine.p2))
                 return false;
 
             Vector2 sp;
             try
             {
-                sp = line2.PerpendicularPoint(point);
+                sp = dimLine.PerpendicularPoint(point);
             }
             catch (Exception e)
             {
@@ -315,14 +315,14 @@ namespace Cad.CyCore.V2D
             }
 
             // Unless the object is infinite, a foot outside the segment does not count.
-            if (!Infinite && !line2.OnLineSegment(sp))
+            if (!Infinite && !dimLine.OnLineSegment(sp))
                 return false;
 
             if (distance < point.GetDistanceTo(sp))
                 return false;
 
             if (snapLine != null)
-                line2.CopyValuesTo(snapLine);
+                dimLine.CopyValuesTo(snapLine);
             if (snapPoint != null)
                 snapPoint.CopyValuesFrom(sp);
 
@@ -376,8 +376,8 @@ namespace Cad.CyCore.V2D
             p1.Transform(matrix);
             p2.Transform(matrix);
             pos.Transform(matrix);
-            // line2 is transformed along with the points because ComputeValues is not rerun here.
-            line2.Transform(matrix);
+            // dimLine is transformed along with the points because ComputeValues is not rerun here.
+            dimLine.Transform(matrix);
 
             // The scale is taken from the length of the matrix's first row, which assumes uniform
             // scaling. With no scale change the lengths are kept.
@@ -426,7 +426,7 @@ namespace Cad.CyCore.V2D
         LineProperties lineProperties;
         bool dimLineAbove;
         double dimLineDistance;
-        Line2 line2;
+        Line2 dimLine;
         bool extLineSuppressed = true;
 
         bool IsSlash()
@@ -439,10 +439,10 @@ namespace Cad.CyCore.V2D
             // Which side pos lies on decides whether the dimension line is offset to the left or
             // right normal of p1→p2.
             dimLineAbove = pos.OnLeftSide(p1, p2);
-            line2 = new Line2(p1, p2);
+            dimLine = new Line2(p1, p2);
             // Abs makes the distance a magnitude; the direction comes only from the chosen
             // perpendicular.
-            dimLineDistance = Util.Abs(line2.GetDistanceTo(pos));
+            dimLineDistance = Util.Abs(dimLine.GetDistanceTo(pos));
 
             Vector2 normal = p2.SubtractNormalized(p1);
             if (dimLineAbove)
@@ -453,8 +453,8 @@ namespace Cad.CyCore.V2D
             // Both ends shift by the same offset, so the placed line stays parallel to p1→p2. For
             // example, with p1(0,0), p2(10,0) and pos(5,3), the line runs at height 3 if (0,1) is
             // the chosen normal.
-            line2.p1.AddToPoint(dimLineDistance, normal);
-            line2.p2.AddToPoint(dimLineDistance, normal);
+            dimLine.p1.AddToPoint(dimLineDistance, normal);
+            dimLine.p2.AddToPoint(dimLineDistance, normal);
         }
 
         void DrawNormaly(ViewMap2D viewMap, Graphics graphics, Color drawColor)
@@ -491,8 +491,8 @@ namespace Cad.CyCore.V2D
             if (viewMap == null || graphics == null || pen == null)
                 return;
 
-            Vector2 P1 = new Vector2(line2.p1);
-            Vector2 P2 = new Vector2(line2.p2);
+            Vector2 P1 = new Vector2(dimLine.p1);
+            Vector2 P2 = new Vector2(dimLine.p2);
 
             Vector2 d = P2.SubtractNormalized(P1);
             // Only stroke and circle end marks extend the line past both ends by dimLineExtend;
@@ -512,8 +512,8 @@ namespace Cad.CyCore.V2D
             if (viewMap == null || graphics == null || pen == null)
                 return;
 
-            Vector2 p1 = new Vector2(line2.p1);
-            Vector2 p2 = new Vector2(line2.p2);
+            Vector2 p1 = new Vector2(dimLine.p1);
+            Vector2 p2 = new Vector2(dimLine.p2);
             Vector2 d = p2.SubtractNormalized(p1);
             Vector2 vp = d.Perpendiculared();
             Vector2 vn = d.PerpendicularedRight();
@@ -566,8 +566,8 @@ namespace Cad.CyCore.V2D
             if (viewMap == null || graphics == null || pen == null)
                 return;
 
-            Vector2 P1 = new Vector2(line2.p1);
-            Vector2 P2 = new Vector2(line2.p2);
+            Vector2 P1 = new Vector2(dimLine.p1);
+            Vector2 P2 = new Vector2(dimLine.p2);
             Vector2 d = P2.SubtractNormalized(P1);
 
             if (marginStyle == MarginStyle.Slash)
