@@ -120,9 +120,9 @@ namespace Cad.CyCore.V2D
 										  ref double				 width,
 										  bool					 oldTextMeasure ) 
         {
-			double a;
-			a = 1.0;
-			return GetTextBoxDIN(g,font,text,ref height, ref width, ref a, oldTextMeasure );
+			double fontFactorDIN;
+			fontFactorDIN = 1.0;
+			return GetTextBoxDIN(g,font,text,ref height, ref width, ref fontFactorDIN, oldTextMeasure );
 		}
 
 		/// <summary>
@@ -1181,8 +1181,8 @@ namespace Cad.CyCore.V2D
 			{
 				Graphics g = p.CreateGraphics();
 				
-				double param = 1.0;
-				GetTextBoxDIN (g, theFont, text, ref rectHeightWC, ref rectWidthWC, ref param, oldTextMeasure);
+				double fontFactorDIN = 1.0;
+				GetTextBoxDIN (g, theFont, text, ref rectHeightWC, ref rectWidthWC, ref fontFactorDIN, oldTextMeasure);
 				g.Dispose();
 				// text.Height seems to be the size of a capital letter which is different from the whole space the text needs
 				// in y-direction
@@ -1195,7 +1195,7 @@ namespace Cad.CyCore.V2D
 					// The measured aspect ratio is kept while the height is set from the font, so
 					// the width follows the new height.
 					aspectRatio = rectHeightWC/rectWidthWC;
-					rectHeightWC = param*data.WorldHeight*lineCount;
+					rectHeightWC = fontFactorDIN*data.WorldHeight*lineCount;
 					rectWidthWC = rectHeightWC/aspectRatio;
 					// Note: the font has not the correct size - however the Textbox does have the correct
 					//	proportion (boxwidth/boxheight) - if we now maintain this proportion, we shrink
