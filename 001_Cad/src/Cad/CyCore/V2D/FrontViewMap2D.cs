@@ -130,7 +130,7 @@ namespace Cad.CyCore.V2D
             foreach (IFrontViewRepresentable representation in frontViewReps)
             {
 
-                var o2D = new V2DObjectList();
+                var v2dObjects = new V2DObjectList();
                 // The shared default object is put into the document once and then re-parented to
                 // each representation.
                 if (ViewMan.ViewManDoc.FindBaseObjectByGuid(defaultObject.ObjectGuid) == null)
@@ -145,13 +145,13 @@ namespace Cad.CyCore.V2D
                 {
                     if (item.Poly != null)
                     {
-                        o2D.Add(item.Poly);
+                        v2dObjects.Add(item.Poly);
                     }
 
-                    if (item.V2DObjects != null && item.V2DObjects.Count > 0) o2D.AddRange(item.V2DObjects);
+                    if (item.V2DObjects != null && item.V2DObjects.Count > 0) v2dObjects.AddRange(item.V2DObjects);
                 }
 
-                ViewMan2D.InsertV2DObjectList(defaultObject, o2D);
+                ViewMan2D.InsertV2DObjectList(defaultObject, v2dObjects);
 
 
                 var measureDList = representation.MeasureDisplayList;
