@@ -436,7 +436,7 @@ namespace Cad.CyCore.V2D
             return null;
         }
 
-        private void qryRender(ViewMap2D viewMap, Graphics graphics, Color drawColor)
+        private void DrawGrid(ViewMap2D viewMap, Graphics graphics, Color drawColor)
         {
             // Damit es nicht auf dem Hard-DC zu unruhigen Zeichnungen kommt !
             if (Application.IsPrinting)	return;
@@ -581,7 +581,7 @@ namespace Cad.CyCore.V2D
                     // colour is the one that gets paled.
                     if (FlagSet.AllFlagsSet(drawingFlags, V2DObjectDrawingFlags.Pale))
                         newDrawColor = Cad.CyGUI.Drawing.DrawUtil.PaleColorFrom(newDrawColor);
-                    qryRender(viewMap, graphics, newDrawColor);
+                    DrawGrid(viewMap, graphics, newDrawColor);
                 }
             }
         }
@@ -598,12 +598,12 @@ namespace Cad.CyCore.V2D
             {
                 if (!DrawAlwaysNormal)
                 {
-                    qryRender(viewMap, graphics, Application.Settings.Selection.SelectionColor);
+                    DrawGrid(viewMap, graphics, Application.Settings.Selection.SelectionColor);
                 }
                 else
                 {
                     Color drawColor = markerProperties.MarkerColor;
-                    qryRender(viewMap, graphics, drawColor);
+                    DrawGrid(viewMap, graphics, drawColor);
                 }
             }
         }
