@@ -134,10 +134,10 @@ namespace Cad.CyCore.Editing.AssignProperties
 
 			wizard.Text = ResourceHelper.GetString("strAssignPropertiesTitle");
 
-			wizard.FinishedDialog += this.OnWizard_FinishedDialog1;
-			// FinishedDialog2 disposes the wizard, so it must be added after FinishedDialog1 to
+			wizard.FinishedDialog += this.OnWizard_FinishedDialogAssign;
+			// FinishedDialogDispose disposes the wizard, so it must be added after FinishedDialogAssign to
 			// run after the properties are assigned.
-			wizard.FinishedDialog += ToolAssignProperties.OnWizard_FinishedDialog2;
+			wizard.FinishedDialog += ToolAssignProperties.OnWizard_FinishedDialogDispose;
 			wizard.Disposed += this.OnWizard_Disposed;
 
 			// The start page is 1 on the first call and -1 otherwise.
@@ -172,8 +172,8 @@ namespace Cad.CyCore.Editing.AssignProperties
 
 			if (wizard != null)
 			{
-				wizard.FinishedDialog -= this.OnWizard_FinishedDialog1;
-				wizard.FinishedDialog -= ToolAssignProperties.OnWizard_FinishedDialog2;
+				wizard.FinishedDialog -= this.OnWizard_FinishedDialogAssign;
+				wizard.FinishedDialog -= ToolAssignProperties.OnWizard_FinishedDialogDispose;
 				wizard.Disposed -= this.OnWizard_Disposed;
 			}
 
@@ -195,11 +195,11 @@ namespace Cad.CyCore.Editing.AssignProperties
 		}
 
 		/// <summary>
-		/// Called when the first part of the wizard is finished.
+		/// Called when the wizard is finished; assigns the chosen properties.
 		/// </summary>
 		/// <param name="sender">Event sender.</param>
 		/// <param name="e">Event data.</param>
-		private void OnWizard_FinishedDialog1(object sender, CyFinishDialogEventArgs e)
+		private void OnWizard_FinishedDialogAssign(object sender, CyFinishDialogEventArgs e)
 		{
 			if (e.Result != DialogResult.OK)
 			{
@@ -274,14 +274,14 @@ namespace Cad.CyCore.Editing.AssignProperties
 
 				int progMax = 0;
 				// The maximum counts every chosen node of the tree, so it matches the step made
-				// per node in AssignProperties1.
+				// per node in AssignChosenProperties.
 				ToolAssignProperties.GetProgressInfoMaximum(this.sourcePropsData.PropertyInfo, this.sourcePropsData.SourceObject, ref progMax);
 
 				progDlg.OverallText = ResourceHelper.GetString("strAssignPropertiesAssigning");
 				progDlg.OverallMaximum = progMax;
 				progDlg.OverallValue = 0;
 
-				ToolAssignProperties.AssignProperties1(this.sourcePropsData.PropertyInfo, this.sourcePropsData.SourceObject, targetObjects, progDlg);
+				ToolAssignProperties.AssignChosenProperties(this.sourcePropsData.PropertyInfo, this.sourcePropsData.SourceObject, targetObjects, progDlg);
 
 				progDlg.OverallText = ResourceHelper.GetString("strAssignPropertiesEvaluating");
 				progDlg.OverallMaximum = targetObjects.Count;
@@ -319,11 +319,11 @@ namespace Cad.CyCore.Editing.AssignProperties
 		}
 
 		/// <summary>
-		/// Called when the second part of the wizard is finished.
+		/// Called when the wizard is finished, after OnWizard_FinishedDialogAssign; disposes the wizard.
 		/// </summary>
 		/// <param name="sender">Event sender.</param>
 		/// <param name="e">Event data.</param>
-		private static void OnWizard_FinishedDialog2(object sender, CyFinishDialogEventArgs e)
+		private static void OnWizard_FinishedDialogDispose(object sender, CyFinishDialogEventArgs e)
 		{
 			CyWizard wizard = sender as CyWizard;
 
@@ -339,7 +339,7 @@ namespace Cad.CyCore.Editing.AssignProperties
 		private static void GetProgressInfoMaximum(AssignablePropertyInfo info, object sourceObject, ref int progMax)
 		{
 			// An unchecked node skips its whole subtree, and a null sub-source ends the descent;
-			// this must match AssignProperties1 so the progress count stays in step.
+			// this must match AssignChosenProperties so the progress count stays in step.
 			if (!info.Chosen || (sourceObject == null))
 			{
 				return;
@@ -377,7 +377,7 @@ namespace Cad.CyCore.Editing.AssignProperties
 		/// <summary>
 		/// Assigns the properties.
 		/// </summary>
-		private static void AssignProperties1(AssignablePropertyInfo info, object sourceObject, ArrayList targetObjects, CyProgressDialog progDlg)
+		private static void AssignChosenProperties(AssignablePropertyInfo info, object sourceObject, ArrayList targetObjects, CyProgressDialog progDlg)
 		{
 			if (!info.Chosen || (sourceObject == null))
 			{
@@ -556,7 +556,7 @@ namespace Cad.CyCore.Editing.AssignProperties
 
 					foreach (AssignablePropertyInfo subInfo in info.Children)
 					{
-						ToolAssignProperties.AssignProperties1(subInfo, subSourceObject, subTargetObjects, progDlg);
+						ToolAssignProperties.AssignChosenProperties(subInfo, subSourceObject, subTargetObjects, progDlg);
 					}
 				}
 			}
