@@ -77,10 +77,10 @@ namespace Cad.CyCore.Controls
         if (value == null)
           return;
 
-        // InternalSetSelectionState must run before UpdateDisplayUpdate, because the latter pushes
+        // InternalSetSelectionState must run before UpdateDisplayControls, because the latter pushes
         // initialScopeType and selectedFoils into the controls.
         InternalSetSelectionState();
-        UpdateDisplayUpdate();
+        UpdateDisplayControls();
       }
     }
 
@@ -116,7 +116,7 @@ namespace Cad.CyCore.Controls
     /// <param name="e">Further event information.</param>
     private void OptChooseTargetValueChanged(object sender, EventArgs e)
     {
-      // Value changes made by UpdateDisplayUpdate are skipped here, so refreshing the controls
+      // Value changes made by UpdateDisplayControls are skipped here, so refreshing the controls
       // does not rebuild the selection or raise SelectionChanged.
       if (ignoreChangeEvent)
       {
@@ -127,7 +127,7 @@ namespace Cad.CyCore.Controls
       // ObjectScopeType. The item order must therefore follow the enum's numeric values.
       initialScopeType = (ObjectScopeType)optChooseTarget.Value;
       InternalSetBaseObjects();
-      UpdateDisplayUpdate();
+      UpdateDisplayControls();
     }
 
     /// <summary>
@@ -262,7 +262,7 @@ namespace Cad.CyCore.Controls
     /// <summary>
     /// Updates the display control's values.
     /// </summary>
-    private void UpdateDisplayUpdate()
+    private void UpdateDisplayControls()
     {
       // Update the gui controls.
       ignoreChangeEvent = true;
