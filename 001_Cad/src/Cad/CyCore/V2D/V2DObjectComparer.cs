@@ -49,7 +49,7 @@ namespace Cad.CyCore.V2D {
 		bool infinite = false;
 		
 		// due to serialization
-		readonly V2DObjectCollList collList;
+		readonly V2DObjectCollList deserializedItems;
 
 		// bounding box caches
 		V2DBoundingBox boundingBox = null;
@@ -77,8 +77,7 @@ namespace Cad.CyCore.V2D {
 		}
         [SuppressMessage("Microsoft.Usage", "CA2229:ImplementSerializationConstructors")]
         protected V2DObjectList(SerializationInfo info, StreamingContext context) {
-			V2DObjectCollList c = (V2DObjectCollList)info.GetValue("V2DObjectCollection", typeof(V2DObjectCollList));
-			collList = c;
+			deserializedItems = (V2DObjectCollList)info.GetValue("V2DObjectCollection", typeof(V2DObjectCollList));
 			infinite = (bool)info.GetValue("IsInfinite", typeof(bool));
 		}
 
@@ -247,8 +246,7 @@ namespace Cad.CyCore.V2D {
 		                                    StreamingContext context) {
 			// Serializes a copy of the items together with the infinite flag; the caches are not
 			// saved.
-			V2DObjectCollList c = Copy();
-			info.AddValue("V2DObjectCollection", c);
+			info.AddValue("V2DObjectCollection", Copy());
 			info.AddValue("IsInfinite", infinite);
 		}
 		/// <summary>
@@ -256,8 +254,8 @@ namespace Cad.CyCore.V2D {
 		/// graph.
 		/// </summary>
 		public void OnDeserialization(Object sender) {
-			if (collList != null) {
-				base.AddRange(collList);
+			if (deserializedItems != null) {
+				base.AddRange(deserializedItems);
 			}
 		}
 	}
