@@ -191,15 +191,15 @@ public class MarkerProperties : Cad.CyGUI.Base.CyDialogData, Cad.CyGUI.Base.ICyD
 		if (obj == null)
 			return false;
 
-		MarkerProperties liProps = obj as MarkerProperties;
+		MarkerProperties other = obj as MarkerProperties;
 		// The cast makes == call the overloaded operator, which returns false for null without
 		// recursing into Equals.
-		if (liProps == (MarkerProperties)null)
+		if (other == (MarkerProperties)null)
 			return false;
 
 		// Equality and the hash code depend only on the colour, so they stay consistent with each
 		// other.
-		return ((mMarkerColor == liProps.mMarkerColor));
+		return ((mMarkerColor == other.mMarkerColor));
 	}
 
 	/// <include file='include.xml' path='docs[@id="Object_GetHashCode"]/*' />
