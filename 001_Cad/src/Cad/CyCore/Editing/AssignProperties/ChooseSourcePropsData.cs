@@ -119,13 +119,13 @@ namespace Cad.CyCore.Editing.AssignProperties
 			else if (destination == this)
 				return;
 
-			ChooseSourcePropsData targetObject = destination as ChooseSourcePropsData;
+			ChooseSourcePropsData target = destination as ChooseSourcePropsData;
 			if (!(destination is ChooseSourcePropsData)) // "is" operator accepts null in opposite to operator "as"
 				throw new BaseArgumentException("Parameter has not type 'ChooseSourcePropsData'.", "destination");
 
 			// The property tree is rebuilt from this root, not shared by reference.
-			targetObject.sourceObject = sourceObject;
-			targetObject.propertyInfo = new AssignablePropertyInfo(propertyInfo);
+			target.sourceObject = sourceObject;
+			target.propertyInfo = new AssignablePropertyInfo(propertyInfo);
 		}
 
 		#endregion

@@ -277,20 +277,20 @@ namespace Cad.CyCore.Editing.AssignProperties
 			else if (destination == this)
 				return;
 
-			ChooseTargetData targetObject = destination as ChooseTargetData;
-			if (targetObject == null)
+			ChooseTargetData target = destination as ChooseTargetData;
+			if (target == null)
 				throw new BaseArgumentException("Parameter has not type 'ChooseTargetData'.", "destination");
 
-			targetObject.chooseTargetType = chooseTargetType;
-			targetObject.foilSelection = new FoilSelectionList(foilSelection);
-			targetObject.targetObjects = targetObjects.Clone() as BaseObjectCollList;
+			target.chooseTargetType = chooseTargetType;
+			target.foilSelection = new FoilSelectionList(foilSelection);
+			target.targetObjects = targetObjects.Clone() as BaseObjectCollList;
 
 			// optionsData is readonly, so values are copied into the destination's existing
 			// instance, and only when both sides have one.
-			if (optionsData != null && targetObject.optionsData != null)
-				targetObject.optionsData.CopyValuesFrom(optionsData);
+			if (optionsData != null && target.optionsData != null)
+				target.optionsData.CopyValuesFrom(optionsData);
 
-			targetObject.destroyAfterActivate = destroyAfterActivate;
+			target.destroyAfterActivate = destroyAfterActivate;
 		}
 
 		#endregion
