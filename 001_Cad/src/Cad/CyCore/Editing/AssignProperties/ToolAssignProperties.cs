@@ -289,9 +289,9 @@ namespace Cad.CyCore.Editing.AssignProperties
 
 				// This loop runs over allObjects, which may also hold fellows, while the maximum
 				// above counts only the targets.
-				foreach (IBaseObject obj1 in allObjects)
+				foreach (IBaseObject obj in allObjects)
 				{
-					BaseObject pObj = (BaseObject)obj1;
+					BaseObject pObj = (BaseObject)obj;
 					pObj.FireAppliedData(new AppliedDataEventArgs(pObj.Properties, null));
 					progDlg.OverallValue++;
 				}
@@ -307,8 +307,8 @@ namespace Cad.CyCore.Editing.AssignProperties
 
 					if (pSourceObject.Document != null)
 					{
-						ChangeObjectsEventArgs e1 = new ChangeObjectsEventArgs(pSourceObject.Document, allObjects);
-						pSourceObject.Document.FireObjectsChangedEvent(e1);
+						ChangeObjectsEventArgs changeArgs = new ChangeObjectsEventArgs(pSourceObject.Document, allObjects);
+						pSourceObject.Document.FireObjectsChangedEvent(changeArgs);
 					}
 				}
 			}
