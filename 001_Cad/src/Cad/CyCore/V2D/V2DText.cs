@@ -653,15 +653,15 @@ namespace Cad.CyCore.V2D
 					return;
 				}
 				// do some transformations (eg subscript)
-				V2DTextModificationList l = TextModifier.Modifications;
-				if (l!=null && l.Count>0)
-					if (l[0]!=null)
+				V2DTextModificationList modifications = TextModifier.Modifications;
+				if (modifications!=null && modifications.Count>0)
+					if (modifications[0]!=null)
 					{
 						// Only the first modification is drawn. The text is split into the part
 						// before StartIndex, the single modified character, and the rest.
-						int pos =  l[0].StartIndex;
-						V2DTextModificationType type = l[0].ModificationType;
-						double scale = l[0].Scale;
+						int pos =  modifications[0].StartIndex;
+						V2DTextModificationType type = modifications[0].ModificationType;
+						double scale = modifications[0].Scale;
 						string string1, string2, string3;
 						string1 = text.Substring(0,Util.Min(pos, text.Length));
 						string2 = null;
@@ -1251,25 +1251,25 @@ namespace Cad.CyCore.V2D
 				bool down = false;
 				double maxAdd = 0.0;
 				double h = rectHeightWC/lineCount;
-				foreach (V2DTextModification o in TextModifier.Modifications)
+				foreach (V2DTextModification modification in TextModifier.Modifications)
 				{
-					if (o!=null) 
+					if (modification!=null) 
 					{
-						if (o.ModificationType == V2DTextModificationType.Subscript) 
+						if (modification.ModificationType == V2DTextModificationType.Subscript) 
 						{
 							down = true;
-							maxAdd = Math.Max(maxAdd,h*o.Scale);
+							maxAdd = Math.Max(maxAdd,h*modification.Scale);
 						} 
-						else if (o.ModificationType == V2DTextModificationType.Superscript) 
+						else if (modification.ModificationType == V2DTextModificationType.Superscript) 
 						{
 							up = true;
-							maxAdd = Math.Max(maxAdd,h*o.Scale);
+							maxAdd = Math.Max(maxAdd,h*modification.Scale);
 						}
-						else if (o.ModificationType == V2DTextModificationType.ReScale && o.Scale>1) 
+						else if (modification.ModificationType == V2DTextModificationType.ReScale && modification.Scale>1) 
 						{
 							up = true;
 							down = true;
-							maxAdd = Math.Max(maxAdd,h*o.Scale/2.0);
+							maxAdd = Math.Max(maxAdd,h*modification.Scale/2.0);
 						}
 					}
 				}
