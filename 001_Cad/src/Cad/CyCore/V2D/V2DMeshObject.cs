@@ -145,20 +145,20 @@ namespace Cad.CyCore.V2D {
                 // (min.x,min.y)-(max.x,max.y) in view space.
                 min.Transform(viewTrans);  max.Transform(viewTrans);
 
-                Vector2 m = new Vector2(), n = new Vector2();
-                m.x = min.x; m.y = min.y; n.x = max.x; n.y = min.y;
+                Vector2 edgeStart = new Vector2(), edgeEnd = new Vector2();
+                edgeStart.x = min.x; edgeStart.y = min.y; edgeEnd.x = max.x; edgeEnd.y = min.y;
                 // Each of the four rectangle edges is added only if its ends differ. A flat box,
                 // such as one whose view-space width is 0, would otherwise give zero-length lines.
-                if(!Vector2.NearEqual(m, n))
+                if(!Vector2.NearEqual(edgeStart, edgeEnd))
                     meshLines.Add(new Line2(min.x, min.y, max.x, min.y));
-                m.x = max.x; m.y = min.y; n.x = max.x; n.y = max.y;
-                if(!Vector2.NearEqual(m, n))
+                edgeStart.x = max.x; edgeStart.y = min.y; edgeEnd.x = max.x; edgeEnd.y = max.y;
+                if(!Vector2.NearEqual(edgeStart, edgeEnd))
                     meshLines.Add(new Line2(max.x, min.y, max.x, max.y));
-                m.x = max.x; m.y = max.y; n.x = min.x; n.y = max.y;
-                if(!Vector2.NearEqual(m, n))
+                edgeStart.x = max.x; edgeStart.y = max.y; edgeEnd.x = min.x; edgeEnd.y = max.y;
+                if(!Vector2.NearEqual(edgeStart, edgeEnd))
                     meshLines.Add(new Line2(max.x, max.y, min.x, max.y));
-                m.x = min.x; m.y = max.y; n.x = min.x; n.y = min.y;
-                if(!Vector2.NearEqual(m, n))
+                edgeStart.x = min.x; edgeStart.y = max.y; edgeEnd.x = min.x; edgeEnd.y = min.y;
+                if(!Vector2.NearEqual(edgeStart, edgeEnd))
                     meshLines.Add(new Line2(min.x, max.y, min.x, min.y));
 
                 meshLines.RemoveDuplicates();
