@@ -156,20 +156,18 @@ namespace Cad.CyCore.V2D
 			{
 				try
 				{
-					V2DObjectList insertList = v2dObjects;
-					
 					bool newSymbol = false;
 
 					// The first call builds the shared symbol from the given objects. Later calls
 					// append to that symbol and re-own the objects to it.
 					if(this.dummySymbol == null)
 					{
-						dummySymbol = new Cad.CyCore.Graphics2D.BSymbol(this.document, insertList, "Dummy.cys", null);
+						dummySymbol = new Cad.CyCore.Graphics2D.BSymbol(this.document, v2dObjects, "Dummy.cys", null);
 						newSymbol = true;
 					}//end if
 					else
 					{						
-						foreach(V2DObject v2dObject in insertList)
+						foreach(V2DObject v2dObject in v2dObjects)
 							dummySymbol.V2DObjects.Add(v2dObject);
 						
 						dummySymbol.V2DObjects.PromoteOwner(dummySymbol);
