@@ -11,7 +11,7 @@ namespace Cad.CyCore.ViewCategories
     /// (Spezifiziert eine Ansichts-Kategorie, die einen Namen und Ansichten hat.)
     /// </summary>
     [Serializable]
-    [ClassVersion(2)]
+    [ClassVersion(ViewCategory.classVersion)]
     public class ViewCategory : ISerializable
     {
         /// <summary>
