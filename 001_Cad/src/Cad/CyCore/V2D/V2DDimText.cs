@@ -49,9 +49,9 @@ namespace Cad.CyCore.V2D
 		public override void Scale(double scaleFactor)
 		{
 			double val = CyMath.Util.ParseNumericString(this.text);
-			// A parsed value equal to this constant is left unscaled, and a factor near 1 skips
+			// A text without a number (NoNumber) is left unscaled, and a factor near 1 skips
 			// reformatting.
-			if(val != 4.711471147114711E+07 && !CyMath.Util.NearEqual(scaleFactor, 1.0))
+			if(val != CyMath.Util.NoNumber && !CyMath.Util.NearEqual(scaleFactor, 1.0))
 			{
 				val *= scaleFactor;
 				try
