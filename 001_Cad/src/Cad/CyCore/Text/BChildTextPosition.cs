@@ -215,15 +215,15 @@ namespace Cad.CyCore.Text
             Vector3 textMidPos = transformation.ExtractTranslate();
 
             // The view axes are found by mapping the view-coordinate origin and unit vectors into
-            // world space. Note the naming: viewUp comes from unitX and viewRight from unitY, and
-            // the offsets below depend on that pairing.
+            // world space: viewRight comes from unitX (the width direction) and viewUp from unitY
+            // (the height direction).
             Vector3 origin = viewMan.ViewManCtoWC(Vector3.zeroVector);
             Vector3 xAxisEnd = viewMan.ViewManCtoWC(Vector3.unitX);
-            Vector3 viewRight = viewMan.ViewManCtoWC(Vector3.unitY) - origin;
-            Vector3 viewUp = xAxisEnd - origin;
+            Vector3 viewUp = viewMan.ViewManCtoWC(Vector3.unitY) - origin;
+            Vector3 viewRight = xAxisEnd - origin;
 
             //Sicherstellen, dass bei 3D-Ansicht eine Flaeche erzeugt wird
-            if (viewRight == null || viewUp == null)
+            if (viewUp == null || viewRight == null)
                 return null;
             // This refreshes the rectHeight and rectWidth fields. InsertText reuses them after
             // this method returns, so this call must run before the text is inserted.
@@ -245,14 +245,14 @@ namespace Cad.CyCore.Text
             textProps.TextData.HAlign = HAlignment.Mittig;
 
             //untere Mitte des Textes als Ursprung
-            textMidPos -= viewUp * (0.5 * width);
+            textMidPos -= viewRight * (0.5 * width);
 
             //Zeichenposition der unteren Kante
             textProps.TextData.VAlign = VAlignment.Mittig;
-            // textMidPos is moved back by half the width along viewUp and half the height along
-            // viewRight. This makes it the corner that BuildRect and BuildRoundBoxWireFrame use as
+            // textMidPos is moved back by half the width along viewRight and half the height along
+            // viewUp. This makes it the corner that BuildRect and BuildRoundBoxWireFrame use as
             // their base.
-            textMidPos -= viewRight * (0.5 * height);
+            textMidPos -= viewUp * (0.5 * height);
 
             Poly3 wireFrame = null;
 
@@ -290,10 +290,10 @@ namespace Cad.CyCore.Text
 
                     break;
                 case PositionTextLabelType.RoundBox:
-                    wireFrame = BuildRoundBoxWireFrame(textMidPos, viewRight, viewUp, width, height);
+                    wireFrame = BuildRoundBoxWireFrame(textMidPos, viewUp, viewRight, width, height);
                     break;
                 case PositionTextLabelType.Rect:
-                    wireFrame = BuildRect(textMidPos, viewRight, viewUp, width, height);
+                    wireFrame = BuildRect(textMidPos, viewUp, viewRight, width, height);
                     break;
             }
             //Text drehen
@@ -330,46 +330,46 @@ namespace Cad.CyCore.Text
         /// Die 3D-Dartellung eines rechteckigen Fensters um die Postext RoundBox darstellen zu können
         /// </summary>
         /// <param name="windowHBaseMidPos"></param>
-        /// <param name="viewManDirRight"></param>
         /// <param name="viewManDirUp"></param>
+        /// <param name="viewManDirRight"></param>
         /// <returns></returns>
-        static Poly3 BuildRoundBoxWireFrame(Vector3 windowHBaseMidPos, Vector3 viewManDirRight, Vector3 viewManDirUp, double textWidth, double textHeight)
+        static Poly3 BuildRoundBoxWireFrame(Vector3 windowHBaseMidPos, Vector3 viewManDirUp, Vector3 viewManDirRight, double textWidth, double textHeight)
         {
             // A zero width or height gives no frame, so the label is drawn as text only.
             if (Util.NearZero(textWidth) || Util.NearZero(textHeight)) return null;
 
             // The end caps are half-circles of radius 0.5 × height. Their centres are moved in
-            // from each end along viewUp by 0.3 × height.
+            // from each end along viewRight by 0.3 × height.
             double dForHalfCircle = textHeight * 0.3;
-            Vector3 leftCircleCenter = windowHBaseMidPos + viewManDirRight * (0.5 * textHeight) + viewManDirUp * dForHalfCircle;
-            Vector3 rightCircleCenter = windowHBaseMidPos + viewManDirUp * (textWidth - dForHalfCircle) + viewManDirRight * (0.5 * textHeight);
+            Vector3 leftCircleCenter = windowHBaseMidPos + viewManDirUp * (0.5 * textHeight) + viewManDirRight * dForHalfCircle;
+            Vector3 rightCircleCenter = windowHBaseMidPos + viewManDirRight * (textWidth - dForHalfCircle) + viewManDirUp * (0.5 * textHeight);
 
-            Arc2 rightCircleArc = new Arc2(0.5 * textHeight, 0.5 * textHeight, 0.0, .5D * Math.PI, Math.PI);
-            Arc2 leftCircleArc =
+            Arc2 leftCircleArc = new Arc2(0.5 * textHeight, 0.5 * textHeight, 0.0, .5D * Math.PI, Math.PI);
+            Arc2 rightCircleArc =
                 new Arc2(0.5 * textHeight, 0.5 * textHeight, 0.0, (3 * Math.PI / 2), Math.PI);
-            Poly2 leftHalfCircle = rightCircleArc.Discretize(false, 12, true);
-            Poly2 rightHalfCircle = leftCircleArc.Discretize(false, 12, true);
+            Poly2 leftHalfCircle = leftCircleArc.Discretize(false, 12, true);
+            Poly2 rightHalfCircle = rightCircleArc.Discretize(false, 12, true);
 
             Poly3 circlePolySolid = new Poly3();
 
             foreach (Vector2 leftHalfPoint in leftHalfCircle.Points)
             {
-                // In the half-circle points, x runs along viewUp and y along viewRight, matching
-                // the swapped axes computed in CalculateWireFrame.
-                circlePolySolid.Points.Add(leftCircleCenter + viewManDirUp * leftHalfPoint.x + viewManDirRight * leftHalfPoint.y);
+                // In the half-circle points, x runs along viewRight and y along viewUp, matching
+                // the axes computed in CalculateWireFrame.
+                circlePolySolid.Points.Add(leftCircleCenter + viewManDirRight * leftHalfPoint.x + viewManDirUp * leftHalfPoint.y);
             }
 
             //Unten links
-            circlePolySolid.Points.Add(windowHBaseMidPos + viewManDirUp * (0.5 * textWidth));
+            circlePolySolid.Points.Add(windowHBaseMidPos + viewManDirRight * (0.5 * textWidth));
 
             //Unten rechts
             foreach (Vector2 rightHalfPoint in rightHalfCircle.Points)
             {
-                circlePolySolid.Points.Add(rightCircleCenter + viewManDirUp * rightHalfPoint.x + viewManDirRight * rightHalfPoint.y);
+                circlePolySolid.Points.Add(rightCircleCenter + viewManDirRight * rightHalfPoint.x + viewManDirUp * rightHalfPoint.y);
             }
 
             //oben rechts
-            circlePolySolid.Points.Add(windowHBaseMidPos + viewManDirRight * textHeight + viewManDirUp * (0.5 * textWidth));
+            circlePolySolid.Points.Add(windowHBaseMidPos + viewManDirUp * textHeight + viewManDirRight * (0.5 * textWidth));
 
             circlePolySolid.Closed = true;
 
@@ -378,18 +378,18 @@ namespace Cad.CyCore.Text
 
 
         /// <summary>
-        /// A closed four-point outline starting at the base corner. Width runs along viewUp and
-        /// height along viewRight.
+        /// A closed four-point outline starting at the base corner. Width runs along viewRight and
+        /// height along viewUp.
         /// </summary>
-        static Poly3 BuildRect(Vector3 windowHBaseMidPos, Vector3 viewManDirRight, Vector3 viewManDirUp, double textWidth, double textHeight)
+        static Poly3 BuildRect(Vector3 windowHBaseMidPos, Vector3 viewManDirUp, Vector3 viewManDirRight, double textWidth, double textHeight)
         {
             Poly3 rect = new Poly3();
             rect.Closed = true;
 
             rect.Points.Add((Vector3)windowHBaseMidPos.Clone());
-            rect.Points.Add(windowHBaseMidPos + viewManDirUp * textWidth);
-            rect.Points.Add(windowHBaseMidPos + viewManDirRight * textHeight + viewManDirUp * textWidth);
-            rect.Points.Add(windowHBaseMidPos + viewManDirRight * textHeight);
+            rect.Points.Add(windowHBaseMidPos + viewManDirRight * textWidth);
+            rect.Points.Add(windowHBaseMidPos + viewManDirUp * textHeight + viewManDirRight * textWidth);
+            rect.Points.Add(windowHBaseMidPos + viewManDirUp * textHeight);
             return rect;
 
 
