@@ -991,13 +991,13 @@ namespace Cad.CyCore.Graphics3D
                 // Um den Betrag D wird das Objekt beim Laden einer Datei korrekt verschoben.
                 // Innerhalb der Gruppe ist es jedoch verdreht, deshalb wird der Winkel
                 // anschliessend um D rueck-rotiert.
-                Vector3 tr1_s;
-                Vector3 tr1_r;
-                Vector3 tr1_t;
-                Vector3 tr1_r_axis;
+                Vector3 groupScale;
+                Vector3 groupTranslation;
+                Vector3 groupRotation;
+                Vector3 groupShear;
 
-                this.parentGroup.Transformation.Matrix.Decompose(out tr1_s, out tr1_r, out tr1_t, out tr1_r_axis);
-                this.objectRect.Rotate(this.objectRect.GetCenter (), Vector3.unitZ, tr1_r_axis.z);
+                this.parentGroup.Transformation.Matrix.Decompose(out groupScale, out groupTranslation, out groupRotation, out groupShear);
+                this.objectRect.Rotate(this.objectRect.GetCenter (), Vector3.unitZ, groupShear.z);
             }
         }
 
