@@ -26,7 +26,7 @@ namespace Cad.CyCore.Graphics2D {
 		#region Datenfelder
 
 		// Bogen im Ursprung
-		private readonly Arc3 doh;
+		private readonly Arc3 _arc;
 
 		#endregion
 
@@ -39,7 +39,7 @@ namespace Cad.CyCore.Graphics2D {
 
 			// The arc instance passed in is kept as it is, not copied. Later edits to it from
 			// outside change this element.
-			doh = arc;
+			_arc = arc;
 			// The transformation starts at the arc center so that the base object and the stored
 			// arc agree on position.
 			transformation.MoveTo(arc.Center);
@@ -59,14 +59,14 @@ namespace Cad.CyCore.Graphics2D {
 		// der Copy-Konstruktor
 		public BaseArc(BaseArc source) : base(source) {
 			// Deep copy, so moving the clone leaves the source arc untouched.
-			doh = (Arc3)source.doh.Clone();
+			_arc = (Arc3)source._arc.Clone();
 		}
 
 
 		// Konstruktor für die Deserialisierung
 		protected BaseArc(SerializationInfo info, StreamingContext context) : base(info, context) {
 			// The key must match the one written in GetObjectData.
-			doh = (Arc3)info.GetValue("Arc3", typeof(Arc3));
+			_arc = (Arc3)info.GetValue("Arc3", typeof(Arc3));
 		}
 
 		/// <summary>
@@ -95,7 +95,7 @@ namespace Cad.CyCore.Graphics2D {
 			base.Move(translation, createUndoEntry);
 			// The base moves the transformation, and the arc is moved separately because it is
 			// stored in world coordinates.
-			doh.Translate(translation);
+			_arc.Translate(translation);
 		}
 
 
@@ -108,7 +108,7 @@ namespace Cad.CyCore.Graphics2D {
 		/// <param name="createUndoEntry">definiert ob Undo-Eintrag angelegt werden soll</param>
 		public override void Rotate(Vector3 center, Vector3 axis, double angle, bool createUndoEntry) {
 			base.Rotate(center, axis, angle, createUndoEntry);
-			doh.Rotate(center, axis, angle);
+			_arc.Rotate(center, axis, angle);
 			var p2DPr = Props2D;
 			// The hatch is turned against the element turn so the fill pattern stays aligned to
 			// the view.
@@ -126,7 +126,7 @@ namespace Cad.CyCore.Graphics2D {
 		/// <param name="createUndoEntry">definiert ob Undo-Eintrag angelegt werden soll</param>
 		public override void Transform(Matrix4 matrix, bool createUndoEntry) {
 			base.Transform(matrix, createUndoEntry);
-			doh.Transform(matrix);
+			_arc.Transform(matrix);
 		}
 
 		/// <summary>
@@ -139,13 +139,13 @@ namespace Cad.CyCore.Graphics2D {
 			// The reshape polygon must have at least three points: start, center and end, in the
 			// order GeometricData builds them.
 			if(reshapeData?.newGeo != null && reshapeData.newGeo is Poly3 poly) {
-				doh.StartPoint.CopyValuesFrom(poly.Points[0]);
-				doh.Center.CopyValuesFrom(poly.Points[1]);
-				doh.EndPoint.CopyValuesFrom(poly.Points[2]);
+				_arc.StartPoint.CopyValuesFrom(poly.Points[0]);
+				_arc.Center.CopyValuesFrom(poly.Points[1]);
+				_arc.EndPoint.CopyValuesFrom(poly.Points[2]);
 				// The transformation is rebuilt from the new center, so it carries no earlier
 				// rotation or mirror.
 				transformation.Reset();
-				transformation.Move(doh.Center);
+				transformation.Move(_arc.Center);
 			}
 		}
 
@@ -159,12 +159,12 @@ namespace Cad.CyCore.Graphics2D {
 			// The arc is taken into the plane of its own discretized outline before the base
 			// mirrors the transformation. After that the arc is set from the new transformation
 			// matrix.
-			var arcPlane = doh.Discretize(true).GetPolygonPlane();
-			doh.Transform(arcPlane.CreateInverseMatrix());
+			var arcPlane = _arc.Discretize(true).GetPolygonPlane();
+			_arc.Transform(arcPlane.CreateInverseMatrix());
 			base.Mirror(center, axis, createUndoEntry);
-			doh.Transform(transformation.Matrix);
+			_arc.Transform(transformation.Matrix);
 			// arcNormal is computed here and not used afterwards.
-			var arcNormal = new Vector3(doh.Discretize().GetPolygonPlane().Normal).Normalize();
+			var arcNormal = new Vector3(_arc.Discretize().GetPolygonPlane().Normal).Normalize();
 		}
 
 
@@ -194,10 +194,10 @@ namespace Cad.CyCore.Graphics2D {
 				CreateCustomDrawProps(ref liPro, ref hatPro);
 				// In custom mode the arc is inserted twice, first with the stored properties and
 				// then with the custom copies.
-				viewMan.InsertArc3(this, doh, p2DPr.NumSegments, p2DPr.LineProps, p2DPr.FillProps, V2DObjectBehaviorFlags.Visible | V2DObjectBehaviorFlags.Selectable | V2DObjectBehaviorFlags.Snapable);
-				viewMan.InsertArc3(this, doh, p2DPr.NumSegments, liPro, hatPro, V2DObjectBehaviorFlags.Visible | V2DObjectBehaviorFlags.Selectable | V2DObjectBehaviorFlags.Snapable);
+				viewMan.InsertArc3(this, _arc, p2DPr.NumSegments, p2DPr.LineProps, p2DPr.FillProps, V2DObjectBehaviorFlags.Visible | V2DObjectBehaviorFlags.Selectable | V2DObjectBehaviorFlags.Snapable);
+				viewMan.InsertArc3(this, _arc, p2DPr.NumSegments, liPro, hatPro, V2DObjectBehaviorFlags.Visible | V2DObjectBehaviorFlags.Selectable | V2DObjectBehaviorFlags.Snapable);
 			} else {
-				viewMan.InsertArc3(this, doh, p2DPr.NumSegments, p2DPr.LineProps, p2DPr.FillProps, V2DObjectBehaviorFlags.Visible | V2DObjectBehaviorFlags.Selectable | V2DObjectBehaviorFlags.Snapable);
+				viewMan.InsertArc3(this, _arc, p2DPr.NumSegments, p2DPr.LineProps, p2DPr.FillProps, V2DObjectBehaviorFlags.Visible | V2DObjectBehaviorFlags.Selectable | V2DObjectBehaviorFlags.Snapable);
 			}
 		}
 
@@ -300,8 +300,8 @@ namespace Cad.CyCore.Graphics2D {
 			   CyMath.Util.NearZero(p2DPr.Height) == false && CyMath.Util.NearEqual(height, p2DPr.Height) == false) {
 				// Both radii are rewritten when either one changed, so the unchanged one is taken
 				// from its dialog value as well, unless that value is near zero.
-				doh.RadiusX = CyMath.Util.NearZero(p2DPr.Width) ? doh.RadiusX : 0.5 * p2DPr.Width;
-				doh.RadiusY = CyMath.Util.NearZero(p2DPr.Height) ? doh.RadiusY : 0.5 * p2DPr.Height;
+				_arc.RadiusX = CyMath.Util.NearZero(p2DPr.Width) ? _arc.RadiusX : 0.5 * p2DPr.Width;
+				_arc.RadiusY = CyMath.Util.NearZero(p2DPr.Height) ? _arc.RadiusY : 0.5 * p2DPr.Height;
 			}
 		}
 
@@ -317,15 +317,15 @@ namespace Cad.CyCore.Graphics2D {
 		/// <param name="modification">Modifikation bezüglich derer die Modifikationsmöglichkeiten bestimmt werden sollen</param>
 		/// <returns>signalisiert ob übergebenes Objekt verwendet werden konnte</returns>
 		public bool AddToggleOffsets(Vector3List toggleOffsets, Modifications modification) {
-			var pol = doh.Discretize();
+			var pol = _arc.Discretize();
 			// A discretization with fewer than two points gives no end points, so no offsets are
 			// added.
 			if(pol.PointCount < 2) {
 				return false;
 			}
 			// Offsets run from the start point and the end point toward the center.
-			toggleOffsets.Add(doh.Center - pol[0]);
-			toggleOffsets.Add(doh.Center - pol[pol.PointCount - 1]);
+			toggleOffsets.Add(_arc.Center - pol[0]);
+			toggleOffsets.Add(_arc.Center - pol[pol.PointCount - 1]);
 			return true;
 		}
 
@@ -346,7 +346,7 @@ namespace Cad.CyCore.Graphics2D {
 		/// <param name="context">Kontext der Serialisierung</param>
 		public override void GetObjectData(SerializationInfo info, StreamingContext context) {
 			base.GetObjectData(info, context);
-			info.AddValue("Arc3", doh);
+			info.AddValue("Arc3", _arc);
 		}
 
 		#endregion
@@ -375,12 +375,12 @@ namespace Cad.CyCore.Graphics2D {
 		public IGeo3D GeometricData {
 			get {
 				var poly = new Poly3();
-				var arcPoints = doh.Discretize();
+				var arcPoints = _arc.Discretize();
 				// The output is start, center, end, in the order Reshape reads it back. Too few
 				// points give an empty polygon.
 				if(arcPoints.PointCount >= 2) {
 					poly.Points.Add(arcPoints[0]);
-					poly.Points.Add(new Vector3(doh.Center));
+					poly.Points.Add(new Vector3(_arc.Center));
 					poly.Points.Add(arcPoints[arcPoints.PointCount - 1]);
 				}
 				return poly;
@@ -484,30 +484,30 @@ namespace Cad.CyCore.Graphics2D {
 		/// <summary>
 		/// der Bogen
 		/// </summary>
-		public Arc3 Arc => doh;
+		public Arc3 Arc => _arc;
 
 		#endregion
 
 		#region Hilfsroutinen
 
-		public Vector3 Center => doh.Center;
+		public Vector3 Center => _arc.Center;
 
-		public double RadiusX => doh.RadiusX;
+		public double RadiusX => _arc.RadiusX;
 
-		public double RadiusY => doh.RadiusY;
+		public double RadiusY => _arc.RadiusY;
 
-		public Vector3 StartPoint => doh.StartPoint;
+		public Vector3 StartPoint => _arc.StartPoint;
 
-		public Vector3 EndPoint => doh.EndPoint;
+		public Vector3 EndPoint => _arc.EndPoint;
 
-		public double Angle => doh.Angle;
+		public double Angle => _arc.Angle;
 
 		/// <summary>
 		/// Full extent, twice the radius.
 		/// </summary>
-		public double Width => doh.RadiusX * 2;
+		public double Width => _arc.RadiusX * 2;
 
-		public double Height => doh.RadiusY * 2;
+		public double Height => _arc.RadiusY * 2;
 
 		#endregion
 
