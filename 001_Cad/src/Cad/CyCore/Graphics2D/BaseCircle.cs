@@ -27,7 +27,7 @@ namespace Cad.CyCore.Graphics2D {
 		#region Datenfelder
 
 		// Kreis im Ursprung
-		private readonly Circle3 doi;
+		private readonly Circle3 _circle;
 
 		#endregion
 
@@ -39,7 +39,7 @@ namespace Cad.CyCore.Graphics2D {
 			ObjectVersion = 1;
 
 			// The circle instance passed in is kept as it is, not copied.
-			doi = circle;
+			_circle = circle;
 			// This adds the center to the transformation, unlike the arc, which sets it with
 			// MoveTo. The result depends on the transformation starting at the origin.
 			transformation.Move(circle.Center);
@@ -57,13 +57,13 @@ namespace Cad.CyCore.Graphics2D {
 		// der Copy-Konstruktor
 		public BaseCircle(BaseCircle source) : base(source) {
 			// Deep copy, so the clone and the source never share a circle.
-			doi = (Circle3)source.doi.Clone();
+			_circle = (Circle3)source._circle.Clone();
 		}
 
 		// Konstruktor für die Deserialisierung
 		protected BaseCircle(SerializationInfo info, StreamingContext context) : base(info, context) {
 			// The key must match the one written in GetObjectData.
-			doi = (Circle3)info.GetValue("Circle3", typeof(Circle3));
+			_circle = (Circle3)info.GetValue("Circle3", typeof(Circle3));
 		}
 
 		/// <summary>
@@ -88,7 +88,7 @@ namespace Cad.CyCore.Graphics2D {
 		/// <param name="createUndoEntry">definiert ob Undo-Eintrag angelegt werden soll</param>
 		public override void Move(Vector3 translation, bool createUndoEntry) {
 			base.Move(translation, createUndoEntry);
-			doi.Translate(translation);
+			_circle.Translate(translation);
 		}
 
 
@@ -101,7 +101,7 @@ namespace Cad.CyCore.Graphics2D {
 		/// <param name="createUndoEntry">definiert ob Undo-Eintrag angelegt werden soll</param>
 		public override void Rotate(Vector3 center, Vector3 axis, double angle, bool createUndoEntry) {
 			base.Rotate(center, axis, angle, createUndoEntry);
-			doi.Rotate(center, axis, angle);
+			_circle.Rotate(center, axis, angle);
 			var p2DPr = Props2D;
 			// The hatch is turned against the element turn. The 2π corrections below test the
 			// angle passed in, not the resulting fill rotation.
@@ -121,7 +121,7 @@ namespace Cad.CyCore.Graphics2D {
 		/// <param name="createUndoEntry">definiert ob Undo-Eintrag angelegt werden soll</param>
 		public override void Transform(Matrix4 matrix, bool createUndoEntry) {
 			base.Transform(matrix, createUndoEntry);
-			doi.Transform(matrix);
+			_circle.Transform(matrix);
 		}
 
 		/// <summary>
@@ -134,11 +134,11 @@ namespace Cad.CyCore.Graphics2D {
 			// es wird immer das BQ Rechteck als neue Daten des Kreises übergeben
 			if(reshapeData?.newGeo != null && reshapeData.newGeo is Rect3 rect3 && CyMath.Util.NearZero(rect3.Width - Width) == false) {
 				// Rectangle width 10 gives radius 5. The rectangle's height is not used.
-				doi.Radius = 0.5 * rect3.Width;
-				doi.Center.CopyValuesFrom(rect3.GetCenter());
+				_circle.Radius = 0.5 * rect3.Width;
+				_circle.Center.CopyValuesFrom(rect3.GetCenter());
 				// The transformation is rebuilt from the new center and drops any earlier turn.
 				transformation.Reset();
-				transformation.Move(doi.Center);
+				transformation.Move(_circle.Center);
 			}
 		}
 
@@ -165,7 +165,7 @@ namespace Cad.CyCore.Graphics2D {
 			var hatPr = p2DPr.FillProps;
 			CreateCustomDrawProps(ref liPr, ref hatPr);
 
-			var poly = doi.Discretize(p2DPr.NumSegments);
+			var poly = _circle.Discretize(p2DPr.NumSegments);
 			// Section views insert without clipping. All other views clip through InsertPoly3Ex.
 			if(viewMan is ViewManSection sectMan) {
 				sectMan.InsertPoly3ExNoClip(this, new Poly3Ex(poly), liPr, hatPr, V2DObjectBehaviorFlags.Visible | V2DObjectBehaviorFlags.Selectable | V2DObjectBehaviorFlags.Snapable);
@@ -268,7 +268,7 @@ namespace Cad.CyCore.Graphics2D {
 			// A dialog width near zero or equal to the current diameter leaves the radius
 			// unchanged. Dialog width 12 gives radius 6.
 			if(CyMath.Util.NearZero(p2DPr.Width) == false && CyMath.Util.NearEqual(width, p2DPr.Width) == false) {
-				doi.Radius = 0.5 * p2DPr.Width;
+				_circle.Radius = 0.5 * p2DPr.Width;
 			}
 		}
 
@@ -286,7 +286,7 @@ namespace Cad.CyCore.Graphics2D {
 		public bool AddToggleOffsets(Vector3List toggleOffsets, Modifications modification) {
 			// Eight handles: the four corners and four edge midpoints of the bounding rectangle,
 			// each stored as an offset to the center.
-			var boundingRect = doi.GetBoundingRect(); //das Bounding-Box des Kreises
+			var boundingRect = _circle.GetBoundingRect(); //das Bounding-Box des Kreises
 
 			var leftTop = boundingRect.leftTop;
 			var leftBottom = boundingRect.leftBottom;
@@ -298,14 +298,14 @@ namespace Cad.CyCore.Graphics2D {
 			var topMid = rightTop.MidPoint(leftTop);
 			// Offsets are taken counterclockwise from the top-left corner. Code that reads them by
 			// index depends on this order.
-			toggleOffsets.Add(doi.Center - leftTop);
-			toggleOffsets.Add(doi.Center - leftMid);
-			toggleOffsets.Add(doi.Center - leftBottom);
-			toggleOffsets.Add(doi.Center - bottomMid);
-			toggleOffsets.Add(doi.Center - bottomRight);
-			toggleOffsets.Add(doi.Center - rightMid);
-			toggleOffsets.Add(doi.Center - rightTop);
-			toggleOffsets.Add(doi.Center - topMid);
+			toggleOffsets.Add(_circle.Center - leftTop);
+			toggleOffsets.Add(_circle.Center - leftMid);
+			toggleOffsets.Add(_circle.Center - leftBottom);
+			toggleOffsets.Add(_circle.Center - bottomMid);
+			toggleOffsets.Add(_circle.Center - bottomRight);
+			toggleOffsets.Add(_circle.Center - rightMid);
+			toggleOffsets.Add(_circle.Center - rightTop);
+			toggleOffsets.Add(_circle.Center - topMid);
 			return true;
 		}
 
@@ -327,7 +327,7 @@ namespace Cad.CyCore.Graphics2D {
 		/// <param name="context">Kontext der Serialisierung</param>
 		public override void GetObjectData(SerializationInfo info, StreamingContext context) {
 			base.GetObjectData(info, context);
-			info.AddValue("Circle3", doi);
+			info.AddValue("Circle3", _circle);
 		}
 
 		#endregion
@@ -353,7 +353,7 @@ namespace Cad.CyCore.Graphics2D {
 		/// <summary>
 		/// gibt die Geometriedaten aus, die als Zwischenresultat beim Reshapen verwendet werden
 		/// </summary>
-		public IGeo3D GeometricData => doi.GetBoundingRect();
+		public IGeo3D GeometricData => _circle.GetBoundingRect();
 
 		/// <summary>
 		/// gibt die Ebene (in dem Fall lokal im Wcs), in der sich das Reshape abspielen soll falls dieses eingeschränkt sein soll
@@ -425,7 +425,7 @@ namespace Cad.CyCore.Graphics2D {
 			}
 			// Saved with the same segment count used for drawing. Props2D is not checked for null
 			// here.
-			man.SavePolygonAsProfile(this, doi.Discretize(Props2D.NumSegments));
+			man.SavePolygonAsProfile(this, _circle.Discretize(Props2D.NumSegments));
 		}
 
 		#endregion
@@ -487,17 +487,17 @@ namespace Cad.CyCore.Graphics2D {
 		/// <summary>
 		/// der Kreis
 		/// </summary>
-		public Circle3 Circle => doi;
+		public Circle3 Circle => _circle;
 
 		#endregion
 
 		#region Hilfsroutinen
 
-		public Vector3 Center => doi.Center;
+		public Vector3 Center => _circle.Center;
 
-		public double Radius => doi.Radius;
+		public double Radius => _circle.Radius;
 
-		public double Width => doi.Radius * 2;
+		public double Width => _circle.Radius * 2;
 
 		#endregion
 
