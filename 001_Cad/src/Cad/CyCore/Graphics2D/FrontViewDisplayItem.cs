@@ -15,10 +15,10 @@ namespace Cad.CyCore.Graphics2D
 		/// <summary>
 		/// Fields are fixed at construction; only Deleted and Tag can change afterwards.
 		/// </summary>
-		private readonly V2DPolygon fPoly;
-		private readonly V2DObjectList fVOList;
-		private readonly bool fEdit;
-		private readonly bool fSel;
+		private readonly V2DPolygon _poly;
+		private readonly V2DObjectList _v2dObjects;
+		private readonly bool _editable;
+		private readonly bool _selectable;
 		#endregion
 		#region Konstruktoren
 		/// <summary>
@@ -26,10 +26,10 @@ namespace Cad.CyCore.Graphics2D
 		/// </summary>
 		public FrontViewDisplayItem(V2DPolygon poly, bool editable = true)
 		{
-			fEdit = editable;
-			fSel = true;
-			fPoly = poly;
-			fVOList = new V2DObjectList();
+			_editable = editable;
+			_selectable = true;
+			_poly = poly;
+			_v2dObjects = new V2DObjectList();
 		}
 		/// <summary>
 		/// Konstruktor für Listen.
@@ -37,28 +37,28 @@ namespace Cad.CyCore.Graphics2D
 		public FrontViewDisplayItem(V2DObjectList list, bool editable = true)
 		{
 			// The list constructor leaves Poly null.
-			fEdit = editable;
-			fSel = true;
-			fVOList = list;
+			_editable = editable;
+			_selectable = true;
+			_v2dObjects = list;
 		}
 		#endregion
 		#region Eigenschaften
 		public bool Editable
 		{
-			get { return this.fEdit; }
+			get { return this._editable; }
 		}
 		public bool Selectable
 		{
-			get { return this.fSel; }
+			get { return this._selectable; }
 		}
 		public bool Deleted { get; set; }
 		public V2DPolygon Poly
 		{
-			get { return this.fPoly; }
+			get { return this._poly; }
 		}
 		public V2DObjectList V2DObjects
 		{
-			get { return this.fVOList; }
+			get { return this._v2dObjects; }
 		}
 		public object Tag { get; set; }
 		#endregion
