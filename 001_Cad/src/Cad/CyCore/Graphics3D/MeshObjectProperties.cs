@@ -346,7 +346,7 @@ namespace Cad.CyCore.Graphics3D
 		#endregion ISerializable
 
 		/// <summary>Bodenhöhe berechnen</summary>
-		internal double Ts(Vector3 pos, BFoil bFoil)
+		internal double CalculateFloorHeight(Vector3 pos, BFoil bFoil)
 		{
 			// A missing foil or position yields 0, the same as DropMode.Off.
 			if (bFoil == null || pos == null) return 0;
@@ -376,7 +376,7 @@ namespace Cad.CyCore.Graphics3D
 			return dCurentZ - dTopFloorZ;
 		}
 		#region Zusätzliche Funktionen
-		internal void TR()
+		internal void TakeReplacementDimensions()
 		{
 			BMeshObject obj = this.Parent as BMeshObject;
 			if (obj == null)
@@ -393,7 +393,7 @@ namespace Cad.CyCore.Graphics3D
 		}
 	
 		/// <summary>Zurechtrücken</summary>
-		internal Vector3 TS(Vector3 pos)
+		internal Vector3 ShiftByHalfHeight(Vector3 pos)
 		{
 			// Null input gets a fresh vector. Otherwise the passed vector itself is changed and
 			// returned.

@@ -186,7 +186,7 @@ namespace Cad.CyCore.Graphics3D
 					{
 						// Writes back into the control during a save, which is why this runs under
 						// the updatingDialogData guard.
-						numHeightFloor.Value = meshProperties.Ts(meshProperties.TS(bMeshObject.Transformation.Matrix.Origin), bMeshObject.Foil);
+						numHeightFloor.Value = meshProperties.CalculateFloorHeight(meshProperties.ShiftByHalfHeight(bMeshObject.Transformation.Matrix.Origin), bMeshObject.Foil);
 					}
 					result = UpdateDialogDataResult.DataUpdated;
 				}
@@ -205,7 +205,7 @@ namespace Cad.CyCore.Graphics3D
 					optNone.Checked = meshProperties.DropMode == DropMode.NoDrop;
 					if (bMeshObject != null)
 					{
-						numHeightFloor.Value = meshProperties.Ts(meshProperties.TS(bMeshObject.Transformation.Matrix.Origin), bMeshObject.Foil);
+						numHeightFloor.Value = meshProperties.CalculateFloorHeight(meshProperties.ShiftByHalfHeight(bMeshObject.Transformation.Matrix.Origin), bMeshObject.Foil);
 					}
 					else
 					{
@@ -444,7 +444,7 @@ namespace Cad.CyCore.Graphics3D
 			MeshObjectProperties meshObjectProperties = base.Data as MeshObjectProperties;
 			if (meshObjectProperties != null)
 			{
-				meshObjectProperties.TR();
+				meshObjectProperties.TakeReplacementDimensions();
 			}
 		}
 

@@ -162,7 +162,7 @@ namespace Cad.CyCore.Tools
 			{
 				BMeshObject bMesh = dragObject as BMeshObject;
 				if (bMesh != null)
-					return bMesh.Props.Ts(bMesh.Props.TS(new Vector3(currentPoint)), foil);
+					return bMesh.Props.CalculateFloorHeight(bMesh.Props.ShiftByHalfHeight(new Vector3(currentPoint)), foil);
 				return 0;
 			}
 			set
@@ -331,7 +331,7 @@ namespace Cad.CyCore.Tools
 			{
 				BMeshObject bMesh = dragObject as BMeshObject;
 				if (bMesh != null)
-					ctrl.CurrentHeightFloor = bMesh.Props.Ts(currentPoint, foil);
+					ctrl.CurrentHeightFloor = bMesh.Props.CalculateFloorHeight(currentPoint, foil);
 			}
 			return ret;
 		}
