@@ -321,7 +321,7 @@ namespace Cad.CyCore.Graphics2D
                             {
                                 BBox3 bbox = this.poly.GetBBox();
                                 double scaleSecX = (fillProp.Width * Util.Abs(vmSec.ViewPlane.Normal.y)) / bbox.Width;
-                                double scaleSecZ = (fillProp.Width * Util.Abs(vmSec.ViewPlane.Normal.x)) / bbox.Depth;
+                                double scaleSecY = (fillProp.Width * Util.Abs(vmSec.ViewPlane.Normal.x)) / bbox.Depth;
 
                                 // In a section view the horizontal extent lies along world X or Y,
                                 // depending on the view plane normal. The entered width is split
@@ -329,7 +329,7 @@ namespace Cad.CyCore.Graphics2D
                                 // and the entered height goes to world Z. Example: normal (0,1,0)
                                 // scales X by Width/bbox.Width and leaves Y at factor 0, which
                                 // flattens Y, the depth across the plane.
-                                poly.Scale(scaleSecX, scaleSecZ, scaleY);
+                                poly.Scale(scaleSecX, scaleSecY, scaleY);
                             }
                         }
                         else
@@ -875,12 +875,12 @@ namespace Cad.CyCore.Graphics2D
                             {
                                 BBox3 bbox = this.poly.GetBBox();
                                 double scaleSecX = (fillProp.Width * Util.Abs(vmSec.ViewPlane.Normal.y)) / bbox.Width;
-                                double scaleSecZ = (fillProp.Width * Util.Abs(vmSec.ViewPlane.Normal.x)) / bbox.Depth;
+                                double scaleSecY = (fillProp.Width * Util.Abs(vmSec.ViewPlane.Normal.x)) / bbox.Depth;
                                 // Every contour, outer and holes, gets the same factors, so the
                                 // holes keep their place relative to the outline.
                                 foreach (Poly3 polySc in poly.Contours)
                                 {
-                                    polySc.Scale(scaleSecX, scaleSecZ, scaleY);
+                                    polySc.Scale(scaleSecX, scaleSecY, scaleY);
                                 }
                             }
                         }
