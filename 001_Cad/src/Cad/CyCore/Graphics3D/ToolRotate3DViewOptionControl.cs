@@ -135,9 +135,9 @@ namespace Cad.CyCore.Graphics3D
 			panel1.Enabled = optRotateView.Checked;
 			if (optSelectPlane.Checked)
 			{
-				Tool plt = new ToolChoosePlane(viewMap.ViewMan.ViewManDoc, viewMap.ActiveFoil, "");
+				Tool choosePlaneTool = new ToolChoosePlane(viewMap.ViewMan.ViewManDoc, viewMap.ActiveFoil, "");
 
-				viewMap.ViewMan.ViewManDoc.ToolStack.Push(plt, true);
+				viewMap.ViewMan.ViewManDoc.ToolStack.Push(choosePlaneTool, true);
 			}
 			else if (viewMap.ViewMan.ViewManDoc.ToolStack.Peek() is ToolChoosePlane)
 				viewMap.ViewMan.ViewManDoc.ToolStack.Pop(Tool.Result.Abort);
