@@ -136,8 +136,8 @@ namespace Cad.CyCore.Graphics3D
 
 				_updatingDialogData = true;
 
-				Vector3          s  = new Vector3(), t = new Vector3(), r = new Vector3(), p = new Vector3();
-				Cad.CyMath.Matrix4.Decompose( textureTransform.Matrix, s, t, r, p);
+				Vector3          s  = new Vector3(), t = new Vector3(), r = new Vector3(), shear = new Vector3();
+				Cad.CyMath.Matrix4.Decompose( textureTransform.Matrix, s, t, r, shear);
 
 				// A zero scale shows as size 1 instead of dividing by zero.
 				numTextureWidth.Value    = s.x == 0 ? 1f    : 1f / s.x;
