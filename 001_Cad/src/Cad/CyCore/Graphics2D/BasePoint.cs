@@ -601,7 +601,7 @@ namespace Cad.CyCore.Graphics2D
 			{
 				string strItem = string.Format("{0} {1}...", this.GetTypeName(TypeNameCase.Singular), 
 					ResourceHelper.GetString("strSeparateToBaseObjects"));
-				customTasks.Add(new CustomTask(strItem, Handler, System.Windows.Forms.Shortcut.None));
+				customTasks.Add(new CustomTask(strItem, OnSeparateToBaseObjects, System.Windows.Forms.Shortcut.None));
 
 				return true;
 			}
@@ -634,7 +634,7 @@ namespace Cad.CyCore.Graphics2D
 
 		#region Handler for tasks
 
-		private void Handler(object sender, EventArgs e)
+		private void OnSeparateToBaseObjects(object sender, EventArgs e)
 		{
 			ViewMan2D vm = Application.ActiveViewMan as ViewMan2D;
 			ViewMap2D vmap = Application.ActiveViewMap as ViewMap2D;
