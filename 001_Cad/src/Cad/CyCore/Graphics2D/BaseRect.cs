@@ -446,10 +446,10 @@ namespace Cad.CyCore.Graphics2D
                 Vector3 dirVec12 = this.p2 - this.p1;
                 // The plane normal picks the axis to drop, so the 3D edge p1→p2 is projected into
                 // 2D. This needs p1, p2 and p3 to be non-collinear.
-                Util.AxisType ising = (new Plane(this.p1, this.p2, this.p3)).Normal.GetNormalAxis();
+                Util.AxisType normalAxis = (new Plane(this.p1, this.p2, this.p3)).Normal.GetNormalAxis();
                 // The quarter turn measures the angle from the y-axis instead of the x-axis. An
                 // edge p1→p2 pointing along +y would give a 2D angle of π/2, and then π.
-                return new Vector2(dirVec12, ising).Angle + Math.PI / 2.0;
+                return new Vector2(dirVec12, normalAxis).Angle + Math.PI / 2.0;
             }
         }
 
@@ -474,17 +474,17 @@ namespace Cad.CyCore.Graphics2D
             // The diagonals p1-p3 and p2-p4 cross at the center of a parallelogram. If they do not
             // intersect, as when the rectangle has collapsed, the midpoint of p1-p3 is used
             // instead.
-            Line3 c1c2 = new Line3(this.p1, this.p3);
-            Line3 d1d2 = new Line3(this.p2, this.p4);
+            Line3 diagonal13 = new Line3(this.p1, this.p3);
+            Line3 diagonal24 = new Line3(this.p2, this.p4);
 
-            var intersect = c1c2.Intersection(d1d2);
+            var intersect = diagonal13.Intersection(diagonal24);
 
             if (intersect.IsIntersecting)
             {
                 return intersect.Intersection3;
             }
 
-            return c1c2.CreateCollinearPointEx(0.5);
+            return diagonal13.CreateCollinearPointEx(0.5);
         }
 
 
@@ -551,7 +551,7 @@ namespace Cad.CyCore.Graphics2D
 
             // The plane normal is taken before the points are cleared, because the plane comes
             // from the corner points.
-            Vector3 ext8 = result.GetPolygonPlane().Normal;
+            Vector3 planeNormal = result.GetPolygonPlane().Normal;
             result.Points.Clear();
             double rad = props.ArcSize[0];
             // Radii of 1e-5 or less draw a sharp corner. The clamp guarantees this for any edge
@@ -560,9 +560,9 @@ namespace Cad.CyCore.Graphics2D
             {
                 // Projecting the next edge's start point onto a line through the previous edge's
                 // end gives the arc center for this corner.
-                Arc3 a12 = new Arc3(new Line3(line41.p2, line12.GetDirection().Normalized(), 2.0).PerpendicularPoint(line12.p1), rad, rad, line41.p2, line12.p1, ext8);
-                Poly3 rp1 = a12.Discretize(false, props.SegmentsCount, true);
-                result.Points.AddRange(rp1.Points);
+                Arc3 a12 = new Arc3(new Line3(line41.p2, line12.GetDirection().Normalized(), 2.0).PerpendicularPoint(line12.p1), rad, rad, line41.p2, line12.p1, planeNormal);
+                Poly3 cornerPoly = a12.Discretize(false, props.SegmentsCount, true);
+                result.Points.AddRange(cornerPoly.Points);
             }
             else
             {
@@ -571,9 +571,9 @@ namespace Cad.CyCore.Graphics2D
             rad = props.ArcSize[1];
             if (rad > 0.00001)
             {
-                Arc3 a23 = new Arc3(new Line3(line12.p2, line23.GetDirection().Normalized(), 2.0).PerpendicularPoint(line23.p1), rad, rad, line12.p2, line23.p1, ext8);
-                Poly3 rp1 = a23.Discretize(false, props.SegmentsCount, true);
-                result.Points.AddRange(rp1.Points);
+                Arc3 a23 = new Arc3(new Line3(line12.p2, line23.GetDirection().Normalized(), 2.0).PerpendicularPoint(line23.p1), rad, rad, line12.p2, line23.p1, planeNormal);
+                Poly3 cornerPoly = a23.Discretize(false, props.SegmentsCount, true);
+                result.Points.AddRange(cornerPoly.Points);
             }
             else
             {
@@ -582,9 +582,9 @@ namespace Cad.CyCore.Graphics2D
             rad = props.ArcSize[2];
             if (rad > 0.00001)
             {
-                Arc3 a34 = new Arc3(new Line3(line23.p2, line34.GetDirection().Normalized(), 2.0).PerpendicularPoint(line34.p1), rad, rad, line23.p2, line34.p1, ext8);
-                Poly3 rp1 = a34.Discretize(false, props.SegmentsCount, true);
-                result.Points.AddRange(rp1.Points);
+                Arc3 a34 = new Arc3(new Line3(line23.p2, line34.GetDirection().Normalized(), 2.0).PerpendicularPoint(line34.p1), rad, rad, line23.p2, line34.p1, planeNormal);
+                Poly3 cornerPoly = a34.Discretize(false, props.SegmentsCount, true);
+                result.Points.AddRange(cornerPoly.Points);
             }
             else
             {
@@ -593,9 +593,9 @@ namespace Cad.CyCore.Graphics2D
             rad = props.ArcSize[3];
             if (rad > 0.00001)
             {
-                Arc3 a41 = new Arc3(new Line3(line34.p2, line41.GetDirection().Normalized(), 2.0).PerpendicularPoint(line41.p1), rad, rad, line34.p2, line41.p1, ext8);
-                Poly3 rp1 = a41.Discretize(false, props.SegmentsCount, true);
-                result.Points.AddRange(rp1.Points);
+                Arc3 a41 = new Arc3(new Line3(line34.p2, line41.GetDirection().Normalized(), 2.0).PerpendicularPoint(line41.p1), rad, rad, line34.p2, line41.p1, planeNormal);
+                Poly3 cornerPoly = a41.Discretize(false, props.SegmentsCount, true);
+                result.Points.AddRange(cornerPoly.Points);
             }
             else
             {
