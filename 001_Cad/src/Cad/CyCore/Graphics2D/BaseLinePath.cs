@@ -409,10 +409,10 @@ namespace Cad.CyCore.Graphics2D
 		/// </summary>
 		public bool AddToggleOffsets(Vector3List toggleOffsets, Modifications modification)
 		{
-			Vector3 voffset = poly.GetCenter();
+			Vector3 center = poly.GetCenter();
 			foreach (Vector3 v in poly.Points)
 			{
-				toggleOffsets.Add(voffset-v);
+				toggleOffsets.Add(center-v);
 			}
 
 			return true;
@@ -710,20 +710,20 @@ namespace Cad.CyCore.Graphics2D
 						Vector2 p1 = new Vector2(line.p1);
 						Vector2 p2 = new Vector2(line.p2);
 						Line2 currLine = new Line2(p1, p2);
-						// vec is the unit edge direction, and tan and rvec are its two
+						// vec is the unit edge direction, and leftVec and rightVec are its two
 						// perpendiculars. h1 and h2 lie ArrowHeight to either side of the tip, and
 						// w2 lies ArrowWidth along the edge.
 						Vector2 vec = p2.SubtractNormalized(p1);
-						Vector2 tan = vec.Perpendiculared();
-						Vector2 rvec = vec.PerpendicularedRight();
+						Vector2 leftVec = vec.Perpendiculared();
+						Vector2 rightVec = vec.PerpendicularedRight();
 						currLine.Extend(lprops.ClosedArrow ? 0 : (i>0 ? 0 : lprops.ArrowWidth), -lprops.ArrowWidth);
 
 						if ((lprops.ArrowType == LineArrowType.AtStart || lprops.ArrowType==LineArrowType.Both) && (lprops.ArrowAtAllLines || i == 0))
 						{
 							p1 = currLine.p1;
-							Vector2 h1 = p1.AddedToPoint(lprops.ArrowHeight, rvec);
+							Vector2 h1 = p1.AddedToPoint(lprops.ArrowHeight, rightVec);
 							Vector2 w2 = p1.AddedToPoint(lprops.ArrowWidth, vec);
-							Vector2 h2 = p1.AddedToPoint(lprops.ArrowHeight, tan);
+							Vector2 h2 = p1.AddedToPoint(lprops.ArrowHeight, leftVec);
 							Poly2 arrow = new Poly2();
 							arrow.Points.Add(h1);
 							arrow.Points.Add(w2);
@@ -737,9 +737,9 @@ namespace Cad.CyCore.Graphics2D
 							if (i == lines.Count - 1)
 							{
 								p2 = currLine.p2;
-								Vector2 h1 = p2.AddedToPoint(lprops.ArrowHeight, rvec);
+								Vector2 h1 = p2.AddedToPoint(lprops.ArrowHeight, rightVec);
 								Vector2 w2 = p2.AddedToPoint(lprops.ArrowWidth, vec);
-								Vector2 h2 = p2.AddedToPoint(lprops.ArrowHeight, tan);
+								Vector2 h2 = p2.AddedToPoint(lprops.ArrowHeight, leftVec);
 								Poly2 arrow = new Poly2();
 								arrow.Points.Add(h1);
 								arrow.Points.Add(w2);
