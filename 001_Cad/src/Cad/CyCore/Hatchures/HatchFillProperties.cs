@@ -733,10 +733,10 @@ namespace Cad.CyCore.Hatchures
                     if (base.FillStyle == FillStyle.Image)
                     {
                         Vector2 vcBottom = viewMap.DCtoViewManC(new Point(drawingRect.Bottom, 0));
-                        Vector2 vc = viewMap.DCtoViewManC(new Point(drawingRect.Top, 0));
+                        Vector2 vcTop = viewMap.DCtoViewManC(new Point(drawingRect.Top, 0));
                         // The rect's Bottom and Top are passed as X coordinates, and the height is
                         // taken from the difference in view x.
-                        double viewHeight = Math.Abs(vcBottom.x - vc.x);
+                        double viewHeight = Math.Abs(vcBottom.x - vcTop.x);
                         // Pixels per model unit. For example, 200 px over 4 units gives 50. The
                         // value keeps its fraction, and a viewHeight of 0 gives infinity.
                         double pixelsPerUnit = ((double) drawingRect.Height) / viewHeight;
