@@ -663,12 +663,12 @@ public class LightSourceProperties : BaseProperties, ICyDialogPageProvider, ICyD
         else if (mHasDirection)
         {
             double maxExtent = mPreviewNode.GetWorldExtends().MaxVal();
-            Cad.CySolid.Solid head2 = new Cad.CySolid.Solid();
-            head2.Cylinder(maxExtent * 0.025, maxExtent * 1.1);
+            Cad.CySolid.Solid shaft = new Cad.CySolid.Solid();
+            shaft.Cylinder(maxExtent * 0.025, maxExtent * 1.1);
             Cad.CySolid.Solid solid2 = new Cad.CySolid.Solid();
             solid2.Frustrum(maxExtent * 0.05, 0.0, maxExtent * 0.1);
             solid2.Translate(0.0, 0.0, maxExtent * 1.1);
-            solid2 = Cad.CySolid.Solid.Union(head2, solid2);
+            solid2 = Cad.CySolid.Solid.Union(shaft, solid2);
             // The directional marker is an arrow built along positive Z. It is rotated from that
             // axis instead of from negative Z.
             Vector3 vector2 = new Vector3(0.0, 0.0, 1.0);
