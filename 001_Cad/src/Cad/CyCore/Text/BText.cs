@@ -181,18 +181,18 @@ namespace Cad.CyCore.Text
 			properties.UpdateWorldDimensions(Application.ActiveView, ref this.rectHeight, ref this.rectWidth);
 
 			// get original values for halignment and valignment
-			AlignmentData	eventData2	= null;
+			AlignmentData	originalAlignment	= null;
 			// The Tag carries the alignment captured by OnApplyDataToObject before the change. It
 			// is null when no TextProperties existed, and then no correction is made.
 			if (eventArgs != null && eventArgs.EventArgs != null && eventArgs.EventArgs.Tag != null)
 			{
-				eventData2	= (eventArgs.EventArgs.Tag as AlignmentData);
+				originalAlignment	= (eventArgs.EventArgs.Tag as AlignmentData);
 			}
 
 			// adjust rect position
-			if (eventData2 != null)
+			if (originalAlignment != null)
 			{
-				if (properties.TextData.HAlign != eventData2.OriginalHAlignment || properties.TextData.VAlign != eventData2.OriginalVAlignment)
+				if (properties.TextData.HAlign != originalAlignment.OriginalHAlignment || properties.TextData.VAlign != originalAlignment.OriginalVAlignment)
 				{
 					double	textHeight;
 					double	textWidth;
@@ -205,54 +205,54 @@ namespace Cad.CyCore.Text
 
 					// Example: 40 units wide, changed from Left to Right. xOffset is +40, moving
 					// the anchor to the right edge of the unchanged text box.
-					if (properties.TextData.HAlign != eventData2.OriginalHAlignment)
+					if (properties.TextData.HAlign != originalAlignment.OriginalHAlignment)
 					{
 						if (properties.TextData.HAlign == HAlignment.Left)
 						{
-							if (eventData2.OriginalHAlignment == HAlignment.Center)
+							if (originalAlignment.OriginalHAlignment == HAlignment.Center)
 								xOffset = -0.5 * textWidth;
-							else if (eventData2.OriginalHAlignment == HAlignment.Right)
+							else if (originalAlignment.OriginalHAlignment == HAlignment.Right)
 								xOffset = -1 * textWidth;
 						}
 						else if (properties.TextData.HAlign == HAlignment.Center)
 						{
-							if (eventData2.OriginalHAlignment == HAlignment.Left)
+							if (originalAlignment.OriginalHAlignment == HAlignment.Left)
 								xOffset = 0.5 * textWidth;
-							else if (eventData2.OriginalHAlignment == HAlignment.Right)
+							else if (originalAlignment.OriginalHAlignment == HAlignment.Right)
 								xOffset = -0.5 * textWidth;
 						}
 						else if (properties.TextData.HAlign == HAlignment.Right)
 						{
-							if (eventData2.OriginalHAlignment == HAlignment.Left)
+							if (originalAlignment.OriginalHAlignment == HAlignment.Left)
 								xOffset = 1 * textWidth;
-							else if (eventData2.OriginalHAlignment == HAlignment.Center)
+							else if (originalAlignment.OriginalHAlignment == HAlignment.Center)
 								xOffset = 0.5 * textWidth;
 						}
 					}
 
 					// The y axis points up, so moving the anchor down toward the bottom edge gives
 					// a negative offset. Example: 10 high, Top to Bottom gives -10.
-					if (properties.TextData.VAlign != eventData2.OriginalVAlignment)
+					if (properties.TextData.VAlign != originalAlignment.OriginalVAlignment)
 					{
 						if (properties.TextData.VAlign == VAlignment.Top)
 						{
-							if (eventData2.OriginalVAlignment == VAlignment.Center)
+							if (originalAlignment.OriginalVAlignment == VAlignment.Center)
 								yOffset = 0.5 * textHeight;
-							else if (eventData2.OriginalVAlignment == VAlignment.Bottom)
+							else if (originalAlignment.OriginalVAlignment == VAlignment.Bottom)
 								yOffset = 1 * textHeight;
 						}
 						else if (properties.TextData.VAlign == VAlignment.Center)
 						{
-							if (eventData2.OriginalVAlignment == VAlignment.Top)
+							if (originalAlignment.OriginalVAlignment == VAlignment.Top)
 								yOffset = -0.5 * textHeight;
-							else if (eventData2.OriginalVAlignment == VAlignment.Bottom)
+							else if (originalAlignment.OriginalVAlignment == VAlignment.Bottom)
 								yOffset = 0.5 * textHeight;
 						}
 						else if (properties.TextData.VAlign == VAlignment.Bottom)
 						{
-							if (eventData2.OriginalVAlignment == VAlignment.Top)
+							if (originalAlignment.OriginalVAlignment == VAlignment.Top)
 								yOffset = -1 * textHeight;
-							else if (eventData2.OriginalVAlignment == VAlignment.Center)
+							else if (originalAlignment.OriginalVAlignment == VAlignment.Center)
 								yOffset = -0.5 * textHeight;
 						}
 					}
