@@ -186,10 +186,10 @@ namespace Cad.CyCore.Printing
 			ViewMap2D map2d = startViewMap as ViewMap2D;
 			if (map2d != null)
 			{
-				Vector2 posMax_ViewManC = map2d.WCtoViewManC(point);
+				Vector2 pointViewManC = map2d.WCtoViewManC(point);
                 // Shifts the stored rectangle by the picked point. For example, min (0,0), max
                 // (210,297) and point (50,40) give (50,40)-(260,337).
-                BBox2 printArea = new BBox2(printAreaMin + posMax_ViewManC, printAreaMax + posMax_ViewManC);
+                BBox2 printArea = new BBox2(printAreaMin + pointViewManC, printAreaMax + pointViewManC);
 
 				// If the first attempt throws, ResetMinMaxDC() is called and printing is retried once. A
 				// second throw leaves after the finally block runs.
