@@ -469,8 +469,8 @@ namespace Cad.CyCore.Text
 				{
 					// Scale 50 is used when the active view is not 2D.
 					double	scale	= 50.0;
-					ViewMan2D	viewMan2	= Application.ActiveViewMan as ViewMan2D;
-					if (viewMan2 != null) scale	= viewMan2.Scale;
+					ViewMan2D	viewMan2D	= Application.ActiveViewMan as ViewMan2D;
+					if (viewMan2D != null) scale	= viewMan2D.Scale;
 					textHeight	=  textHeight * scale;
 					textWidth	=  textWidth * scale;
 				}
@@ -677,8 +677,8 @@ namespace Cad.CyCore.Text
 			if (!properties.TextData.Scaled)
 			{
 				double	scale		= 50.0;
-				ViewMan2D	viewMan2	= Application.ActiveViewMan as ViewMan2D;
-				if (viewMan2 != null) scale	= viewMan2.Scale;
+				ViewMan2D	viewMan2D	= Application.ActiveViewMan as ViewMan2D;
+				if (viewMan2D != null) scale	= viewMan2D.Scale;
 				textHeight			= textHeight * scale;
 				textWidth			= textWidth * scale;
 			}
