@@ -78,14 +78,14 @@ namespace Cad.CyCore.Settings
       if (destination == this) {
         return;
       }
-      UpdateSettings uodateSettings = destination as UpdateSettings;
-      if (uodateSettings == null) {
+      UpdateSettings target = destination as UpdateSettings;
+      if (target == null) {
         return;
       }
 
       // The field is readonly, so values are copied into the destination's existing options object
       // instead of replacing it.
-      this.options.CopyValuesTo(uodateSettings.options);
+      this.options.CopyValuesTo(target.options);
     }
 
     /// <summary>
