@@ -880,10 +880,10 @@ namespace Cad.CyCore.Graphics3D
       if (opt != null)
       {
         string relPath = null;
-        IFileTypeCategory cat2 = IOManager.IOCategories[FileTypeCategoryType.NormalTexture];
-        if (cat2 != null)
+        IFileTypeCategory normalTextureCategory = IOManager.IOCategories[FileTypeCategoryType.NormalTexture];
+        if (normalTextureCategory != null)
         {
-          relPath = cat2.DefaultPaths.GetRelativePath(m_NormalMapFile);
+          relPath = normalTextureCategory.DefaultPaths.GetRelativePath(m_NormalMapFile);
         }
         opt.Value = relPath != null ? relPath : m_NormalMapFile;
       }
@@ -937,12 +937,12 @@ namespace Cad.CyCore.Graphics3D
 
         // The loaded material is only a carrier; its values are copied into this instance and then
         // it is disposed.
-        IMaterial tmp = loader.Load(dlg.ChosenFile);
+        IMaterial material = loader.Load(dlg.ChosenFile);
 
-        this.CopyValuesFrom(tmp);
+        this.CopyValuesFrom(material);
         this.FireUpdateDialog(null);
 
-        SceneManager.DisposeMaterial(tmp);
+        SceneManager.DisposeMaterial(material);
         return true;
       }
       return false;
@@ -963,18 +963,18 @@ namespace Cad.CyCore.Graphics3D
 
         // A temporary material is built only to hand to the writer. It is disposed whether or not
         // writing succeeds.
-        IMaterial tmp = SceneManager.CreateBaseMaterial();
+        IMaterial material = SceneManager.CreateBaseMaterial();
         try
         {
-          this.CopyValuesTo(tmp);
-          writer.Write(tmp, dlg.ChosenFile);
+          this.CopyValuesTo(material);
+          writer.Write(material, dlg.ChosenFile);
         }
         catch (Exception ex)
         {
           // Write failures are logged and not rethrown, and the method still returns true.
           Logging.Log(this, "SavePresetData()", ex, LoggingType.Exception);
         }
-        SceneManager.DisposeMaterial(tmp);
+        SceneManager.DisposeMaterial(material);
         // True here means the user confirmed the dialog and a writer was available.
         return true;
       }
