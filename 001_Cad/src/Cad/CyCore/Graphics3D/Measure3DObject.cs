@@ -68,9 +68,9 @@ namespace Cad.CyCore.Graphics3D
             csgCone.BottomRadius = arrowOffset;
             csgCone.TopRadius = 0.0;
             csgCone.Segments = 12;
-            Transform3DList m_Transform = new Transform3DList();
-            m_Transform.Add(new Transform3D());
-            Solid coneSolid = csgCone.ComputeSolid(m_Transform);
+            Transform3DList transformList = new Transform3DList();
+            transformList.Add(new Transform3D());
+            Solid coneSolid = csgCone.ComputeSolid(transformList);
             coneSolid.Rotate(Vector3.zeroVector, Vector3.unitX, -Util.PIhalf);
             coneSolid.Translate(0.0, -this.arrowOffset / 2, 0);
 
