@@ -78,7 +78,7 @@ namespace Cad.CyCore.Graphics2D
 				// Repaints only when a different instance is assigned.
 				if (value != (HatchFillProperties) data)
 				{
-					data = (HatchFillProperties) value;
+					data = value;
 					this.Invalidate();
 				}
 			}
