@@ -543,7 +543,7 @@ namespace Cad.CyCore.Graphics2D
             BaseObjectCollList baseObjectCollList = new BaseObjectCollList();
             foreach (V2DObject v2dObject in this.v2dObjects)
             {
-                BaseObject bObj = (BaseObject)null;
+                BaseObject bObj = null;
                 try
                 {
                     bObj = v2dObject.CreateBaseObject(viewMan);
@@ -642,7 +642,7 @@ namespace Cad.CyCore.Graphics2D
         private Matrix4 ComputeGlobalMatrix4(ViewMan2D vMan, bool withoutScale)
         {
             if (vMan == null)
-                return (Matrix4)null;
+                return null;
             Vector3 scale;
             Vector3 translation;
             Vector3 rotate;

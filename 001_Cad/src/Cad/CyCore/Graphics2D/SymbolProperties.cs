@@ -155,8 +155,8 @@ namespace Cad.CyCore.Graphics2D
       this.m_angle = 0.0;
       this.m_keepAspectRatio = false;
       this.m_keepWidth = true;
-      this.m_fillProps = (HatchFillProperties) null;
-      this.m_lineProps = (LineProperties) null;
+      this.m_fillProps = null;
+      this.m_lineProps = null;
     }
 
     public SymbolProperties(SymbolProperties source)
@@ -305,13 +305,13 @@ namespace Cad.CyCore.Graphics2D
       symbolProperties.m_keepAspectRatio = this.m_keepAspectRatio;
       symbolProperties.m_keepWidth = this.m_keepWidth;
       if (this.m_fillProps == null)
-        symbolProperties.m_fillProps = (HatchFillProperties) null;
+        symbolProperties.m_fillProps = null;
       else if (symbolProperties.m_fillProps == null)
         symbolProperties.m_fillProps = new HatchFillProperties(this.m_fillProps);
       else
         symbolProperties.m_fillProps.CopyValuesFrom((CyDialogData) this.m_fillProps);
       if (this.m_lineProps == null)
-        symbolProperties.m_lineProps = (LineProperties) null;
+        symbolProperties.m_lineProps = null;
       else if (symbolProperties.m_lineProps == null)
         symbolProperties.m_lineProps = new LineProperties(this.m_lineProps);
       else
