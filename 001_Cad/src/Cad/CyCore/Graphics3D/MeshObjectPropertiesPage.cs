@@ -285,9 +285,9 @@ namespace Cad.CyCore.Graphics3D
 					meshProperties.Preview3D = preview;
 					meshProperties.CreatePreviewObject();
 				}
-				catch (Exception logmsgobj)
+				catch (Exception ex)
 				{
-					Logging.Log(null, "Application.DefaultLengthUnit", logmsgobj, LoggingType.Error);
+					Logging.Log(null, "Application.DefaultLengthUnit", ex, LoggingType.Error);
 				}
 			}
 			base.OnInitDialogPage(sender, e);
