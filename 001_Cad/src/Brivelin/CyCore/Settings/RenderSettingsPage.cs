@@ -476,7 +476,7 @@ namespace Brivelin.CyCore.Settings
 					viewpointProperties = vp.Props;
 
 				if ((settings.FileName == string.Empty && viewpointProperties.ObjectName != string.Empty) ||
-					!Directory.Exists(Path.GetFileName(settings.FileName)))
+					string.IsNullOrEmpty(settings.FileName) || !Directory.Exists(Path.GetDirectoryName(settings.FileName)))
 				{
 					string lastUsed;
 
