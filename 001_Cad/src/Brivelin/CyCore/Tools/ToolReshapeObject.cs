@@ -218,10 +218,11 @@ namespace Brivelin.CyCore.Tools {
                 var valFlags = Poly3.UserValidationFlags.SelfIntersection
                                | Poly3.UserValidationFlags.MinVectorLength;
                 if (checkCoplanar)
-                    flags |= Tool.ToolFlags.CoplanarCheck;
+                    valFlags |= Poly3.UserValidationFlags.Coplanar;
 
-                // Polygons that self-intersect or gain a too short segment are rejected, and the
-                // caller then aborts without reshaping.
+                // Polygons that self-intersect, gain a too short segment or (while checkCoplanar
+                // is set) leave their plane are rejected, and the caller then aborts without
+                // reshaping.
                 if (!poly3.UserValidation(valFlags, false))
                     return null;
             }
