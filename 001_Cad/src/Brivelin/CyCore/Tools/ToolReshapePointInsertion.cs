@@ -182,9 +182,10 @@ namespace Brivelin.CyCore.Tools {
                 var valFlags = Poly3.UserValidationFlags.SelfIntersection
                                | Poly3.UserValidationFlags.MinVectorLength;
                 if (checkCoplanar)
-                    flags |= Tool.ToolFlags.CoplanarCheck;
+                    valFlags |= Poly3.UserValidationFlags.Coplanar;
 
-                // An invalid result (self-intersection or too short segment) leaves the object
+                // An invalid result (self-intersection, too short segment or, while checkCoplanar
+                // is set, a point off the plane) leaves the object
                 // unchanged with no message, and the base result is still returned.
                 if (oldPoly.UserValidation(valFlags, false)) {
                     BaseObjectEventDataReshaped data
