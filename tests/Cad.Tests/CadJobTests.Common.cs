@@ -353,5 +353,23 @@ namespace Cad.Tests
 				Cad.MiveTro.PlugIn.DalraVelHost.LoadExceptionStack.Exceptions.Pop();
 			}
 		}
+
+		[Fact]
+		public void UniqueListsRefuseARangeHoldingAnItemTwiceAndSkipTheSourcesSpareSlots()
+		{
+			(Document doc, BFoil foil) = Doc();
+			var line = Line(doc, 0, 0, 1, 0);
+			// Each unique list: a range holding one item twice is refused whole; after a null is added, a source list with spare slots adds its one item.
+			void Check(System.Collections.IList unique, Action addTwice, Action addFromSpare)
+			{
+				Assert.Throws<NotSupportedException>(addTwice);
+				Assert.Equal(0, unique.Count);
+				unique.Add(null);
+				addFromSpare();
+				Assert.Equal(2, unique.Count);
+			}
+			var objects = new Cad.CyCore.Collections.BaseObjectCollList { IsUnique = true };
+			Check(objects, () => objects.AddRange(new IBaseObject[] { line, line }), () => { var source = new Cad.CyCore.Collections.BaseObjectCollList(); source.Add(line); objects.AddRange(source); });
+		}
 	}
 }

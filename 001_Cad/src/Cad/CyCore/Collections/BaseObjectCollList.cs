@@ -683,8 +683,8 @@ namespace Cad.CyCore.Collections
         #region Internal methods
 
         /// <summary>
-        /// The whole source array is uniqueness-checked, including slots past count. Only existing
-        /// contents are compared, not duplicates within the source.
+        /// The first count items of the source are uniqueness-checked, against the existing contents
+        /// and against the items before them in the source.
         /// </summary>
         private void InsertArrayIntoList(IBaseObject[] items, Int32 count)
         {
@@ -696,9 +696,10 @@ namespace Cad.CyCore.Collections
              
             if (_data.IsUnique)
             {
-                foreach (IBaseObject item in items)
+                for (int i = 0; i < numItems; ++i)
                 {
-                    CheckUniqueValue(item);
+                    CheckUniqueValue(items[i]);
+                    if (Array.IndexOf(items, items[i], 0, i) >= 0) { throw new NotSupportedException("Unique collections cannot contain duplicate elements."); }
                 }
             }
 
