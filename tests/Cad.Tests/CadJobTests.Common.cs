@@ -370,6 +370,9 @@ namespace Cad.Tests
 			}
 			var objects = new Cad.CyCore.Collections.BaseObjectCollList { IsUnique = true };
 			Check(objects, () => objects.AddRange(new IBaseObject[] { line, line }), () => { var source = new Cad.CyCore.Collections.BaseObjectCollList(); source.Add(line); objects.AddRange(source); });
+			var plugIns = new Cad.CyCore.Collections.PlugInDataList { IsUnique = true };
+			var plugIn = new PlugInData(new ExpiredPlugIn());
+			Check(plugIns, () => plugIns.AddRange(new[] { plugIn, plugIn }), () => { var source = new Cad.CyCore.Collections.PlugInDataList(); source.Add(plugIn); plugIns.AddRange(source); });
 		}
 	}
 }

@@ -469,9 +469,13 @@ public class PlugInDataList : IPlugInDataList, IList
 		}
 		if (_data.IsUnique)
 		{
-			foreach (var value in array)
+			for (var i = 0; i < arrayCount; i++)
 			{
-				VerifyUnique(value);
+				VerifyUnique(array[i]);
+				if (Array.IndexOf(array, array[i], 0, i) >= 0)
+				{
+					throw new NotSupportedException("Unique collections cannot contain duplicate elements.");
+				}
 			}
 		}
 		// Capacity grows only when the added items do not fit; otherwise they are copied straight
