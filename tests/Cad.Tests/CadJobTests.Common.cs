@@ -373,6 +373,9 @@ namespace Cad.Tests
 			var plugIns = new Cad.CyCore.Collections.PlugInDataList { IsUnique = true };
 			var plugIn = new PlugInData(new ExpiredPlugIn());
 			Check(plugIns, () => plugIns.AddRange(new[] { plugIn, plugIn }), () => { var source = new Cad.CyCore.Collections.PlugInDataList(); source.Add(plugIn); plugIns.AddRange(source); });
+			var tools = new Cad.CyCore.PlugIn.ToolsDataList { IsUnique = true };
+			var tool = new Cad.MiveTro.PlugIn.ToolsData(Guid.NewGuid());
+			Check(tools, () => tools.AddRange(new[] { tool, tool }), () => { var source = new Cad.CyCore.PlugIn.ToolsDataList(); source.Add(tool); tools.AddRange(source); });
 		}
 	}
 }

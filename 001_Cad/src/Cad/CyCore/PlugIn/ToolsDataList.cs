@@ -731,9 +731,13 @@ namespace Cad.CyCore.PlugIn
 
             if (_data.IsUnique)
             {
-                foreach (ToolsData value in array)
+                for (int i = 0; i < count; i++)
                 {
-                    CheckForUniqueElements(value);
+                    CheckForUniqueElements(array[i]);
+                    if (Array.IndexOf(array, array[i], 0, i) >= 0)
+                    {
+                        throw new NotSupportedException("Unique collections cannot contain duplicate elements.");
+                    }
                 }
             }
 
