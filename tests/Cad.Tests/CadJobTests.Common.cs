@@ -376,6 +376,9 @@ namespace Cad.Tests
 			var tools = new Cad.CyCore.PlugIn.ToolsDataList { IsUnique = true };
 			var tool = new Cad.MiveTro.PlugIn.ToolsData(Guid.NewGuid());
 			Check(tools, () => tools.AddRange(new[] { tool, tool }), () => { var source = new Cad.CyCore.PlugIn.ToolsDataList(); source.Add(tool); tools.AddRange(source); });
+			var modifications = new Cad.MiveTro.Tools.MultiSelection.MultiSelectionModificationList { IsUnique = true };
+			var modification = new Cad.MiveTro.Tools.MultiSelection.MultiSelectionModification(line);
+			Check(modifications, () => modifications.AddRange(new[] { modification, modification }), () => { var source = new Cad.MiveTro.Tools.MultiSelection.MultiSelectionModificationList(); source.Add(modification); modifications.AddRange(source); });
 		}
 	}
 }

@@ -684,11 +684,15 @@ namespace Cad.MiveTro.Tools.MultiSelection
       // Check for duplicates elements in unique list before adding.
       if (_data.IsUnique)
       {
-        // Each incoming item is checked only against items already in the list, so this check does
-        // not catch a duplicate inside the incoming array itself.
-        foreach (MultiSelectionModification item in array)
+        // Each incoming item is checked against the items already in the list and against the
+        // incoming items before it.
+        for (Int32 i = 0; i < arrayCount; i++)
         {
-          CheckUnique(item);
+          CheckUnique(array[i]);
+          if (Array.IndexOf(array, array[i], 0, i) >= 0)
+          {
+            throw new NotSupportedException("Unique collections cannot contain duplicate elements.");
+          }
         }
       }
 
