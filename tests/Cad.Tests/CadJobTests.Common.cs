@@ -380,5 +380,16 @@ namespace Cad.Tests
 			var modification = new Cad.MiveTro.Tools.MultiSelection.MultiSelectionModification(line);
 			Check(modifications, () => modifications.AddRange(new[] { modification, modification }), () => { var source = new Cad.MiveTro.Tools.MultiSelection.MultiSelectionModificationList(); source.Add(modification); modifications.AddRange(source); });
 		}
+
+		[Fact]
+		public void ReadOnlyDrawingDictionaryRefusesInsertAndLeavesTheViewsDictionaryAlone()
+		{
+			(Document doc, BFoil foil) = Doc();
+			var viewMan = new ViewManTopView(doc, Cad.CyMath.Matrix4.identityMatrix);
+			int count = viewMan.ObjectV2DDictionary.Count;
+			var readOnly = Cad.CyCore.Collections.BaseObjectV2DObjectListDictionary.ReadOnly(viewMan.ObjectV2DDictionary);
+			Assert.Throws<NotSupportedException>(() => readOnly.Insert(count, Line(doc, 0, 0, 1, 0), null));
+			Assert.Equal(count, viewMan.ObjectV2DDictionary.Count);
+		}
 	}
 }

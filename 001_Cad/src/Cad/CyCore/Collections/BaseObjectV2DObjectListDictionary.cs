@@ -1135,6 +1135,12 @@ namespace Cad.CyCore.Collections
 
 			// Public methods
 
+			// Inserting is not supported; the object is read-only.
+			public override void Insert(int index, BaseObject key, V2D.V2DObjectList value)
+			{
+				throw new NotSupportedException("Read-only collections cannot be modified.");
+			}
+
 			// Removing is not supported; the object is read-only.
 			public override void RemoveAt(int index)
 			{
