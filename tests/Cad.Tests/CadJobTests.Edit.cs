@@ -7,9 +7,11 @@ using System.Windows.Forms;
 using Cad.CyAEC.Elements.PathConstruction;
 using Cad.CyCore;
 using Cad.CyCore.Collections;
+using Cad.CyCore.Editing.AssignProperties;
 using Cad.CyCore.Resources;
 using Cad.CyCore.Serialization;
 using Cad.CyCore.Settings;
+using Cad.CyCore.Tools;
 using Cad.CyGUI.Base;
 using Cad.CyMath;
 using Cad.CyMath.Collections;
@@ -177,6 +179,17 @@ namespace Cad.Tests
 					Assert.True(dialog.WithSegments && dialog.Finish);
 					Assert.Equal(divide ? 1.0 : 0.0, dialog.SegmentLength);
 				}
+		}
+
+		[Fact]
+		public void AssigningPropertiesFromASourceThatIsNoBaseObjectStartsNoTool()
+		{
+			InView(false, (main, doc, map) =>
+			{
+				Tool before = doc.ToolStack.Peek();
+				AssignProperties.AssignObjectProperties(Fake.Of<IBaseObject>());
+				Assert.Same(before, doc.ToolStack.Peek());
+			});
 		}
 	}
 }

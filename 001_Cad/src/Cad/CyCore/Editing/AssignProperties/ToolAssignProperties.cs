@@ -31,12 +31,13 @@ namespace Cad.CyCore.Editing.AssignProperties
 		public ToolAssignProperties(Document doc, IBaseObject sourceObject) :
 			base(doc, Application.ActiveFoil, null, null, Tool.ExclusiveMode.Exclusive)
 		{
-			// Non-BaseObject sources leave sourcePropsData and targetData null, which makes ShowWizard do
-			// nothing.
+			// A non-BaseObject source has nothing to assign: HasNoProperties keeps the tool off the
+			// stack.
 			BaseObject bObj = sourceObject as BaseObject;
 
 			if (bObj == null)
 			{
+				this.HasNoProperties = true;
 				return;
 			}
 
