@@ -11,6 +11,7 @@ using Cad.CyCore.V2D;
 using Cad.CyMath;
 using Cad.CyMath.Collections;
 using Cad.CyMath.Geo3D;
+using Cad.CyUtil.IO;
 using Xunit;
 
 namespace Cad.Tests
@@ -92,6 +93,16 @@ namespace Cad.Tests
 
 			Assert.DoesNotContain(dissolved, foil.BaseObjectList.Cast<object>());
 			Assert.Contains(failing, foil.BaseObjectList.Cast<object>());
+		}
+
+		[Fact]
+		public void GroupPropertiesTakenBackFromTheirDialogKeepEachChunkOnce()
+		{
+			BaseObjectGroupProperties props = new BaseObjectGroupProperties();
+			props.AdditionalInformation.Add(new FileChunk(CadChunkIDs.CYG_CHUNK_ID_PDF));
+			// The dialog edits a copy, and OK copies it back.
+			props.CopyValuesFrom((BaseObjectGroupProperties)props.Clone());
+			Assert.Single(props.AdditionalInformation);
 		}
 	}
 }

@@ -97,14 +97,14 @@ namespace Cad.CyCore.Groups
 		}
 
 		/// <summary>
-		/// Chunks are appended as clones, not replaced, so copying into a destination that already
-		/// has chunks leaves them doubled.
+		/// The destination's chunks are replaced by clones of these chunks.
 		/// </summary>
 		void doCloneProps (BaseObjectGroupProperties dest)
 		{
 			dest.ObjectName = objectName;
 			dest.m_imbedFlags = m_imbedFlags;
 
+			dest.m_additionalInformation.Clear ();
 			foreach (FileChunk chunk in m_additionalInformation) {
 				dest.m_additionalInformation.Add ((FileChunk)chunk.Clone ());
 			}
