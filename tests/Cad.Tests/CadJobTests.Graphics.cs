@@ -1,18 +1,22 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Windows.Forms;
 using Cad.CyAEC.Elements.PathConstruction;
 using Cad.CyCore;
 using Cad.CyCore.Collections;
 using Cad.CyCore.Graphics2D;
+using Cad.CyCore.Graphics3D;
 using Cad.CyCore.Groups;
 using Cad.CyCore.Serialization;
 using Cad.CyCore.V2D;
+using Cad.CyGUI.Base;
 using Cad.CyMath;
 using Cad.CyMath.Collections;
 using Cad.CyMath.Geo3D;
 using Cad.CyUtil.IO;
 using Xunit;
+using Application = Cad.CyCore.Application;
 
 namespace Cad.Tests
 {
@@ -103,6 +107,32 @@ namespace Cad.Tests
 			// The dialog edits a copy, and OK copies it back.
 			props.CopyValuesFrom((BaseObjectGroupProperties)props.Clone());
 			Assert.Single(props.AdditionalInformation);
+		}
+
+		[Fact]
+		public void MeshPageWithoutInfoChunksStillSetsUpItsPreview()
+		{
+			(Document doc, BFoil foil) = Doc();
+			BMeshObject box = Box(doc);
+			// A mesh whose file carries no chunks besides its geometry.
+			box.Props.ObjectInfo = null;
+			string catalogue = Application.CurrentCatalogObjectPath;
+			Application.CurrentCatalogObjectPath = Dir;
+			bool preview = false;
+			try
+			{
+				Answering(() => box.ShowDialog(), dialog =>
+				{
+					MeshObjectPropertiesPage page = ((CyPageDialog)dialog).Pages.OfType<MeshObjectPropertiesPage>().Single();
+					preview = ((MeshObjectProperties)page.Data).PreviewObject != null;
+					dialog.DialogResult = DialogResult.Cancel;
+				});
+			}
+			finally
+			{
+				Application.CurrentCatalogObjectPath = catalogue;
+			}
+			Assert.True(preview);
 		}
 	}
 }

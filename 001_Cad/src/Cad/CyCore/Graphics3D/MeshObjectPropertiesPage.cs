@@ -274,21 +274,21 @@ namespace Cad.CyCore.Graphics3D
 						}
 					}
 				}
-				// Catalogue and preview setup runs only when ObjectInfo is present. A failure is
-				// logged so the page still opens.
-				try
-				{
-					fileSelObj.AllowUseObjectSize = false;
-					fileSelObj.Category = CatalogCategoryType.Object;
-					fileSelObj.SetDir(Application.CurrentCatalogObjectPath);
-					fileSelObj.File = Path.Combine(Application.CurrentCatalogObjectPath, Path.GetFileName(meshProperties.FileName));
-					meshProperties.Preview3D = preview;
-					meshProperties.CreatePreviewObject();
-				}
-				catch (Exception ex)
-				{
-					Logging.Log(null, "Application.DefaultLengthUnit", ex, LoggingType.Error);
-				}
+			}
+			// The catalogue selector and preview are set up with or without info chunks. A failure is
+			// logged so the page still opens.
+			try
+			{
+				fileSelObj.AllowUseObjectSize = false;
+				fileSelObj.Category = CatalogCategoryType.Object;
+				fileSelObj.SetDir(Application.CurrentCatalogObjectPath);
+				fileSelObj.File = Path.Combine(Application.CurrentCatalogObjectPath, Path.GetFileName(meshProperties.FileName));
+				meshProperties.Preview3D = preview;
+				meshProperties.CreatePreviewObject();
+			}
+			catch (Exception ex)
+			{
+				Logging.Log(null, "Application.DefaultLengthUnit", ex, LoggingType.Error);
 			}
 			base.OnInitDialogPage(sender, e);
 		}
