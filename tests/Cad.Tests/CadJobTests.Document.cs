@@ -1,10 +1,15 @@
+using System.Drawing;
+using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 using Cad.CyAEC.Elements.PathConstruction;
 using Cad.CyCore;
 using Cad.CyCore.Collections;
+using Cad.CyCore.Serialization;
 using Cad.CyCore.UndoRedo;
 using Cad.CyMath;
+using Cad.CyUtil.IO;
 using Cad.MiveTro.Graphics2D;
 using Xunit;
 using Application = Cad.CyCore.Application;
@@ -63,6 +68,25 @@ namespace Cad.Tests
 			doc.FinalizeUpdate(objects, doc.InitializeUpdate(objects, "update", false));
 			Assert.Same(outer, doc.DocUndoManager.CurrentEntry);
 			doc.DocUndoManager.CloseEntry();
+		}
+
+		[Fact]
+		public void SavingWithTheDocumentManagersPreviewLeavesItsImageToIt()
+		{
+			(Document doc, BFoil foil) = Doc();
+			// The preview the manager read from the file on disk, as when all documents are saved.
+			FieldInfo field = typeof(DocumentManager).GetField("previewInfo", BindingFlags.Instance | BindingFlags.NonPublic);
+			Bitmap image = new Bitmap(8, 8);
+			field.SetValue(Application.DocManager, new PreviewInfo("old.cvp", CyFileType.CyFileTypeDocument, image, "old"));
+			try
+			{
+				Assert.True(new DocumentWriter().Write(doc, Path.Combine(Dir, "preview.cvp"), false));
+				Assert.Equal(8, image.Width);
+			}
+			finally
+			{
+				field.SetValue(Application.DocManager, null);
+			}
 		}
 	}
 }

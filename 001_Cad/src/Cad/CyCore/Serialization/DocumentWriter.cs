@@ -337,12 +337,14 @@ try
 {
 if(showProgress)
 this.StepProgress(progress, "strDocWriteProgressPreview");
+// The document manager's preview image stays its own: only images made here are disposed.
+System.Drawing.Bitmap managerBmp = null;
 System.Drawing.Bitmap bmp = Application.ActiveViewMap?.GetImage((int)this.WriterOptions["PreviewWidth"], (int)this.WriterOptions["PreviewHeight"]) as System.Drawing.Bitmap;
 if(bmp == null)
 {
 var manager = Application.DocManager as DocumentManager;
 if(manager != null && manager.previewInfo != null)
-bmp = manager.previewInfo.Image as System.Drawing.Bitmap;
+bmp = managerBmp = manager.previewInfo.Image as System.Drawing.Bitmap;
 if(bmp == null)
 {
 foreach(IView view in doc.Views)
@@ -360,6 +362,7 @@ if(bmp != null)
 chunk = CadFile.CreatePreviewChunk(bmp, doc.DocumentName);
 if(chunk != null)
 file.Chunks.Add(chunk);
+if(bmp != managerBmp)
 bmp.Dispose();
 }
 }
