@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using System.Windows.Forms;
 using Cad.CyCore;
+using Cad.CyCore.Guides;
 using Cad.CyCore.Tools;
 using Cad.CyGUI;
 using Cad.CyMath;
@@ -110,6 +111,29 @@ namespace Cad.Tests
 				tool.Cursor.Draw3D((IViewMapGeo)map, tool.CurrentPoint);
 				ISceneNode cursor = tool.Cursor.Cursor3D;
 				Assert.Contains(Enumerable.Range(0, cursor.ChildCount).Select(cursor.GetChild), node => !node.WorldBounds.Empty);
+			});
+		}
+
+		/// <summary>The guide tools' arc along an ellipse ("Ellipse 3"), clicked point by point: center, corner, start.</summary>
+		private class EllipseArcGuideTool : GuideArcTool
+		{
+			public EllipseArcGuideTool(Document doc, BFoil foil) : base(doc, foil, "", 3, ToolArc.ArcType.ThreePointsRadius, false) { }
+			public Result Click(double x, double y) { return TransferPoint(new Vector3(x, y, 0)); }
+		}
+
+		[Fact]
+		public void ArcGuideAlongAnEllipseHasBothEndsOnTheEllipse()
+		{
+			InView(false, (main, doc, map) =>
+			{
+				EllipseArcGuideTool tool = new EllipseArcGuideTool(doc, map.ActiveFoil);
+				// Radii 4 and 2 from the corner, which is the end; the start lies outside, just below the x axis.
+				tool.Click(0, 0);
+				tool.Click(4, 2);
+				tool.Click(6, -0.5);
+				BGuide guide = doc.FindBaseObjectsByType<BGuide>(true, null, false).Single();
+				foreach (Vector3 p in new[] { guide.StartPoint, guide.EndPoint })
+					Assert.True(Math.Abs(p.x * p.x / 16 + p.y * p.y / 4 - 1) < 0.02, p + " lies off the ellipse");
 			});
 		}
 	}

@@ -774,18 +774,18 @@ public class BGuide : BaseObject, IToggleOffsetProvider {
       Line2 line1 = new Line2( cp, cp.AddedToPoint( a, arrow1 ) );
       Line2 line2 = new Line2( cp, cp.AddedToPoint( a, arrow2 ) );
 
-      for ( int j = 0; j < p.PointCount - 1; j++ ) {
-         Intersection2.LineIntersectionResult ir = Intersection2.IntersectionTwoLines( new Line2( p.Points[ j ], p.Points[ j + 1 ] ), line1 );
-         if ( ir.Hit && ir.Type == Intersection2.LineIntersectionType.LinesIdentical ) {
+      for ( int j = 0; j < p.EdgeCount; j++ ) {
+         Intersection2.LineIntersectionResult ir = Intersection2.IntersectionTwoLines( p.GetEdge( j ), line1 );
+         if ( ir.Hit && ir.Type == Intersection2.LineIntersectionType.Intersecting ) {
             this.startPoint.x = ir.IntersectionPoint.x;
             this.startPoint.y = ir.IntersectionPoint.y;
             break;
          }
       }
 
-      for ( int j = 0; j < p.PointCount - 1; j++ ) {
-         Intersection2.LineIntersectionResult ir = Intersection2.IntersectionTwoLines( new Line2( p.Points[ j ], p.Points[ j + 1 ] ), line2 );
-         if ( ir.Hit && ir.Type == Intersection2.LineIntersectionType.LinesIdentical ) {
+      for ( int j = 0; j < p.EdgeCount; j++ ) {
+         Intersection2.LineIntersectionResult ir = Intersection2.IntersectionTwoLines( p.GetEdge( j ), line2 );
+         if ( ir.Hit && ir.Type == Intersection2.LineIntersectionType.Intersecting ) {
             this.endPoint.x = ir.IntersectionPoint.x;
             this.endPoint.y = ir.IntersectionPoint.y;
             break;
