@@ -3,8 +3,10 @@ using System.Linq;
 using System.Windows.Forms;
 using Cad.CyCore;
 using Cad.CyCore.Guides;
+using Cad.CyCore.Text;
 using Cad.CyCore.Tools;
 using Cad.CyGUI;
+using Cad.CyGUI.Drawing;
 using Cad.CyMath;
 using Cad.CyVisu.Public;
 using Cad.PlugIns.SolidConstruction.Tools;
@@ -135,6 +137,27 @@ namespace Cad.Tests
 				foreach (Vector3 p in new[] { guide.StartPoint, guide.EndPoint })
 					Assert.True(Math.Abs(p.x * p.x / 16 + p.y * p.y / 4 - 1) < 0.02, p + " lies off the ellipse");
 			});
+		}
+
+		[Fact]
+		public void TextLabelsInputModeStepsThroughAllNineAnchorsAndBack()
+		{
+			(Document doc, BFoil foil) = Doc();
+			TextLabelTool.OnTextLabelHowLineClick(GraphicView(doc, foil));
+			TextData data = Assert.IsType<TextLabelTool>(doc.ToolStack.Peek()).TextProps.TextData;
+			(HAlignment, VAlignment) before = (data.HAlign, data.VAlign);
+			data.HAlign = HAlignment.Left;
+			data.VAlign = VAlignment.Top;
+			var anchors = new System.Collections.Generic.HashSet<(HAlignment, VAlignment)>();
+			for (int i = 0; i < 9; i++)
+			{
+				anchors.Add((data.HAlign, data.VAlign));
+				doc.ToolStack.Peek().ToggleInputMode();
+			}
+			(HAlignment, VAlignment) after = (data.HAlign, data.VAlign);
+			(data.HAlign, data.VAlign) = before;
+			Assert.Equal(9, anchors.Count);
+			Assert.Equal((HAlignment.Left, VAlignment.Top), after);
 		}
 	}
 }

@@ -212,16 +212,15 @@ namespace Cad.CyCore.Text
 			{
 				return;
 			}
-			// Cycles the anchor round the frame: Left Top, Left Center, Left Top repeats, while
-			// the Bottom row walks Left, Center, Right, then Right goes up and Top row returns via
-			// Center Center to Left Top.
+			// Cycles the anchor round the frame: Left Top, Left Center, Left Bottom, Center Bottom,
+			// Right Bottom, Right Center, Right Top, Center Top, Center Center, then Left Top again.
 			if (textProps.TextData.HAlign == HAlignment.Left && textProps.TextData.VAlign == Cad.CyGUI.Drawing.VAlignment.Top)
 			{
 				textProps.TextData.VAlign = Cad.CyGUI.Drawing.VAlignment.Center;
 			}
 			else if (textProps.TextData.HAlign == HAlignment.Left && textProps.TextData.VAlign == Cad.CyGUI.Drawing.VAlignment.Center)
 			{
-				textProps.TextData.VAlign = Cad.CyGUI.Drawing.VAlignment.Top;
+				textProps.TextData.VAlign = Cad.CyGUI.Drawing.VAlignment.Bottom;
 			}
 			else if (textProps.TextData.HAlign == HAlignment.Left && textProps.TextData.VAlign == Cad.CyGUI.Drawing.VAlignment.Bottom)
 			{
@@ -237,7 +236,7 @@ namespace Cad.CyCore.Text
 			}
 			else if (textProps.TextData.HAlign == HAlignment.Right && textProps.TextData.VAlign == Cad.CyGUI.Drawing.VAlignment.Center)
 			{
-				textProps.TextData.VAlign = Cad.CyGUI.Drawing.VAlignment.Bottom;
+				textProps.TextData.VAlign = Cad.CyGUI.Drawing.VAlignment.Top;
 			}
 			else if (textProps.TextData.HAlign == HAlignment.Right && textProps.TextData.VAlign == Cad.CyGUI.Drawing.VAlignment.Top)
 			{
