@@ -424,7 +424,7 @@ namespace Cad.CyCore.Text
 
         protected override void OnParentChanged(BaseObjectEventArgs eventArgs)
         {
-            base.OnParentTransformed(eventArgs);
+            base.OnParentChanged(eventArgs);
 
             UpdateTransformationFromProperties();
         }
