@@ -270,9 +270,8 @@ namespace Cad.CyCore.Text
 
     protected override void OnParentChanged(BaseObjectEventArgs eventArgs)
     {
-      // This calls the base parent-transformed handler rather than the parent-changed handler,
-      // then recomposes the text for the new parent.
-      base.OnParentTransformed(eventArgs);
+      // The base parent-changed handling runs, then the text is recomposed for the new parent.
+      base.OnParentChanged(eventArgs);
       this.UpdateLabelText();
     }
 
