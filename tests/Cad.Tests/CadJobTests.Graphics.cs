@@ -134,5 +134,29 @@ namespace Cad.Tests
 			}
 			Assert.True(preview);
 		}
+
+		[Fact]
+		public void OriginOfANewDocumentIsShownInA3DView()
+		{
+			// The origin's geometry where the program keeps its data.
+			string appData = Cad.CyUtil.GlobalConfig.AppDataPath;
+			Cad.CyUtil.GlobalConfig.AppDataPath = Dir;
+			try
+			{
+				Cad.CyVisu.Public.SceneManager.WriteSceneNode(Cad.CyVisu.Public.SceneManager.CreateSceneNode("OriginNode"), Path.Combine(Dir, "Origin.cyg"));
+				Application.DocManager.NewDocument();
+				Document doc = (Document)Application.DocList[Application.DocList.Count - 1];
+				BOrigin origin = doc.FindBaseObjectsByType<BOrigin>(true, null, false).Single();
+				ViewMan3D view = new ViewMan3D(doc);
+
+				view.InsertRepresentation(origin);
+
+				Assert.NotNull(view.GetCursoringObject(origin));
+			}
+			finally
+			{
+				Cad.CyUtil.GlobalConfig.AppDataPath = appData;
+			}
+		}
 	}
 }

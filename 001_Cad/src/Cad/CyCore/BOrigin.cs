@@ -112,10 +112,10 @@ namespace Cad.CyCore {
 		/// </summary>
 		/// <param name="viewMan">3D viewmanager to be inserted into.</param>
 		public override void Insert3DRep(ViewMan3D viewMan) {
-			// node is assigned only from a copy source and never from a document, so in the code
-			// shown nothing is drawn in 3D.
-			if (node != null) {
-				viewMan.InsertVisualizationObject(this, node);
+			// The geometry loaded from the application data file, for a new document and after
+			// loading alike; without that file nothing is drawn in 3D.
+			if (visualizationObject != null) {
+				viewMan.InsertVisualizationObject(this, visualizationObject);
 			}
 		}
 
