@@ -2,11 +2,13 @@ using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
 using Cad.CyCore;
+using Cad.CyCore.Graphics3D;
 using Cad.CyCore.Guides;
 using Cad.CyCore.Measurement;
 using Cad.CyCore.Measuring;
 using Cad.CyCore.Settings;
 using Cad.CyMath;
+using Cad.CyMath.Geo3D;
 using Xunit;
 
 namespace Cad.Tests
@@ -83,6 +85,25 @@ namespace Cad.Tests
 				Click(2, 2);
 				Assert.Equal(2, doc.FindBaseObjectsByType<BGuide3D>(true, null, false).Count);
 			});
+		}
+
+		/// <summary>A box whose length a 3D dimension shows.</summary>
+		private class MeasuredBox : BMeshObject, IMeasure3DProvider
+		{
+			public MeasuredBox(Document doc) : base(doc, System.IO.Path.Combine(Dir, "Box.cyg")) { }
+			public Line3 MeasureLine => null;
+			public void OnMeasure3DClicked(MeasurePosition leftArrow) { }
+		}
+
+		[Fact]
+		public void ThreeDDimensionDrawnTheFirstTimeHasItsArrowsOneArrowInFromEachEnd()
+		{
+			(Document doc, _) = Doc();
+			Measure3DObject measure = new Measure3DObject();
+			measure.Draw3DMeasureObject(new Line3(new Vector3(0, 0, 0), new Vector3(2, 0, 0)), new MeasuredBox(doc), 0, 0, null);
+			// The text, the first arrow, the shaft and the second arrow.
+			Assert.Equal(0.05, measure.MeasureVisuObject.GetChild(1).GetWorldPosition().GetDistanceTo(new Vector3(0, 0, 0)), 9);
+			Assert.Equal(0.05, measure.MeasureVisuObject.GetChild(3).GetWorldPosition().GetDistanceTo(new Vector3(2, 0, 0)), 9);
 		}
 	}
 }

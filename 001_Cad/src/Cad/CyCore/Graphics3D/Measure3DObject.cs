@@ -26,7 +26,7 @@ namespace Cad.CyCore.Graphics3D
         private ISceneNode measureArrow1;
         private ISceneNode measureArrow2;
         private ISceneNode measureLine3Dvis;
-        private double arrowOffset = 0.1;
+        private double arrowOffset = 0.05;
         private Line3 line3;
 
         public Measure3DObject()
@@ -55,8 +55,7 @@ namespace Cad.CyCore.Graphics3D
             this.materialRed.Transparency = 0;
             this.materialGreen.Transparency = 0;
             this.ParentProvider = provider;
-            // The line's start point is taken before arrowOffset is reset below, so it uses the
-            // offset from the previous state.
+            // The shaft and the first arrow start one arrow offset along the line.
             Vector3 position = line.CreateCollinearPoint(this.arrowOffset);
             // create arrow...
             this.arrowOffset = 0.05;
