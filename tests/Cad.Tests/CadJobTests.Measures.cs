@@ -8,6 +8,7 @@ using Cad.CyCore.Measurement;
 using Cad.CyCore.Measuring;
 using Cad.CyCore.Settings;
 using Cad.CyMath;
+using Cad.CyMath.Collections;
 using Cad.CyMath.Geo3D;
 using Xunit;
 
@@ -85,6 +86,25 @@ namespace Cad.Tests
 				Click(2, 2);
 				Assert.Equal(2, doc.FindBaseObjectsByType<BGuide3D>(true, null, false).Count);
 			});
+		}
+
+		[Fact]
+		public void AngleTextPlacedByHandStaysWhereItIsWhenItsViewRedrawsIt()
+		{
+			(Document doc, _) = Doc();
+			// An angle of a view of its own, as the angle tool makes it there; its text dragged by hand.
+			BMeasure angle = new BMeasure(doc, true, new Vector3List { new Vector3(4, 0, 0), new Vector3(0, 0, 0), new Vector3(0, 4, 0), new Vector3() },
+				0.0, true, MeasureType.Angle, new MeasureProperties(MeasureType.Angle));
+			BMeasureText text = new BMeasureText(doc, angle, null, angle.Props.TextProps, 0);
+			text.Move(new Vector3(1, 1, 0), false);
+			Vector3 placed = new Vector3(text.Transformation.Matrix.Origin);
+			// The view's coordinates are not the world's, as in a section view.
+			ViewMan2D view = new ViewMan2D(doc, Matrix4.Translation(5, 2, 0));
+
+			text.Insert2DRep(view);
+			text.Insert2DRep(view);
+
+			Near(placed, text.Transformation.Matrix.Origin);
 		}
 
 		/// <summary>A box whose length a 3D dimension shows.</summary>

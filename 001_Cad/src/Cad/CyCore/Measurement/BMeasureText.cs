@@ -194,7 +194,7 @@ namespace Cad.CyCore.Measurement
                             // keeps its stored origin, converted to view coordinates.
                             Vector2 insertionPoint = ChildTextProps.AutoPlace ? textLocation : new Vector2(viewMan.WCtoViewManC(this.Transformation.Matrix.Origin));
                             Vector3 insertionPointV3 = new Vector3(insertionPoint);
-                            Transformation.MoveTo(insertionPoint);
+                            Transformation.MoveTo(viewMan.ViewManCtoWC(insertionPoint));
                             V2DText text = new V2DText(
                                 insertionPoint,
                                 properties.Text,
