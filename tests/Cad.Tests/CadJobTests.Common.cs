@@ -391,5 +391,16 @@ namespace Cad.Tests
 			Assert.Throws<NotSupportedException>(() => readOnly.Insert(count, Line(doc, 0, 0, 1, 0), null));
 			Assert.Equal(count, viewMan.ObjectV2DDictionary.Count);
 		}
+
+		[Fact]
+		public void RemoveByTypeTakesOutAnObjectTheListHoldsTwice()
+		{
+			(Document doc, BFoil foil) = Doc();
+			var line = Line(doc, 0, 0, 1, 0);
+			var box = Box(doc);
+			var list = new Cad.CyCore.Collections.BaseObjectCollList { line, box, line };
+			list.RemoveByType(typeof(Cad.MiveTro.Graphics2D.BaseLine), false);
+			Assert.Equal(new object[] { box }, list.Cast<object>());
+		}
 	}
 }

@@ -588,7 +588,8 @@ namespace Cad.CyCore.Collections
 
         /// <summary>
         /// Matching objects are collected first and then removed by value. Removing while indexing
-        /// would skip elements. Remove takes out the first Equals match.
+        /// would skip elements. Remove takes out the first Equals match, so it is repeated until
+        /// none is left, as a list that is not unique can hold an object twice.
         /// </summary>
         public void RemoveByType(Type type, bool includeDerivedObjects)
         {
@@ -627,7 +628,8 @@ namespace Cad.CyCore.Collections
 
             foreach (IBaseObject remObj in objListRemove)
             {
-                this.Remove(remObj);
+                while (this.Contains(remObj))
+                    this.Remove(remObj);
             }
         }
 
