@@ -191,5 +191,24 @@ namespace Cad.Tests
 				Assert.Same(before, doc.ToolStack.Peek());
 			});
 		}
+
+		[Fact]
+		public void UndoOfAMoveWhoseLastObjectIsGoneMovesEachOtherObjectBackByItsOwnVector()
+		{
+			(Document doc, BFoil foil) = Doc();
+			var a = Line(doc, 0, 0, 1, 0);
+			var b = Line(doc, 0, 1, 1, 1);
+			var c = Line(doc, 0, 2, 1, 2);
+			foreach (var l in new[] { a, b, c })
+				doc.Insert(l, foil);
+			doc.MoveObjects(new BaseObjectCollList { a, b, c }, new Vector3List { new Vector3(1, 0, 0), new Vector3(2, 0, 0), new Vector3(3, 0, 0) }, true);
+			doc.Remove(c, Document.UndoMode.None);
+			doc.DocUndoManager.Undo();
+			Near(new Vector3(0, 0, 0), a.StartPoint);
+			Near(new Vector3(0, 1, 0), b.StartPoint);
+			doc.DocUndoManager.Redo();
+			Near(new Vector3(1, 0, 0), a.StartPoint);
+			Near(new Vector3(2, 1, 0), b.StartPoint);
+		}
 	}
 }

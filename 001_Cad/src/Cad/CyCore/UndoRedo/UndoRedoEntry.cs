@@ -306,8 +306,8 @@ namespace Cad.CyCore.UndoRedo
                         guid = (Guid)clonedObjStack.Pop();
                         objInDoc = doc.FindBaseObjectByGuid(guid) as BaseObject;
                         // An object that is no longer in the document is skipped for every
-                        // guid-based type.
-                        if (objInDoc is null) continue;
+                        // guid-based type; dataIndex still counts its position down.
+                        if (objInDoc is null) { dataIndex--; continue; }
                     }
                     else
                     {
@@ -389,8 +389,8 @@ namespace Cad.CyCore.UndoRedo
                             else if (moveVectorList != null && dataIndex >= 0)
                             {
                                 movedObjects.Add(objInDoc);
-                                if (isUndo) moveVectors.Add(moveVectorList[index].Inverted());
-                                else moveVectors.Add(moveVectorList[index]);
+                                if (isUndo) moveVectors.Add(moveVectorList[dataIndex].Inverted());
+                                else moveVectors.Add(moveVectorList[dataIndex]);
                                 dataIndex--;
                             }
                             continue;
@@ -492,9 +492,10 @@ namespace Cad.CyCore.UndoRedo
                         if (affectedObjects != null) doc.FinalizeUndoReplaceObjects(affectedObjects);
                         break;
                     case UndoManager.UndoType.Moved:
-                        // Objects were gathered from the top of the stack down; reversing restores
-                        // the order in which they were recorded.
+                        // Objects and their vectors were gathered from the top of the stack down;
+                        // reversing both restores the order in which they were recorded.
                         movedObjects.Reverse();
+                        moveVectors.Reverse();
                         doc.MoveObjects(movedObjects, moveVectors, false);
                         break;
                     case UndoManager.UndoType.Rotated:
