@@ -131,5 +131,13 @@ namespace Cad.Tests
 				}
 			});
 		}
+
+		[Fact]
+		public void SegmentsOfALineWithoutZAdjustmentEndAtTheLinesEnd()
+		{
+			(Document doc, BFoil foil) = Doc();
+			Cad.CyMath.Geo3D.Poly3 segments = ViewMap3D.CreateSegments(null, new Cad.CyMath.Geo3D.Line3(new Vector3(0, 0, 0), new Vector3(10, 0, 0)), doc, 4, new SceneNodeList(), true, new SceneNodeList(), true, false, false);
+			Assert.Equal(new[] { 0.0, 4, 8, 10 }, segments.Points.Select(p => p.x));
+		}
 	}
 }

@@ -3357,7 +3357,7 @@ namespace Cad.MiveTro
                 {
                     // The loop runs one segment past the end so the end point is always reached.
                     // For example, length 10 and segment 4 gives stations 0, 4, 8 and 12, and the
-                    // last one is clamped to p2 when adjustSourceLineZ is set.
+                    // last one is clamped to the line's end.
                     while (actualSegment <= planeLine.Length + 1e-05 + segmentLength)
                     {
 						Vector3 checkPoint;
@@ -3373,7 +3373,7 @@ namespace Cad.MiveTro
 						}
 						else
 						{
-							checkPoint = new Vector3(planeLine.CreateCollinearPoint(actualSegment));
+							checkPoint = new Vector3(planeLine.CreateCollinearPoint(Math.Min(actualSegment, planeLine.Length)));
 						}
 
 	                    GetTopInterSectionPoint(checkPoint, viewMap3D, excludedObj, affectedNodes);
