@@ -5,6 +5,7 @@ using Cad.CyCore;
 using Cad.CyCore.Guides;
 using Cad.CyCore.Text;
 using Cad.CyCore.Tools;
+using Cad.CyCore.UndoRedo;
 using Cad.CyGUI;
 using Cad.CyGUI.Drawing;
 using Cad.CyMath;
@@ -137,6 +138,21 @@ namespace Cad.Tests
 				foreach (Vector3 p in new[] { guide.StartPoint, guide.EndPoint })
 					Assert.True(Math.Abs(p.x * p.x / 16 + p.y * p.y / 4 - 1) < 0.02, p + " lies off the ellipse");
 			});
+		}
+
+		[Fact]
+		public void GuideTurnedIntoAnOpenUndoEntryTurnsBackOnUndo()
+		{
+			(Document doc, BFoil foil) = Doc();
+			BGuide guide = new BGuide(doc, false, GuideType.Line, GuideLineExtensionType.Infinite, GuideLineType.UserDefined, new GuideProperties(), new Vector3(1, 1, 0), new Vector3(3, 1, 0));
+			doc.Insert(guide, foil);
+			BaseObjectEventDataRotated turn = new BaseObjectEventDataRotated(new Vector3(2, 1, 0), Vector3.unitZ, Math.PI / 2);
+			doc.DocUndoManager.OpenEntry(UndoManager.UndoType.Rotated, "turn", turn);
+			guide.Rotate(turn.Center, turn.Axis, turn.Angle, true);
+			doc.DocUndoManager.CloseEntry();
+			doc.DocUndoManager.Undo();
+			Near(new Vector3(1, 1, 0), guide.StartPoint);
+			Near(new Vector3(3, 1, 0), guide.EndPoint);
 		}
 
 		[Fact]

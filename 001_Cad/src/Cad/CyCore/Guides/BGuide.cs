@@ -257,6 +257,11 @@ public class BGuide : BaseObject, IToggleOffsetProvider {
    /// afterwards, so that the stored representation matches the new position.
    /// </summary>
    public override void Rotate( Vector3 center, Vector3 axis, double angle, bool createUndoEntry ) {
+      if ( createUndoEntry ) {
+         // As in Move, the unchanged object joins the open entry before any point changes.
+         this.Document.DocUndoManager.AddElement( this );
+      }
+
       this.Document.ViewManRemove( this, true );
 
       // ignore rotation axis and careless, rotate around z-axis
