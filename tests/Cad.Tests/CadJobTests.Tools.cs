@@ -141,6 +141,27 @@ namespace Cad.Tests
 		}
 
 		[Fact]
+		public void GuidesGivenAnotherAngleInTheirDialogTurnAboutAPointOfTheirOwn()
+		{
+			InView(false, (main, doc, map) =>
+			{
+				// A bounded angular guide along y = x, its second click (2, 1) off the line; a rectangle guide around (2, 1).
+				BGuide angular = new BGuide(doc, false, GuideType.Line, GuideLineExtensionType.Range, GuideLineType.Angular, new GuideProperties(), new Vector3(0, 0, 0), new Vector3(2, 2, 0));
+				angular.CenterPoint.CopyValuesFrom(new Vector3(2, 1, 0));
+				BGuide rect = new BGuide(doc, false, GuideType.Rectangle, new GuideProperties(), new Vector3(1, 0, 0), new Vector3(3, 2, 0));
+				foreach (BGuide guide in new[] { angular, rect })
+				{
+					doc.Insert(guide, map.ActiveFoil);
+					System.Collections.IList data = guide.GetDataFromObject(true);
+					data.OfType<GuideProperties>().Single().Angle = Math.PI / 4;
+					guide.ApplyDataToObject(data, null);
+				}
+				Assert.True(new Cad.CyMath.Geo3D.Line3(angular.StartPoint, angular.EndPoint).GetDistanceTo(new Vector3(1.5, 1.5, 0)) < 1e-9, "the angular guide left its line");
+				Near(new Vector3(2, 1, 0), rect.StartPoint.MidPoint(rect.EndPoint));
+			});
+		}
+
+		[Fact]
 		public void GuideTurnedIntoAnOpenUndoEntryTurnsBackOnUndo()
 		{
 			(Document doc, BFoil foil) = Doc();

@@ -817,9 +817,12 @@ public class BGuide : BaseObject, IToggleOffsetProvider {
             dir.Invert();
          }
 
-         // Rotation is about centerPoint. This is the arc center, and for other types it is
-         // whatever that point holds.
-         Rotate( this.centerPoint, dir, angle, true );
+         // Angular lines turn about the point of the line nearest centerPoint, the last cursor
+         // point that the guide line tool keeps as their centre; for a bounded one it may lie off
+         // the line. Every other guide turns about its own reference point, which is centerPoint
+         // only for arcs.
+         Vector3 center = this.LineType == GuideLineType.Angular ? new Line3( this.startPoint, this.endPoint ).PerpendicularPoint( this.centerPoint ) : this.GetMutationOrigin( Modifications.MoveX );
+         Rotate( center, dir, angle, true );
       }
    }
    //Store angle to calculate the delta angle after applying properties
