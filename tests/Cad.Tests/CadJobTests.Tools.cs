@@ -177,6 +177,23 @@ namespace Cad.Tests
 		}
 
 		[Fact]
+		public void GuideTurnedInItsDialogIsNotTurnedAgainWhenPropertiesAreAssignedToIt()
+		{
+			InView(false, (main, doc, map) =>
+			{
+				BGuide guide = new BGuide(doc, false, GuideType.Line, GuideLineExtensionType.Infinite, GuideLineType.UserDefined, new GuideProperties(), new Vector3(1, 1, 0), new Vector3(3, 1, 0));
+				doc.Insert(guide, map.ActiveFoil);
+				System.Collections.IList data = guide.GetDataFromObject(true);
+				data.OfType<GuideProperties>().Single().Angle = Math.PI / 2;
+				guide.ApplyDataToObject(data, null);
+				// The assign-properties tool, which hands on no angle here, tells each target that it took its properties.
+				guide.FireAppliedData(new AppliedDataEventArgs(guide.Properties, null));
+				Assert.Equal(2, guide.StartPoint.x, 9);
+				Assert.Equal(2, guide.EndPoint.x, 9);
+			});
+		}
+
+		[Fact]
 		public void TextLabelsInputModeStepsThroughAllNineAnchorsAndBack()
 		{
 			(Document doc, BFoil foil) = Doc();

@@ -823,6 +823,9 @@ public class BGuide : BaseObject, IToggleOffsetProvider {
          // only for arcs.
          Vector3 center = this.LineType == GuideLineType.Angular ? new Line3( this.startPoint, this.endPoint ).PerpendicularPoint( this.centerPoint ) : this.GetMutationOrigin( Modifications.MoveX );
          Rotate( center, dir, angle, true );
+
+         // The guide now lies at its angle, so a later apply turns it only by a further change.
+         this.angleBeforeApply = this.Props.Angle;
       }
    }
    //Store angle to calculate the delta angle after applying properties
