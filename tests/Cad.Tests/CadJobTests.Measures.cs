@@ -10,6 +10,7 @@ using Cad.CyCore.Settings;
 using Cad.CyMath;
 using Cad.CyMath.Collections;
 using Cad.CyMath.Geo3D;
+using Cad.MiveTro.Measurement;
 using Xunit;
 
 namespace Cad.Tests
@@ -105,6 +106,19 @@ namespace Cad.Tests
 			text.Insert2DRep(view);
 
 			Near(placed, text.Transformation.Matrix.Origin);
+		}
+
+		[Fact]
+		public void DimensionLineWithoutHeightTakesItFromAHeightTextWithItsUnit()
+		{
+			(Document doc, BFoil foil) = Doc();
+			MeasureProperties props = new MeasureProperties(MeasureType.Single);
+			BMeasureLine line = new BMeasureLine(new BMeasure(doc, false, new Vector3(0, 0, 0), new Vector3(2, 0, 0), 0.5, true, MeasureType.Single, props), View(doc, foil), new Vector3(0, 0, 0), new Vector3(2, 0, 0), 0, props);
+			// The height text as a dimension that shows its unit writes it; the line loaded without its height.
+			BMeasureText text = new BMeasureText(doc, line, null, props.TextProps, 1);
+			text.TextProps.Text = "1.25 m";
+			text.OnDeserializationFinished();
+			Assert.Equal(1.25, (double)typeof(BMeasureLine).GetProperty("Height", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(line));
 		}
 
 		/// <summary>A box whose length a 3D dimension shows.</summary>

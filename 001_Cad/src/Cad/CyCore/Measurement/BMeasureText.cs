@@ -276,11 +276,12 @@ namespace Cad.CyCore.Measurement
 
                     if (properties != null && !string.IsNullOrEmpty(properties.Text))
                     {
-                        // Decimal commas are replaced so that XmlConvert.ToDouble can parse the value culture-invariantly.
-                        string invariantText = properties.Text.Replace(',', '.');
-                        // Throws on text that is not a plain number, which aborts the rest of
-                        // deserialization for this object.
-                        line.Height = XmlConvert.ToDouble(invariantText);
+                        // The first number in the text is taken, with '.' or ',' as decimal mark, so
+                        // a sign, unit or suffix around it is passed over. A text without a number
+                        // leaves Height as it is.
+                        double value = Util.ParseNumericString(properties.Text);
+                        if (value != Util.NoNumber)
+                            line.Height = value;
                     }
                 }
             }
