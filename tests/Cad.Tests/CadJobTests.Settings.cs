@@ -72,6 +72,26 @@ namespace Cad.Tests
 		}
 
 		[Fact]
+		public void PositionLabelDrawnInAPlanBehindTheActiveViewIsSizedForThePlan()
+		{
+			InView(true, (main, doc, map) =>
+			{
+				// The plan lies behind the 3D view opened last, which shows the scale as "n/a".
+				IView plan = main.MdiChildren.Cast<IView>().First(v => v.ViewMap.ViewMan is ViewMan2D);
+				Assert.NotSame(plan, Application.ActiveView);
+				BaseObject line = Line(doc, 0, 0, 2, 0);
+				doc.Insert(line, plan.ViewMap.ActiveFoil);
+				TextProperties textProps = new TextProperties(typeof(BChildTextPosition), 0);
+				ChildTextPositionProperties labelProps = new ChildTextPositionProperties(textProps) { DisplayType = PositionTextLabelFlags.ItemText, ItemText = "[$ViewScale]", LabelType = PositionTextLabelType.Rect };
+				BChildTextPosition label = new BChildTextPosition(doc, line, null, false, textProps, labelProps, new Vector3(1, 0, 0));
+				label.Insert2DRep((ViewMan2D)plan.ViewMap.ViewMan);
+				double height = 0, width = 0;
+				label.TextProps.UpdateWorldDimensions(plan, ref height, ref width);
+				Assert.Equal(width, label.RectWidth);
+			});
+		}
+
+		[Fact]
 		public void DimensionDefaultsEnableTheDecimalPlacesOnceDinIsUnticked()
 		{
 			InView(false, (main, doc, map) =>

@@ -227,7 +227,7 @@ namespace Cad.CyCore.Text
                 return null;
             // This refreshes the rectHeight and rectWidth fields. InsertText reuses them after
             // this method returns, so this call must run before the text is inserted.
-            textProps.UpdateWorldDimensions(Cad.CyCore.Application.ActiveView, ref rectHeight, ref rectWidth);
+            textProps.UpdateWorldDimensions(viewMan.View, ref rectHeight, ref rectWidth);
             double height = rectHeight;
             double width = rectWidth;
 
