@@ -71,6 +71,29 @@ namespace Cad.Tests
 		}
 
 		[Fact]
+		public void ADocumentOpenedByARelativeNameLoadsFromTheDocumentFolder()
+		{
+			(Document doc, BFoil foil) = Doc();
+			string file = Path.Combine(Dir, "relative.cvp");
+			Assert.True(new DocumentWriter().Write(doc, file, false));
+			IORegister register = IOManager.IORegistry[CyFileType.CyFileTypeDocument];
+			if (register.Loaders.Count == 0)
+				register.Loaders.Add(new DocumentLoader());
+			register.DefaultPaths.AddPath(Dir);
+			try
+			{
+				Answering(() => Application.DocManager.OpenDocument("relative.cvp"), message => message.Close());
+				Document loaded = Application.DocList.Cast<Document>().FirstOrDefault(d => d.DocumentFileName == file);
+				Assert.NotNull(loaded);
+				Application.DocList.Remove(loaded);
+			}
+			finally
+			{
+				register.DefaultPaths.RemoveAt(register.DefaultPaths.Count - 1);
+			}
+		}
+
+		[Fact]
 		public void SavingWithTheDocumentManagersPreviewLeavesItsImageToIt()
 		{
 			(Document doc, BFoil foil) = Doc();

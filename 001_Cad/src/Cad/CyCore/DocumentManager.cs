@@ -269,8 +269,8 @@ namespace Cad.CyCore
 
             //expand relative paths to absolute
             string absFileName = null;
-            // Relative names are resolved against the document type's default paths. Note that the
-            // original fileName, not absFileName, is passed on to the loader.
+            // Relative names are resolved against the document type's default paths; the loader
+            // gets the resolved absFileName.
             if (PathListItem.IsRelativePath(fileName))
                 absFileName = IOManager.IORegistry[CyFileType.CyFileTypeDocument].DefaultPaths.GetAbsolutePath(fileName);
             else
@@ -289,7 +289,7 @@ namespace Cad.CyCore
                 IDocumentLoader docLoader = loader as IDocumentLoader;
                 if (docLoader != null && docLoader.SupportedFileTypes.IncludesExtension(fileExt))
                 {
-                    LoadDocument(fileName, docLoader);
+                    LoadDocument(absFileName, docLoader);
                     return;
                 }
             }
