@@ -94,6 +94,22 @@ namespace Cad.Tests
 		}
 
 		[Fact]
+		public void ClosingWithNoDocumentOpenClosesNothing()
+		{
+			FieldInfo active = typeof(Application).GetField("activeDocument", BindingFlags.Static | BindingFlags.NonPublic);
+			object before = active.GetValue(null);
+			active.SetValue(null, null);
+			try
+			{
+				WithMDIParent(Fake.Of<IMDIParent>(), () => Assert.False(Application.DocManager.CloseDocument(null)));
+			}
+			finally
+			{
+				active.SetValue(null, before);
+			}
+		}
+
+		[Fact]
 		public void SavingWithTheDocumentManagersPreviewLeavesItsImageToIt()
 		{
 			(Document doc, BFoil foil) = Doc();

@@ -455,9 +455,10 @@ namespace Cad.CyCore
             {
                 closingDocument = doc;
 
-                // The prompt runs before the null check, so a null doc reaches AskSaveDocument,
-                // which reads doc.IsModified.
-                if (AskSaveDocument(owner, doc) == DialogResult.Cancel)
+                // A null doc stands for the active document, whose changes are asked about too;
+                // with no document at all nothing is asked and the checks below return false.
+                if ((doc ?? Application.ActiveDocument) != null &&
+                    AskSaveDocument(owner, doc ?? Application.ActiveDocument) == DialogResult.Cancel)
                     return false;
 
                 if(doc == null)
