@@ -16,6 +16,12 @@ using Application = Cad.CyCore.Application;
 
 namespace Cad.Tests
 {
+	/// <summary>A line the formatter refuses to write: its class is not marked serializable.</summary>
+	public class UnwritableLine : BaseLine
+	{
+		public UnwritableLine(Document doc) : base(doc, false, new Vector3(0, 0, 0), new Vector3(1, 1, 0), new Cad.CyCore.Graphics2D.Line2DProperties(typeof(BaseLine), 0), true) { }
+	}
+
 	/// <summary>The document's jobs: pasting onto another level, moving a selection to a foil, updates inside an undo step.</summary>
 	public partial class CadJobTests
 	{
@@ -107,6 +113,21 @@ namespace Cad.Tests
 			{
 				active.SetValue(null, before);
 			}
+		}
+
+		[Fact]
+		public void SavingADocumentWithAnObjectThatCannotBeWrittenFailsAndKeepsTheFileBefore()
+		{
+			(Document doc, BFoil foil) = Doc();
+			doc.Insert(Line(doc, 0, 0, 1, 0), foil, Document.UndoMode.None);
+			string file = Path.Combine(Dir, "unwritable.cvp");
+			DocumentWriter writer = new DocumentWriter();
+			Assert.True(writer.Write(doc, file, false));
+			byte[] before = File.ReadAllBytes(file);
+			doc.Insert(new UnwritableLine(doc), foil, Document.UndoMode.None);
+			Assert.False(writer.Write(doc, file, false));
+			Assert.True(writer.BugStack.ProcessAborted);
+			Assert.Equal(before, File.ReadAllBytes(file));
 		}
 
 		[Fact]

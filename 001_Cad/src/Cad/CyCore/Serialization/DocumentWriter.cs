@@ -235,7 +235,9 @@ BaseObject bObjChild = (BaseObject)foilChild;
 if(bObjChild is BGroup)
 {
 chunk = CreateGroupChunk(bObjChild as BGroup);
-if(chunk != null)
+if(chunk == null)
+throw new BaseNullReferenceException("Creating a group chunk failed.");
+else
 {
 file.Chunks.Add(chunk);
 if(showProgress)
@@ -251,7 +253,9 @@ foreach(IBaseObject subFoilChild in subFoil.BaseObjectList)
 {
 BaseObject bObjSubFoilChild = (BaseObject)subFoilChild;
 chunk = this.CreateBaseObjectChunk(bObjSubFoilChild);
-if(chunk != null)
+if(chunk == null)
+throw new BaseNullReferenceException("Creating a base object chunk failed.");
+else
 {
 file.Chunks.Add(chunk);
 if(showProgress)
@@ -265,7 +269,9 @@ CollectMaterials(bObjSubFoilChild, materials, textures, strings);
 else // Other Child
 {
 chunk = this.CreateBaseObjectChunk(bObjChild);
-if(chunk != null)
+if(chunk == null)
+throw new BaseNullReferenceException("Creating a base object chunk failed.");
+else
 {
 file.Chunks.Add(chunk);
 if(showProgress)
