@@ -57,6 +57,16 @@ namespace Cad.Tests
 		}
 
 		[Fact]
+		public void SymbolFileKeepsTheSymbolsLogicalName()
+		{
+			V2DObjectList square = new V2DObjectList();
+			square.Add(new V2DPolyList(new Poly2ExList { new Poly2Ex(Poly2.CreateShapeRectangular(-0.5, -0.5, 0.5, 0.5)) }, null, null, V2DObjectBehaviorFlags.Visible));
+			string file = Path.Combine(Dir, "named.cys");
+			Assert.True(new SymbolWriter().Write(new PersistentSymbol(square, "Door"), file));
+			Assert.Equal("Door", new SymbolLoader().LoadSymbol(file).LogicalName);
+		}
+
+		[Fact]
 		public void SymbolGroupAndSceneFilesAreDropableAndTextFilesAreNot()
 		{
 			RegisterFileTypes();

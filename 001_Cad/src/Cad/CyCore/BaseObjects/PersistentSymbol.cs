@@ -81,6 +81,12 @@ namespace Cad.CyCore.BaseObjects
             this.mV2DObjects = (V2DObjectList)info.GetValue("V2DObjects", typeof(V2DObjectList));
             this.mTransformation = (Matrix4)info.GetValue("Transformation", typeof(Matrix4));
             this.mScaleToObject = (bool)info.GetValue("ScaleToObject", typeof(bool));
+            // Older files hold no logical name; it stays null for them.
+            foreach (SerializationEntry entry in info)
+            {
+                if (entry.Name == "LogicalName")
+                    this.mLogicalName = (string)entry.Value;
+            }
         }
 
         #region ISerializable Members
@@ -96,6 +102,7 @@ namespace Cad.CyCore.BaseObjects
             info.AddValue("V2DObjects", this.mV2DObjects);
             info.AddValue("Transformation", this.mTransformation);
             info.AddValue("ScaleToObject", this.mScaleToObject);
+            info.AddValue("LogicalName", this.mLogicalName);
         }
         #endregion
 
