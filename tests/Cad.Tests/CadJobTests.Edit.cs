@@ -210,5 +210,25 @@ namespace Cad.Tests
 			Near(new Vector3(1, 0, 0), a.StartPoint);
 			Near(new Vector3(2, 1, 0), b.StartPoint);
 		}
+
+		/// <summary>An object with a data property and a plain one, for the assignment of chosen properties.</summary>
+		public class Assignee
+		{
+			public object Data { get; set; }
+			public string Tag { get; set; }
+		}
+
+		[Fact]
+		public void AssigningADataPropertyThatIsNullOnTheSourceStillAssignsTheOthers()
+		{
+			AssignablePropertyInfo all = new AssignablePropertyInfo(null, null, "all", Cad.CyUtil.Attributes.AssignablePropertyType.NormalProperty);
+			all.Children.Add(new AssignablePropertyInfo(all, typeof(Assignee).GetProperty("Data"), "data", Cad.CyUtil.Attributes.AssignablePropertyType.DataType));
+			all.Children.Add(new AssignablePropertyInfo(all, typeof(Assignee).GetProperty("Tag"), "tag", Cad.CyUtil.Attributes.AssignablePropertyType.SimpleProperty));
+			Assignee source = new Assignee { Tag = "source" }, target = new Assignee { Data = new object() };
+			using (Cad.CyGUI.CyProgressDialog progress = new Cad.CyGUI.CyProgressDialog())
+				typeof(ToolAssignProperties).GetMethod("AssignChosenProperties", BindingFlags.Static | BindingFlags.NonPublic)
+					.Invoke(null, new object[] { all, source, new System.Collections.ArrayList { target }, progress });
+			Assert.Equal("source", target.Tag);
+		}
 	}
 }

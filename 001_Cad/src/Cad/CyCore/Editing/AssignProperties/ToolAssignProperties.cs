@@ -469,8 +469,8 @@ namespace Cad.CyCore.Editing.AssignProperties
 			{
 				object propertyData = info.PropertyInfo.GetValue(sourceObject, null);
 				// For data-type properties, CopyValuesTo is looked up by reflection on the runtime
-				// type of the source value; if it has none, nothing is copied.
-				MethodInfo copyValues = propertyData.GetType().GetMethod("CopyValuesTo");
+				// type of the source value; if the value is null or has none, nothing is copied.
+				MethodInfo copyValues = propertyData?.GetType().GetMethod("CopyValuesTo");
 
 				if (copyValues != null)
 				{
