@@ -140,6 +140,33 @@ namespace Cad.Tests
 			});
 		}
 
+		/// <summary>The mirror axis that the mirror tool's cursor picks for a 4 x 2 rectangle drawn in a 2D view whose coordinates are the world's moved by shift.</summary>
+		private static Vector3 MirrorAxisPicked(Vector3 shift, Vector3 pointer)
+		{
+			(Document doc, BFoil foil) = Doc();
+			IView view = View(doc, foil);
+			ViewMap2D map = new ViewMap2D(view, new ViewMan2D(doc, Matrix4.Translation(shift)));
+			map.ViewFoil = new BView2D(view, doc, "View", new WorkingPlane("View"));
+			Cad.CyMath.Geo3D.Poly3 outline = new Cad.CyMath.Geo3D.Poly3(new[] { new Vector3(0, 0, 0), new Vector3(4, 0, 0), new Vector3(4, 2, 0), new Vector3(0, 2, 0) }, true);
+			var rectangle = new Cad.CyCore.Graphics2D.BasePoly(doc, true, outline, new Cad.CyCore.Graphics2D.Filled2DProperties(typeof(Cad.CyCore.Graphics2D.BasePoly), 0), true, true);
+			doc.InsertExclusively(rectangle, map, Document.UndoMode.None);
+			doc.SelectObject(rectangle, true);
+			ToolMirror tool = new ToolMirror(map, doc, foil, null, false, false);
+			using (System.Drawing.Bitmap bitmap = new System.Drawing.Bitmap(100, 100))
+			using (System.Drawing.Graphics graphics = System.Drawing.Graphics.FromImage(bitmap))
+				tool.Cursor.Draw(graphics, map, pointer);
+			return tool.Axis;
+		}
+
+		[Fact]
+		public void MirrorCursorInAMovedViewPicksTheAxisItPicksInAPlainOne()
+		{
+			// The pointer 3 above the rectangle's middle (2, 1), in a plain view and in one moved by 5, as a section view is.
+			Vector3 plain = MirrorAxisPicked(new Vector3(0, 0, 0), new Vector3(2, 4, 0));
+			Vector3 moved = MirrorAxisPicked(new Vector3(5, 0, 0), new Vector3(2, 4, 0));
+			Near(plain, moved);
+		}
+
 		[Fact]
 		public void GuidesGivenAnotherAngleInTheirDialogTurnAboutAPointOfTheirOwn()
 		{

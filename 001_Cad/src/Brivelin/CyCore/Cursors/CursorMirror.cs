@@ -72,10 +72,12 @@ namespace Brivelin.CyCore.Cursors
 				// rightCenter to the cursor.
 				var axis = new Line2(leftCenter, rightCenter);	
 				var preview = axis.CreateCollinearPoint(axis.Length / 2);
-				// line from the axis center to the cursor point
+				// line from the axis center to the cursor point, taken into view-manager
+				// coordinates like the centers
 				axis.p1.CopyValuesFrom(preview);
-				axis.p2.x = point.x;
-				axis.p2.y = point.y;
+				var cursorPoint = viewMap2D.WCtoViewManC(point);
+				axis.p2.x = cursorPoint.x;
+				axis.p2.y = cursorPoint.y;
 				// draw the axis cursor depending on the slope
 				if (axis.Slope > 1 ||
 					(axis.Slope < 0 && axis.Slope < -1))

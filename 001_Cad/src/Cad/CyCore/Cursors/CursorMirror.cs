@@ -24,12 +24,14 @@ namespace Cad.CyCore.Cursors {
         ViewMap2D viewMap2D = viewMap as ViewMap2D;
 
         // The rubber line runs from the centre of the first axis candidate to the pointer, and its
-        // slope picks which of the two axes to show.
+        // slope picks which of the two axes to show. The midpoints are view-manager coordinates,
+        // so the world pointer is taken into them too.
         Line2 axisLine = new Line2( firstEdgeMidPoint, firstOppositeEdgeMidPoint );
         Vector2 mid = axisLine.CreateCollinearPoint( axisLine.Length/2 );
         axisLine.p1.CopyValuesFrom( mid );
-        axisLine.p2.x = point.x;
-        axisLine.p2.y = point.y;
+        Vector2 pointViewMan = viewMap2D.WCtoViewManC( point );
+        axisLine.p2.x = pointViewMan.x;
+        axisLine.p2.y = pointViewMan.y;
 
         // A slope steeper than 1 either way selects the first pair of edge midpoints, otherwise
         // the second pair.
