@@ -76,6 +76,22 @@ namespace Cad.Tests
 		}
 
 		[Fact]
+		public void CustomDrawnArcIsShownOnceInItsCustomColour()
+		{
+			(Document doc, BFoil foil) = Doc();
+			BaseArc arc = new BaseArc(doc, false, new Arc3(new Vector3(0, 0, 0), 2, 2, new Vector3(2, 0, 0), new Vector3(0, 2, 0), Vector3.unitZ),
+				new Filled2DProperties(typeof(BaseArc), 0), true);
+			doc.Insert(arc, foil, Document.UndoMode.None);
+			arc.DrawCustom = true;
+			arc.CustomDrawColor = System.Drawing.Color.Red;
+			ViewManTopView top = new ViewManTopView(doc, null);
+
+			arc.Insert2DRep(top);
+
+			Assert.Equal(System.Drawing.Color.Red, ((V2DObject)Assert.Single(top.ObjectV2DDictionary[arc])).LineProps.LineColor);
+		}
+
+		[Fact]
 		public void UngroupWhereALaterGroupFailsStillTakesOutTheGroupsDissolved()
 		{
 			RegisterFileTypes();

@@ -192,9 +192,7 @@ namespace Cad.CyCore.Graphics2D {
 				var liPro = new LineProperties(p2DPr.LineProps) { LineColor = CustomDrawColor };
 				var hatPro = new HatchFillProperties(p2DPr.FillProps);
 				CreateCustomDrawProps(ref liPro, ref hatPro);
-				// In custom mode the arc is inserted twice, first with the stored properties and
-				// then with the custom copies.
-				viewMan.InsertArc3(this, _arc, p2DPr.NumSegments, p2DPr.LineProps, p2DPr.FillProps, V2DObjectBehaviorFlags.Visible | V2DObjectBehaviorFlags.Selectable | V2DObjectBehaviorFlags.Snapable);
+				// In custom mode the arc is inserted once, with the custom copies.
 				viewMan.InsertArc3(this, _arc, p2DPr.NumSegments, liPro, hatPro, V2DObjectBehaviorFlags.Visible | V2DObjectBehaviorFlags.Selectable | V2DObjectBehaviorFlags.Snapable);
 			} else {
 				viewMan.InsertArc3(this, _arc, p2DPr.NumSegments, p2DPr.LineProps, p2DPr.FillProps, V2DObjectBehaviorFlags.Visible | V2DObjectBehaviorFlags.Selectable | V2DObjectBehaviorFlags.Snapable);
