@@ -102,6 +102,35 @@ namespace Cad.Tests
 		}
 
 		[Fact]
+		public void ViewPointReopenedFromItsFoilClosesOnOkWithoutAskingToOverwriteItself()
+		{
+			Application.DocManager.NewDocument();
+			Document doc = (Document)Application.DocList[Application.DocList.Count - 1];
+			BViewPoint viewPoint = new BViewPoint(doc);
+			viewPoint.Props.ObjectName = "Garden";
+			viewPoint.RenderProps.FileName = System.IO.Path.Combine(Dir, "Garden.png");
+			viewPoint.RenderProps.SizeUserDefined = true;
+			doc.InsertInternally(viewPoint, Document.UndoMode.None);
+			int oks = 0;
+
+			// OK once, Cancel if the dialog is still open after; every message is answered No. The
+			// page dialog is closed from its own queue, so that the messages its closing shows are answered too.
+			Answering(() => viewPoint.ShowDialog(), dialog =>
+			{
+				if (dialog is CyPageDialog)
+				{
+					DialogResult result = oks++ == 0 ? DialogResult.OK : DialogResult.Cancel;
+					dialog.BeginInvoke(new Action(() => dialog.DialogResult = result));
+				}
+				else
+					dialog.DialogResult = DialogResult.No;
+			});
+
+			// A question whether to overwrite itself, answered No, would keep the dialog open.
+			Assert.Equal(1, oks);
+		}
+
+		[Fact]
 		public void PanAfterAPartialRepaintMovesTheWholePicture()
 		{
 			InView(false, (main, doc, map) =>

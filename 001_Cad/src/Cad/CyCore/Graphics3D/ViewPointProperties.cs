@@ -243,8 +243,9 @@ namespace Cad.CyCore.Graphics3D
                 foreach (IBaseObject obj in foil.BaseObjectList)
                 {
                     BaseObject o = (BaseObject)obj;
-                    // Exact type match, so subclasses of BViewPoint are not collected.
-                    if (o.GetType() == typeof(BViewPoint))
+                    // Exact type match, so subclasses of BViewPoint are not collected; the edited
+                    // viewpoint itself is left out, so it never clashes with its own name.
+                    if (o.GetType() == typeof(BViewPoint) && !ReferenceEquals(o, viewPoint))
                         this.baseObjectListOtherSolids.Add(o);
                 }
             }
