@@ -141,7 +141,7 @@ namespace Cad.CyCore.Editing.AssignProperties
 			wizard.FinishedDialog += ToolAssignProperties.OnWizard_FinishedDialogDispose;
 			wizard.Disposed += this.OnWizard_Disposed;
 
-			// The start page is 1 on the first call and -1 otherwise.
+			// The wizard opens on its target page (1) when firstCall is set, else on its first page (-1).
 			wizard.ShowDialog(Application.MDIWindow, dataList, firstCall ? 1 : -1);
 		}
 
@@ -183,7 +183,7 @@ namespace Cad.CyCore.Editing.AssignProperties
 				return;
 			}
 
-			// On the first call, closing the wizard starts target picking; on later calls, all
+			// After "Select objects", closing the wizard starts target picking; otherwise all
 			// tools are aborted, which ends this tool as well.
 			if (this.targetData.DestroyAfterActivate)
 			{
@@ -212,7 +212,7 @@ namespace Cad.CyCore.Editing.AssignProperties
 				return;
 			}
 
-			// On the first call OK only leads to target picking; properties are assigned after the
+			// After "Select objects", OK only leads to target picking; properties are assigned after the
 			// targets are chosen.
 			if (this.targetData.DestroyAfterActivate)
 			{
