@@ -1,4 +1,6 @@
+using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Runtime.Serialization;
 using System.Windows.Forms;
 using Cad.CyCore;
@@ -113,6 +115,31 @@ namespace Cad.Tests
 				Application.BaseProps.Remove(defaults);
 				Assert.Equal(new[] { false, true }, places);
 			});
+		}
+
+		/// <summary>The render settings page filled from settings, as its dialog opens it.</summary>
+		private static RenderSettingsPage RenderPage(RenderSettings settings)
+		{
+			RenderSettingsPage page = new RenderSettingsPage();
+			page.SetDataReference(settings);
+			typeof(CyDialogPage).GetMethod("RaiseInit", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(page, new object[] { null, new CyInitDialogEventArgs(settings) });
+			typeof(CyDialogPage).GetMethod("DoUpdateDialogData", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(page, new object[] { false });
+			return page;
+		}
+
+		[Fact]
+		public void RenderPageRefusesAFileInAMissingFolderWithTheWarning()
+		{
+			RenderSettingsPage page = RenderPage(new RenderSettings { Create = true, FileName = Path.Combine(Dir, "missing", "plan.png"), DialogDataObjects = new object[0] });
+			CyFinishDialogEventArgs ok = new CyFinishDialogEventArgs(DialogResult.OK);
+			string told = "";
+			Answering(() => typeof(CyDialogPage).GetMethod("RaiseFinishing", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(page, new object[] { null, ok }), message =>
+			{
+				told = MessageText(message);
+				message.Close();
+			});
+			Assert.Contains(Cad.CyCore.Resources.ResourceHelper.GetString("msgAccessViolation"), told);
+			Assert.True(ok.Cancel);
 		}
 	}
 }

@@ -575,8 +575,8 @@ namespace Brivelin.CyCore.Settings
 					if (File.Exists(edtFileName.Text))
 						File.Delete(edtFileName.Text);
 				}
-				// Catch permissions error
-				catch (UnauthorizedAccessException ex)
+				// Catch permissions error, a missing folder or another IO error, and a path of a form not supported
+				catch (Exception ex) when (ex is UnauthorizedAccessException || ex is IOException || ex is NotSupportedException)
 				{
 					Logging.Log(this, "Write", ex.ToString(), LoggingType.Error);
 

@@ -591,8 +591,8 @@ namespace Cad.CyCore.Settings
 				{
 					// A probe write checks write access before the dialog closes. FileMode.Create
 					// truncates an existing file, which has already been approved for overwrite,
-					// and the probe file is then deleted. Only UnauthorizedAccessException is
-					// caught, so other IO errors propagate.
+					// and the probe file is then deleted. A denied access, a missing folder or
+					// another IO error, and a path of a form not supported, are refused alike.
 					using (var fileStream = new FileStream(edtFileName.Text, FileMode.Create))
 					{
 						using (var streamWrite = new StreamWriter(fileStream))
@@ -606,7 +606,7 @@ namespace Cad.CyCore.Settings
 						File.Delete(edtFileName.Text);
 					}
 				}
-				catch (UnauthorizedAccessException accessViolation)
+				catch (Exception accessViolation) when (accessViolation is UnauthorizedAccessException || accessViolation is IOException || accessViolation is NotSupportedException)
 				{
 					CyUtil.Logging.Log(this, "Write", accessViolation.ToString(), LoggingType.Exclamation);
 					e.Cancel = true;
