@@ -117,9 +117,10 @@ namespace Cad.Tests
 			});
 		}
 
-		/// <summary>The render settings page filled from settings, as its dialog opens it.</summary>
-		private static RenderSettingsPage RenderPage(RenderSettings settings)
+		/// <summary>The render settings page of a picture to save to fileName, as the dialog of a 2D view's bitmap opens it.</summary>
+		private static RenderSettingsPage RenderPage(string fileName)
 		{
+			RenderSettings settings = new RenderSettings { Create = true, FileName = fileName, DialogDataObjects = new object[0] };
 			RenderSettingsPage page = new RenderSettingsPage();
 			page.SetDataReference(settings);
 			typeof(CyDialogPage).GetMethod("RaiseInit", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(page, new object[] { null, new CyInitDialogEventArgs(settings) });
@@ -130,7 +131,7 @@ namespace Cad.Tests
 		[Fact]
 		public void RenderPageRefusesAFileInAMissingFolderWithTheWarning()
 		{
-			RenderSettingsPage page = RenderPage(new RenderSettings { Create = true, FileName = Path.Combine(Dir, "missing", "plan.png"), DialogDataObjects = new object[0] });
+			RenderSettingsPage page = RenderPage(Path.Combine(Dir, "missing", "plan.png"));
 			CyFinishDialogEventArgs ok = new CyFinishDialogEventArgs(DialogResult.OK);
 			string told = "";
 			Answering(() => typeof(CyDialogPage).GetMethod("RaiseFinishing", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(page, new object[] { null, ok }), message =>
@@ -140,6 +141,19 @@ namespace Cad.Tests
 			});
 			Assert.Contains(Cad.CyCore.Resources.ResourceHelper.GetString("msgAccessViolation"), told);
 			Assert.True(ok.Cancel);
+		}
+
+		[Fact]
+		public void ClickingTheRenderFileNameOpensTheFileChooser()
+		{
+			Control name = RenderPage(Path.Combine(Dir, "plan.png")).Controls.Find("edtFileName", true).Single();
+			string chooser = null;
+			Answering(() => typeof(Control).GetMethod("OnClick", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(name, new object[] { System.EventArgs.Empty }), dialog =>
+			{
+				chooser = dialog.Text;
+				dialog.Close();
+			});
+			Assert.NotNull(chooser);
 		}
 	}
 }

@@ -398,7 +398,8 @@ namespace Cad.CyCore.Settings
 						
 			// The filter that matches the current extension is preselected. The comparison is
 			// case-sensitive, so ".JPG" matches no filter and the default filter stays selected.
-			for (int i = 0; i < dlgSaveFile.ChosenWriter.SupportedFileTypes.Count; i++)
+			// Without an image writer there is no filter to preselect.
+			for (int i = 0; dlgSaveFile.ChosenWriter != null && i < dlgSaveFile.ChosenWriter.SupportedFileTypes.Count; i++)
 			{
 				if (dlgSaveFile.ChosenWriter.SupportedFileTypes[i].Extensions.Any(ext => ext.Equals(extension)))
 				{
