@@ -146,14 +146,18 @@ namespace Cad.Tests
 		[Fact]
 		public void ClickingTheRenderFileNameOpensTheFileChooser()
 		{
-			Control name = RenderPage(Path.Combine(Dir, "plan.png")).Controls.Find("edtFileName", true).Single();
-			string chooser = null;
-			Answering(() => typeof(Control).GetMethod("OnClick", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(name, new object[] { System.EventArgs.Empty }), dialog =>
+			// A stored name, and none yet.
+			foreach (string file in new[] { Path.Combine(Dir, "plan.png"), "" })
 			{
-				chooser = dialog.Text;
-				dialog.Close();
-			});
-			Assert.NotNull(chooser);
+				Control name = RenderPage(file).Controls.Find("edtFileName", true).Single();
+				string chooser = null;
+				Answering(() => typeof(Control).GetMethod("OnClick", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(name, new object[] { System.EventArgs.Empty }), dialog =>
+				{
+					chooser = dialog.Text;
+					dialog.Close();
+				});
+				Assert.True(chooser != null, "no file chooser for '" + file + "'");
+			}
 		}
 	}
 }

@@ -383,7 +383,8 @@ namespace Brivelin.CyCore.Settings
 
 			CySaveFileDialog fileDialog = new CySaveFileDialog(CyFileType.Image);
 
-			fileDialog.InitialFolder = new FileSystemFolder(Path.GetDirectoryName(edtFileName.Text));
+			// An empty file name gives no initial folder: GetDirectoryName throws on it.
+			fileDialog.InitialFolder = new FileSystemFolder(edtFileName.Text == string.Empty ? null : Path.GetDirectoryName(edtFileName.Text));
 			fileDialog.InitialFile = edtFileName.Text;
 
 			// The dialog's file type list is preselected to match the current extension. If none

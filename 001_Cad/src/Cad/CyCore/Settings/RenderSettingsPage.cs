@@ -390,9 +390,9 @@ namespace Cad.CyCore.Settings
 			
 			CySaveFileDialog dlgSaveFile = new CySaveFileDialog(CyFileType.Image);
 			
-			// Path.GetDirectoryName throws on a path with invalid characters and returns null for
-			// a root or empty path.
-			dlgSaveFile.InitialFolder = new Cad.CyUtil.IO.FileSystemFolder(Path.GetDirectoryName(edtFileName.Text));
+			// Path.GetDirectoryName throws on a path with invalid characters or an empty path, so
+			// an empty file name gives no initial folder; it returns null for a root.
+			dlgSaveFile.InitialFolder = new Cad.CyUtil.IO.FileSystemFolder(edtFileName.Text == string.Empty ? null : Path.GetDirectoryName(edtFileName.Text));
 			dlgSaveFile.InitialFile = edtFileName.Text;
 			string extension = Path.GetExtension(edtFileName.Text);
 						
