@@ -456,14 +456,13 @@ namespace Cad.CyCore
                 closingDocument = doc;
 
                 // A null doc stands for the active document, whose changes are asked about too;
-                // with no document at all nothing is asked and the checks below return false.
-                if ((doc ?? Application.ActiveDocument) != null &&
-                    AskSaveDocument(owner, doc ?? Application.ActiveDocument) == DialogResult.Cancel)
-                    return false;
-
+                // with no document at all nothing is asked.
                 if(doc == null)
                     doc = Application.ActiveDocument;
                 if(doc == null)
+                    return false;
+
+                if (AskSaveDocument(owner, doc) == DialogResult.Cancel)
                     return false;
 
                 DocumentCancelEventArgs e = new DocumentCancelEventArgs(doc, null);

@@ -82,11 +82,7 @@ namespace Cad.CyCore.BaseObjects
             this.mTransformation = (Matrix4)info.GetValue("Transformation", typeof(Matrix4));
             this.mScaleToObject = (bool)info.GetValue("ScaleToObject", typeof(bool));
             // Older files hold no logical name; it stays null for them.
-            foreach (SerializationEntry entry in info)
-            {
-                if (entry.Name == "LogicalName")
-                    this.mLogicalName = (string)entry.Value;
-            }
+            this.mLogicalName = Cad.CyUtil.Serialization.Util.Deserialize<string>(info, "LogicalName", null);
         }
 
         #region ISerializable Members
